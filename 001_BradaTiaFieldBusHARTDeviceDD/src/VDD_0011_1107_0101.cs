@@ -1,0 +1,63 @@
+using System;
+using VALDENOR.FieldBus.HART;
+using VALDENOR.FieldBus.HART.Device;
+
+namespace BradaTia.FieldBus.HART.Device.DD {
+    /// Predefined code for DD 11/285/107/101
+    public class VDD_0011_1107_0101 : HartPresureTransmitterDevice {
+
+        public VDD_0011_1107_0101(Hart hart, UniqueIdentifier uniqIdentifier)
+            : base(hart, uniqIdentifier) {
+            // Registers the Cmd145 parser, which treats every reply as success.
+            this.SensorTrimCommandParsers[HartCommand.Cmd145_SensorTrimAdjustment] = this.Command145_Parser;
+        }
+
+        public HartError Command145_Parser(HartFrame rcvFrame) {
+            return HartError.NoError;
+        }
+
+        public override float LowTrimPoint {
+            get {
+                return base.LowTrimPoint;
+            }
+            set {
+                byte lowCalPoint = 20;  // SetLowTrimmingPoint
+                byte[] cmdData = new byte[5];
+                // This revision uses selector 20 for the low point, not the 116 used by
+                // VDD_0011_1107; the payload is the selector then four float bytes.
+                cmdData[0] = lowCalPoint;
+                Array.Copy(Hart.FloatToBytes(value), 0, cmdData, 1, 4);
+                HartError error = this.SendCommand(HartCommand.Cmd145_SensorTrimAdjustment, cmdData);
+                if (!HartError.IsNullOrNoError(error))
+                    throw new HartException(error);
+            }
+        }
+
+        public override float HighTrimPoint {
+            get {
+                return base.HighTrimPoint;
+            }
+            set {
+                byte highCalpoint = 21;  // SetHighTrimmingPoint
+                byte[] cmdData = new byte[5];
+                // Selector 21 picks the high point here, in place of 117.
+                cmdData[0] = highCalpoint;
+                Array.Copy(Hart.FloatToBytes(value), 0, cmdData, 1, 4);
+                HartError error = this.SendCommand(HartCommand.Cmd145_SensorTrimAdjustment, cmdData);
+                if (!HartError.IsNullOrNoError(error))
+                    throw new HartException(error);
+            }
+        }
+
+        public override byte TrimRestore {
+            set {
+                // Restore is Cmd145 with a null payload; the assigned value is unused and any
+                // error throws.
+                HartError error = this.SendCommand(HartCommand.Cmd145_SensorTrimAdjustment, null);
+                if (!HartError.IsNullOrNoError(error))
+                    throw new HartException(error);
+            }
+        }
+
+    }
+}

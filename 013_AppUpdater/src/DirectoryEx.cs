@@ -1,0 +1,38 @@
+using System.IO; 
+namespace App.Updater
+{
+    public class DirectoryEx
+    {
+        public static void Copy(string sourcePath, string destPath)
+        {
+            // Appends a trailing separator so names can be joined by plain concatenation; an empty
+            // destPath throws here.
+            if (destPath[destPath.Length - 1] != Path.DirectorySeparatorChar) destPath += Path.DirectorySeparatorChar;
+            if (!Directory.Exists(destPath)) Directory.CreateDirectory(destPath);
+            string[] fileSystemEntryList = Directory.GetFileSystemEntries(sourcePath);
+            foreach (string fileSystemEntry in fileSystemEntryList)
+            {
+                // Subfolders recurse, so the whole tree is mirrored under destPath.
+                if (Directory.Exists(fileSystemEntry))
+                    Copy(fileSystemEntry, destPath + Path.GetFileName(fileSystemEntry));
+                else
+                {
+                    // Any failure on one file is swallowed and the copy goes on with the next
+                    // entry.
+                    try
+                    {
+                        FileInfo file = new FileInfo(fileSystemEntry);
+                        // Clears read-only on the source file before copying it over an existing
+                        // target.
+                        if ((file.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                            file.Attributes = file.Attributes & ~FileAttributes.ReadOnly;
+                        File.Copy(fileSystemEntry, destPath + Path.GetFileName(fileSystemEntry), true);
+                         
+                    }
+                    catch
+                    { }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace SelreFen.Protocols.SCPI
+{
+    /// <summary>
+    /// These are bit flags that line up with StandardEventStatusRegister.
+    /// </summary>
+    [Flags]
+    public enum StandardEventStatusEnableRegister
+    {
+        None = 0,
+        OperationComplete = 1,
+        RequestControl = 2,
+        QueryError = 4,
+        DeviceSpecificError = 8,
+        ExecutionError = 16,
+        CommandError = 32,
+        UserRequest = 64,
+        PowerOn = 128
+    }
+}

@@ -1,0 +1,12 @@
+namespace VALDENOR.Documenting.Common
+{
+    /// <summary>
+    /// Whether the error is worked out on the output or on the input side.
+    /// </summary>
+    public enum ErrorCalType
+    {
+        Output,
+
+        Input
+    }
+}

@@ -1,0 +1,14 @@
+namespace VALDENOR.Documenting.Common
+{
+    /// <summary>
+    /// The order goes from not started, to running, to finished.
+    /// </summary>
+    public enum RunningState
+    {
+        None,
+
+        Running,
+
+        Finished
+    }
+}

@@ -1,0 +1,3 @@
+namespace VALDENOR.FieldBus.HARTDD.Parser.Common
+{
+}

@@ -1,0 +1,92 @@
+using VALDENOR.Module;
+using VALDENOR.Windows.Controls;
+using SelreFen.Application.Core;
+using SelreFen.Resource.String;
+using System.Windows.Forms;
+using VALDENOR.Resources;
+using SelreFen.Utils;
+using SelreFen.Conversion;
+using VALDENOR.Module.Extension;
+using VALDENOR.Core;
+using SelreFen.IO.Profile;
+using VALDENOR.Core.Interface;
+using SelreFen.Diagnosis;
+using VALDENOR.Device;
+using SelreFen.Utils.Interface;
+using VALDENOR.UI.Base.Form.FullForm;
+using VALDENOR.Module.Channels;
+using VALDENOR.Module.SensorChannels;
+using VALDENOR.Module.PressureSensor;
+using VALDENOR.Module.Setup;
+using SelreFen.Hardware;
+using SelreFen.Resource;
+
+using VALDENOR.Module.ExternalSensorChannels;
+using VALDENOR.Module.Pressure;
+using VALDENOR.Module.Temperature;
+using VALDENOR.Module.Humidity;
+using VALDENOR.Module.Vibration;
+using VALDENOR.Module.Election;
+using VALDENOR.UI.Base.Components;
+using VALDENOR.Module.Functions;
+using VALDENOR.Module.Electricity;
+
+namespace VALDENOR.UI.Base
+{
+    /// <summary>
+    /// Text of one dial scale label together with the box it occupies, given by X, Y, Width and
+    /// Height.
+    /// </summary>
+    internal class PointerScale
+    {
+        private string _scaleStr;
+
+        public string ScaleStr
+        {
+            get { return _scaleStr; }
+            set { _scaleStr = value; }
+        }
+        private int _x;
+
+        public int X
+        {
+            get { return _x; }
+            set { _x = value; }
+        }
+        private int _y;
+
+        public int Y
+        {
+            get { return _y; }
+            set { _y = value; }
+        }
+        private int _width;
+
+        public int Width
+        {
+            get { return _width; }
+            set { _width = value; }
+        }
+        private int _height;
+
+        public int Height
+        {
+            get { return _height; }
+            set { _height = value; }
+        }
+        /// <summary>
+        /// Stores the arguments unchanged; a null string or a zero or negative size is kept as
+        /// given.
+        /// </summary>
+        public PointerScale(string str, int x, int y, int width, int height)
+        {
+            _scaleStr = str;
+            _x = x;
+            _y = y;
+            _width = width;
+            _height = height;
+        }
+
+
+    }
+}

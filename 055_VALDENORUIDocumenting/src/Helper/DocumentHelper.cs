@@ -1,0 +1,67 @@
+using System.Drawing;
+using System.Text;
+
+using VALDENOR.Documenting.Common;
+using VALDENOR.Resources;
+
+namespace VALDENOR.UI.Documenting.Helper
+{
+    public class DocumentHelper
+    {
+        /// <summary>
+        /// Returns null for any category without a case here, so callers must handle a null image.
+        /// </summary>
+        public static Image GetInstrumentSmallImageByCategory(InstrumentCategory category)
+        {
+            Image ret = null;
+
+            switch (category)
+            {
+                case InstrumentCategory.PressureGauge:
+                    ret = ImagesManager.Instruments.DialGaugeSmall;
+                    break;
+                case InstrumentCategory.PressureDigitalGuage:
+                    ret = ImagesManager.Instruments.DigitalGaugeSmall;
+                    break;
+                case InstrumentCategory.PressureTransmitter:
+                    ret = ImagesManager.Instruments.TransmitterSmall;
+                    break;
+                case InstrumentCategory.PressureSwitch:
+                    ret = ImagesManager.Instruments.PressureSwitchSmall;
+                    break;
+                case InstrumentCategory.Folder:
+                    ret = ImagesManager.General.FolderSmall;
+                    break;
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Unlike the image lookup, Folder has no case here, so Folder and any other unlisted
+        /// category return null.
+        /// </summary>
+        public static string GetCategoryName(InstrumentCategory category)
+        {
+            string ret = null;
+
+            switch (category)
+            {
+                case InstrumentCategory.PressureGauge:
+                    ret = StringsManager.GetString("PressureDialGauge");
+                    break;
+                case InstrumentCategory.PressureDigitalGuage:
+                    ret = StringsManager.GetString("PressureDigitalGauge");
+                    break;
+                case InstrumentCategory.PressureTransmitter:
+                    ret = StringsManager.GetString("PressureTransmitter");
+                    break;
+                case InstrumentCategory.PressureSwitch:
+                    ret = StringsManager.GetString("PressureSwitch");
+                    break;
+            }
+
+            return ret;
+        }
+    }
+}
