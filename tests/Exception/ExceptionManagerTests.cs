@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using System.Threading;
+using SelreFen.Application.ExceptionV2;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class ExceptionManagerTests {
+        [Fact]
+        public void AddedFaultIsPromptedAndLoggedOnceThenLoggedAsCleared() {
+            var prompted = new List<ushort>();
+            var logged = new List<string>();
+            var pass = new AutoResetEvent(false);
+            ExceptionManager.OnExceptionPrompted = list => { lock (prompted) foreach (var e in list) prompted.Add(e.ErrorCode); };
+            ExceptionManager.LogException = (list, added) => { lock (logged) foreach (var e in list) logged.Add(e.ErrorCode + (added ? "+" : "-")); };
+            ExceptionManager.OnExceptionDiagnosed = list => pass.Set();
+            ExceptionManager.Initialize(300);
+            try {
+                var quiet = new TException(901, new TExceptionOption(false, false, false), "quiet", "", "");
+                ExceptionManager.Add(new TException(900, "fault", "cause", "fix"));
+                ExceptionManager.Add(quiet);
+                ExceptionManager.Add(new TException(900, "again", "cause", "fix"));
+                Assert.True(pass.WaitOne(3000) && pass.WaitOne(3000));
+                Assert.Equal("again", ExceptionManager.Find(900).Message);
+                ExceptionManager.Remove(900);
+                Assert.Null(ExceptionManager.Find(900));
+                Assert.True(pass.WaitOne(3000) && pass.WaitOne(3000));
+                lock (prompted) Assert.Equal(new ushort[] { 900 }, prompted.ToArray());
+                lock (logged) Assert.Equal(new[] { "900+", "900-" }, logged.ToArray());
+            } finally {
+                ExceptionManager.Remove(901);
+                ExceptionManager.Uninitialize();
+            }
+        }
+    }
+}
