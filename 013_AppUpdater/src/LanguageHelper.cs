@@ -7,7 +7,6 @@ using VALDENOR.Resources;
 using System.Globalization;
 using Microsoft.Win32;
 using SelreFen.OS;
-using SelreFen.WinForm;
 using VALDENOR.Core.Utility;
 using SelreFen.IO.Profile;
 using System.Text.RegularExpressions;

@@ -9,7 +9,6 @@ using SelreFen.Comm;
 using SelreFen.CRC;
 using SelreFen.IO.Zip;
 using SelreFen.IO.Profile;
-using Splash;
 
 namespace App.Updater
 {

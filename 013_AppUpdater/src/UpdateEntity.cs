@@ -12,8 +12,6 @@ using System.Runtime.InteropServices;
 using SelreFen.OS;
 using SelreFen.OS.Platform;
 using SelreFen.Diagnostics;
-using SelreFen.System.Windows.Forms;
-using SelreFen.WinForm;
 using SelreFen.IO;
 using SelreFen.IO.Profile;
 using VALDENOR.Resources;
@@ -178,7 +176,7 @@ namespace App.Updater
         /// </summary>
         static void Entity_OnPMLoadingProgressChanged(float percent)
         {
-            UIHelper.UIThreadSafe(SelreFen.WinForm.Splash.Entity, () =>
+            UIHelper.UIThreadSafe(Splash.Entity, () =>
             {
                 Splash.Entity.ShowMessage(string.Format("{1}\r\n\r\n{0:F2}%", percent, Resources.GetString("Update_CDP")));
             });

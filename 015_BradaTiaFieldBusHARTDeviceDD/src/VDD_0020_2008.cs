@@ -13,12 +13,6 @@ using SelreFen.Formulae.Temperature.RTDS;
 using VALDENOR.FieldBus.Base;
 using System.Security.Permissions;
 using VALDENOR.FieldBus.HART.VDD.DD;
-using SelreFen.Formulae.Pressure.Utility;
-using SelreFen.Formulae.Pressure.MemsPress.Rosemount;
-using SelreFen.Formulae.Pressure.MemsPress.MVD;
-using SelreFen.Formulae.Pressure.MemsCell;
-using SelreFen.Formulae.Pressure.Common;
-using SelreFen.Formulae.Pressure.MemsPress;
 using SelreFen.Formulae;
 
 namespace BradaTia.FieldBus.HART.Device.DD

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
-using SelreFen.Windows.Forms;
 using VALDENOR.Resources;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Windows.Forms;

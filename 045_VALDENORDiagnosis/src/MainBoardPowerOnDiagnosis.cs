@@ -11,7 +11,6 @@ using VALDENOR.Core.Platform.Electric;
 using System.IO;
 using VALDENOR.Core;
 using VALDENOR.Diagnosis.Item;
-using SelreFen.Diagnosis.Manager;
 using VALDENOR.Core.Settings;
 using ErrCode = VALDENOR.Diagnosis.ExceptionCode;
 using VALDENOR.Resources;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using VALDENOR.Module.ChannelSettings;
 using System.Threading;
 using SelreFen.Application.Core;
-using SelreFen.Messages;
 using System.Drawing;
 using VALDENOR.Core.Platform;
 using VALDENOR.Module.Base;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.IO;
 
 using SelreFen.Application.Core;
-using SelreFen.I18N;
 using VALDENOR.Module.Base;
 using VALDENOR.Resources;
 using VALDENOR.Core;

@@ -16,7 +16,6 @@ using SelreFen.IO.Profile;
 using SelreFen.OS;
 using SelreFen.OS.Drivers.Touch;
 using SelreFen.Media;
-using SelreFen.Media.Graphics;
 
 using SelreFen.Application.Core;
 

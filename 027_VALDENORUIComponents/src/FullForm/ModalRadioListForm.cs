@@ -6,7 +6,6 @@ using VALDENOR.Resources;
 using VALDENOR.Devices;
 using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
-using SelreFen.Windows.Forms;
 using VALDENOR.Helper;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Windows.Forms;

@@ -21,7 +21,6 @@ using SelreFen.IO.Log;
 using SelreFen.OS;
 using SelreFen.Application.Core;
 using VALDENOR.Setting;
-using SelreFen.Hardware;
 using SelreFen.IO.Profile;
 
 namespace VALDENOR.SCPI

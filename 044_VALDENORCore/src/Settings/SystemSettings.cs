@@ -2,7 +2,6 @@ using System;
 using Newtonsoft.Json;
 using SelreFen.IO.Log;
 using VALDENOR.Core.AutoClave;
-using SelreFen.Media.Themed;
 using SelreFen.IO.Profile;
 using SelreFen.Application.Core;
 using SelreFen.OS;
