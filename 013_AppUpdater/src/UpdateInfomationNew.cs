@@ -6,7 +6,6 @@ using VALDENOR.Resources.Themes;
 using VALDENOR.UI.Components;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
-using SelreFen.OS.Windows;
 using SelreFen.Protocols.IWare.USB;
 using SelreFen.JSON;
 using SelreFen.Comm.TCP;

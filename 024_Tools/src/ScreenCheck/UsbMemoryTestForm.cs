@@ -14,7 +14,6 @@ using VALDENOR.Windows.Controls;
 
 using SelreFen.IO.Profile;
 using SelreFen.OS;
-using SelreFen.OS.Drivers.Touch;
 using SelreFen.Media;
 
 using SelreFen.Application.Core;

@@ -21,7 +21,6 @@ using System.Threading;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;
 using SelreFen.IO.Log;
-using SelreFen.OS.Win32;
 using SelreFen.Protocols.Driver;
 using SelreFen.Protocols.SCPI;
 using Math = System.Math;

@@ -6,7 +6,6 @@ using VALDENOR.Windows.Forms;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components;
 using VALDENOR.Windows.Helper;
-using Math = SelreFen.OS.MathEx;
 using SelreFen.Conversion;
 
 namespace VALDENOR.UI.QuickTest.Creation

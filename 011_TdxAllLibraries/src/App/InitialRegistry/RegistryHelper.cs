@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using SelreFen.OS;
 using SelreFen.OS.IO;
 using SelreFen.OS.Platform;
-using SelreFen.OS.Windows;
 using Microsoft.Win32;
 using TdxAllLibraries;
 

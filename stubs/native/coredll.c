@@ -1,0 +1,517 @@
+/*
+ * Stand-in for coredll.dll, the Windows CE system library of the device, built as libcoredll.so.
+ * Only the entry points the program calls, answering as an idle device with no windows of its own:
+ * events, shared memory, time and memory queries work for real; window, drawing, store, power and
+ * driver calls report "nothing there" (text measuring uses a fixed 8x16 cell).
+ * Strings arrive as UTF-16 (CharSet.Unicode). Handles are pointers to the objects below.
+ */
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <stdio.h>
+#include <errno.h>
+#include <fcntl.h>
+#include <unistd.h>
+#include <pthread.h>
+#include <time.h>
+#include <sys/mman.h>
+#include <sys/stat.h>
+#include <sys/statvfs.h>
+#include <sys/sysinfo.h>
+
+typedef int32_t BOOL;
+typedef uint16_t WCHAR;
+
+#define WAIT_OBJECT_0 0u
+#define WAIT_TIMEOUT 258u
+#define WAIT_FAILED 0xFFFFFFFFu
+#define INFINITE 0xFFFFFFFFu
+#define INVALID_HANDLE_VALUE ((void *)(intptr_t)-1)
+#define ERROR_FILE_NOT_FOUND 2
+#define ERROR_INVALID_HANDLE 6
+#define ERROR_NOT_SUPPORTED 50
+#define ERROR_ALREADY_EXISTS 183
+#define ERROR_PRIVILEGE_NOT_HELD 1314
+
+enum kind { K_EVENT = 0x45564E54, K_MAPPING, K_QUEUE, K_OTHER };
+
+struct obj {
+    int kind;
+    int refs;
+    char name[128];
+    /* event */
+    int manual, signalled;
+    /* mapping */
+    int fd;
+    size_t size;
+    /* queue */
+    int closed;
+    struct obj *next;
+};
+
+static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
+static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
+static struct obj *named = NULL;
+static __thread uint32_t last_error = 0;
+
+static void to_ascii(const WCHAR *w, char *out, size_t n)
+{
+    size_t i = 0;
+    if (w)
+        for (; w[i] && i + 1 < n; i++)
+            out[i] = (w[i] < 128 && w[i] != '/' && w[i] != '\\') ? (char)w[i] : '_';
+    out[i] = 0;
+}
+
+static void to_path(const WCHAR *w, char *out, size_t n)
+{
+    size_t i = 0;
+    if (w)
+        for (; w[i] && i + 1 < n; i++)
+            out[i] = w[i] == '\\' ? '/' : (w[i] < 128 ? (char)w[i] : '_');
+    out[i] = 0;
+}
+
+static struct obj *new_obj(int kind, const char *name)
+{
+    struct obj *o = calloc(1, sizeof *o);
+    o->kind = kind;
+    o->refs = 1;
+    o->fd = -1;
+    if (name && *name) {
+        snprintf(o->name, sizeof o->name, "%s", name);
+        o->next = named;
+        named = o;
+    }
+    return o;
+}
+
+static struct obj *find_named(int kind, const char *name)
+{
+    for (struct obj *o = named; o; o = o->next)
+        if (o->kind == kind && strcmp(o->name, name) == 0) return o;
+    return NULL;
+}
+
+static struct obj *as(void *h, int kind)
+{
+    struct obj *o = h;
+    if (!o || h == INVALID_HANDLE_VALUE || o->kind != kind) return NULL;
+    return o;
+}
+
+uint32_t GetLastError(void) { return last_error; }
+
+/* ---- events ---- */
+
+void *CreateEvent(void *attr, BOOL manual, BOOL initial, const WCHAR *name)
+{
+    char n[128];
+    to_ascii(name, n, sizeof n);
+    pthread_mutex_lock(&lock);
+    struct obj *o = n[0] ? find_named(K_EVENT, n) : NULL;
+    if (o) {
+        o->refs++;
+        last_error = ERROR_ALREADY_EXISTS;
+    } else {
+        o = new_obj(K_EVENT, n);
+        o->manual = manual;
+        o->signalled = initial;
+        last_error = 0;
+    }
+    pthread_mutex_unlock(&lock);
+    return o;
+}
+
+/* The system's own named events (e.g. the power manager's) exist on the device: opening one that
+   nobody created yet makes it, manual-reset and not signalled. */
+void *OpenEvent(uint32_t access, BOOL inherit, const WCHAR *name)
+{
+    char n[128];
+    to_ascii(name, n, sizeof n);
+    if (!n[0]) { last_error = ERROR_FILE_NOT_FOUND; return NULL; }
+    pthread_mutex_lock(&lock);
+    struct obj *o = find_named(K_EVENT, n);
+    if (o) o->refs++;
+    else { o = new_obj(K_EVENT, n); o->manual = 1; }
+    pthread_mutex_unlock(&lock);
+    return o;
+}
+
+/* 1 = pulse, 2 = reset, 3 = set */
+BOOL EventModify(void *h, uint32_t func)
+{
+    struct obj *o = as(h, K_EVENT);
+    if (!o) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    pthread_mutex_lock(&lock);
+    if (func == 2) o->signalled = 0;
+    else {
+        o->signalled = 1;
+        pthread_cond_broadcast(&changed);
+        if (func == 1) {
+            /* a pulse wakes the waiters present now and leaves the event reset */
+            pthread_mutex_unlock(&lock);
+            sched_yield();
+            pthread_mutex_lock(&lock);
+            o->signalled = 0;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+BOOL ResetEvent(void *h) { return EventModify(h, 2); }
+
+static void deadline(struct timespec *ts, uint32_t ms)
+{
+    clock_gettime(CLOCK_REALTIME, ts);
+    ts->tv_sec += ms / 1000;
+    ts->tv_nsec += (long)(ms % 1000) * 1000000L;
+    if (ts->tv_nsec >= 1000000000L) { ts->tv_sec++; ts->tv_nsec -= 1000000000L; }
+}
+
+uint32_t WaitForMultipleObjects(uint32_t n, void **handles, BOOL all, uint32_t ms)
+{
+    struct timespec ts;
+    if (n == 0 || !handles) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
+    for (uint32_t i = 0; i < n; i++)
+        if (!as(handles[i], K_EVENT)) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
+    if (ms != INFINITE) deadline(&ts, ms);
+    pthread_mutex_lock(&lock);
+    for (;;) {
+        uint32_t hit = WAIT_FAILED, count = 0;
+        for (uint32_t i = 0; i < n; i++) {
+            struct obj *o = handles[i];
+            if (o->signalled) { count++; if (hit == WAIT_FAILED) hit = i; }
+        }
+        if (all ? count == n : count > 0) {
+            for (uint32_t i = 0; i < n; i++) {
+                struct obj *o = handles[i];
+                if ((all || i == hit) && !o->manual) o->signalled = 0;
+            }
+            pthread_mutex_unlock(&lock);
+            return all ? WAIT_OBJECT_0 : WAIT_OBJECT_0 + hit;
+        }
+        int rc = ms == INFINITE ? pthread_cond_wait(&changed, &lock) : pthread_cond_timedwait(&changed, &lock, &ts);
+        if (rc == ETIMEDOUT) { pthread_mutex_unlock(&lock); return WAIT_TIMEOUT; }
+    }
+}
+
+uint32_t WaitForSingleObject(void *h, uint32_t ms)
+{
+    return WaitForMultipleObjects(1, &h, 0, ms);
+}
+
+/* ---- shared memory (named mappings live in /dev/shm, so other processes see them) ---- */
+
+struct view { void *addr; size_t len; struct view *next; };
+static struct view *views = NULL;
+
+void *CreateFileMapping(void *file, void *attr, uint32_t protect, uint32_t hi, uint32_t lo, const WCHAR *name)
+{
+    char n[128], path[160];
+    size_t size = ((size_t)hi << 32) | lo;
+    to_ascii(name, n, sizeof n);
+    if (file != INVALID_HANDLE_VALUE) { last_error = ERROR_NOT_SUPPORTED; return NULL; }
+    pthread_mutex_lock(&lock);
+    struct obj *o = new_obj(K_MAPPING, NULL);
+    o->size = size;
+    last_error = 0;
+    if (n[0]) {
+        snprintf(path, sizeof path, "/dev/shm/coredll.%s", n);
+        o->fd = open(path, O_RDWR | O_CREAT | O_EXCL, 0600);
+        if (o->fd < 0 && errno == EEXIST) {
+            o->fd = open(path, O_RDWR);
+            last_error = ERROR_ALREADY_EXISTS;
+        }
+        struct stat st;
+        if (o->fd < 0 || fstat(o->fd, &st) != 0 || ((size_t)st.st_size < size && ftruncate(o->fd, size) != 0)) {
+            if (o->fd >= 0) close(o->fd);
+            free(o);
+            pthread_mutex_unlock(&lock);
+            last_error = ERROR_PRIVILEGE_NOT_HELD;
+            return NULL;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    return o;
+}
+
+void *MapViewOfFile(void *h, uint32_t access, uint32_t hi, uint32_t lo, uint32_t bytes)
+{
+    struct obj *o = as(h, K_MAPPING);
+    if (!o) { last_error = ERROR_INVALID_HANDLE; return NULL; }
+    size_t off = ((size_t)hi << 32) | lo;
+    size_t len = bytes ? bytes : o->size - off;
+    void *p = o->fd >= 0 ? mmap(NULL, len, PROT_READ | PROT_WRITE, MAP_SHARED, o->fd, off)
+                         : mmap(NULL, len, PROT_READ | PROT_WRITE, MAP_SHARED | MAP_ANONYMOUS, -1, 0);
+    if (p == MAP_FAILED) { last_error = ERROR_NOT_SUPPORTED; return NULL; }
+    struct view *v = malloc(sizeof *v);
+    v->addr = p;
+    v->len = len;
+    pthread_mutex_lock(&lock);
+    v->next = views;
+    views = v;
+    pthread_mutex_unlock(&lock);
+    return p;
+}
+
+BOOL UnmapViewOfFile(void *addr)
+{
+    pthread_mutex_lock(&lock);
+    for (struct view **pv = &views; *pv; pv = &(*pv)->next) {
+        if ((*pv)->addr == addr) {
+            struct view *v = *pv;
+            *pv = v->next;
+            pthread_mutex_unlock(&lock);
+            munmap(v->addr, v->len);
+            free(v);
+            return 1;
+        }
+    }
+    pthread_mutex_unlock(&lock);
+    last_error = ERROR_INVALID_HANDLE;
+    return 0;
+}
+
+/* ---- message queues: nothing is ever posted on an idle device ---- */
+
+void *CreateMsgQueue(const WCHAR *name, void *options)
+{
+    pthread_mutex_lock(&lock);
+    struct obj *o = new_obj(K_QUEUE, NULL);
+    pthread_mutex_unlock(&lock);
+    return o;
+}
+
+BOOL ReadMsgQueue(void *h, void *buffer, uint32_t size, uint32_t *read, uint32_t ms, uint32_t *flags)
+{
+    struct obj *o = as(h, K_QUEUE);
+    struct timespec ts;
+    if (read) *read = 0;
+    if (flags) *flags = 0;
+    if (!o) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    if (ms != INFINITE) deadline(&ts, ms);
+    pthread_mutex_lock(&lock);
+    while (!o->closed) {
+        int rc = ms == INFINITE ? pthread_cond_wait(&changed, &lock) : pthread_cond_timedwait(&changed, &lock, &ts);
+        if (rc == ETIMEDOUT) break;
+    }
+    pthread_mutex_unlock(&lock);
+    last_error = o->closed ? ERROR_INVALID_HANDLE : WAIT_TIMEOUT;
+    return 0;
+}
+
+BOOL CloseMsgQueue(void *h)
+{
+    struct obj *o = as(h, K_QUEUE);
+    if (!o) return 0;
+    pthread_mutex_lock(&lock);
+    o->closed = 1; /* kept: a reader may still be waiting on it */
+    pthread_cond_broadcast(&changed);
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+static int dummy_notification;
+void *RequestDeviceNotifications(const void *devclass, void *queue, BOOL all) { return as(queue, K_QUEUE) ? &dummy_notification : NULL; }
+BOOL StopDeviceNotifications(void *h) { return h == &dummy_notification; }
+
+/* ---- handles ---- */
+
+static struct obj thread_or_process = { K_OTHER, 1 };
+
+void *OpenThread(uint32_t access, BOOL inherit, uint32_t id) { return &thread_or_process; }
+void *OpenProcess(uint32_t access, BOOL inherit, uint32_t id) { return &thread_or_process; }
+BOOL CeSetThreadAffinity(void *h, uint32_t mask) { return h == &thread_or_process; }
+BOOL CeSetProcessAffinity(void *h, uint32_t mask) { return h == &thread_or_process; }
+
+BOOL CloseHandle(void *h)
+{
+    struct obj *o = h;
+    if (!o || h == INVALID_HANDLE_VALUE) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    if (o == &thread_or_process) return 1;
+    pthread_mutex_lock(&lock);
+    if (o->kind == K_MAPPING) {
+        if (o->fd >= 0) close(o->fd);
+        free(o);
+    } else if (o->kind == K_EVENT && --o->refs == 0) {
+        if (o->name[0]) {
+            for (struct obj **p = &named; *p; p = &(*p)->next)
+                if (*p == o) { *p = o->next; break; }
+        }
+        free(o);
+    }
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+/* No device files (COM ports, drivers) are present. */
+void *CreateFile(const WCHAR *name, uint32_t access, uint32_t share, int32_t sec, uint32_t disp, uint32_t flags, int32_t tmpl)
+{
+    last_error = ERROR_FILE_NOT_FOUND;
+    return INVALID_HANDLE_VALUE;
+}
+
+/* ---- time and memory ---- */
+
+int32_t GetTickCount(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    return (int32_t)(uint32_t)(ts.tv_sec * 1000ULL + ts.tv_nsec / 1000000);
+}
+
+/* Idle device: all the time passed is idle time. */
+int32_t GetIdleTime(void) { return GetTickCount(); }
+
+void Sleep(int32_t ms) { usleep((useconds_t)ms * 1000); }
+
+void *LocalAlloc(int32_t flags, int32_t size) { return (flags & 0x40) ? calloc(1, size > 0 ? size : 1) : malloc(size > 0 ? size : 1); }
+void *LocalFree(void *p) { free(p); return NULL; }
+
+typedef struct { int32_t len, load, totalPhys, availPhys, totalPage, availPage, totalVirt, availVirt; } MEMORYSTATUS;
+
+static int32_t clamp(unsigned long long v) { return v > 0x7FFFFFFFULL ? 0x7FFFFFFF : (int32_t)v; }
+
+void GlobalMemoryStatus(MEMORYSTATUS *m)
+{
+    struct sysinfo si;
+    if (sysinfo(&si) != 0) return;
+    unsigned long long total = (unsigned long long)si.totalram * si.mem_unit;
+    unsigned long long avail = (unsigned long long)(si.freeram + si.bufferram) * si.mem_unit;
+    m->len = sizeof *m;
+    m->load = total ? (int32_t)(100 - avail * 100 / total) : 0;
+    m->totalPhys = clamp(total);
+    m->availPhys = clamp(avail);
+    m->totalPage = 0;
+    m->availPage = 0;
+    m->totalVirt = 0x7FFFFFFF;
+    m->availVirt = 0x7FFFFFFF;
+}
+
+BOOL GetDiskFreeSpaceEx(const WCHAR *dir, uint64_t *avail, uint64_t *total, uint64_t *freeb)
+{
+    char path[512];
+    struct statvfs sv;
+    to_path(dir, path, sizeof path);
+    if (statvfs(path, &sv) != 0) { last_error = ERROR_FILE_NOT_FOUND; return 0; }
+    if (avail) *avail = (uint64_t)sv.f_bavail * sv.f_frsize;
+    if (total) *total = (uint64_t)sv.f_blocks * sv.f_frsize;
+    if (freeb) *freeb = (uint64_t)sv.f_bfree * sv.f_frsize;
+    return 1;
+}
+
+/* ---- stores: no USB disk or card plugged in ---- */
+
+void *FindFirstStore(void *info) { last_error = 18; return INVALID_HANDLE_VALUE; }
+BOOL FindNextStore(void *h, void *info) { return 0; }
+BOOL FindCloseStore(void *h) { return 1; }
+void *OpenStore(const WCHAR *name) { last_error = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
+void *FindFirstPartition(void *store, void *info) { return INVALID_HANDLE_VALUE; }
+BOOL FindNextPartition(void *h, void *info) { return 0; }
+BOOL FindClosePartition(void *h) { return 1; }
+
+/* ---- system, power, sound, display ---- */
+
+BOOL KernelIoControl(uint32_t code, void *in, int32_t insize, void *out, int32_t outsize, void *returned) { last_error = ERROR_NOT_SUPPORTED; return 0; }
+uint32_t SetSystemPowerState(const WCHAR *state, uint32_t flags, uint32_t options) { return ERROR_NOT_SUPPORTED; }
+int32_t GetFileVersionInfoSize(const WCHAR *file, int32_t *handle) { last_error = ERROR_NOT_SUPPORTED; return 0; }
+BOOL GetFileVersionInfo(const WCHAR *file, int32_t handle, int32_t len, void *buffer) { return 0; }
+BOOL VerQueryValue(void *buffer, const WCHAR *sub, void **block, int32_t *len) { return 0; }
+
+static uint32_t wave_volume = 0xFFFFFFFFu;
+int32_t waveOutGetVolume(void *hwo, uint32_t *volume) { *volume = wave_volume; return 0; }
+int32_t waveOutSetVolume(void *hwo, uint32_t volume) { wave_volume = volume; return 0; }
+
+/* The screen keeps its orientation: only "no rotation" is accepted. */
+int32_t ChangeDisplaySettingsEx(const WCHAR *dev, void *devmode, void *hwnd, int32_t flags, void *param)
+{
+    const uint8_t *dm = devmode;
+    int32_t orientation;
+    memcpy(&orientation, dm + 188, sizeof orientation); /* DEVMODE.dmDisplayOrientation as SelreFen.OS lays it out */
+    return orientation == 0 ? 0 : -2;
+}
+
+BOOL SipShowIM(uint32_t flags) { return 0; }
+
+/* ---- windows: the program's windows are not native ones, so there is nothing to find or message ---- */
+
+void *FindWindow(const WCHAR *cls, const WCHAR *name) { return NULL; }
+BOOL ShowWindow(void *hwnd, int32_t cmd) { return 0; }
+int32_t SendMessage(void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
+int32_t GetWindowLong(void *hwnd, int32_t index) { return 0; }
+intptr_t SetWindowLong(void *hwnd, int32_t index, intptr_t value) { return 0; }
+intptr_t CallWindowProc(void *proc, void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
+BOOL EnableWindow(void *hwnd, BOOL enable) { return 0; }
+BOOL SetForegroundWindow(void *hwnd) { return 0; }
+void *GetForegroundWindow(void) { return NULL; }
+BOOL GetGestureInfo(void *hgi, void *info) { return 0; }
+BOOL Gesture(void *hwnd, const void *info, const void *extra) { return 0; }
+BOOL CreateCaret(void *hwnd, int32_t bitmap, int32_t w, int32_t h) { return 0; }
+BOOL SetCaretPos(int32_t x, int32_t y) { return 0; }
+BOOL ShowCaret(void *hwnd) { return 0; }
+BOOL HideCaret(void *hwnd) { return 0; }
+BOOL DestroyCaret(void) { return 0; }
+int32_t ShowCursor(BOOL show) { return show ? 0 : -1; }
+int32_t ScrollWindowEx(void *hwnd, int32_t dx, int32_t dy, void *scroll, void *clip, void *rgn, void *update, uint32_t flags) { return 0; }
+
+/* ---- drawing: a screen-less device context ---- */
+
+static intptr_t next_gdi = 0x1000;
+static void *gdi_handle(void) { return (void *)__sync_add_and_fetch(&next_gdi, 1); }
+
+void *GetDC(void *hwnd) { return gdi_handle(); }
+BOOL ReleaseDC(void *hwnd, void *hdc) { return 1; }
+void *CreateCompatibleDC(void *hdc) { return gdi_handle(); }
+BOOL DeleteDC(void *hdc) { return 1; }
+void *SelectObject(void *hdc, void *obj) { return NULL; }
+BOOL DeleteObject(void *obj) { return obj != NULL; }
+void *GetStockObject(int32_t index) { return (void *)(intptr_t)(0x100 + index); }
+void *CreatePen(int32_t style, int32_t width, uint32_t color) { return gdi_handle(); }
+void *CreateSolidBrush(int32_t color) { return gdi_handle(); }
+int32_t SetBkMode(void *hdc, int32_t mode) { return 2; }
+int32_t SetTextColor(void *hdc, int32_t color) { return 0; }
+BOOL RoundRect(void *hdc, int32_t l, int32_t t, int32_t r, int32_t b, int32_t w, int32_t h) { return 1; }
+BOOL StretchBlt(void *d, int32_t x, int32_t y, int32_t w, int32_t h, void *s, int32_t sx, int32_t sy, int32_t sw, int32_t sh, uint32_t rop) { return 1; }
+int32_t GetObject(void *obj, int32_t size, void *out) { return 0; }
+void *SHLoadDIBitmap(const WCHAR *file) { return NULL; }
+int32_t AddFontResource(const WCHAR *file) { return 0; }
+
+typedef struct { int32_t left, top, right, bottom; } RECT;
+
+#define CELL_W 8
+#define CELL_H 16
+#define DT_WORDBREAK 0x10
+#define DT_SINGLELINE 0x20
+#define DT_CALCRECT 0x400
+
+/* Lays the text out in fixed 8x16 cells: breaks at line ends, and with DT_WORDBREAK at the
+   rectangle's width. With DT_CALCRECT the rectangle becomes the text's bounds. Returns the height. */
+int32_t DrawText(void *hdc, const WCHAR *text, int32_t count, RECT *rc, int32_t format)
+{
+    int32_t len = 0, lines = 1, col = 0, widest = 0;
+    int32_t room = (rc->right - rc->left) / CELL_W;
+    if (room < 1) room = 1;
+    if (count < 0) while (text[len]) len++; else len = count;
+    for (int32_t i = 0; i < len; i++) {
+        if (text[i] == '\n' && !(format & DT_SINGLELINE)) {
+            lines++;
+            col = 0;
+            continue;
+        }
+        if (text[i] == '\r') continue;
+        if ((format & DT_WORDBREAK) && !(format & DT_SINGLELINE) && col == room) {
+            lines++;
+            col = 0;
+        }
+        col++;
+        if (col > widest) widest = col;
+    }
+    if (len == 0) lines = 1;
+    if (format & DT_CALCRECT) {
+        rc->right = rc->left + widest * CELL_W;
+        rc->bottom = rc->top + lines * CELL_H;
+    }
+    return lines * CELL_H;
+}
