@@ -17,7 +17,6 @@ using VALDENOR.Drawing;
 using System.Diagnostics;
 using System.Threading;
 using VALDENOR.Windows;
-using SelreFen.IO.Profiles;
 using System.IO;
 using VALDENOR.Core.Settings;
 using VALDENOR.Core.Profile;

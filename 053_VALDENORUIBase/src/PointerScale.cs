@@ -1,7 +1,6 @@
 using VALDENOR.Module;
 using VALDENOR.Windows.Controls;
 using SelreFen.Application.Core;
-using SelreFen.Resource.String;
 using System.Windows.Forms;
 using VALDENOR.Resources;
 using SelreFen.Conversion;
@@ -15,7 +14,6 @@ using VALDENOR.Module.Channels;
 using VALDENOR.Module.SensorChannels;
 using VALDENOR.Module.PressureSensor;
 using VALDENOR.Module.Setup;
-using SelreFen.Resource;
 
 using VALDENOR.Module.ExternalSensorChannels;
 using VALDENOR.Module.Pressure;

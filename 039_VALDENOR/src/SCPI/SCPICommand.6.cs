@@ -11,7 +11,6 @@ using SelreFen.OS;
 using SelreFen.OS.IPC;
 using SelreFen.Application.Core;
 using SelreFen.Diagnostics;
-using SelreFen.IO.Ini;
 using SelreFen.IO.Profile;
 using SelreFen.Protocols.SCPI;
 using SelreFen.Conversion;

@@ -5,7 +5,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.Module.Helper;
 using VALDENOR.Core.CalPoints;
 using SelreFen.Application.Core;
-using SelreFen.Data.SQLite.Interface;
 
 using ProtoBuf;
 

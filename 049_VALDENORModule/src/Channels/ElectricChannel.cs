@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 
 using SelreFen.Application;
 using SelreFen.Application.Core;
-using SelreFen.IO.Log.Log4X;
 
 using VALDENOR.Core;
 using VALDENOR.Core.Platform;

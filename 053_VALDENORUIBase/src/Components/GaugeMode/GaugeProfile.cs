@@ -3,7 +3,6 @@ using SelreFen.IO.Profile;
 using SelreFen.Application.Core;
 using VALDENOR.Module;
 using VALDENOR.Core;
-using SelreFen.Resource.String;
 
 namespace VALDENOR.UI.Base.Components.GaugeMode
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Resources;
 using VALDENOR.Windows.Helper;
-using SelreFen.Resource.String;
 using SelreFen.Conversion;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Functions;

@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using SelreFen.Resources.Strings;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class StringResourceTests {
+        [Fact]
+        public void CurrentLanguageGivesItsStringsAndNullForUnknownNames() {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "en-US.xml"),
+                "<StringResource Name=\"English\" LangName=\"en-US\"><String Name=\"Warning\">Warning!</String></StringResource>");
+            StringResourceManager manager = new StringResourceManager("file://" + root);
+            manager.SetCurrentLanguage("en-US");
+            Assert.Equal("Warning!", manager.GetString("Warning"));
+            Assert.Null(manager.GetString("NoSuchName"));
+            Assert.Equal("English", manager.LoadStringResourceInfo("en-US").Name);
+            Assert.Equal("en-US", manager.CurrentStringResource.LangName);
+        }
+    }
+}
