@@ -1,4 +1,3 @@
-using SelreFen.Protocols.VALDENOR;
 using SelreFen.Conversion;
 
 namespace App.Updater

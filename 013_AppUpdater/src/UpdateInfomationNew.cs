@@ -6,9 +6,7 @@ using VALDENOR.Resources.Themes;
 using VALDENOR.UI.Components;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
-using SelreFen.Protocols.IWare.USB;
 using SelreFen.JSON;
-using SelreFen.Comm.TCP;
 using SelreFen.IO.Profile;
 using CDP_CSTLoader;
 namespace App.Updater

@@ -20,7 +20,7 @@ namespace SelreFen.Protocols
                 while (true)
                 {
                     Thread.Sleep(10);
-                    Application.DoEvents();
+                    System.Windows.Forms.Application.DoEvents();
                     // Tick subtraction stays correct across Environment.TickCount wraparound,
                     // because the int difference wraps as well.
                     int subtick = Environment.TickCount - millisecond;

@@ -2,8 +2,6 @@ using System.Linq;
 using System.Threading;
 
 using SelreFen.Comm;
-using SelreFen.Comm.Base;
-using SelreFen.Comm.KaiKover;
 using SelreFen.Comm.Dispatcher;
 using SelreFen.Application.Core;
 

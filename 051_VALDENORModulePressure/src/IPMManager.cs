@@ -4,10 +4,7 @@ using System.Text;
 using System.IO;
 
 using SelreFen.OS;
-using SelreFen.Comm.Base;
 using SelreFen.Comm.Dispatcher;
-using SelreFen.Comm.Protocol;
-using SelreFen.Comm.EngineeringProtocol;
 using SelreFen.Application.Core;
 
 using Newtonsoft.Json;

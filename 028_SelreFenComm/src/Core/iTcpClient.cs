@@ -119,9 +119,8 @@ namespace SelreFen.Comm.Core
             {
                 if (ConnectTimeout > 0)
                 {
-                    // This branch returns nothing itself, so even a successful timed connect falls
-                    // through to return false.
                     iTcpClientAsync.Connect(Client, IPEndPoint, ConnectTimeout);
+                    return true;
                 }
                 else
                 {

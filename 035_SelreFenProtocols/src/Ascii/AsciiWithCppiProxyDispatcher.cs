@@ -7,7 +7,6 @@ using SelreFen.Comm.Core;
 using SelreFen.Comm.Dispatcher;
 using SelreFen.Protocols.Cppi;
 using System.Threading;
-using SelreFen.Comm.Channel.Storage;
 
 namespace SelreFen.Protocols.Ascii
 {

@@ -160,7 +160,7 @@ namespace SelreFen.Protocols.Cppi
                         if (bHeaderMatchOK)
                         {
                             //type=Normal时 检查响应报文长度 
-                            if ((type == iCppiV2TelegramType.Normal)
+                            if ((type == iCppiV2TelegramType.Standard)
                                 && count2 >= 6 + startIndex && count2 == _RcvList[5 + startIndex] + 7 + startIndex)
                             {
                                 code = _RcvList[4 + startIndex];

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using SelreFen.CRC;
 using SelreFen.Comm.Core;
 using SelreFen.Comm.Dispatcher;
-using SelreFen.Comm.Channel.Function;
 
 #endregion
 

@@ -143,7 +143,7 @@ namespace SelreFen.Protocols.Cppi
                 iCppiTelegram forWardResponse = CppiDispatcher.Execute(forWardTelegram, forWardPolicy) as iCppiTelegram;
 
                 //已经写入，判断2代帧指令是否能够响应
-                if (forWardResponse.Status==ExecuteStatus.Success && forWardResponse.Block.Length>0)
+                if (forWardResponse.Status==iCppiTelegramStatus.OK && forWardResponse.Block.Length>0)
                 {
                     return iCppiV2Telegram.Parse(new List<byte>(forWardResponse.Block));
                 }

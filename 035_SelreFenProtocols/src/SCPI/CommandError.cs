@@ -21,6 +21,8 @@ namespace SelreFen.Protocols.SCPI
 
         Invalid_block_data = -161,
 
-        Invalid_expression=-171
+        Invalid_expression=-171,
+        NoError = No_error,
+        Invalid_Parameters = Command_parameter_error
     }
 }

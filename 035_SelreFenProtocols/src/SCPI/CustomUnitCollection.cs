@@ -57,6 +57,19 @@ namespace SelreFen.Protocols.SCPI
         }
 
         /// <summary>
+        /// Adds a unit and its name to the pattern of its unit type.
+        /// </summary>
+        public void Add(UnitInfo unit)
+        {
+            units.Add(unit);
+            if (unit.Type != UnitType.None)
+            {
+                string name = System.Text.RegularExpressions.Regex.Escape(unit.Name);
+                unitRegexExpression[(int)unit.Type] += (unitRegexExpression[(int)unit.Type].Length == 0 ? "" : "|") + name;
+            }
+        }
+
+        /// <summary>
         /// Remove all units from collection.
         /// </summary>        
         public void Clear()

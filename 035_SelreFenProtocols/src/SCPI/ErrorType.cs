@@ -10,5 +10,9 @@ namespace SelreFen.Protocols.SCPI
         ExecutionError=1,
         DeviceSpecificError=2,
         QueryError=3,
+        QueueError = ExecutionError,
+        命令错误 = CommandError,
+        执行错误 = ExecutionError,
+        设备错误 = DeviceSpecificError
     }
 }

@@ -69,6 +69,29 @@ namespace SelreFen.Protocols.SCPI
         Out_of_memory = -291,
         Referenced_name_does_not_exist = -292,
         Referenced_name_already_exists = -293,
-        Incompatible_type = -294
+        Incompatible_type = -294,
+        // Names the instrument's own commands use for the errors above
+        Cannot_execute_command = Execution_error,
+        ExecutionError = Execution_error,
+        Execution_Error = Execution_error,
+        Command_Parameter_Not_Allowed = Illegal_parameter_value,
+        Parameter_not_allowed = Illegal_parameter_value,
+        Invalid_parameters = Illegal_parameter_value,
+        PARAMETER_INVALID = Illegal_parameter_value,
+        Wrong_Parameter = Illegal_parameter_value,
+        PARAMETER_TYPE_INCORRECT = Parameter_error,
+        Parameter_Error = Parameter_error,
+        Settings_Conflict = Settings_conflict,
+        Data_Out_Of_Range = Data_out_of_range,
+        InvalidParameterRange = Data_out_of_range,
+        String_data_corrupt_or_stale = Data_corrupt_or_stale,
+        InvalidFormat = Invalid_format,
+        HardwareInvalid = Hardware_error,
+        RequestDeviceNotRunning = Hardware_missing,
+        DataNotSaved = Mass_storage_error,
+        File_Name_Not_Found = File_name_not_found,
+        File_Not_Found = File_name_not_found,
+        Program_Error = Program_error,
+        Wrong_Parameter_Name = Referenced_name_does_not_exist
     }
 }

@@ -23,6 +23,7 @@ namespace SelreFen.Protocols.SCPI
         UserDefined4 = 2048,
         UserDefined5 = 4096,
         InstrumentSummary = 8192,
-        ProgramRunning = 16384
+        ProgramRunning = 16384,
+        NoEvent = None
     }
 }

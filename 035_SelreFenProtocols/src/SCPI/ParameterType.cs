@@ -12,6 +12,8 @@ namespace SelreFen.Protocols.SCPI
         QuoteStr = 4,
         UnquoStr = 5,
         NumericList = 6,
-        BlockData = 7
+        BlockData = 7,
+        NDIG = Numeric,
+        STRL = UnquoStr
     }
 }

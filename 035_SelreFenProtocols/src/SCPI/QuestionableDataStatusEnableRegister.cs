@@ -23,6 +23,11 @@ namespace SelreFen.Protocols.SCPI
         UserDefined3 = 2048,
         UserDefined4 = 4096,
         InstrumentSummary = 8192,
-        CommandWarning = 16384
+        CommandWarning = 16384,
+        OverLowerBound = UserDefined1,
+        OverUpperBound = UserDefined2,
+        Oscillation = UserDefined3,
+        量程错误 = UserDefined1,
+        HART通讯错误 = UserDefined4
     }
 }

@@ -23,6 +23,7 @@ namespace SelreFen.Protocols.SCPI
         UserDefined3 = 2048,
         UserDefined4 = 4096,
         InstrumentSummary = 8192,
-        CommandWarning = 16384
+        CommandWarning = 16384,
+        NoEvent = None
     }
 }

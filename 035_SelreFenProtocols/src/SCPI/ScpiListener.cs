@@ -76,9 +76,9 @@ namespace SelreFen.Protocols.SCPI
             operationStatus = OperationStatusRegister.None;
             operationStatusEnable = OperationStatusEnableRegister.None;
 
-            // The thread is not marked as background, and Go never returns, so this thread keeps
-            // the process alive after the UI closes.
+            // Go never returns; as a background thread it ends with the process.
             Thread t = new Thread(new ThreadStart(Go));
+            t.IsBackground = true;
             t.Start();
         }
 
@@ -403,7 +403,7 @@ namespace SelreFen.Protocols.SCPI
             scpiParser.InsertCustomCommand(index, command.Command);
         }
 
-        public void AddCommands(SCommand[] commands)
+        public void AddCommands(params SCommand[] commands)
         {
             foreach (SCommand command in commands)
             {
@@ -477,7 +477,7 @@ namespace SelreFen.Protocols.SCPI
             scpiParser.AddCustomUnit(unit);
         }
 
-        public void AddUnits(UnitInfo[] units)
+        public void AddUnits(params UnitInfo[] units)
         {
             foreach (UnitInfo unit in units)
             {

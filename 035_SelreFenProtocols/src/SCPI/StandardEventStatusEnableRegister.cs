@@ -16,6 +16,13 @@ namespace SelreFen.Protocols.SCPI
         ExecutionError = 16,
         CommandError = 32,
         UserRequest = 64,
-        PowerOn = 128
+        PowerOn = 128,
+        Complete = OperationComplete,
+        DeviceError = DeviceSpecificError,
+        操作完成 = OperationComplete,
+        设备错误 = DeviceSpecificError,
+        执行错误 = ExecutionError,
+        命令错误 = CommandError,
+        上电 = PowerOn
     }
 }

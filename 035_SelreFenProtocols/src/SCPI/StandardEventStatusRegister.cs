@@ -16,6 +16,9 @@ namespace SelreFen.Protocols.SCPI
         ExecutionError = 16,
         CommandError = 32,
         UserRequest = 64,
-        PowerOn = 128
+        PowerOn = 128,
+        NoEvent = None,
+        Operation_Completed = OperationComplete,
+        上电 = PowerOn
     }
 }

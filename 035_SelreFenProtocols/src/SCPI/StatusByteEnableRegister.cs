@@ -16,6 +16,13 @@ namespace SelreFen.Protocols.SCPI
         MessageAvailable = 16,
         StandardEvent = 32,
         RequestService = 64,
-        OperationStatus = 128
+        OperationStatus = 128,
+        DataStatus = QuestionableData,
+        StandardEventStatus = StandardEvent,
+        报警标志 = ErrorQueue,
+        质量事件寄存器查询 = QuestionableData,
+        输出队列非空 = MessageAvailable,
+        标准事件寄存器查询 = StandardEvent,
+        工作寄存器查询 = OperationStatus
     }
 }

@@ -16,6 +16,7 @@ namespace SelreFen.Protocols.SCPI
         MessageAvailable = 16,
         StandardEvent = 32,
         RequestService = 64,
-        OperationStatus = 128
+        OperationStatus = 128,
+        NoRequestingService = None
     }
 }

@@ -19,6 +19,7 @@ namespace SelreFen.Protocols.SCPI
         Energy = 7,//J
         Frequency = 8,//Hz
         Second = 9,//S
-        Temperature = 10 //C
+        Temperature = 10, //C
+        电压 = Voltage
     }
 }

@@ -7,6 +7,7 @@ namespace SelreFen.Protocols.UWP
     {
         CRC16CCITT=0,
         CRC16=1,
-        CRC32=2
+        CRC32=2,
+        CCITT=CRC16CCITT
     }
 }

@@ -12,6 +12,9 @@ namespace SelreFen.Protocols.UWP
         VersionCodeOutOfRange=4,
         ErrorBodyLength=5,
         ErrorCRCCheckSum=6,
-        ErrorSerializeType=7
+        ErrorSerializeType=7,
+        LinkError=8,
+        NotMeetProtocol=9,
+        ProtocolError=10
     }
 }

@@ -11,6 +11,8 @@ namespace SelreFen.Protocols.UWP
         SCPI,
         Protobuf=3,
         Thriftbinary,
-        CTPI
+        CTPI,
+        XML=6,
+        Reserved=7
     }
 }

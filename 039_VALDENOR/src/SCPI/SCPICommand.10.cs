@@ -5,7 +5,6 @@ using System.Text;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.Core;
 using VALDENOR.Resources;
-using SelreFen.Protocols.Modbus;
 using SelreFen.Comm.Core;
 using VALDENOR.Diagnosis;
 using VALDENOR.MCU;

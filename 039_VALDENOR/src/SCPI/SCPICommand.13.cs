@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using System.Text;
 using VALDENOR.Core;
-using SelreFen.Comm.Data;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Profile;
 using VALDENOR.IPMBase;

@@ -21,12 +21,9 @@ using System.Threading;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;
 using SelreFen.IO.Log;
-using SelreFen.Protocols.Driver;
 using SelreFen.Protocols.SCPI;
 using Math = System.Math;
 using VALDENOR.UI.Components;
-using SelreFen.Communications.Serial;
-using SelreFen.Protocols.HCOM;
 
 
 

@@ -7,7 +7,7 @@ using SelreFen.Comm.Core;
 using SelreFen.IO.Profile;
 using SelreFen.IO.Zip;
 using SelreFen.IO.Log;
-using SelreFen.Protocols.SCPI.ScpiListener;
+using static SelreFen.Protocols.SCPI.ScpiListener;
 using VALDENOR.Communication.Core.SCPI;
 namespace VALDENOR.SCPI
 {

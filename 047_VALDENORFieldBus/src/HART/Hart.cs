@@ -6,7 +6,6 @@ using System.Xml;
 using System.Collections.Generic;
 using System.IO;
 using SelreFen.OS;
-using SelreFen.Protocols.Hart;
 using SelreFen.Protocols;
 namespace VALDENOR.FieldBus.HART
 {

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+using SelreFen.Comm.Core;
+using SelreFen.Protocols.Ascii;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class AsyncDispatchTests {
+        /// <summary>A link whose far end answers each write, in pieces, on another thread.</summary>
+        class AnsweringLink : IComm {
+            private readonly List<byte> inbox = new List<byte>();
+            private readonly object locker = new object();
+            public Func<string, string[]> Device;
+            public event DataReceivedEventHandler OnDataReceived;
+            public object Locker { get { return locker; } }
+            public bool IsOpen { get { return true; } }
+            public int Available { get { lock (inbox) return inbox.Count; } }
+            public bool Connect() { return true; }
+            public void Close() { }
+            public void DiscardInputBuffer() { lock (inbox) inbox.Clear(); }
+            public void DiscardOutputBuffer() { }
+            public int Read(byte[] buffer) { return Read(buffer, 0, buffer.Length); }
+            public byte ReadByte() { byte[] b = new byte[1]; Read(b, 0, 1); return b[0]; }
+            public int Read(byte[] buffer, int size) { return Read(buffer, 0, size); }
+            public int Read(byte[] buffer, int offset, int size) {
+                lock (inbox) {
+                    int n = Math.Min(size, inbox.Count);
+                    inbox.CopyTo(0, buffer, offset, n);
+                    inbox.RemoveRange(0, n);
+                    return n;
+                }
+            }
+            public void Write(byte[] buffer) { Write(buffer, 0, buffer.Length); }
+            public void Write(byte[] buffer, int size) { Write(buffer, 0, size); }
+            public void Write(string str) { Write(Encoding.ASCII.GetBytes(str)); }
+            public void Write(byte[] buffer, int offset, int size) {
+                string[] pieces = Device(Encoding.ASCII.GetString(buffer, offset, size));
+                ThreadPool.QueueUserWorkItem(_ => {
+                    foreach (string piece in pieces) {
+                        Thread.Sleep(30);
+                        lock (inbox) inbox.AddRange(Encoding.ASCII.GetBytes(piece));
+                        OnDataReceived(this);
+                    }
+                });
+            }
+        }
+
+        [Fact]
+        public void ReplyReachesTheRequestWaitingForIt() {
+            AnsweringLink link = new AnsweringLink();
+            link.Device = sent => sent == "001:MEAS?\r"
+                ? new[] { "001:F:OTHER:7\0*P 1.0\0001:F:ME", "AS?:12.5\0" }
+                : new string[0];
+            AsyncAsciiDispatcher dispatcher = new AsyncAsciiDispatcher(link);
+
+            AsciiResponse reply = dispatcher.Execute(new AsciiCommand(1, "MEAS?"), new AsciiPolicy(2000)) as AsciiResponse;
+
+            Assert.NotNull(reply);
+            Assert.True(reply.IsNormalResponse);
+            Assert.Equal("12.5", reply.Data);
+            Assert.Equal("*P 1.0", dispatcher.ReadLastBurstData());
+            Assert.Null(dispatcher.Execute(new AsciiCommand(1, "NONE?"), new AsciiPolicy(100)));
+        }
+    }
+}
