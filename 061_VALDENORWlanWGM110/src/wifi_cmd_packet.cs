@@ -59,9 +59,9 @@ namespace VALDENOR.Wlan.WGM110
         {
             get
             {
-                // BitConverter follows the machine's byte order, so the mask lines up with
-                // different header bytes than HeaderInteger uses.
-                return BitConverter.ToUInt32(header, 0) & 0xFFFF07F8;
+                // The header read little-endian with the length bits cleared, as the wifi_rsp_ and
+                // wifi_evt_ ids are written.
+                return BitConverter.ToUInt32(header, 0) & 0xFFFF00F8;
             }
         }
 

@@ -192,7 +192,7 @@ namespace BGM111V2.Common
         /// <summary>
         /// Result of the channel request, typed by the L2CAP result enum rather than a raw ushort.
         /// </summary>
-        public L2cap.l2capCocConnectionResult l2capErrorcode;
+        public l2capCocConnectionResult l2capErrorcode;
     }
 
     public struct sl_bt_evt_l2cap_coc_data_t

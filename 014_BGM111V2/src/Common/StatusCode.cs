@@ -8,6 +8,7 @@ namespace BGM111V2.Common
     {
 	    //Generic Codes
         SL_STATUS_OK                        =            0x0,
+        Ok                                  =            SL_STATUS_OK,
         /// <summary>
         /// Zero means success and every nonzero member is an error or a non-success state, so
         /// callers should compare against SL_STATUS_OK rather than test for a particular failure.

@@ -13,6 +13,7 @@ namespace TdxAllLibraries
             /// </summary>
             StoreToRegistry = 0,        ///< Store parameters to registry, this value should be 0 for TdxParamStoreSave function;
             StoreVolatile = 1,          ///< Store parameters in RAM, this value should be 1 for TdxParamStoreSave function.
+            NVRAM = 2,                  ///< Store parameters in the board's non-volatile memory.
         };
 
         /// <summary>

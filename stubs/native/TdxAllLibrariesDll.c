@@ -1,0 +1,170 @@
+/*
+ * Stand-in for the board library TdxAllLibrariesDll.dll: a plain, idle main board with only the
+ * entry points the program calls. GPIO inputs read as their pull makes them (pulled up: high),
+ * outputs read back what was set; I2C slaves are 256-byte register files that keep what is written
+ * (zero at start); no interrupt ever fires; the board answers a few system-information queries.
+ */
+#include <stdint.h>
+#include <stdlib.h>
+#include <string.h>
+#include <stdio.h>
+
+typedef int BOOL;
+typedef struct { uint16_t number; uint16_t type; } uIo;
+typedef struct { uint32_t Major; uint32_t Minor; uint32_t Build; } tVersion;
+
+/* ---- system information ---- */
+#define BOARD_PID         0x00010100u   /* product 1, version 1, variant 0 */
+#define BOARD_BSP_VERSION 0x01000000u   /* BSP 1.0 */
+static const char *BOARD_SERIAL = "00000000";
+
+static int handle_token;
+
+void *Sys_Init(void) { return &handle_token; }
+BOOL Sys_Deinit(void *h) { (void)h; return 1; }
+
+uint32_t Sys_GetConfigInt(void *h, const char *name, uint32_t *value)
+{
+    (void)h;
+    if (name == NULL || value == NULL) return 0;
+    if (strcmp(name, "PID") == 0) { *value = BOARD_PID; return 1; }
+    if (strcmp(name, "BSPVersion") == 0) { *value = BOARD_BSP_VERSION; return 1; }
+    return 0;
+}
+
+/* Copies the value (at most maxBytes with its terminator); returns its length, 0 for unknown names. */
+uint32_t Sys_GetConfigString(void *h, const char *name, char *value, uint32_t maxBytes)
+{
+    (void)h;
+    if (name == NULL || value == NULL || maxBytes == 0) return 0;
+    if (strcmp(name, "SerialNumber") != 0) return 0;
+    size_t n = strlen(BOARD_SERIAL);
+    if (n >= maxBytes) n = maxBytes - 1;
+    memcpy(value, BOARD_SERIAL, n);
+    value[n] = 0;
+    return (uint32_t)n;
+}
+
+void Sys_GetVersion(tVersion *ver) { if (ver) { ver->Major = 1; ver->Minor = 0; ver->Build = 0; } }
+
+/* ---- update library: settings kept per handle, restore checks the image file can be read ---- */
+typedef struct { char filename[1024]; } UpdState;
+
+void *Imx7Upd_Init(const char *registryPath) { (void)registryPath; return calloc(1, sizeof(UpdState)); }
+BOOL Imx7Upd_RegistrySave(void *h) { return h != NULL; }
+
+BOOL Imx7Upd_SetConfigString(void *h, const char *name, const char *value, int storageType)
+{
+    (void)storageType;
+    if (h == NULL || name == NULL) return 0;
+    if (strcmp(name, "filename") == 0 && value != NULL)
+        snprintf(((UpdState *)h)->filename, sizeof(((UpdState *)h)->filename), "%s", value);
+    return 1;
+}
+
+uint32_t Imx7Upd_Restore(void *h)
+{
+    if (h == NULL) return 0;
+    FILE *f = fopen(((UpdState *)h)->filename, "rb");
+    if (f == NULL) return 0;
+    fclose(f);
+    return 1;
+}
+
+/* ---- GPIO ---- */
+#define MAX_IO 2048
+typedef struct { int used, pullup, levelSet, level, dir; } IoState;
+static IoState ios[MAX_IO];
+
+static IoState *io_state(uIo io) { return &ios[(io.type * 1024u + io.number) % MAX_IO]; }
+
+void *Gpio_Init(const char *portName) { (void)portName; return &handle_token; }
+BOOL Gpio_Deinit(void *h) { return h != NULL; }
+BOOL Gpio_Open(void *h) { return h != NULL; }
+BOOL Gpio_Close(void *h) { return h != NULL; }
+uIo Gpio_NormalizeIo(void *h, uIo io) { (void)h; return io; }
+BOOL Gpio_ConfigureAsGpio(void *h, uIo io) { (void)h; io_state(io)->used = 1; return 1; }
+BOOL Gpio_SetDir(void *h, uIo io, int dir) { (void)h; io_state(io)->dir = dir; return 1; }
+
+BOOL Gpio_SetLevel(void *h, uIo io, int level)
+{
+    (void)h;
+    io_state(io)->levelSet = 1;
+    io_state(io)->level = level ? 1 : 0;
+    return 1;
+}
+
+int Gpio_GetLevel(void *h, uIo io)
+{
+    (void)h;
+    IoState *s = io_state(io);
+    return s->levelSet ? s->level : s->pullup;
+}
+
+/* Takes "name=value" settings; only the pull is remembered. */
+BOOL Gpio_SetConfigString(void *h, uIo io, const char *name, const char *value, int storageType)
+{
+    (void)h; (void)storageType;
+    char setting[256];
+    if (value == NULL) return 0;
+    snprintf(setting, sizeof(setting), "%s%s%s", name ? name : "", name ? "=" : "", value);
+    if (strncmp(setting, "pull=", 5) == 0)
+        io_state(io)->pullup = strncmp(setting + 5, "up", 2) == 0;
+    return 1;
+}
+
+uint32_t Gpio_GetConfigInt(void *h, uIo io, const char *name, uint32_t *value)
+{
+    (void)h;
+    if (name == NULL || value == NULL || strcmp(name, "irq") != 0) return 0;
+    *value = 0x100u + io.number;
+    return 1;
+}
+
+/* ---- interrupts: mapped, but an idle board never raises one ---- */
+void *Int_Init(void) { return &handle_token; }
+BOOL Int_Deinit(void *h) { return h != NULL; }
+uint32_t Int_RequestSysInterrupt(void *h, uint32_t irq) { return h != NULL && irq != 0 ? irq : 0; }
+BOOL Int_ReleaseSysIntr(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; return 1; }
+BOOL Int_InterruptInitialize(void *h, uint32_t sysIntr, void *hEvent, void *pvData, uint32_t size)
+{
+    (void)pvData; (void)size;
+    return h != NULL && sysIntr != 0 && hEvent != NULL;
+}
+void Int_InterruptDone(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; }
+void Int_InterruptDisable(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; }
+
+/* ---- I2C ---- */
+typedef struct { uint32_t slave, reg; } I2cState;
+static uint8_t i2c_mem[128][256];
+
+void *Imx7I2c_Init(const char *portName) { (void)portName; return calloc(1, sizeof(I2cState)); }
+BOOL Imx7I2c_Deinit(void *h) { free(h); return 1; }
+BOOL Imx7I2c_Open(void *h) { return h != NULL; }
+BOOL Imx7I2c_Close(void *h) { return h != NULL; }
+
+BOOL Imx7I2c_SetConfigInt(void *h, const char *name, uint32_t value, int storageType)
+{
+    (void)storageType;
+    I2cState *s = h;
+    if (s == NULL || name == NULL) return 0;
+    if (strcmp(name, "SlaveAddr") == 0) s->slave = value & 0x7F;
+    else if (strcmp(name, "RegisterAddr") == 0) s->reg = value & 0xFF;
+    return 1;
+}
+
+uint32_t Imx7I2c_Read(void *h, uint8_t *buffer, uint32_t count)
+{
+    I2cState *s = h;
+    if (s == NULL || buffer == NULL) return 0;
+    for (uint32_t i = 0; i < count; i++) buffer[i] = i2c_mem[s->slave][(s->reg + i) & 0xFF];
+    return count;
+}
+
+uint32_t Imx7I2c_Write(void *h, const uint8_t *buffer, uint32_t count)
+{
+    I2cState *s = h;
+    if (s == NULL || buffer == NULL) return 0;
+    for (uint32_t i = 0; i < count; i++) i2c_mem[s->slave][(s->reg + i) & 0xFF] = buffer[i];
+    return count;
+}
