@@ -168,3 +168,26 @@ uint32_t Imx7I2c_Write(void *h, const uint8_t *buffer, uint32_t count)
     for (uint32_t i = 0; i < count; i++) i2c_mem[s->slave][(s->reg + i) & 0xFF] = buffer[i];
     return count;
 }
+
+/* ---- memory mapping: each mapped range is plain memory that keeps what is written (zero at start) ---- */
+void *Map_Init(void) { return &handle_token; }
+BOOL Map_Deinit(void *h) { return h != NULL; }
+void *Map_MapMemory(uint32_t physicalAddress, uint32_t size) { (void)physicalAddress; return calloc(1, size < 4 ? 4 : size); }
+BOOL Map_UnMapMemory(void *address) { free(address); return 1; }
+
+uint32_t Map_MemoryRead(void *address, uint32_t width)
+{
+    if (address == NULL) return 0;
+    if (width == 8) return *(uint8_t *)address;
+    if (width == 16) return *(uint16_t *)address;
+    return *(uint32_t *)address;
+}
+
+BOOL Map_MemoryWrite(void *address, uint32_t value, uint32_t width)
+{
+    if (address == NULL) return 0;
+    if (width == 8) *(uint8_t *)address = (uint8_t)value;
+    else if (width == 16) *(uint16_t *)address = (uint16_t)value;
+    else *(uint32_t *)address = value;
+    return 1;
+}

@@ -6,6 +6,7 @@ using System.Text;
 using VALDENOR.Core;
 using SelreFen.Comm.Core;
 using SelreFen.OS;
+using SelreFen.Protocols;
 
 namespace VALDENOR.Communication.Comm
 {

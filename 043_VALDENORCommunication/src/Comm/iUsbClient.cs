@@ -7,6 +7,7 @@ using System.Text;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Log;
 using SelreFen.OS;
+using SelreFen.Protocols;
 
 namespace VALDENOR.Communication.Comm
 {

@@ -8,7 +8,6 @@ using VALDENOR.FieldBus.HART.Common;
 using VALDENOR.FieldBus.HART.Common.Unit;
 
 // log
-using VALDENOR.FieldBus.HARTDD.Log;
 
 namespace VALDENOR.FieldBus.HARTDD
 {

@@ -1,4 +1,5 @@
 using VALDENOR.Core.Settings;
+using Configs = VALDENOR.Core.Settings.Configs;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -8,6 +9,7 @@ using System.Threading;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Log;
 using SelreFen.OS;
+using SelreFen.Protocols;
 
 namespace VALDENOR.Communication.Comm.Clients
 {

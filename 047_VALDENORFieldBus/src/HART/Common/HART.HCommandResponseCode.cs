@@ -91,7 +91,7 @@ namespace VALDENOR.FieldBus.HART.Common
 		/// <summary>
 		/// 构造函数。
 		/// </summary>
-		public HCommandMultipleRC(byte code, HCommandRCType type, HMultipleRCDefinition[] definitions)
+		public HCommandMultipleRC(byte code, HCommandRCType type, params HMultipleRCDefinition[] definitions)
 			: base (code, type)
 		{
 			// This goes through the two-argument base constructor, so MeaningKey on this type is

@@ -4,8 +4,6 @@ using VALDENOR.FieldBus.HART.Common.Unit;
 using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 using HUnit = VALDENOR.FieldBus.HARTDD.Parser.Common.HUnit;
-using VALDENOR.FieldBus.HARTDD.Log;
-using VALDENOR.FieldBus.HART.Common.Simulation;
 
 namespace VALDENOR.FieldBus.HART.Common
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using VALDENOR.FieldBus.HART.Common;
-using VALDENOR.FieldBus.HART.Transaction;
 
 namespace VALDENOR.FieldBus.HART.Device
 {

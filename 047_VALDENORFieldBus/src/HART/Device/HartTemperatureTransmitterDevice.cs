@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO.Ports;
 
-using VALDENOR.FieldBus.HART.CommandParsers;
 using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 using VALDENOR.FieldBus.HART.Common;
@@ -258,7 +257,7 @@ namespace VALDENOR.FieldBus.HART.Device
 
         #region Validation Methods
 
-        protected void ManagerPropertyHartError(string paramName, HartError error, bool isWriteCmd)
+        protected void ManagerPropertyHartError(string paramName, HartError error, bool isWriteCmd = false)
         {
             // A null, no-error or warning-only result returns without throwing. Any other error
             // always throws, whether or not the parameter is found.

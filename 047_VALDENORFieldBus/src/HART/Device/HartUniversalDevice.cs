@@ -33,14 +33,12 @@ namespace VALDENOR.FieldBus.HART.Device
         /// </summary>
         byte _DeviceStatus = 0;
         /// <summary>
-        /// Fields set to null here must be assigned before their reply is parsed or their reader
-        /// runs. A parser that meets null throws, and DispatchCommandData reports that as a parse
-        /// error.
+        /// Fields without an initial value start as the default: zero value, status Unkown.
         /// </summary>
-        protected HValueStatus<byte> _iPV_Unit_Code = null;   //code 1
-        protected HValueStatus<byte> _iSV_Unit_Code = null;   //code 3
-        protected HValueStatus<byte> _iTV_Unit_Code = null;   //code 3
-        protected HValueStatus<byte> _iFV_Unit_Code = null;   //code 3
+        protected HValueStatus<byte> _iPV_Unit_Code;   //code 1
+        protected HValueStatus<byte> _iSV_Unit_Code;   //code 3
+        protected HValueStatus<byte> _iTV_Unit_Code;   //code 3
+        protected HValueStatus<byte> _iFV_Unit_Code;   //code 3
 
         /// <summary>
         /// NaN marks a value that has not been read yet.
@@ -57,32 +55,32 @@ namespace VALDENOR.FieldBus.HART.Device
         protected HValueStatus<float> _iCurrent = new HValueStatus<float>(float.NaN); //code 2,3
         protected HValueStatus<float> _iPercentOfRange = new HValueStatus<float>(float.NaN);  //code 2
 
-        protected HValueStatus<string> _iMessage = null; //code 12
-        protected HValueStatus<string> _iTag = null; //code 13
-        protected HValueStatus<string> _iDescriptor = null; //code 13
-        protected HValueStatus<DateTime> _iDate = null;  //code 13
+        protected HValueStatus<string> _iMessage; //code 12
+        protected HValueStatus<string> _iTag; //code 13
+        protected HValueStatus<string> _iDescriptor; //code 13
+        protected HValueStatus<DateTime> _iDate;  //code 13
 
-        protected HValueStatus<uint> _iSensor_SN = null;  //code 14
-        protected HValueStatus<byte> _iSensor_Unit_Code = null;  //code 14
+        protected HValueStatus<uint> _iSensor_SN;  //code 14
+        protected HValueStatus<byte> _iSensor_Unit_Code;  //code 14
 
-        protected HValueStatus<float> _iSensor_Lower_Limit = null;  //code 14
-        protected HValueStatus<float> _iSensor_Upper_Limit = null;  //code 14
-        protected HValueStatus<float> _iSensor_Min_Span = null;  //code 14
+        protected HValueStatus<float> _iSensor_Lower_Limit;  //code 14
+        protected HValueStatus<float> _iSensor_Upper_Limit;  //code 14
+        protected HValueStatus<float> _iSensor_Min_Span;  //code 14
 
-        protected HValueStatus<byte> _iAlarm_Code = null;  //code 15
-        protected HValueStatus<byte> _iTransfer_Function_Code = null;  //code 15
-        protected HValueStatus<byte> _iWrite_Protect_Code = null;  //code 15
-        protected HValueStatus<byte> _iRange_Unit_Code = null;  //code 15
+        protected HValueStatus<byte> _iAlarm_Code;  //code 15
+        protected HValueStatus<byte> _iTransfer_Function_Code;  //code 15
+        protected HValueStatus<byte> _iWrite_Protect_Code;  //code 15
+        protected HValueStatus<byte> _iRange_Unit_Code;  //code 15
 
-        protected HValueStatus<float> _iURV = null;  //code 15
-        protected HValueStatus<float> _iLRV = null;  //code 15
-        protected HValueStatus<float> _iDamping = null;  //code 15
+        protected HValueStatus<float> _iURV;  //code 15
+        protected HValueStatus<float> _iLRV;  //code 15
+        protected HValueStatus<float> _iDamping;  //code 15
 
-        protected HValueStatus<uint> _iFinal_Asmbly_Code = null;  //code 16
+        protected HValueStatus<uint> _iFinal_Asmbly_Code;  //code 16
 
-        protected HValueStatus<string> _iLongTag = null;  //code 20
+        protected HValueStatus<string> _iLongTag;  //code 20
 
-        protected HValueStatus<byte> _iLoopCurrentMode = null;  //code 6
+        protected HValueStatus<byte> _iLoopCurrentMode;  //code 6
 
         /// <summary>
         /// Burst command 1 with mode 0 (disabled). ReadBurstInfo falls back to these same values.
@@ -1245,7 +1243,7 @@ namespace VALDENOR.FieldBus.HART.Device
                 // Universal revision 6 and later take the address plus the loop current mode;
                 // older revisions take the address only. The reply goes through
                 // Command6_ParseData, which re-keys the connected-device table.
-                if (this.IdentifierInfo.Universal_Revision >= 6)
+                if ((byte)this.IdentifierInfo.Universal_Revision >= 6)
                     return this.SendCommand(6, new byte[] { requestData[0], iMode });
                 else
                     return this.SendCommand(6, new byte[] { requestData[0] });

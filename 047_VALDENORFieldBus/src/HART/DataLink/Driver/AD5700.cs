@@ -3,6 +3,7 @@ using System.IO.Ports;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.IO;
+using nint = System.IntPtr;
 using SelreFen.OS;
 using VALDENOR.Core.Platform.TdxAllLibraries;
 using Gpio = VALDENOR.Core.Platform.TdxAllLibraries.gpio;

@@ -37,7 +37,8 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
         /// <summary>
         /// special command, code will be generated
         /// </summary>
-        Special = 0x02
+        Special = 0x02,
+        NormalReadWrite = Common
     }
 
     /// <summary>
@@ -52,7 +53,8 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
         UNDEFINED = 0x00,
         SUCCESS = 0x01,
         WARNING = 0x02,
-        ERROR = 0x03
+        ERROR = 0x03,
+        Warning = WARNING, COMMAND_RESPONSE = SUCCESS, COMMAND_ERROR = ERROR
     }
 
 
@@ -69,7 +71,8 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
         /// <summary>
         /// param
         /// </summary>
-        Param
+        Param,
+        Standard = Menu, MenuList = Menu
     }
 
     /// <summary>

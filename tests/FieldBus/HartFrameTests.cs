@@ -1,0 +1,51 @@
+using VALDENOR.FieldBus.HART;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class HartFrameTests {
+        static byte Xor(byte[] b, int from, int to) {
+            byte x = 0;
+            for (int i = from; i < to; i++) x ^= b[i];
+            return x;
+        }
+
+        [Fact]
+        public void LongFrameRequestIsBuiltAndItsReplyParsed() {
+            byte[] address = { 0x26, 0x1A, 0x01, 0x02, 0x03 };
+            HartFrame request = new HartFrame(5, address, 1, null);
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x82, 0x26, 0x1A, 0x01, 0x02, 0x03, 0x01, 0x00, 0xBF }, request.ToBuffer());
+
+            // Reply of a slave: delimiter 0x86, status 00 00, PV unit 7 (bar) and PV 1.5.
+            byte[] reply = { 0xFF, 0xFF, 0xFF, 0x86, 0x26, 0x1A, 0x01, 0x02, 0x03, 0x01, 0x07, 0x00, 0x00, 0x07, 0x3F, 0xC0, 0x00, 0x00, 0x00 };
+            reply[reply.Length - 1] = Xor(reply, 3, reply.Length - 1);
+            HartFrame parsed = HartFrame.Parse(reply, 0, reply.Length, request);
+            Assert.NotNull(parsed);
+            Assert.Equal(1, parsed.Command);
+            Assert.Equal(0, parsed.ResponseCode);
+            Assert.Equal(new byte[] { 0x07, 0x3F, 0xC0, 0x00, 0x00 }, parsed.Data);
+            Assert.Equal(1.5f, Hart.BytesToFloat(parsed.Data, 1));
+        }
+
+        [Fact]
+        public void ShortFramePollIsBuiltAndItsReplyParsed() {
+            HartFrame poll = new HartFrame(2);
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0x02, 0x02, 0x00, 0x00, 0x00 }, poll.ToBuffer());
+
+            byte[] reply = { 0xFF, 0xFF, 0x06, 0x82, 0x00, 0x04, 0x00, 0x40, 0xAB, 0xCD, 0x00 };
+            reply[reply.Length - 1] = Xor(reply, 2, reply.Length - 1);
+            HartFrame parsed = HartFrame.Parse(reply, 0, reply.Length, poll);
+            Assert.NotNull(parsed);
+            Assert.Equal(new byte[] { 0x82 }, parsed.Address);
+            Assert.Equal(new byte[] { 0x00, 0x40 }, parsed.Status);
+            Assert.Equal(new byte[] { 0xAB, 0xCD }, parsed.Data);
+        }
+
+        [Fact]
+        public void BadChecksumIsRejected() {
+            HartFrame poll = new HartFrame(0);
+            byte[] reply = { 0xFF, 0xFF, 0x06, 0x80, 0x00, 0x02, 0x00, 0x00, 0x00 };
+            reply[reply.Length - 1] = (byte)(Xor(reply, 2, reply.Length - 1) ^ 0x01);
+            Assert.Null(HartFrame.Parse(reply, 0, reply.Length, poll));
+        }
+    }
+}
