@@ -65,7 +65,7 @@ namespace VALDENOR.Resources
         /// fixed once, when the class is first used.
         /// </summary>
         public static readonly string LangRootPath =
-            string.Format("{0}\\lang", Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
+            string.Format("{0}\\lang", Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath));
         
         /// <summary>
         /// This must stay below LangRootPath, because static fields initialize in textual order; if

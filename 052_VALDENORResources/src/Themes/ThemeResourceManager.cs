@@ -95,7 +95,7 @@ namespace VALDENOR.Resources.Themes
                 asmName.Name,
                 themeName ?? CurrentThemeName);
 
-            return string.Format("{0}\\{1}", Path.GetDirectoryName(asmName.CodeBase), file);
+            return string.Format("{0}\\{1}", Path.GetDirectoryName(new Uri(asmName.CodeBase).LocalPath), file);
         }
 
         public static string[] GetThemeNames()
@@ -209,15 +209,9 @@ namespace VALDENOR.Resources.Themes
 
         public static bool IsDesignTime {
             get {
-                Assembly asm = typeof(int).Assembly;
-                if (asm != null) {
-                    // Compares the upper-cased full name of the assembly holding int against a
-                    // fixed suffix.
-                    if (asm.FullName.ToUpper().EndsWith("B77A5C561934E089")) {
-                        return true;
-                    }
-                }
-                return false;
+                // The device's framework is not the desktop one, so the desktop mscorlib
+                // (token B77A5C561934E089) meant a designer; now the program itself runs on it.
+                return SelreFen.OS.Utility.IsDesignTime;
             }
         }
 
