@@ -434,8 +434,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
         {
             if (rcvFrame.DataCount > 0)
             {
-                iDeviceOptions.Status = HValueStatus.Good;
-                iDeviceOptions.Value = (byte)rcvFrame.Data[0];
+                _iDeviceOptions.Status = HValueStatus.Good;
+                _iDeviceOptions.Value = (byte)rcvFrame.Data[0];
             }
             return HartError.NoError;
             

@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.Device;
-using VALDENOR.FieldBus.HART.Device.DD;
 using VALDENOR.FieldBus.HART.Common;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 

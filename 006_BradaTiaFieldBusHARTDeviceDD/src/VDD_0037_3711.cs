@@ -1104,7 +1104,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
         private HartError ReadDeviceOptions() {
             if(iDeviceOptions.Status!= HValueStatus.Good)
             {
-                iDeviceOptions.Status = HValueStatus.Pending;
+                _iDeviceOptions.Status = HValueStatus.Pending;
                 return SendCommand(128, new byte[0]);
             }
             return HartError.NoError;

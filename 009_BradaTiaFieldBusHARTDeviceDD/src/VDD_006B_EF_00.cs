@@ -1,7 +1,6 @@
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.Common;
 using VALDENOR.FieldBus.HART.Device;
-using VALDENOR.FieldBus.HART.Device.DD;
 using System.Collections.Generic;
 
 namespace BradaTia.FieldBus.HART.Device.DD

@@ -10,9 +10,7 @@ using System.Security;
 using SelreFen.Formulae.Temperature;
 using SelreFen.Formulae.Temperature.TCS;
 using SelreFen.Formulae.Temperature.RTDS;
-using VALDENOR.FieldBus.Base;
 using System.Security.Permissions;
-using VALDENOR.FieldBus.HART.VDD.DD;
 using SelreFen.Formulae;
 
 namespace BradaTia.FieldBus.HART.Device.DD

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VALDENOR.FieldBus.HART.Device;
 using VALDENOR.FieldBus.HART;
-using VALDENOR.FieldBus.HART.Command;
 using VALDENOR.FieldBus.HART.Common;
 
 namespace BradaTia.FieldBus.HART.Device.DD

@@ -3,7 +3,6 @@ using VALDENOR.FieldBus.HART.Device;
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.Common;
 using System.Threading;
-using VALDENOR.FieldBus.HART.Command;
 using System.Runtime.Remoting.Messaging;
 
 namespace BradaTia.FieldBus.HART.Device.DD
@@ -184,7 +183,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             get
             {
                 float data = 0.0f;
-                HartError err = ReadPV(true, ref data);
+                HartError err = ReadPV(true, out data);
                 ManagerPropertyHartError("SensorValue01", err, false);
 
                 return data;
@@ -200,7 +199,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             get
             {
                 byte data = 0;
-                HartError err = ReadPVUnitCode(false, ref data);
+                HartError err = ReadPVUnitCode(false, out data);
                 ManagerPropertyHartError("SensorUnit01", err, false);
 
                 return data;

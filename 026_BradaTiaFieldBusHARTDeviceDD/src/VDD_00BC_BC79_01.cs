@@ -6,7 +6,6 @@ using VALDENOR.FieldBus.HART.Common;
 using SelreFen.Formulae.Temperature.RTDS;
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.Device;
-using BradaTia.ObjectModel;
 using BradaTia;
 using SelreFen.Formulae.Temperature.TCS;
 using SelreFen.Formulae.Temperature;

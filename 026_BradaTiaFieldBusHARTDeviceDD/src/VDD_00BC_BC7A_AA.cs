@@ -4,7 +4,6 @@ using VALDENOR.FieldBus.HART.Device;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using VALDENOR.FieldBus.HART.Device.DD;
 using SelreFen.Formulae.Temperature;
 using SelreFen.Formulae.Temperature.TCS;
 using SelreFen.Formulae.Temperature.RTDS;

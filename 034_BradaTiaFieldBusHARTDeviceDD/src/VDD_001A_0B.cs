@@ -17,12 +17,12 @@ namespace BradaTia.FieldBus.HART.Device.DD
         /// Bias and the input and output units are cached because a command 203 write must resend
         /// them together with the new two-wire offset.
         /// </summary>
-        protected HValueStatus<float> _iSensor_Bias_01 = null;
-        protected HValueStatus<float> _iSensor_Bias_02 = null;
-        protected HValueStatus<byte> _iSensor_Input_Unit_01 = null;
-        protected HValueStatus<byte> _iSensor_Input_Unit_02 = null;
-        protected HValueStatus<byte> _iSensor_Output_Unit_01 = null;
-        protected HValueStatus<byte> _iSensor_Output_Unit_02 = null;
+        protected HValueStatus<float> _iSensor_Bias_01;
+        protected HValueStatus<float> _iSensor_Bias_02;
+        protected HValueStatus<byte> _iSensor_Input_Unit_01;
+        protected HValueStatus<byte> _iSensor_Input_Unit_02;
+        protected HValueStatus<byte> _iSensor_Output_Unit_01;
+        protected HValueStatus<byte> _iSensor_Output_Unit_02;
 
         /// <summary>
         /// Sensor type code to display name. GetSensorClass groups these same codes, so any code

@@ -26,6 +26,9 @@ namespace VALDENOR.Stubs.HART
         public byte HardwareRevision = 1;
         public byte PVUnit = 12;
         public float PV = 0f;
+        /// <summary>Command number and data of the last request addressed to this device.</summary>
+        public byte LastCommand;
+        public byte[] LastData;
 
         private readonly SerialPort port;
         private readonly Thread reader;
@@ -101,7 +104,12 @@ namespace VALDENOR.Stubs.HART
                 byte[] address = new byte[addrLen];
                 Array.Copy(frame, 1, address, 0, addrLen);
                 if (IsMine(address))
+                {
+                    LastData = new byte[count];
+                    Array.Copy(frame, head - start, LastData, 0, count);
+                    LastCommand = frame[1 + addrLen];
                     Answer(delimiter, address, frame[1 + addrLen]);
+                }
             }
         }
 

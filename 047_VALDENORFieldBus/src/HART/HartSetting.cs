@@ -124,6 +124,17 @@ namespace VALDENOR.FieldBus.HART
         /// as a fifth kind.
         /// </summary>
         None = 0xFB,
+        // Other names the device descriptions use for the same classes.
+        Resistance = Ohm, Ohms = Ohm, OHMS = Ohm, RES = Ohm, Resistor = Ohm, SENSOR_RESISTANCE = Ohm, TypeOhms = Ohm, GeneralResistance = Ohm,
+        Rtd = RTD, PRT = RTD, TypeRTD = RTD, SENSOR_RTD = RTD, Temperature_Type_RTD = RTD,
+        mV = mV_V, MV = mV_V, Millivolt = mV_V, Voltage = mV_V, V = mV_V, Volta = mV_V, TypeMillivolts = mV_V, SENSOR_VOLTAGE = mV_V, GeneralMillivolt = mV_V,
+        Thermocouple = TC, Thermocouples = TC, TCs = TC, TypeThermocouple = TC, SENSOR_THERMOCOUPLE = TC, GeneralTermocouple = TC,
+        Unknown = None, Unknow = None, UnKnown = None, TypeNaN = None, SENSOR_INVALID = None, INVALID = None, NoSensor = None,
+        SensorClassNone = None, Temperature_Type_None = None, Notselected = None, Error = None,
+        // Classes only some devices have.
+        mA = 0x04, MilliVoltageOrCurrent = 0x05, POT = 0x06, Thermistance = 0x07, TRS = 0x08, TCS015 = 0x09,
+        Temperature_Type_TC_MV = 0x0A, Temperature_Type_TC_MV_Cu = 0x0B, RTD_TwoThreeFourWire = 0x0C, TwoWire = 0x0D,
+        VarSensor1 = 0x11, VarSensor2 = 0x12, VarSensor3 = 0x13, VarSensor4 = 0x14, UserDefine = 0xF0, Other = 0xFA,
     };
 }
 #endregion

@@ -81,6 +81,12 @@ namespace VALDENOR.FieldBus.HARTDD
         /// on the bus as a frame. Errors thrown inside are returned as HartError values when they
         /// are HartException or wrap one; other exceptions give null.
         /// </summary>
+        public HartError SendCommand(ICommand hartCommand)
+        {
+            // The command carries its own request data.
+            return SendCommand(hartCommand, hartCommand.GetRequestData());
+        }
+
         public HartError SendCommand(ICommand hartCommand, byte[] data)
         {
             HartError retError = null;

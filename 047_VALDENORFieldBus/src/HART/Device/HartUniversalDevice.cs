@@ -2757,7 +2757,7 @@ namespace VALDENOR.FieldBus.HART.Device
         /// <param name="command">HART 命令码。</param>
         /// <param name="data">HART 命令数据。</param>
         /// <returns>如果设备成功响应，返回 null，否则返回错误信息。</returns>
-        public HartError SendCommand(byte command, byte[] data)
+        public HartError SendCommand(byte command, params byte[] data)
         {
             // Default is one retry and up to 18 retries on empty replies.
             return SendCommand(command, data, 1, 18);

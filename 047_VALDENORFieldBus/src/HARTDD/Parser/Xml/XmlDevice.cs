@@ -36,17 +36,17 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Xml
 
         static string DD_GetDeviceTypeDirAbsPath(UInt16 mfcId, UInt16 devType)
         {
-            return new Uri(DD_GetDeviceTypeDirRelativePath(mfcId, devType), UriKind.Relative).LocalPath;
+            return new Uri(DD_GetDeviceTypeDirRelativePath(mfcId, devType), UriKind.Absolute).LocalPath;
         }
 
         static string DD_GetManufacturerDirAbsPath(UInt16 mfcId)
         {
-            return new Uri(DD_GetManufacturerDirRelativePath(mfcId), UriKind.Relative).LocalPath;
+            return new Uri(DD_GetManufacturerDirRelativePath(mfcId), UriKind.Absolute).LocalPath;
         }
 
         static string DD_GetRootDirAbsPath()
         {
-            return new Uri(DD_GetRootDirRelativePath(), UriKind.Relative).LocalPath;
+            return new Uri(DD_GetRootDirRelativePath(), UriKind.Absolute).LocalPath;
         }
 
         static string DD_GetAbsFilePath(string relativeFilePath)
@@ -61,7 +61,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Xml
                 }
             }
             string sDDRelativePath = string.Format(@"{0}\Devices\HART\{1}", Utility.StartupPath, relativeFilePath);
-            return new Uri(sDDRelativePath, UriKind.Relative).LocalPath;
+            return new Uri(sDDRelativePath, UriKind.Absolute).LocalPath;
         }
 
 
