@@ -326,7 +326,9 @@ namespace SDCModule
         vT_VisibleString,
         vT_TimeValue,
         vT_Boolean,
-        vT_MaxType
+        vT_MaxType,
+        vT_Blob,
+        vT_File
     };
 
     /// <summary>
@@ -392,7 +394,8 @@ namespace SDCModule
         mds_method, mds_image, mds_scope, mds_separator,
         mds_newline, mds_constString, mds_tab, mds_grid,
         mds_template, mds_parent,
-        mds_do_not_use
+        mds_do_not_use,
+        mds_blank, mds_hruler
     };
 
     public enum menuStyleType

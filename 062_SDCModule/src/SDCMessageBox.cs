@@ -19,6 +19,7 @@ namespace SDCModule
         UPDATE_ONE_VALUE,
         UPDATE_TREE_VIEW,
         UPDATE_DELETE_ITEM,
+        UPDATE_BOTH,
         UPDATE_INVALID = -1,
     }
 }

@@ -1121,6 +1121,24 @@ namespace SDCModule
             StandardDeviceStatus = deviceStatus;
         }
 
+        /// <summary>
+        /// Reads the standard comm and device status of the current device again, after the
+        /// engine has solved variables. Without a device both keep their last value.
+        /// </summary>
+        public void SetCommAndStatus()
+        {
+            int commStatus = GetStandardCommStatus();
+            int deviceStatus = GetStandardDeviceStatus();
+            if (commStatus >= 0)
+            {
+                UpdateUICommStatusAsync((byte)commStatus);
+            }
+            if (deviceStatus >= 0)
+            {
+                UpdateUIDeviceStatusAsync((byte)deviceStatus);
+            }
+        }
+
         protected bool RegisterOnceFunction()
         {
             bool result = true;

@@ -8,7 +8,7 @@ namespace SDCModule.SDCDataExchange
     /// Static P/Invoke bindings to the native library plus managed wrappers that copy native
     /// strings and lists into .NET objects and then release the native buffers.
     /// </summary>
-    public class SDChCVarInterface
+    public partial class SDChCVarInterface
     {
         [DllImport("SDCDll.dll")]
         public static extern bool SDChCVarIsChanged(IntPtr hCVarPtr);

@@ -14,7 +14,7 @@ namespace SDCModule.SDCDataExchange
         /// </summary>
         public static void ValidateVariableSolvingCallback(string excuteVar, int functionCase)
         {
-            SDCInstance.CurrentSDCDLL.SetCommAndStatus();
+            SDCModule.SDCInstance.SetCommAndStatus();
         }
 
         /// <summary>
@@ -25,11 +25,8 @@ namespace SDCModule.SDCDataExchange
             return;
         }
     }
-    public class SDChCVarInterface
+    public partial class SDChCVarInterface
     {
-        [DllImport("SDCDll.dll", EntryPoint = "SDChCVarVariableType")]
-        public static extern variableType SDChCVarVariableType(IntPtr hCvarPtr);
-
         [DllImport("SDCDll.dll", EntryPoint = "SDChCVarHandling")]
         public static extern RETURNCODE SDChCVarHandling(IntPtr hCvarPtr, out UInt64 handling);
 
@@ -138,12 +135,8 @@ namespace SDCModule.SDCDataExchange
         }
     }
 
-    public class SDChCitemBaseInterface
+    public partial class SDChCitemBaseInterface
     {
-        [DllImport("SDCDll.dll", EntryPoint = "SDChCitemBaseGetType")]
-        [return: MarshalAs(UnmanagedType.U4)]
-        public static extern itemType SDChCitemBaseGetType(IntPtr hCitemBasePtr);
-
         [DllImport("SDCDll.dll", EntryPoint = "SDChCitemBaseGetItemID")]
         public static extern UInt32 SDChCitemBaseGetItemID(IntPtr hCitemBasePtr);
 
@@ -297,7 +290,7 @@ namespace SDCModule.SDCDataExchange
         public static extern RETURNCODE SDChCcodingGetActions(IntPtr currentDevice, IntPtr hCcodingPtr, out IntPtr hCactionPtrArray, out int hCactionArraySize);
     }    
 
-    public class SDChCmenuInterface
+    public partial class SDChCmenuInterface
     {
         [DllImport("SDCDll.dll", EntryPoint = "SDChCmenuGetItemList")]        
         public static extern RETURNCODE SDChCmenuGetItemList(IntPtr currentDevice, IntPtr hCmenuItemPtr, out IntPtr hCmenuItemPtrArray, out int hCmenuItemArraySize);

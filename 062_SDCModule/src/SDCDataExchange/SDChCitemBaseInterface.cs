@@ -7,7 +7,7 @@ namespace SDCModule.SDCDataExchange
     /// Static wrappers over the native item-base entry points. Every handle passed in is a native
     /// pointer that this class does not own.
     /// </summary>
-    public class SDChCitemBaseInterface
+    public partial class SDChCitemBaseInterface
     {
         #region External Dll Functions
         [DllImport("SDCDll.dll")]

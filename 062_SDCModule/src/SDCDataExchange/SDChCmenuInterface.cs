@@ -7,7 +7,7 @@ namespace SDCModule.SDCDataExchange
     /// Bindings to the native menu, menu item, menu item list and menu tree functions. All are
     /// cdecl and marshal strings as Unicode.
     /// </summary>
-    class SDChCmenuInterface
+    partial class SDChCmenuInterface
     {
         /// <summary>
         /// A bool return is marshalled by default as a 4-byte Win32 BOOL, so any non-zero value

@@ -6,24 +6,10 @@ using SDCModule.SDCDataExchange;
 #if SDC625
 using SDC625;
 #else
-using FF;
 #endif
 
 namespace SDCModule.SDCDrawClass
 {
-    /// <summary>
-    /// 
-    /// </summary>
-    /// <param name="updateType"></param>
-    /// <param name="symbol"></param>
-    /// <returns></returns>
-    public delegate bool SDCControlUpdateEventHandler(UpdateType updateType, int symbol);
-    /// <summary>
-    /// 
-    /// </summary>
-    /// <param name="symbolID"></param>
-    public delegate void SDCControlDeleteElementEventHandler(uint symbolID);
-
     /// <summary>
     /// 
     /// </summary>

@@ -304,9 +304,9 @@ namespace SDCModule.SDCDrawClass
                                 datValueReference = IntPtr.Zero;
                                 // Without a current device, datValueReference stays zero and the
                                 // cell falls through to the item-type switch below.
-                                if (SDCInstance.CurrentSDCDLL.CurrentDevice != IntPtr.Zero)
+                                if (SDCModule.SDCInstance.CurrentSDCDLL.CurrentDevice != IntPtr.Zero)
                                 {
-                                    SDCDeviceInterface.SDChCddbDeviceGetItemBySymbolNumber(SDCInstance.CurrentSDCDLL.CurrentDevice, varSymbolNumber, ref datValueReference);
+                                    SDCDeviceInterface.SDChCddbDeviceGetItemBySymbolNumber(SDCModule.SDCInstance.CurrentSDCDLL.CurrentDevice, varSymbolNumber, ref datValueReference);
                                 }
                                 cellDrawBase = null;
                                 if (datValueReference != IntPtr.Zero 

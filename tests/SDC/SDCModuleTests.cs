@@ -1,0 +1,68 @@
+using System;
+using SDCModule;
+using SDCModule.SDCDrawClass;
+using SDCModule.SDCSupportModule;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class SDCModuleTests {
+        class CommSupport : ISDCCommunicationSupport {
+            public SendCommandSyncEventHandler SendCommandSyncEvent { get; set; }
+            public NotifyErrorResponseCodeSyncEventHandler NotifyErrorResponseCodeSyncEvent { get; set; }
+            public NotifyCommErrorResponseCodeSyncEventHandler NotifyCommErrorResponseCodeSyncEvent { get; set; }
+            public NotifyUIAbnormalDeviceStatusSyncEventHandler NotifyUIAbnormalDeviceStatusSyncEvent { get; set; }
+            public NotifyHostNoResponseSyncEventHandler NotifyHostNoResponseSyncEvent { get; set; }
+            public HandleCommRetrySyncEventHandler HandleCommRetrySyncEvent { get; set; }
+        }
+
+        // Starts the engine (the SDCDll stand-in, no device description loaded) as SDCManager does.
+        static SDCModule.SDCModule Start() {
+            SDCModule.SDCModule module = SDCModule.SDCModule.SDCInstance;
+            CommSupport comm = new CommSupport();
+            comm.SendCommandSyncEvent = delegate(byte cmd, IntPtr send, byte sendCount, IntPtr received, ref byte receivedCount, IntPtr status) { return 0; };
+            comm.NotifyErrorResponseCodeSyncEvent = delegate(IntPtr text) { };
+            comm.NotifyCommErrorResponseCodeSyncEvent = delegate(IntPtr text) { };
+            comm.NotifyUIAbnormalDeviceStatusSyncEvent = delegate(IntPtr text, ref bool ignore, ref uint count) { };
+            comm.NotifyHostNoResponseSyncEvent = delegate(int status) { };
+            comm.HandleCommRetrySyncEvent = delegate(byte status) { return 0; };
+            module.CommunicationSupport = comm;
+            module.SystemSleepEvent = delegate(int ms) { };
+            module.NotifyUIUpdateAsyncEvent = delegate(uint id, uint item) { };
+            module.StartSDCModule();
+            return module;
+        }
+
+        [Fact]
+        public void StartedModuleIsOnlineAndBuildsNoRootMenusWithoutDescription() {
+            SDCModule.SDCModule module = Start();
+            try {
+                Assert.Equal(SDCModuleOperatingState.Online, module.SDCModuleState);
+                Assert.NotEqual(IntPtr.Zero, module.CurrentSDCDLL.CurrentDevice);
+
+                SDCDrawMainMenu mainMenu = new SDCDrawMainMenu(null);
+                mainMenu.AddMenus();
+                Assert.Empty(mainMenu.DrawList);
+            } finally {
+                module.CloseSDCModule();
+            }
+            Assert.Equal(SDCModuleOperatingState.Closed, module.SDCModuleState);
+            Assert.False(module.IsAutoCommunicationEnable);
+        }
+
+        [Fact]
+        public void NestedCommunicationDisablesAreUndoneInOrder() {
+            SDCModule.SDCModule module = Start();
+            try {
+                Assert.True(module.IsAutoCommunicationEnable);
+                module.DisableAppCommunicationRequest();
+                module.DisableAppCommunicationRequest();
+                module.EnableAppCommunicationRequest();
+                Assert.False(module.IsAutoCommunicationEnable);
+                module.EnableAppCommunicationRequest();
+                Assert.True(module.IsAutoCommunicationEnable);
+            } finally {
+                module.CloseSDCModule();
+            }
+        }
+    }
+}
