@@ -50,6 +50,11 @@ namespace SelreFen.Application.ExceptionV2
         {
         }
 
+        public TException(ushort errorCode, TExceptionOption option, bool active, String msg)
+            : this(errorCode, option, active, msg, "", "")
+        {
+        }
+
         /// <summary>
         /// Uses the default options, so the fault is logged, diagnosed and prompted.
         /// </summary>

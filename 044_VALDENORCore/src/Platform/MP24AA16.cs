@@ -10,7 +10,7 @@ namespace VALDENOR.Core.Platform
     /// The same bus name and handle-based setup as SMBusDriver, but a separate handle whose slave
     /// address changes on every byte write.
     /// </summary>
-    public class MP24AA16
+    public partial class MP24AA16
     {
 
         const int PAGES = 8;

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using SelreFen.IO.Log;
-using VALDENOR.Core.AutoClave;
 using SelreFen.IO.Profile;
 using SelreFen.Application.Core;
 using SelreFen.OS;

@@ -4,7 +4,7 @@ using VALDENOR.Core.Platform.TdxAllLibraries;
 
 namespace VALDENOR.Core.Platform.BMP
 {
-    public static class BMP388Driver
+    public static partial class BMP388Driver
     {
         private static IntPtr _Handle = IntPtr.Zero;
 
