@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Threading;
 
 using SelreFen.OS;
+using Frame = VALDENOR.Windows.Controls.ucListBox.Frame;
 
 namespace VALDENOR.Windows.Controls
 {

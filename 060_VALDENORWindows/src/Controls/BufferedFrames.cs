@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using SelreFen.OS;
+using Frame = VALDENOR.Windows.Controls.ucListBox.Frame;
 
 namespace VALDENOR.Windows.Controls
 {

@@ -13,7 +13,7 @@ namespace VALDENOR.Windows.Controls
         /// OffsetTotalItemIndex. StartTotalPos and EndTotalPos give its pixel span in whole-list
         /// coordinates.
         /// </summary>
-        class Frame : IDisposable
+        internal class Frame : IDisposable
         {
             public Bitmap Buffer;
             public int ItemCount

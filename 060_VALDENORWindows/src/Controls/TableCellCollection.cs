@@ -7,7 +7,7 @@ namespace VALDENOR.Windows.Controls
 {
     public class TableCellCollection<T> : IEnumerable, IDisposable
     {
-        protected List<T> Cells
+        public List<T> Cells
         {
             get { return _Cells; }
         }

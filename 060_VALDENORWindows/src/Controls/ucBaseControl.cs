@@ -79,8 +79,8 @@ namespace VALDENOR.Windows.Controls
                 this.text = String.Empty;
                 this.localKeyword = String.Empty;
                 // The font is left alone at design time, matching the Font setter, which ignores
-                // assignments in the designer.
-                if (!IsDesignMode && base.Font != null)
+                // assignments in the designer, and when it is the one inherited from the parent.
+                if (!IsDesignMode && base.Font != null && base.Font != (Parent != null ? Parent.Font : DefaultFont))
                 {
                     base.Font.Dispose();
                     base.Font = null;
@@ -141,14 +141,16 @@ namespace VALDENOR.Windows.Controls
             {
                 // Outside design mode the control owns its font. The previous font is disposed
                 // after the new one is in place, so a Font handed to this setter must not be
-                // shared or reused elsewhere. Design-time assignments are ignored.
+                // shared or reused elsewhere; a font inherited from the parent is not disposed.
+                // Design-time assignments are ignored.
                 if (!IsDesignMode)
                 {
                     if (base.Font != value)
                     {
                         Font temp = base.Font;
+                        bool inherited = temp == (Parent != null ? Parent.Font : DefaultFont);
                         base.Font = value;
-                        if (temp != null) { temp.Dispose(); temp = null; }
+                        if (temp != null && !inherited) { temp.Dispose(); temp = null; }
                     }
                 }
             }

@@ -398,7 +398,7 @@ namespace VALDENOR.Windows.Controls
                 {
                     if (!string.IsNullOrEmpty(this.InputText) && this.InputText.Length > 0)
                     {
-                        IMECore.ImeProcessKeyEx(_imeContext, 0, 0, (int)this._tempChar);
+                        IMECore.ImeProcessKeyEx(_imeContext, 0, 0, this._tempChar);
                         this.RefreshCandidate();
                         if (IMECore.ImeGetInputStringLength(_imeContext) == 0)
                             ImeResetContext();
@@ -445,7 +445,7 @@ namespace VALDENOR.Windows.Controls
                         // 0x07 reaches the engine as an apostrophe.
                         if (this._tempChar == 0x07)
                             this._tempChar = '\'';
-                        IMECore.ImeProcessKeyEx(_imeContext, 0, 0, (int)this._tempChar);
+                        IMECore.ImeProcessKeyEx(_imeContext, 0, 0, this._tempChar);
                         this.RefreshCandidate();
                     }
                 }

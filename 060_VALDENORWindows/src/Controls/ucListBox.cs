@@ -17,7 +17,7 @@ namespace VALDENOR.Windows.Controls
     /// cached in BufferedFrames; all painting goes through an off-screen bitmap so scrolling does
     /// not flicker.
     /// </summary>
-    public class ucListBox : ucUserControl
+    public partial class ucListBox : ucUserControl
     {
         public delegate void DrawItemHandler(Graphics g, LBItem lbItem);
         public DrawItemHandler DrawItem = null;

@@ -6,6 +6,9 @@ using VALDENOR.Resources;
 using VALDENOR.Windows.Helper;
 using SelreFen.OS;
 
+using ImageConverter = VALDENOR.Windows.Helper.ImageConverter;
+using TextImageRelation = VALDENOR.Windows.Helper.TextImageRelation;
+
 namespace VALDENOR.Windows.Controls
 {
     /// <summary>
@@ -456,7 +459,7 @@ namespace VALDENOR.Windows.Controls
                          img,
                          drawImageRectangle,
                         new Rectangle(0, 0, img.Width, img.Height),
-                        ImageAlignment);
+                        ImageAlignment, null);
 
                 if (needDispose) img.Dispose();
             }

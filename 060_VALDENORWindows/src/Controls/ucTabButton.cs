@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using VALDENOR.Windows;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Resources;
-using VALDENOR.Resources.ThemesManager;
+using static VALDENOR.Resources.ThemesManager;
 using SelreFen.OS;
 using ImageConverter = VALDENOR.Windows.Helper.ImageConverter;
 using TextImageRelation = VALDENOR.Windows.Helper.TextImageRelation;

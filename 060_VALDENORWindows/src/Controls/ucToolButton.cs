@@ -4,8 +4,11 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Resources;
-using VALDENOR.Resources.ThemesManager;
+using static VALDENOR.Resources.ThemesManager;
 using SelreFen.OS;
+
+using ImageConverter = VALDENOR.Windows.Helper.ImageConverter;
+using TextImageRelation = VALDENOR.Windows.Helper.TextImageRelation;
 
 namespace VALDENOR.Windows.Controls
 {
@@ -165,7 +168,7 @@ namespace VALDENOR.Windows.Controls
                 {
                     // The gray copy is a new image owned here and disposed once drawn; the layout
                     // is still worked out from the original Image.
-                    Image bmp1 = this.Image.ConvertToGrayWithoutDefaultKeyColor();
+                    Image bmp1 = ImageConverter.ConvertToGrayWithoutDefaultKeyColor(this.Image);
                     Rectangle rectText = TextImageRelation.CalculateTextImageRelationRectangle(TextImageRelationStyle, this.ClientRectangle, this.Image, out imageRect);
                     GraphicsHelper.DrawImageWithDefaultColorKey(g, bmp1, rectText, this.Alignment);
                     bmp1.Dispose();

@@ -233,10 +233,10 @@ namespace VALDENOR.Windows.Controls
                 if (disposing)
                 {
                     BackgroundImage = null;
-                    // The Font is disposed on disposal outside design time. A Font shared with
-                    // other controls would become unusable.
+                    // The Font is disposed on disposal outside design time, unless it is the one
+                    // inherited from the parent. A Font shared with other controls would become unusable.
                     if (!IsDesignMode)
-                        if (Font != null)
+                        if (Font != null && Font != (Parent != null ? Parent.Font : DefaultFont))
                         {
                             Font.Dispose();
                             Font = null;

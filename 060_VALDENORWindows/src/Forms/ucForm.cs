@@ -12,7 +12,7 @@ using SelreFen.OS;
 
 namespace VALDENOR.Windows.Forms
 {
-	public delegate void PermitShowDialogEventHandler();
+	public delegate bool PermitShowDialogEventHandler();
 	#region ucForm
 	/// <summary>
 	/// Borderless base window with an 800 by 800 client area. Handler fields are static: one

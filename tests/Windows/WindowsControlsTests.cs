@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using VALDENOR.Resources;
+using VALDENOR.Windows.Controls;
+using VALDENOR.Windows.Helper;
+using Xunit;
+
+namespace VALDENOR.Tests
+{
+    /// <summary>
+    /// The screens' own controls on a form (run under Xvfb): a button press, a paged list and the
+    /// on-screen keyboard typing into a text box.
+    /// </summary>
+    public class WindowsControlsTests
+    {
+        static void Mouse(Control control, string method, int x, int y)
+        {
+            control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+        }
+
+        static Form Host(Control control)
+        {
+            Form form = new Form();
+            form.ClientSize = new Size(800, 800);
+            form.Controls.Add(control);
+            form.Show();
+            Application.DoEvents();
+            return form;
+        }
+
+        [Fact]
+        public void ButtonRaisesTappedWhenTouched()
+        {
+            ucButton button = new ucButton();
+            button.Size = new Size(200, 60);
+            int tapped = 0;
+            button.Tapped += (s, e) => tapped++;
+            using (Form form = Host(button))
+            {
+                // A touch: the press, then the tap gesture the touch panel reports for it.
+                Mouse(button, "OnMouseDown", 20, 20);
+                Assert.True(button.Active);
+                button.GetType().GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(button, new object[] { new GestureEventArgs(20, 20) });
+                Assert.Equal(1, tapped);
+                Assert.False(button.Active);
+            }
+        }
+
+        [Fact]
+        public void PageGridTurnsToTheNextPageAndNotPastTheLast()
+        {
+            ucPageGrid<string> grid = new ucPageGrid<string>();
+            grid.Size = new Size(600, 400);
+            List<int> requested = new List<int>();
+            List<string> drawn = new List<string>();
+            int changedTo = -1, pageCount = 0;
+            grid.GetPageData = index =>
+            {
+                requested.Add(index);
+                List<string> page = new List<string>();
+                for (int i = index * grid.ItemsPerPage; i < Math.Min(13, (index + 1) * grid.ItemsPerPage); i++) page.Add("item" + i);
+                return page;
+            };
+            grid.OnDrawItem = (g, item, rect, font, brush) => drawn.Add(item);
+            grid.OnPageIndexChanged = (index, count) => { changedTo = index; pageCount = count; };
+            using (Form form = Host(grid))
+            {
+                grid.TotalItemCount = 13;
+                Assert.Equal(2, grid.TotalPageCount);
+                requested.Clear();
+                drawn.Clear();
+
+                Assert.True(grid.SetCurrentPage(1));
+                Assert.False(grid.SetCurrentPage(2));
+            }
+            Assert.Equal(1, grid.CurrentPageIndex);
+            Assert.Equal(1, changedTo);
+            Assert.Equal(2, pageCount);
+            Assert.Equal(new[] { 1 }, requested.ToArray());
+            Assert.Equal(new[] { "item12" }, drawn.ToArray());
+        }
+
+        [Fact]
+        public void KeypadTypesIntoTextBox()
+        {
+            ucKeypad keypad = new ucKeypad();
+            keypad.Size = new Size(800, 341);
+            ucTextBox textBox = new ucTextBox();
+            textBox.BoxStyle = BoxStyle.KeypadBox;
+            textBox.Style = TextStyle.Normal;
+            textBox.MaxLength = 20;
+            textBox.Location = new Point(0, 400);
+            textBox.Size = new Size(600, 60);
+            // Joined as the keypad box joins them.
+            keypad.OnFullKeyboardClick += c => textBox.InputChar(c.ToString());
+            using (Form form = Host(keypad))
+            {
+                form.Controls.Add(textBox);
+                Press(keypad, 50, 30);    // Q (the keypad opens on the upper-case panel)
+                Press(keypad, 140, 30);   // W
+                Press(keypad, 80, 200);   // shift: the lower-case panel
+                Press(keypad, 140, 30);   // w
+                Assert.Equal("QWw", textBox.Text);
+            }
+        }
+
+        static void Press(ucKeypad keypad, int x, int y)
+        {
+            Mouse(keypad, "OnMouseDown", x, y);
+            Mouse(keypad, "OnMouseUp", x, y);
+        }
+    }
+}
