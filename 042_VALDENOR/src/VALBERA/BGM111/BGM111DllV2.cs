@@ -7,7 +7,6 @@ using BGM111V2.Advertiser;
 using BGM111V2.Common;
 using BGM111V2.Connection;
 using BGM111V2.System;
-using BGM111V2.SmartPhy;
 using BGM111V2.Gatt;
 
 
