@@ -2,7 +2,8 @@
  * Stand-in for the board library TdxAllLibrariesDll.dll: a plain, idle main board with only the
  * entry points the program calls. GPIO inputs read as their pull makes them (pulled up: high),
  * outputs read back what was set; I2C slaves are 256-byte register files that keep what is written
- * (zero at start); no interrupt ever fires; the board answers a few system-information queries.
+ * (zero at start, but for the charger and the smart battery of a board on mains power); no interrupt
+ * ever fires; the board answers a few system-information queries.
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -137,8 +138,30 @@ void Int_InterruptDisable(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; }
 /* ---- I2C ---- */
 typedef struct { uint32_t slave, reg; } I2cState;
 static uint8_t i2c_mem[128][256];
+/* The smart battery (SMBus slave 0x0B) answers one 16-bit word per command. */
+#define SMART_BATTERY 0x0B
+static uint16_t battery_words[256];
 
-void *Imx7I2c_Init(const char *portName) { (void)portName; return calloc(1, sizeof(I2cState)); }
+/* A board on mains power: the charger BQ25890 (0x6A) sees an adapter with power good
+ * (VBUS_STAT 010, PG), no fault, battery 4.10 V, system 4.20 V; the battery is full at 4100 mV. */
+static void board_on_mains(void)
+{
+    static int done;
+    if (done) return;
+    done = 1;
+    i2c_mem[0x6A][0x0B] = 0x44;
+    i2c_mem[0x6A][0x0E] = 0x5A;
+    i2c_mem[0x6A][0x0F] = 0x5F;
+    battery_words[0x09] = 4100;   /* voltage, mV */
+    battery_words[0x0D] = 100;    /* relative state of charge, % */
+    battery_words[0x0F] = 3000;   /* remaining capacity, mAh */
+    battery_words[0x10] = 3000;   /* full charge capacity, mAh */
+    battery_words[0x12] = 0xFFFF; /* average time to empty: not discharging */
+    battery_words[0x13] = 0xFFFF; /* average time to full: full */
+    battery_words[0x08] = 2982;   /* temperature, 0.1 K (25 C) */
+}
+
+void *Imx7I2c_Init(const char *portName) { (void)portName; board_on_mains(); return calloc(1, sizeof(I2cState)); }
 BOOL Imx7I2c_Deinit(void *h) { free(h); return 1; }
 BOOL Imx7I2c_Open(void *h) { return h != NULL; }
 BOOL Imx7I2c_Close(void *h) { return h != NULL; }
@@ -157,7 +180,9 @@ uint32_t Imx7I2c_Read(void *h, uint8_t *buffer, uint32_t count)
 {
     I2cState *s = h;
     if (s == NULL || buffer == NULL) return 0;
-    for (uint32_t i = 0; i < count; i++) buffer[i] = i2c_mem[s->slave][(s->reg + i) & 0xFF];
+    for (uint32_t i = 0; i < count; i++)
+        buffer[i] = s->slave == SMART_BATTERY ? (uint8_t)(battery_words[s->reg & 0xFF] >> (8 * (i & 1)))
+                                              : i2c_mem[s->slave][(s->reg + i) & 0xFF];
     return count;
 }
 
@@ -165,6 +190,10 @@ uint32_t Imx7I2c_Write(void *h, const uint8_t *buffer, uint32_t count)
 {
     I2cState *s = h;
     if (s == NULL || buffer == NULL) return 0;
+    if (s->slave == SMART_BATTERY) {
+        if (count >= 2) battery_words[s->reg & 0xFF] = (uint16_t)(buffer[0] | buffer[1] << 8);
+        return count;
+    }
     for (uint32_t i = 0; i < count; i++) i2c_mem[s->slave][(s->reg + i) & 0xFF] = buffer[i];
     return count;
 }
