@@ -16,7 +16,7 @@ namespace SelreFen.OS
         /// <summary>
         /// Runs the work on the control's thread and waits for it.
         /// </summary>
-        public static void UIThread(Control control, UIThreadDelegate work)
+        public static void UIThread(this Control control, UIThreadDelegate work)
         {
             if (control.InvokeRequired)
                 control.Invoke(work);
@@ -27,7 +27,7 @@ namespace SelreFen.OS
         /// <summary>
         /// As UIThread; when the control is gone, runs <paramref name="otherwise"/> here instead.
         /// </summary>
-        public static void UIThread(Control control, UIThreadDelegate work, UIThreadDelegate otherwise)
+        public static void UIThread(this Control control, UIThreadDelegate work, UIThreadDelegate otherwise)
         {
             if (IsGone(control))
             {
@@ -40,7 +40,7 @@ namespace SelreFen.OS
         /// <summary>
         /// As UIThread, but does nothing when the control is gone or is disposed meanwhile.
         /// </summary>
-        public static void UIThreadSafe(Control control, UIThreadDelegate work)
+        public static void UIThreadSafe(this Control control, UIThreadDelegate work)
         {
             if (IsGone(control)) return;
             try

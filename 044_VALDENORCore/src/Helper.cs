@@ -50,5 +50,13 @@ namespace VALDENOR.Core
         {
             return VALDENORHost.Language;
         }
+
+        /// <summary>
+        /// 保存界面语言名（如 en-US），下次启动生效。
+        /// </summary>
+        public static void SetCurrentLanguageName(string name)
+        {
+            VALDENORHost.Language = name;
+        }
     }
 }

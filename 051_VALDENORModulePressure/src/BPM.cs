@@ -133,7 +133,7 @@ namespace VALDENOR.Module.Pressure
             PRange = new TPressureRange(InnerRange);
             // The unit from saved settings is applied after the range is built, so
             // LoadChannelSettings must run first.
-            PressureRange.SetUnit(PRange, Units.GetUnitById(_channelSettings.UnitID));
+            TRange.SetUnit(PRange, Units.GetUnitById(_channelSettings.UnitID));
 
             SensorRawVar = new TPressureVar(PRange);
 

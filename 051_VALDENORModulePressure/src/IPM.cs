@@ -12,7 +12,6 @@ using SelreFen.Application.Core;
 using SelreFen.IO.Log;
 using VALDENOR.Core.Settings;
 using VALDENOR.Core.Settings.Configs;
-using VALDENOR.Core.UIModels.ParamModels;
 using System.Text;
 using SelreFen.Conversion;
 using VALDENOR.Module.Functions.CustomAlarm;
@@ -116,7 +115,7 @@ namespace VALDENOR.Module.Pressure
         }
 
         public IPM()
-            : base("", AsyncDispatcher, ChannelType.MBP, ChannelFunctionType.PMCAL, 1)
+            : base("", AsyncDispatcher, ChannelType.MBP, ChannelFunctionType.PMCAL, 1, null, null)
         {
             GetAtmosphere = GetAtmosphereHandle;
             TemperatureVar = new TVar(Units.GetUnitById(SystemSettings.TempUnitID), 4, 2);
@@ -599,7 +598,7 @@ namespace VALDENOR.Module.Pressure
                     }
                     else
                     {
-                        if (PMCommand.GetModuleTemperature(ref temperature))
+                        if (PMCommand.GetModuleTemperature(out temperature))
                         {
                             TVar.SetValue(TemperatureVar, Math.Round(temperature, 2), TemperatureUnit.C);
                         }
@@ -679,7 +678,7 @@ namespace VALDENOR.Module.Pressure
             }
             else
             {
-                if (PMCommand.ReadPV(ref pv, ref unitText))
+                if (PMCommand.ReadPV(out pv, out unitText))
                 {
                     var unit = Units.GetUnitByName(unitText) as PressureUnit;
                     liveData = new IPMLiveData(pv, unit);
@@ -687,7 +686,7 @@ namespace VALDENOR.Module.Pressure
 
                 }
             }
-            liveData = new IPMLiveData(pv);
+            liveData = new IPMLiveData(pv, PressureUnit.kPa);
             return false;
         }
 
@@ -865,7 +864,7 @@ namespace VALDENOR.Module.Pressure
                         if (IPM.SwitchTestFlag > 0)
                             IPM.SetIPMRate(10);//测试流程，该笔设置为ipm 10HZ
                         else
-                            IPM.SetIPMRate(IPM.IPMProfile.IPMReadingRate);
+                            IPM.SetIPMRate(IPMProfile.IPMReadingRate);
                         IPM.Entity.GetReadingRate = IPM.GetPMRate;
                         IPM.Entity.PMCommand.SetRTC(DateTime.Now);
                         if (IPM.Entity.Initialize())

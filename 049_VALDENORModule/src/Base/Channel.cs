@@ -1,6 +1,5 @@
 using VALDENOR.Core;
 using VALDENOR.Module.Common;
-using VALDENOR.Module.DeviceModule;
 using System;
 using System.Drawing;
 
@@ -30,6 +29,10 @@ namespace VALDENOR.Module.Base
         /// 压力
         /// </summary>
         Pressure = 100,
+
+        // 其他部分对同一通道类型用的名称
+        MBP = Pressure,
+        BPM = Pressure,
     }
 
     /// <summary>
@@ -41,6 +44,7 @@ namespace VALDENOR.Module.Base
         /// 未知
         /// </summary>
         Unknown = -1,
+        None = Unknown,
 
         #region 电流电压功能
 
@@ -64,6 +68,22 @@ namespace VALDENOR.Module.Base
         /// </summary>
         Measure_HART = 0x03,
 
+        /// <summary>
+        /// 电阻
+        /// </summary>
+        Resistance = 0x04,
+
+        // 其他部分对同一功能用的名称
+        Voltage = Measure_Voltage, EVoltage = Measure_Voltage, ReadV = Measure_Voltage, VMETER = Measure_Voltage,
+        VDC = Measure_Voltage, AIcV = Measure_Voltage, Power = Measure_Voltage, Electrical_V_TC_MV_CJC = Measure_Voltage,
+        Current = Measure_Current, ECurrent = Measure_Current, ReadI = Measure_Current, AMETER = Measure_Current,
+        MADC = Measure_Current, AIcI = Measure_Current,
+        Switch = Measure_Switch, SWITCH = Measure_Switch, ESwitch = Measure_Switch, EMSwitch = Measure_Switch,
+        Electrical_Switch = Measure_Switch, SWT = Measure_Switch, SWPN = Measure_Switch, Relay = Measure_Switch,
+        HART = Measure_HART, Hart = Measure_HART, ElectrionHart = Measure_HART, Electrical_HART = Measure_HART,
+        ReadHart = Measure_HART, HartPv = Measure_HART,
+        Electrical_RTD_Thermal = Resistance,
+
         #endregion
 
         #region 压力功能
@@ -77,6 +97,9 @@ namespace VALDENOR.Module.Base
         /// 压力AT模块
         /// </summary>
         Pressure_AT = 21,
+
+        PMCAL = Pressure_IPM,
+        Pressure = Pressure_AT,
 
         #endregion
     }
@@ -98,15 +121,25 @@ namespace VALDENOR.Module.Base
         /// </summary>
         Offline = 20,
         
+        InProcessOnline = Connected,
         /// <summary>
         /// 连接状态
         /// </summary>
         Connected = 30,
         
+        InReading = Online,
+        Normal = Online,
         /// <summary>
         /// 在线状态
         /// </summary>
         Online = 40,
+
+        // IPM、BPM 与电测模块的状态名称（InProcessOnline、InReading、Normal 在上面）；别名写在原名之前或之后，使按值查名（ToString）仍得到原名
+        Unknown = None,
+        OffLine = Offline,
+        TimeOut = Offline,
+        InitializeOK = Initialized,
+        Ready = Online,
     }
 
     /// <summary>

@@ -8,6 +8,8 @@ namespace VALDENOR.Module.Base
 	/// </summary>
 	public enum ChFuncItem
 	{
+		// 电测部分用的名称；别名写在原名之前或之后，使按值查名（ToString）仍得到原名
+		Filter = DataFiltering,
 		/// <summary>
 		/// 滤波
 		/// </summary>
@@ -23,6 +25,7 @@ namespace VALDENOR.Module.Base
 		/// </summary>
 		Tare = 2,
 
+		Statistics = Statistic,
 		/// <summary>
 		/// 数据统计
 		/// </summary>
@@ -37,6 +40,9 @@ namespace VALDENOR.Module.Base
 		/// 自定义报警
 		/// </summary>
 		CustomAlarm = 5,
+
+		Stable = Stabilize,
+		Offset = Tare,
 	}
 }
 

@@ -3,9 +3,7 @@ using VALDENOR.Module.Base;
 using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Common;
-using VALDENOR.Module.DeviceModule;
 using VALDENOR.Module.Functions.CustomAlarm;
-using VALDENOR.Module.UI.Common;
 using VALDENOR.Resources.Themes;
 using SelreFen.Application.Core;
 

@@ -8,13 +8,10 @@ using SelreFen.Application.Core;
 using VALDENOR.Core;
 using VALDENOR.Core.Platform;
 using VALDENOR.Core.Platform.Electric;
-using VALDENOR.Resources.Icons;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Functions;
-using VALDENOR.Module.Messages;
-using VALDENOR.Module.CalElements;
 
 namespace VALDENOR.Module.Channels
 {

@@ -21,7 +21,13 @@ namespace VALDENOR.Module.Common
         /// 单向
         /// </summary>
         [EnumDescription("Stroke_Oneway")]
-        NUp = 0x01
+        NUp = 0x01,
+
+        // 其他部分用的名称
+        Oneway = NUp,
+        UP = NUp,
+        Increasing = NUp,
+        Gauge = NUpNDown,
     }
 
     /// <summary>
@@ -42,7 +48,10 @@ namespace VALDENOR.Module.Common
         NormalMode = 0x01,
 
         [EnumDescription("LowPowerMode")]
-        LowPowerMode = 0x02
+        LowPowerMode = 0x02,
+
+        Faster = ControllerMode,
+        umSecure = NormalMode,
     }
 
     /// <summary>
@@ -63,7 +72,25 @@ namespace VALDENOR.Module.Common
         AO = 0x14,
 
         [EnumDescription("HART_Loop_Current")]
-        CA = 0X1E
+        CA = 0X1E,
+
+        // 其他部分用的名称。None 是尚未选择，与 PV 不同；快速测试按 0、10、20、30 取 PV 与第二变量的组合
+        None = -1,
+        XMTR = None,
+        Transmitter = None,
+        kPressure = None,
+        NoProcessType = PV,
+        PVAndSV = PERCENT,
+        PVAndOutput = AO,
+        PVAndTV = CA,
+        DI = PERCENT,
+        PV_PERCENT = PERCENT,
+        AI = CA,
+        Electrion = CA,
+        [EnumDescription("HART_SV")]
+        SV = 0x28,
+        [EnumDescription("HART_TV")]
+        TV = 0x32,
     }
 
     /// <summary>
@@ -101,6 +128,9 @@ namespace VALDENOR.Module.Common
     /// </summary>
     public enum SwitchCategory
     {
+        // 其他部分用的名称（开关信息页按数值顺序列出后三个）；别名写在原名之前或之后，使按值查名（ToString）仍得到原名
+        Analog = Normal,
+
         /// <summary>
         /// Normal is shown with the mechanical switch text key.
         /// </summary>
@@ -112,6 +142,13 @@ namespace VALDENOR.Module.Common
 
         [EnumDescription("Switch_PNP")]
         PNP = 0x02,
+
+        Process = Normal,
+        SingleSwitchNPN = NPN,
+        SingleSwitchPNP = PNP,
+        PressureSwitch = Normal,
+        PressureProtectionSwitch = NPN,
+        PressureInterlock = PNP,
     }
 
     /// <summary>
@@ -119,9 +156,17 @@ namespace VALDENOR.Module.Common
     /// </summary>
     public enum SwitchStatus
     {
+        // 其他部分用的名称；别名写在原名之前或之后，使按值查名（ToString）仍得到原名
+        Off = Open,
+        OPEN = Open,
+        Disengage = Open,
+        Break = Open,
         Open = 0x00,
 
-        Closed = 0x01
+        On = Closed,
+        Closed = 0x01,
+        Close = Closed,
+        Engage = Closed,
     }
 
     /// <summary>
@@ -150,6 +195,7 @@ namespace VALDENOR.Module.Common
 		[EnumDescription("Scale_SquareRoot")]
 		SquareRoot = 0x01,
 
+		SQUARE = Square,
 		/// <summary>
 		/// 方形
 		/// </summary>
@@ -181,5 +227,10 @@ namespace VALDENOR.Module.Common
 		/// </summary>
 		[EnumDescription("Scale_Formula")]
 		Formula = 0x20,
+
+		// 其他部分用的名称
+		LINEAR = Linear,
+		EXTRACT = SquareRoot,
+		UserDefined = Formula,
 	}
 }

@@ -49,7 +49,7 @@ namespace VALDENOR.Module.Common
         /// </summary>
         public static readonly TPressureRange Empty = new TPressureRange(string.Empty, 0, 0, 0, 0, 0, PressureUnit.kPa, PressureType.unknown, string.Empty);
 
-        public TPressureRange(string name, int digits, double lrv, double urv, double lrvLimit, double urvLimit, PressureUnit pUnit, PressureType pType, string accuracy)
+        public TPressureRange(string name, int digits, double lrv, double urv, double lrvLimit, double urvLimit, PressureUnit pUnit, PressureType pType, string accuracy = "")
             : base(name, digits, lrv, urv, lrvLimit, urvLimit, pUnit, accuracy)
         {
             PType = pType;

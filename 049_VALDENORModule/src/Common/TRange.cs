@@ -147,7 +147,7 @@ namespace VALDENOR.Module.Common
         {
         }
 
-        public TRange(string name, int digits, double lrv, double urv, double lrvLimit, double urvLimit, Unit unit, string accuracy)
+        public TRange(string name, int digits, double lrv, double urv, double lrvLimit, double urvLimit, Unit unit, string accuracy = "")
         {
             Name = name;
             Digits = digits;
@@ -180,7 +180,7 @@ namespace VALDENOR.Module.Common
             // Only the LRV conversion reports failure, and on failure nothing changes. The other
             // values are converted while range.Unit still holds the old unit, so the unit is
             // assigned last.
-            if (range != null && unit != null && range.Unit.Convert(range.LRV, unit, out dValue))
+            if (range != null && unit != null && !double.IsNaN(dValue = Unit.Convert(range.LRV, range.Unit, unit)))
             {
                 double dValue2 = Unit.Convert(range.URV, range.Unit, unit);
                 double dValue3 = Unit.Convert(range.LrvLimit, range.Unit, unit);

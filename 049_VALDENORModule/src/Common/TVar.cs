@@ -73,7 +73,7 @@ namespace VALDENOR.Module.Common
                 else
                 {
                     if (Integerbits > MAX_INTEGER) return string.Format("{0}{1}", Value > 0 ? "+" : "-", "OL");
-                    else return Core.TextFormat.Format(Value, Digits, Decimals);
+                    else return SelreFen.Conversion.TextConverter.Format(Value, Digits, Decimals);
                 }
             }
         }

@@ -155,6 +155,14 @@ namespace SelreFen.Application.Core
             return ToDateTimeString(_Value, " ");
         }
 
+        /// <summary>
+        /// The value in a fixed .NET format, e.g. "yyyy-MM-dd" for the task searches' date bounds.
+        /// </summary>
+        public string ToString(string format)
+        {
+            return _Value.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public static string ToDateString(DateTime dt)
         {
             return dt.ToString(FinalDateFormat, System.Globalization.CultureInfo.InvariantCulture);

@@ -92,6 +92,10 @@ namespace SelreFen.Application.Core
             return value / this.PerKPa * dest.PerKPa;
         }
 
+        public static float ConverttoKPa(float value, Unit srcUnit) { return (float)ConverttoKPa((double)value, srcUnit); }
+
+        public static float ConvertFromKPa(float value, Unit destUnit) { return (float)ConvertFromKPa((double)value, destUnit); }
+
         public static double ConverttoKPa(double value, Unit srcUnit)
         {
             return Unit.Convert(value, srcUnit, kPa);
