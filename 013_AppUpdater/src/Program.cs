@@ -9,6 +9,7 @@ using SelreFen.Comm;
 using SelreFen.CRC;
 using SelreFen.IO.Zip;
 using SelreFen.IO.Profile;
+using static App.Updater.Splash;
 
 namespace App.Updater
 {

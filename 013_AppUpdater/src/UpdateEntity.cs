@@ -14,8 +14,8 @@ using SelreFen.OS.Platform;
 using SelreFen.Diagnostics;
 using SelreFen.IO;
 using SelreFen.IO.Profile;
+using SelreFen.Protocols;
 using VALDENOR.Resources;
-using VALDENOR.Core.Utility;
 
 
 namespace App.Updater
@@ -199,7 +199,7 @@ namespace App.Updater
                 COPYDATASTRUCT data;
                 data = new COPYDATASTRUCT();
                 //WM_COPYDATA.dwData标识数据包人一个32位值，供收发双方识别数据之用
-                data.dwData = 0;
+                data.dwData = IntPtr.Zero;
                 data.cbData = len;
                 data.lpData = (IntPtr)ptrSend;
                 //使用COPYDATASTRUCT类发送消息时,需要使用SendMessage函数发送消息

@@ -1,4 +1,3 @@
-using CDP_CSTLoader;
 using System;
 using System.Windows.Forms;
 using SelreFen.IO.Profile;

@@ -8,7 +8,6 @@ using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
 using SelreFen.JSON;
 using SelreFen.IO.Profile;
-using CDP_CSTLoader;
 namespace App.Updater
 {
     public partial class UpdateInfomationNew : ucForm

@@ -475,7 +475,7 @@ namespace VALDENOR.SDC {
 
                         sdcModule.SDCModuleOperatingInfo = null;
                         sdcModule.PauseSDCModuleMainThreads();
-                        if (sdcModule.SDCModuleState == SDCModuleOperatingState.SDC_OPERATING_UI_PROPERTY_GTOUP) {
+                        if (sdcModule.SDCModuleState == SDCModuleOperatingState.Online) {
                             startSuccess = true;
                         }
 
@@ -518,7 +518,7 @@ namespace VALDENOR.SDC {
         /// </summary>
         public void RunSDCMainForm() {
             // This runs only after a successful StartUpSDCModule. Otherwise nothing is shown.
-            if (sdcModule != null && sdcModule.SDCModuleState == SDCModuleOperatingState.SDC_OPERATING_UI_PROPERTY_GTOUP) {
+            if (sdcModule != null && sdcModule.SDCModuleState == SDCModuleOperatingState.Online) {
                 // Threads resume and requests are enabled before the form shows.
                 // NotifyHostNoResponse disables requests again.
                 sdcModule.ContinueSDCModuleMainThreads();
@@ -571,7 +571,7 @@ namespace VALDENOR.SDC {
         /// </summary>
         /// <param name="sleepTimeInMS">Sleep time in millisecond.</param>
         public void SystemSleep(int sleepTimeInMS) {
-            OSThread.Sleep(sleepTimeInMS);
+            SelreFen.Protocols.OSThread.Sleep(sleepTimeInMS);
         }
 
         public void TriggerOnSynchronizeXmlHartParamsEvent(bool isSynchronizing) {

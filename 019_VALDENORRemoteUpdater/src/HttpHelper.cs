@@ -85,7 +85,7 @@ namespace VALDENOR.RemoteUpdater
         {
             bool ret = false;
             response = string.Empty;
-            if (WifiModule.Entity.ConnectToServer(host, port, ref _httpRemoteInfoEndpoint))
+            if (WifiModule.Entity.ConnectToServer(host, port, out _httpRemoteInfoEndpoint))
             {
                 VALDENOR.Communication.Comm.CommClients.RUpdateInfoEndpoint = _httpRemoteInfoEndpoint;
                 _responseEvent.Reset();
@@ -112,7 +112,7 @@ namespace VALDENOR.RemoteUpdater
         {
             bool ret = false;
             response = new byte[PACKSIZE];
-            if (WifiModule.Entity.ConnectToServer(host, port, ref _httpDownloadingEndpoint))
+            if (WifiModule.Entity.ConnectToServer(host, port, out _httpDownloadingEndpoint))
             {
                 VALDENOR.Communication.Comm.CommClients.RUpdateDownloadEndpoint = _httpDownloadingEndpoint;
                 _downloadIndex = 0;

@@ -122,13 +122,13 @@ private static SolidBrush _AdditionalInfoBrush = new SolidBrush(ThemesManager.Th
                 case ListItemStyle.Radio:
                     imgRightGlyph = isChecked ? ImagesManager.Control.Radio_Checked : ImagesManager.Control.Radio_UnChecked;
                     break;
-                case ListItemStyle.CheckBox:
+                case ListItemStyle.Check:
                     imgRightGlyph = isChecked ? ImagesManager.Control.List_Checked : ImagesManager.Control.List_UnChecked;
                     break;
-                case ListItemStyle.Normal:
+                case ListItemStyle.Next:
                     imgRightGlyph = canEdit ? ImagesManager.General.EditSmall : ImagesManager.General.DetailArrow;
                     break;
-                case ListItemStyle.Blank:
+                case ListItemStyle.None:
                     break;
             }
             // Example: on a 654px row, the name column is 327-20=307px and the value column is
@@ -163,16 +163,16 @@ private static SolidBrush _AdditionalInfoBrush = new SolidBrush(ThemesManager.Th
                 {
                     DrawText(g, mainName, _MainFont, _MainHeaderBrush, 
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top,
-                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height), Alignment.CenterLeft);
+                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height), Alignment.MiddleLeft);
                 }
                 else
                 {
                     DrawText(g, mainName, _MainFont, _MainHeaderBrush,
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top,
-                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height / 2), Alignment.CenterLeft);
+                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height / 2), Alignment.MiddleLeft);
                     DrawText(g, additionalName, _AdditionalFont, _AdditionalInfoBrush,
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top + itemRect.Height / 2,
-                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height / 2), Alignment.CenterLeft); 
+                            itemRect.Width - _MarginOfLineInfo - _ArrowImageWidth, itemRect.Height / 2), Alignment.MiddleLeft); 
                 }
             }
             else//既有name又有value
@@ -197,16 +197,16 @@ private static SolidBrush _AdditionalInfoBrush = new SolidBrush(ThemesManager.Th
                 {
                     DrawText(g, mainName, _MainFont, _MainHeaderBrush, 
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top,
-                            maxMainInfoWidth, itemRect.Height), Alignment.CenterLeft);
+                            maxMainInfoWidth, itemRect.Height), Alignment.MiddleLeft);
                 }
                 else
                 {
                     DrawText(g, mainName, _MainFont, _MainHeaderBrush,
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top, 
-                            maxMainInfoWidth, itemRect.Height / 2), Alignment.CenterLeft);
+                            maxMainInfoWidth, itemRect.Height / 2), Alignment.MiddleLeft);
                     DrawText(g, additionalName, _AdditionalFont, _AdditionalInfoBrush,
                         new Rectangle(itemRect.Left + _MarginOfLineInfo, itemRect.Top + itemRect.Height / 2,
-                            maxMainInfoWidth, itemRect.Height / 2), Alignment.CenterLeft);
+                            maxMainInfoWidth, itemRect.Height / 2), Alignment.MiddleLeft);
                 }
                 
                 // With no unit, the value fills the full row height. With a unit, the unit goes in
@@ -220,14 +220,14 @@ private static SolidBrush _AdditionalInfoBrush = new SolidBrush(ThemesManager.Th
                         DrawText(g, value, _MainFont, isDynamic ? _DynamicInfoBrush : _MainInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top,
-                                maxInfoWidth, itemRect.Height), Alignment.CenterRight);
+                                maxInfoWidth, itemRect.Height), Alignment.MiddleRight);
                     }
                     else
                     {
                         DrawText(g, value, _MainFont, isDynamic ? _DynamicInfoBrush : _MainInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top,
-                                maxInfoWidth, itemRect.Height), Alignment.CenterRight);
+                                maxInfoWidth, itemRect.Height), Alignment.MiddleRight);
                     }
                 }
                 else
@@ -237,22 +237,22 @@ private static SolidBrush _AdditionalInfoBrush = new SolidBrush(ThemesManager.Th
                         DrawText(g, unit, _AdditionalFont, _AdditionalInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top,
-                                maxInfoWidth, itemRect.Height / 2), Alignment.CenterRight);
+                                maxInfoWidth, itemRect.Height / 2), Alignment.MiddleRight);
                         DrawText(g, value, _MainFont, isDynamic ? _DynamicInfoBrush : _MainInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top + itemRect.Height / 2,
-                                maxInfoWidth, itemRect.Height / 2), Alignment.CenterRight);    
+                                maxInfoWidth, itemRect.Height / 2), Alignment.MiddleRight);    
                     }
                     else
                     {
                         DrawText(g, unit, _AdditionalFont, _AdditionalInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top,
-                                maxInfoWidth, itemRect.Height / 2), Alignment.CenterRight);
+                                maxInfoWidth, itemRect.Height / 2), Alignment.MiddleRight);
                         DrawText(g, value, _MainFont, isDynamic ? _DynamicInfoBrush : _MainInfoBrush,
                             new Rectangle(
                                 itemRect.Left + itemRect.Width / 2 + deltaShrink, itemRect.Top + itemRect.Height / 2,
-                                maxInfoWidth, itemRect.Height / 2), Alignment.CenterRight); 
+                                maxInfoWidth, itemRect.Height / 2), Alignment.MiddleRight); 
                     }
                 }
             }

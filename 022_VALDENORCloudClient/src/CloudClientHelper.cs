@@ -11,7 +11,8 @@ namespace VALDENOR.CloudClient
     }
 
     /// <summary>
-    /// Each member's number equals its name, such as _200 = 200.
+    /// Each numbered member's value equals its name, such as _200 = 200. OK and Error are the names the
+    /// update server's responses use for success and failure.
     /// </summary>
     public enum ResponseCode
     {
@@ -24,7 +25,9 @@ namespace VALDENOR.CloudClient
         _104 = 104,
         _105 = 105,
         _108 = 108,
-        _109 = 109
+        _109 = 109,
+        OK = 200,
+        Error = 500
     }
 
     public delegate void LinkedToServerChangedHandler();

@@ -9,8 +9,6 @@ using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Resources;
-using VALDENOR.Windows.Forms.Modaless;
-using VALDENOR.Core.Application;
 
 
 namespace VALDENOR.UI.Components

@@ -13,13 +13,11 @@ using VALDENOR.Resources;
 using VALDENOR.Resources.Themes;
 
 using SelreFen.OS;
-using VALDENOR.Drawing;
 using System.Diagnostics;
 using System.Threading;
 using VALDENOR.Windows;
 using System.IO;
 using VALDENOR.Core.Settings;
-using VALDENOR.Core.Profile;
 using VALDENOR.FactoryReset;
 using VALDENOR.UI.Setup.Service.Authorization;
 using SelreFen.IO.Log;

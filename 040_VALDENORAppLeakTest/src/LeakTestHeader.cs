@@ -1,8 +1,6 @@
 using System;
 using System.Text;
-using VALDENOR.Module.Pressure.HiPSS;
 using SelreFen.Application.Core;
-using VALDENOR.App.PressureCalibration;
 using SelreFen.IO.Profile;
 using VALDENOR.Resources;
 using SelreFen.OS;
@@ -398,7 +396,7 @@ namespace VALDENOR.App.LeakTest
             // Otherwise it is written as UTF-16 through UnicodeEncoding.
             if (CsvFormatEx.DecimalSymbol.AsciiIndex == iSymbolInfo.SIDot.AsciiIndex)   
             {
-                sw = new System.IO.StreamWriter(csvFilePath, false, new System.Text.UTF8Encoding(Settings.SystemSettings.CSVWithBOM));
+                sw = new System.IO.StreamWriter(csvFilePath, false, new System.Text.UTF8Encoding(Core.Settings.SystemSettings.CSVWithBOM));
             }
             else
             {

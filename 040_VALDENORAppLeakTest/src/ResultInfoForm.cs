@@ -13,6 +13,7 @@ using VALDENOR.Windows.Helper;
 using VALDENOR.Core;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components; 
+using VALDENOR.UI.DataLogger;
 
 namespace VALDENOR.App.LeakTest
 {
@@ -253,7 +254,7 @@ namespace VALDENOR.App.LeakTest
 
         private void Delete()
         {
-            if (PopupForms.GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("AskToDeleteSelectedItems"), StringsManager.GetString("LeakTest"), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
+            if (UI.Components.PopupForms.GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("AskToDeleteSelectedItems"), StringsManager.GetString("LeakTest"), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
             {
                 // No is the only result set after confirmation. This form deletes no files itself.
                 this.DialogResult = DialogResult.No;

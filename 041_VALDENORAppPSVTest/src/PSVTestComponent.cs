@@ -180,7 +180,7 @@ namespace VALDENOR.App.PSVTest
             // UTF-8 is used only when the decimal symbol is a dot (BOM per the CSV setting); any
             // other symbol switches the file to UTF-16 with the default encoder.
             if (CsvFormatEx.DecimalSymbol.AsciiIndex == iSymbolInfo.SIDot.AsciiIndex)
-                sw = new StreamWriter(csvFilePath, false, new System.Text.UTF8Encoding(Settings.SystemSettings.CSVWithBOM));
+                sw = new StreamWriter(csvFilePath, false, new System.Text.UTF8Encoding(Core.Settings.SystemSettings.CSVWithBOM));
             else
                 sw = new StreamWriter(csvFilePath, false, new System.Text.UnicodeEncoding());
             sw.AutoFlush = true;

@@ -1,7 +1,6 @@
 using VALDENOR.App.Base;
 using VALDENOR.Core.DataManager;
 using VALDENOR.Core.Settings;
-using VALDENOR.Module.Pressure.PSVTest;
 using VALDENOR.Resources;
 using System.Collections.Generic;
 using System.Drawing;

@@ -3,7 +3,6 @@ using VALDENOR.Resources;
 using VALDENOR.UI.Components;
 using VALDENOR.UI.Components.PopupForms;
 using VALDENOR.Windows.Controls;
-using VALDENOR.Windows.Core;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
 using System;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using VALDENOR.Core.Settings;
-using VALDENOR.Core.Alarm;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Pressure;
 using VALDENOR.Module.Channels;
@@ -417,7 +416,7 @@ namespace VALDENOR.App.PSVTest {
                     // Data is still read on the pass where the remaining time is 0. The test
                     // finishes on the first pass after it goes negative.
                     tempDatas.Clear();
-                    bool gotData = IPM.Entity.GetContinuousLiveData(ref tempDatas);
+                    bool gotData = IPM.Entity.GetContinuousLiveData(out tempDatas);
                     if (gotData) {
                         if (tempDatas.Count > 0) {
                             // While the countdown is still at its start value, the first sample

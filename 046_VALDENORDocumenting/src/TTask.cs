@@ -3,7 +3,6 @@ using System;
 using VALDENOR.Documenting.Instruments;
 using VALDENOR.Documenting.Search;
 using VALDENOR.Documenting.Common;
-using VALDENOR.Documenting.SimuPoint;
 
 namespace VALDENOR.Documenting
 {

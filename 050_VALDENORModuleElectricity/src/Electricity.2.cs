@@ -1,20 +1,15 @@
 using System.Timers;
 using VALDENOR.Core.Platform.Electric;
 using VALDENOR.Module.Base;
-using VALDENOR.Module.Calibration;
 using VALDENOR.Module.Common;
-using VALDENOR.Module.Electricity.Calibration;
 using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Electricity.Hart;
-using VALDENOR.Module.Sensors.SensorObject;
 using VALDENOR.Resources;
 using SelreFen.Application.Core;
 using VALDENOR.Module.Functions;
 using SelreFen.IO.Log;
 using SelreFen.Conversion;
 using VALDENOR.FieldBus.HART.Device;
-using VALDENOR.Module.Multiplexer;
-using VALDENOR.Module.Base.StatusBar;
 
 namespace VALDENOR.Module.Electricity
 {

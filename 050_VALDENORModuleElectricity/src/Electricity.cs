@@ -18,7 +18,6 @@ using System.Diagnostics;
 using SelreFen.Conversion;
 using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Electricity.Hart;
-using VALDENOR.Core.Config.Presets;
 using SelreFen.IO.Log;
 using VALDENOR.Core.Stability;
 using VALDENOR.Core;

@@ -4,7 +4,6 @@ using VALDENOR.Windows.Controls;
 using VALDENOR.Resources;
 using VALDENOR.Windows.Forms;
 using VALDENOR.UI.Components;
-using VALDENOR.Windows.Utility;
 using VALDENOR.Module;
 using VALDENOR.Module.Electricity;
 

@@ -12,6 +12,7 @@ using VALDENOR.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using ProtoBuf;
+using VALDENOR.CloudClient.MqttR.Serialization;
 
 namespace VALDENOR.UI.DataLogger
 {

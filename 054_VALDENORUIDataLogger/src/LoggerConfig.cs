@@ -269,27 +269,26 @@ namespace VALDENOR.UI.DataLogger
             // Without a HART connection, nothing is sent and the call reports failure.
             if (!HartService.Entity.IsHartConnected)
                 return false;
-            // The names differ between the two enums: SV maps to PT and TV maps to TT.
             switch (_configCmd.HARTType)
             {
                 case HARTProcessType.Electrion:
                     {
-                        HartService.Entity.SetProccessItem(HartProcessItem.EE, false);
+                        HartService.Entity.SetProccessItem(HartProcessItem.LoopCurrent, false);
                         break;
                     }
                 case HARTProcessType.PV_PERCENT:
                     {
-                        HartService.Entity.SetProccessItem(HartProcessItem.PV_Percent, false);
+                        HartService.Entity.SetProccessItem(HartProcessItem.PercentOfRange, false);
                         break;
                     }
                 case HARTProcessType.SV:
                     {
-                        HartService.Entity.SetProccessItem(HartProcessItem.PT, false);
+                        HartService.Entity.SetProccessItem(HartProcessItem.SV, false);
                         break;
                     }
                 case HARTProcessType.TV:
                     {
-                        HartService.Entity.SetProccessItem(HartProcessItem.TT, false);
+                        HartService.Entity.SetProccessItem(HartProcessItem.TV, false);
                         break;
                     }
             }

@@ -20,6 +20,7 @@ using VALDENOR.UI.Components.PopupForms;
 
 using VALDENOR.Resources;
 using VALDENOR.Core;
+using Settings = VALDENOR.Core.Settings;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Channels;

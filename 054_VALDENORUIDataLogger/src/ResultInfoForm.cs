@@ -331,7 +331,7 @@ namespace VALDENOR.UI.DataLogger
             {
                 folder, folder,
             };
-            using (FullForm.ExportToUSBForm dlg = new FullForm.ExportToUSBForm(destinations, sources, true))
+            using (Components.FullForm.ExportToUSBForm dlg = new Components.FullForm.ExportToUSBForm(destinations, sources, true))
             {
                 dlg.ShowDialog();
             }

@@ -11,8 +11,8 @@ using VALDENOR.FieldBus.HART;
 using VALDENOR.Core;
 using VALDENOR.FieldBus.HART.Device;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Module.Electricity.Hart.HartService.Entity;
 using VALDENOR.UI.Components.PopupForms;
+using VALDENOR.UI.HART.Service;
 using HartService = VALDENOR.Module.Electricity.Hart.HartService;
 
 namespace VALDENOR.UI.HART
@@ -81,7 +81,7 @@ namespace VALDENOR.UI.HART
         private void InitialItems(HartMenu menu)
         {
             //Stop Worker
-            AsyncWorker.ClearList();
+            HartService.Entity.AsyncWorker.ClearList();
 
             foreach (HartMenu subMenu in menu.ChildMenuList)
             {

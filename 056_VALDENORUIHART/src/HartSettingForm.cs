@@ -11,11 +11,7 @@ using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.Device;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 
-using VALDENOR.Core.Enum;
-using VALDENOR.Core.Extension;
 
-using VALDENOR.Module.Measurement;
-using VALDENOR.Module.Electricity.Hart.HartService;
 using VALDENOR.Module.Electricity.HartHelper;
 
 using VALDENOR.Resources;
@@ -189,7 +185,7 @@ namespace VALDENOR.UI.HART
                             _HartNoResponse = 0;
                             callResult = SelreFen.OS.Async.XAsyncCallResult.Success;
                         }
-                        else if (error.ErrorCode == HartErrorCode.Timeout)
+                        else if (error.ErrorCode == HartErrorCode.NoResponse)
                         {
                             _HartNoResponse++;
 
@@ -502,7 +498,7 @@ namespace VALDENOR.UI.HART
             }
             else
             {
-                if (error.ErrorCode == HartErrorCode.Timeout)
+                if (error.ErrorCode == HartErrorCode.NoResponse)
                 {
                     _HartNoResponse++;
                 }
@@ -612,7 +608,7 @@ namespace VALDENOR.UI.HART
                 {
                     // PVUnit builds its choices and selection through the helper instead of
                     // straight from the table.
-                    HartUtils.GetHartPVUnitDisplayTables(VALDENOR.Module.Electricity.Hart.HartService.Entity.HART.OnlineHartDDDevice, p, ref choices, ref choicesList, ref selectedIndex);
+                    HartUtils.GetHartPVUnitDisplayTables(VALDENOR.Module.Electricity.Hart.HartService.Entity.HART.OnlineHartDDDevice, p, out choices, out choicesList, out selectedIndex);
                 }
                 else
                 {

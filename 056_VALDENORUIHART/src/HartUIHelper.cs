@@ -4,13 +4,10 @@ using SelreFen.OS;
 using VALDENOR.UI.HART.Service;
 using HartService = VALDENOR.Module.Electricity.Hart.HartService;
 using VALDENOR.Resources;
-using VALDENOR.FieldBus.Protocol.HartProtocolCommand.Code;
-using VALDENOR.Module.Hart;
 using VALDENOR.Module;
 using VALDENOR.Module.Channels;
 using VALDENOR.FieldBus.HART.Device;
 using VALDENOR.FieldBus.HARTDD;
-using VALDENOR.FieldBus.HARTDD.Resolver;
 using VALDENOR.Core;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 using VALDENOR.Module.Electricity;
@@ -585,7 +582,7 @@ namespace VALDENOR.UI.HART
                     }
                     // When this returns false, no exception is stored and execution falls through
                     // to the final return false.
-                    if (d.GetTrimInfo(sensorNo, ref trimInfo, ref minSensorRange, ref maxSensorRange))
+                    if (d.GetTrimInfo(sensorNo, out trimInfo, out minSensorRange, out maxSensorRange))
                     {
                         // Single-point trims keep controlPoint as NaN. Only the upper and lower
                         // trims take an end of the sensor range.
@@ -623,7 +620,7 @@ namespace VALDENOR.UI.HART
 
                 // For non-temperature devices, the trim limits come from the device's range rather
                 // than from per-sensor trim info.
-                if (HartService.Entity.GetHartRange(ref lowerRange, ref upperRange, ref unit))
+                if (HartService.Entity.GetHartRange(out lowerRange, out upperRange, out unit))
                 {
                     // The HART channel's decimal setting rounds both limits, so the control point
                     // matches the displayed text. For example, with 2 decimals, 100.456 becomes
@@ -687,7 +684,7 @@ namespace VALDENOR.UI.HART
 
             // The range is read only after the target parameter is confirmed, so a missing
             // parameter never triggers a device read.
-            if (HartService.Entity.GetHartRange(ref lowerRange, ref upperRange, ref unit))
+            if (HartService.Entity.GetHartRange(out lowerRange, out upperRange, out unit))
             {
                 int decimals = ((ElectricChannel)VALDENOR.Module.Electricity.Electricity.Entity.HARTChannel).Decimals;
                 maxSensorRange = (float)Math.Round(upperRange, decimals);

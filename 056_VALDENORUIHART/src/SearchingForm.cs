@@ -14,6 +14,7 @@ using VALDENOR.Resources;
 using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.Module.Electricity.Hart;
 using VALDENOR.Module.Electricity;
+using VALDENOR.UI.Components;
 using VALDENOR.UI.Components.PopupForms;
 using SelreFen.OS;
 using VALDENOR.Windows.Helper;

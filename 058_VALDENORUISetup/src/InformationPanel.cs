@@ -1,14 +1,10 @@
 using System.Drawing;
 using System.Windows.Forms;
 
-using MP = VALDENOR.UI.MainPages;
 
-using VALDENOR.UI.UI.Panel;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
-using VALDENOR.Windows.General;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Language;
 
 using VALDENOR.Core.Settings;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using SelreFen.OS;
-using VALDENOR.Windows.Runtime;
 using VALDENOR.Windows.Helper;
 using System.ComponentModel;
 using System.IO;

@@ -2,7 +2,8 @@
  * Stand-in for coredll.dll, the Windows CE system library of the device, built as libcoredll.so.
  * Only the entry points the program calls, answering as an idle device with no windows of its own:
  * events, shared memory, time and memory queries work for real; window, drawing, store, power and
- * driver calls report "nothing there" (text measuring uses a fixed 8x16 cell).
+ * driver calls report "nothing there" (text measuring uses a fixed 8x16 cell). COM ports open the file an
+ * environment variable names (see CreateFile below).
  * Strings arrive as UTF-16 (CharSet.Unicode). Handles are pointers to the objects below.
  */
 #include <stdint.h>
@@ -18,6 +19,9 @@
 #include <sys/stat.h>
 #include <sys/statvfs.h>
 #include <sys/sysinfo.h>
+#include <sys/ioctl.h>
+#include <poll.h>
+#include <termios.h>
 
 typedef int32_t BOOL;
 typedef uint16_t WCHAR;
@@ -326,11 +330,16 @@ void *OpenProcess(uint32_t access, BOOL inherit, uint32_t id) { return &thread_o
 BOOL CeSetThreadAffinity(void *h, uint32_t mask) { return h == &thread_or_process; }
 BOOL CeSetProcessAffinity(void *h, uint32_t mask) { return h == &thread_or_process; }
 
+struct com;
+static struct com *com_of(intptr_t h);
+static BOOL com_close(struct com *c);
+
 BOOL CloseHandle(void *h)
 {
     struct obj *o = h;
     if (!o || h == INVALID_HANDLE_VALUE) { last_error = ERROR_INVALID_HANDLE; return 0; }
     if (o == &thread_or_process) return 1;
+    if (com_of((intptr_t)h)) return com_close(com_of((intptr_t)h));
     pthread_mutex_lock(&lock);
     if (o->kind == K_MAPPING) {
         if (o->fd >= 0) close(o->fd);
@@ -346,11 +355,283 @@ BOOL CloseHandle(void *h)
     return 1;
 }
 
-/* No device files (COM ports, drivers) are present. */
+/* ---- COM ports ----
+   "COMn:" opens the file that the environment variable VALDENOR_COMn names (e.g. one end of a socat
+   pseudo-terminal pair, where a device stand-in answers); without it, or for any other device file,
+   there is nothing there. The name comes as UTF-16 or, from callers without CharSet, as ANSI.
+   A port handle is a small number (COM_TAG | slot): callers keep it in an int. */
+
+#define COM_TAG 0x434F4D00u
+#define COM_SLOTS 16
+#define EV_RXCHAR 0x0001u
+#define PURGE_TXCLEAR 0x0004u
+#define PURGE_RXCLEAR 0x0008u
+
+typedef struct {
+    int32_t DCBlength, BaudRate;
+    uint32_t flags;
+    uint16_t wReserved, XonLim, XoffLim;
+    uint8_t ByteSize, Parity, StopBits;
+    char XonChar, XoffChar, ErrorChar, EofChar, EvtChar;
+    uint16_t wReserved1;
+} DCB;
+
+typedef struct {
+    uint32_t ReadIntervalTimeout, ReadTotalTimeoutMultiplier, ReadTotalTimeoutConstant;
+    uint32_t WriteTotalTimeoutMultiplier, WriteTotalTimeoutConstant;
+} COMMTIMEOUTS;
+
+typedef struct {
+    uint32_t Flags, cbInQue, cbOutQue;
+} COMSTAT;
+
+struct com {
+    int fd;                 /* -1: slot free */
+    DCB dcb;
+    COMMTIMEOUTS to;
+    uint32_t mask;
+    unsigned mask_gen;
+};
+
+static struct com coms[COM_SLOTS];
+static int coms_ready;
+
+static struct com *com_of(intptr_t h)
+{
+    uint32_t v = (uint32_t)h;
+    struct com *c;
+    if ((v & 0xFFFFFF00u) != COM_TAG || (v & 0xFF) >= COM_SLOTS) return NULL;
+    c = &coms[v & 0xFF];
+    return c->fd >= 0 ? c : NULL;
+}
+
+static speed_t to_speed(int32_t baud)
+{
+    switch (baud) {
+    case 1200: return B1200;   case 2400: return B2400;   case 4800: return B4800;
+    case 9600: return B9600;   case 19200: return B19200; case 38400: return B38400;
+    case 57600: return B57600; case 230400: return B230400; case 460800: return B460800;
+    case 921600: return B921600;
+    default: return B115200;
+    }
+}
+
+/* Line settings of the DCB onto the terminal: speed, data bits, parity (none, odd, even), stop bits. */
+static void apply_dcb(struct com *c)
+{
+    struct termios t;
+    if (tcgetattr(c->fd, &t) != 0) return;
+    cfmakeraw(&t);
+    cfsetspeed(&t, to_speed(c->dcb.BaudRate));
+    t.c_cflag &= ~(CSIZE | PARENB | PARODD | CSTOPB);
+    t.c_cflag |= CLOCAL | CREAD;
+    t.c_cflag |= c->dcb.ByteSize == 5 ? CS5 : c->dcb.ByteSize == 6 ? CS6 : c->dcb.ByteSize == 7 ? CS7 : CS8;
+    if (c->dcb.Parity == 1) t.c_cflag |= PARENB | PARODD;
+    else if (c->dcb.Parity == 2) t.c_cflag |= PARENB;
+    if (c->dcb.StopBits == 2) t.c_cflag |= CSTOPB;
+    t.c_cc[VMIN] = 0;
+    t.c_cc[VTIME] = 0;
+    tcsetattr(c->fd, TCSANOW, &t);
+}
+
+static void *com_open(int n)
+{
+    char var[32];
+    const char *path;
+    int fd, i;
+    snprintf(var, sizeof var, "VALDENOR_COM%d", n);
+    path = getenv(var);
+    if (!path || !*path) { last_error = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
+    fd = open(path, O_RDWR | O_NOCTTY);
+    if (fd < 0) { last_error = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
+    pthread_mutex_lock(&lock);
+    if (!coms_ready) { for (i = 0; i < COM_SLOTS; i++) coms[i].fd = -1; coms_ready = 1; }
+    for (i = 1; i < COM_SLOTS && coms[i].fd >= 0; i++) ;
+    if (i == COM_SLOTS) { pthread_mutex_unlock(&lock); close(fd); last_error = ERROR_NOT_SUPPORTED; return INVALID_HANDLE_VALUE; }
+    memset(&coms[i], 0, sizeof coms[i]);
+    coms[i].fd = fd;
+    coms[i].dcb.DCBlength = sizeof(DCB);
+    coms[i].dcb.BaudRate = 9600;
+    coms[i].dcb.ByteSize = 8;
+    pthread_mutex_unlock(&lock);
+    apply_dcb(&coms[i]);
+    return (void *)(intptr_t)(COM_TAG | (uint32_t)i);
+}
+
 void *CreateFile(const WCHAR *name, uint32_t access, uint32_t share, int32_t sec, uint32_t disp, uint32_t flags, int32_t tmpl)
 {
+    char s[16];
+    const unsigned char *b = (const unsigned char *)name;
+    size_t i;
+    int n;
+    char colon;
+    if (!name) { last_error = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
+    if (b[0] && b[1] == 0) to_ascii(name, s, sizeof s);    /* UTF-16 */
+    else { for (i = 0; b[i] && i + 1 < sizeof s; i++) s[i] = (char)b[i]; s[i] = 0; }
+    if ((s[0] == 'C' || s[0] == 'c') && (s[1] == 'O' || s[1] == 'o') && (s[2] == 'M' || s[2] == 'm')
+        && sscanf(s + 3, "%d%c", &n, &colon) == 2 && colon == ':')
+        return com_open(n);
     last_error = ERROR_FILE_NOT_FOUND;
     return INVALID_HANDLE_VALUE;
+}
+
+static BOOL com_close(struct com *c)
+{
+    pthread_mutex_lock(&lock);
+    close(c->fd);
+    c->fd = -1;
+    c->mask_gen++;
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+BOOL GetCommState(intptr_t h, DCB *dcb)
+{
+    struct com *c = com_of(h);
+    if (!c || !dcb) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    *dcb = c->dcb;
+    return 1;
+}
+
+BOOL SetCommState(intptr_t h, const DCB *dcb)
+{
+    struct com *c = com_of(h);
+    if (!c || !dcb) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    c->dcb = *dcb;
+    apply_dcb(c);
+    return 1;
+}
+
+BOOL GetCommTimeouts(intptr_t h, COMMTIMEOUTS *to)
+{
+    struct com *c = com_of(h);
+    if (!c || !to) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    *to = c->to;
+    return 1;
+}
+
+BOOL SetCommTimeouts(intptr_t h, const COMMTIMEOUTS *to)
+{
+    struct com *c = com_of(h);
+    if (!c || !to) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    c->to = *to;
+    return 1;
+}
+
+BOOL ClearCommError(intptr_t h, uint32_t *errors, COMSTAT *stat)
+{
+    struct com *c = com_of(h);
+    int in = 0, out = 0;
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    if (errors) *errors = 0;
+    ioctl(c->fd, FIONREAD, &in);
+    ioctl(c->fd, TIOCOUTQ, &out);
+    if (stat) { stat->Flags = 0; stat->cbInQue = in > 0 ? (uint32_t)in : 0; stat->cbOutQue = out > 0 ? (uint32_t)out : 0; }
+    return 1;
+}
+
+/* Waits for the first byte as the total read timeout allows (none set: for ever; MAXDWORD interval with
+   no totals: not at all), then takes what is there, up to n. */
+BOOL ReadFile(intptr_t h, void *buf, int32_t n, int32_t *read_count, void *overlapped)
+{
+    struct com *c = com_of(h);
+    struct pollfd p;
+    int32_t got = 0;
+    long wait_ms;
+    if (read_count) *read_count = 0;
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    if (n <= 0) return 1;
+    if (c->to.ReadIntervalTimeout == 0xFFFFFFFFu && c->to.ReadTotalTimeoutMultiplier == 0 && c->to.ReadTotalTimeoutConstant == 0)
+        wait_ms = 0;
+    else if (c->to.ReadTotalTimeoutMultiplier == 0 && c->to.ReadTotalTimeoutConstant == 0)
+        wait_ms = -1;
+    else
+        wait_ms = (long)c->to.ReadTotalTimeoutConstant + (long)c->to.ReadTotalTimeoutMultiplier * n;
+    p.fd = c->fd;
+    p.events = POLLIN;
+    if (poll(&p, 1, (int)wait_ms) > 0 && (p.revents & POLLIN)) {
+        ssize_t r = read(c->fd, buf, (size_t)n);
+        if (r > 0) got = (int32_t)r;
+    }
+    if (read_count) *read_count = got;
+    return 1;
+}
+
+BOOL WriteFile(intptr_t h, const void *buf, int32_t n, int32_t *written, void *overlapped)
+{
+    struct com *c = com_of(h);
+    int32_t done = 0;
+    if (written) *written = 0;
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    while (done < n) {
+        ssize_t r = write(c->fd, (const char *)buf + done, (size_t)(n - done));
+        if (r < 0) { if (errno == EINTR || errno == EAGAIN) continue; break; }
+        done += (int32_t)r;
+    }
+    if (written) *written = done;
+    return done == n;
+}
+
+BOOL FlushFileBuffers(intptr_t h)
+{
+    struct com *c = com_of(h);
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    tcdrain(c->fd);
+    return 1;
+}
+
+BOOL PurgeComm(intptr_t h, uint32_t what)
+{
+    struct com *c = com_of(h);
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    if (what & PURGE_RXCLEAR) tcflush(c->fd, TCIFLUSH);
+    if (what & PURGE_TXCLEAR) tcflush(c->fd, TCOFLUSH);
+    return 1;
+}
+
+BOOL SetCommMask(intptr_t h, uint32_t mask)
+{
+    struct com *c = com_of(h);
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    pthread_mutex_lock(&lock);
+    c->mask = mask;
+    c->mask_gen++;
+    pthread_mutex_unlock(&lock);
+    return 1;
+}
+
+BOOL GetCommMask(intptr_t h, uint32_t *mask)
+{
+    struct com *c = com_of(h);
+    if (!c || !mask) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    *mask = c->mask;
+    return 1;
+}
+
+/* Blocks until a byte is there (EV_RXCHAR in the mask). A new mask set meanwhile ends the wait with an
+   empty event; closing the port ends it with failure. */
+BOOL WaitCommEvent(intptr_t h, uint32_t *events, void *overlapped)
+{
+    struct com *c = com_of(h);
+    unsigned gen;
+    if (events) *events = 0;
+    if (!c) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    gen = c->mask_gen;
+    for (;;) {
+        struct pollfd p;
+        int r;
+        if (c->fd < 0) { last_error = ERROR_INVALID_HANDLE; return 0; }
+        if (c->mask_gen != gen) return 1;
+        p.fd = c->fd;
+        p.events = POLLIN;
+        r = poll(&p, 1, 200);
+        if (r > 0 && (p.revents & POLLIN) && (c->mask & EV_RXCHAR)) {
+            if (events) *events = EV_RXCHAR;
+            return 1;
+        }
+        if (r > 0 && !(p.revents & POLLIN)) usleep(200 * 1000);   /* other end gone: nothing to read */
+        else if (r > 0) usleep(20 * 1000);                         /* data but no EV_RXCHAR asked for */
+    }
 }
 
 /* ---- time and memory ---- */

@@ -2,7 +2,6 @@ using VALDENOR.SDCControls.Forms;
 using VALDENOR.SDCControls.DrawBaseListItem;
 using VALDENOR.SDCControls.DrawLayoutListItem;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Themes;
 using SDCModule;
 using SDCModule.SDCDrawClass;
 using System;
@@ -250,7 +249,7 @@ namespace VALDENOR.SDCControls.BaseComponent
                 this.Refresh();
                 foreach (SDCDrawBaseListItem item in SDCItemList)
                     if (!item.IsDisposed)
-                        item.Update(UpdateType.All, -1);
+                        item.Update(UpdateType.UPDATE_BOTH, -1);
             }
         }
 
@@ -266,52 +265,52 @@ namespace VALDENOR.SDCControls.BaseComponent
 
             switch (ddDrawData.DisplayType)
             {
-                case menuItemDrawingStyles.Layout:
-                case menuItemDrawingStyles.Graph:
-                case menuItemDrawingStyles.Image:
-                case menuItemDrawingStyles.ChartTable:
-                case menuItemDrawingStyles.FormatText:
-                case menuItemDrawingStyles.CustomMultiTable:
-                case menuItemDrawingStyles.EventIndicatorIcon:
-                case menuItemDrawingStyles.ChartGraph:
+                case menuItemDrawingStyles.mds_group:
+                case menuItemDrawingStyles.mds_window:
+                case menuItemDrawingStyles.mds_image:
+                case menuItemDrawingStyles.mds_tab:
+                case menuItemDrawingStyles.mds_page:
+                case menuItemDrawingStyles.mds_dialog:
+                case menuItemDrawingStyles.mds_bitenum:
+                case menuItemDrawingStyles.mds_grid:
                     RegisterRebuildEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Scope:
+                case menuItemDrawingStyles.mds_scope:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Table:
+                case menuItemDrawingStyles.mds_table:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Menu:
+                case menuItemDrawingStyles.mds_menu:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Access:
+                case menuItemDrawingStyles.mds_method:
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Variable:
+                case menuItemDrawingStyles.mds_var:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.PressureVariables:
+                case menuItemDrawingStyles.mds_enum:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.History:
+                case menuItemDrawingStyles.mds_bit:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.Editable:
+                case menuItemDrawingStyles.mds_edDisp:
                     RegisterUpdateEvent(ddDrawData);
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.CustomButton:
+                case menuItemDrawingStyles.mds_constString:
                     RegisterDeleteElementEvent(ddDrawData);
                     break;
-                case menuItemDrawingStyles.EvntLog_Button:
+                case menuItemDrawingStyles.mds_separator:
                     break;
             }
         }

@@ -83,7 +83,7 @@ namespace VALDENOR.SDCControls.BaseComponent
             this.liHART.HeadImage = VALDENOR.Resources.ImagesManager.Channel.mAIn_Large_White;
             this.liHART.Parent = this;
             this.liHART.HeadImageVisible = true;
-            this.liHART.ItemStyle = VALDENOR.Windows.Helper.ListItemStyle.Display;
+            this.liHART.ItemStyle = VALDENOR.Windows.Helper.ListItemStyle.None;
             this.liHART.BackColor = Color.FromArgb(99, 109, 132); 
             // Pressure Reference
             this.liPressure = new VALDENOR.Windows.Controls.ucListItem();
@@ -95,7 +95,7 @@ namespace VALDENOR.SDCControls.BaseComponent
             this.liPressure.HeadImage = VALDENOR.Resources.ImagesManager.Channel.Pressure_Large_White;
             this.liPressure.Parent = this;
             this.liPressure.HeadImageVisible = true;
-            this.liPressure.ItemStyle = VALDENOR.Windows.Helper.ListItemStyle.Display;
+            this.liPressure.ItemStyle = VALDENOR.Windows.Helper.ListItemStyle.None;
             this.liPressure.BackColor = Color.FromArgb(99, 109, 132); 
 
             // Each subscription is removed and then added again, so building several grids never

@@ -23,19 +23,19 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
         {
             // The style is set before the null check, so even an item without usable data is drawn
             // as a bit item.
-            ItemStyle = ListItemStyle.BitItem;
+            ItemStyle = ListItemStyle.Check;
             ddDrawData = baseData;
             if (ddDrawData != null && !ddDrawData.IsDisposed)
             {
-                // Diagnostic bits get their own style, but otherwise they are updated and edited
-                // the same way.
+                // Diagnostic bits show the same check glyph, and are updated and edited the same
+                // way.
                 if (baseData.IsDiagnosticClass())
                 {
-                    ItemStyle = ListItemStyle.DiagnosticBitItem;
+                    ItemStyle = ListItemStyle.Check;
                 }
                 // The label and value are loaded right away, with symbol ID -1, so the item shows
                 // data before its first external update.
-                Update(UpdateType.HighlightAndContent, -1);
+                Update(UpdateType.UPDATE_BOTH, -1);
             }
         }
 
@@ -56,11 +56,11 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
             {
                 // A Label update refreshes only the text, a BitValue update refreshes only the
                 // check state and highlight, and HighlightAndContent does both.
-                if (updateType == UpdateType.HighlightAndContent || updateType == UpdateType.Label)
+                if (updateType == UpdateType.UPDATE_BOTH || updateType == UpdateType.UPDATE_STRUCTURE)
                 {
                     HeadText = ddDrawData.GetLabel();
                 }
-                if (updateType == UpdateType.HighlightAndContent || updateType == UpdateType.BitValue)
+                if (updateType == UpdateType.UPDATE_BOTH || updateType == UpdateType.UPDATE_ONE_VALUE)
                 {
                     Checked = (ddDrawData as SDCDrawBit).ReadValue();
                     // The highlight follows the database display state, not the Checked value that
@@ -91,7 +91,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
                         {
                             // The pre-edit actions must return OK and the form must initialize
                             // before the dialog is shown; if either fails, nothing is edited.
-                            if (bitCheckBoxInstance.DoPreEditActions() == RETURNCODE.OK &&
+                            if (bitCheckBoxInstance.DoPreEditActions() == RETURNCODE.SUCCESS &&
                                 sdcMultiSelectForm.InitialForm())
                             {
                                 if (DialogResult.OK == sdcMultiSelectForm.ShowDialog())

@@ -23,7 +23,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
                 HeadText = ddDrawData.GetLabel();
             }
 
-            Update(UpdateType.ACTION, -1);
+            Update(UpdateType.UPDATE_BOTH, -1);
         }
 
         public override void SDCListItem_Tapped(object sender, EventArgs e)

@@ -64,7 +64,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
 		/// <summary>update value</summary>
 		protected void UpdateOneValue()
 		{
-			if (this.ddDrawData.DoRefreshActions() == RETURNCODE.SDC_OK)
+			if (this.ddDrawData.DoRefreshActions() == RETURNCODE.SUCCESS)
 			{
 				// The tail keeps its old text when the refresh actions fail; highlighting is
 				// updated either way.

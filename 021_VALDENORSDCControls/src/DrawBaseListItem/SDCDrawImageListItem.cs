@@ -31,7 +31,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
             ddDrawData = baseData;
             if (ddDrawData != null && !ddDrawData.IsDisposed)
             {
-                Update(UpdateType.Init, -1);
+                Update(UpdateType.UPDATE_BOTH, -1);
             }
         }
 
@@ -50,7 +50,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
                 if (tempDF != null)
                 {
                     // Every image row uses Style1. Update always returns false.
-                    ItemStyle = Windows.Helper.ListItemStyle.Style1;
+                    ItemStyle = Windows.Helper.ListItemStyle.None;
                     if (string.IsNullOrEmpty(HeadText))
                     {
                         // An image with no label takes its linked item's label. This line assumes

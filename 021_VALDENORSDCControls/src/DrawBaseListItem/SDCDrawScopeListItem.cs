@@ -23,12 +23,11 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
             if (this.ddDrawData != null && !this.ddDrawData.IsDisposed)
             {
                 this.HeadText = this.ddDrawData.GetLabel();
-                // DentonDraw items get the profile style, and every other type gets the rates
-                // style.
-                if (baseData.GetType() == SDCModule.itemType.DentonDraw)
-                    this.ItemStyle = ListItemStyle.SDCListItem_Brope_Profile;
+                // Graphs (profiles) and charts (rates) both show no glyph.
+                if (baseData.GetType() == SDCModule.itemType.iT_Graph)
+                    this.ItemStyle = ListItemStyle.None;
                 else
-                    this.ItemStyle = ListItemStyle.SDCListItem_Brope_Rates;
+                    this.ItemStyle = ListItemStyle.None;
             }
         }
 

@@ -18,7 +18,7 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
             if (ddDrawData != null && !ddDrawData.IsDisposed)
             {
                 // Init fills both the label and the value when the row is created.
-                Update(UpdateType.Init, -1);
+                Update(UpdateType.UPDATE_BOTH, -1);
             }
         }
 
@@ -34,14 +34,14 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
             {
                 // Init and Redraw rebuild label and value from the data already held; RedrawValue
                 // skips this step.
-                if (updateType == UpdateType.Init || updateType == UpdateType.Redraw)
+                if (updateType == UpdateType.UPDATE_BOTH || updateType == UpdateType.UPDATE_STRUCTURE)
                 {
                     UpdateStructure();
                 }
 
                 // Init and RedrawValue run the refresh actions before showing the value. The
                 // method always returns false.
-                if (updateType == UpdateType.Init || updateType == UpdateType.RedrawValue)
+                if (updateType == UpdateType.UPDATE_BOTH || updateType == UpdateType.UPDATE_ONE_VALUE)
                 {
                     UpdateOneValue();    
                 }

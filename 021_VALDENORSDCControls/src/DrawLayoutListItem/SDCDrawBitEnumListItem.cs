@@ -63,9 +63,9 @@ namespace VALDENOR.SDCControls.DrawLayoutListItem
 		{
 			if (ddDrawData != null && ddDrawData.IsDisposed == false)
 			{
-				// The label is re-read only when the symbol's ID or address changes. The highlight
+				// The label is re-read only when the item's structure changes. The highlight
 				// is re-evaluated on every update type.
-				if (updateType == UpdateType.UpdateSymbolID || updateType == UpdateType.UpdateSymbolAddress)
+				if (updateType == UpdateType.UPDATE_STRUCTURE)
 				{
 					HeadText = ddDrawData.GetLabel();
 				}

@@ -39,7 +39,7 @@ namespace VALDENOR.SDCControls.DrawLayoutListItem
                         grpDepthHit = false,
                         inPopMenu = false,
                         inReview = false,
-                        parentStyle = menuItemDrawingStyles.popUp,
+                        parentStyle = menuItemDrawingStyles.mds_dialog,
 
                         inMethDlg = (sdcDrawData.ExternButtonCount > 0) ? true : false,
                         expTblDlg = sdcDrawData.IsSingleMenuItem ? true : false // 如果 Dialog 中只有一个 菜单时，强制显示其窗口

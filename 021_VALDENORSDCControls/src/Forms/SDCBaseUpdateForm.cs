@@ -1,4 +1,3 @@
-using VALDENOR.Windows.Themes;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

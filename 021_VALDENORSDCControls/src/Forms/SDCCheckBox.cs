@@ -140,7 +140,7 @@ namespace VALDENOR.SDCControls.Forms
                 // The back color of the first item generated is kept as the unhighlighted color
                 // that Bit_Click restores later.
                 if (originalBitColor.IsEmpty) originalBitColor = checkItem.BackColor;
-                checkItem.ItemStyle = ListItemStyle.BitItem;
+                checkItem.ItemStyle = ListItemStyle.Check;
                 checkItem.HeadText = bitData.DescriptionString;
                 checkItem.Checked = bitValue;
                 checkItem.Help = bitData.HelpString;
@@ -163,7 +163,7 @@ namespace VALDENOR.SDCControls.Forms
             if (checkItem != null)
             {
                 if (originalBitColor.IsEmpty) originalBitColor = checkItem.BackColor;
-                checkItem.ItemStyle = ListItemStyle.BitItem;
+                checkItem.ItemStyle = ListItemStyle.Check;
                 checkItem.HeadText = bitData.GetLabel();
                 checkItem.Checked = bitData.ReadValue();
                 checkItem.Help = bitData.GetHelp();
@@ -234,7 +234,7 @@ namespace VALDENOR.SDCControls.Forms
             {
                 // Only BitItem entries are counted, so the n-th bit item pairs with
                 // CheckItemList[n]; this holds only while items were added in CheckItemList order.
-                if (item.ItemStyle == ListItemStyle.BitItem)
+                if (item.ItemStyle == ListItemStyle.Check)
                 {
                     // Checked items OR in their EnumValue. Example: the first and third items
                     // checked with values 0x01, 0x02, 0x04 give 0x05.
@@ -254,7 +254,7 @@ namespace VALDENOR.SDCControls.Forms
             bool checkItemValue = false;
             foreach (var item in SDCItemList)
             {
-                if (item.ItemStyle == ListItemStyle.BitItem)
+                if (item.ItemStyle == ListItemStyle.Check)
                 {
                     // Only the first BitItem is read because of the break; false is returned if
                     // there is no bit item.

@@ -121,13 +121,13 @@ namespace VALDENOR.SDCControls.Forms
             this.ForeColor = ThemesManager.Theme.MsgBoxForeClr;
 
             //message icon
-            picMsgIcon.ImageDrawingMode = ImageDrawingMode.None;
+            picMsgIcon.ImageDrawingMode = ImageDrawingMode.Normal;
             picMsgIcon.BackColor = ThemesManager.Theme.MsgBoxBackClr;
             
             //progress bar
             progressBar = new ucProgressBar();
             progressBar.BackColor = ThemesManager.Theme.FullScreenBackColor;
-            progressBar.DisplayFormat = DisplayFormat.PercentageOfCompletion;
+            progressBar.DisplayFormat = DisplayFormat.Percent;
             progressBar.Location = new Point(160, 150);
             progressBar.Size = new Size(480,40);
             // Setting Parent adds the bar to this form's controls, so it is disposed with the
@@ -211,7 +211,7 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     // A failed connection turns the dialog into an error display and the Cancel
                     // button into Done, so a later tap closes it with Cancel.
-                    if (state == SDCModule.SDCModuleOperatingState.SDC_CONNECT_FAILED)
+                    if (state == SDCModule.SDCModuleOperatingState.Started)
                     {
                         if (errorCode != 0)
                         {
@@ -227,7 +227,7 @@ namespace VALDENOR.SDCControls.Forms
                     }
                     // Reports that arrive after the user cancels are ignored, so no popups appear
                     // over the disconnect message.
-                    if((state == SDCModule.SDCModuleOperatingState.SDC_CONNECTING) && (!IsUserCancel))
+                    if((state == SDCModule.SDCModuleOperatingState.StartingUp) && (!IsUserCancel))
                     {
                         
                         if (warningCode != 0)
@@ -247,7 +247,7 @@ namespace VALDENOR.SDCControls.Forms
                             progressBar.Value = progress;
                         }
                     }
-                    if (state == SDCModule.SDCModuleOperatingState.SDC_CONNECTED)
+                    if (state == SDCModule.SDCModuleOperatingState.Online)
                     {
                         progressBar.Value = progress;
                         // Setting DialogResult closes the modal dialog with OK.
@@ -262,7 +262,7 @@ namespace VALDENOR.SDCControls.Forms
         {
             // Outside the failed state a tap asks the module to stop and starts the countdown; in
             // the failed state it just closes.
-            if ((sdcModule == null) || (sdcModule.SDCModuleState != SDCModule.SDCModuleOperatingState.SDC_CONNECT_FAILED))
+            if ((sdcModule == null) || (sdcModule.SDCModuleState != SDCModule.SDCModuleOperatingState.Started))
             {
                 IsUserCancel = true;
                 _title = SDCControlResourceManager.GetString("SDC_Disconnect_Title");

@@ -67,7 +67,7 @@ namespace VALDENOR.SDCControls.Forms {
         }
 
         private void deviceStatusList_OnBackTapped(object sender, EventArgs e) {
-            this.DialogResult = DialogResult.Cancel;
+            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
         private void deviceStatusList_OnMenuTapped(object sender, EventArgs e) {
@@ -107,7 +107,7 @@ namespace VALDENOR.SDCControls.Forms {
 
             for (int i = 0; i < 8; i++) {
                 item = new SDCListItemData();
-                item.ItemStyle = ListItemStyle.HeadAndCheckBox;
+                item.ItemStyle = ListItemStyle.Check;
                 item.HeadText = standardDeviceStatusLabels[i];
                 item.Checked = Convert.ToBoolean(checker & tempDeviceStatus);
                 deviceStatusList.AddItem(item);
@@ -129,7 +129,7 @@ namespace VALDENOR.SDCControls.Forms {
                 int index = 0;
                 foreach (var deivceStatus in extendDeviceStatusList) {
                     item = new SDCListItemData();
-                    item.ItemStyle = ListItemStyle.HeadAndCheckBox;
+                    item.ItemStyle = ListItemStyle.Check;
                     item.HeadText = deivceStatus.BitLabel;
                     item.Checked = deivceStatus.BitValue;
                     // The Tag holds the zero-based position within the extended list, not the

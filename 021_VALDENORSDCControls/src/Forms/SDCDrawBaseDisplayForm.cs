@@ -157,13 +157,13 @@ namespace VALDENOR.SDCControls.Forms
         {
             List<PopMenuItem> popList = new List<PopMenuItem>() 
             {
-                new PopMenuItem("Menu_HART_CommStatus", ImagesManager.Control.Menu.SDC_CommStatus, (int)Func.CommStatus),
-                new PopMenuItem("Menu_HART_DeviceStatus", ImagesManager.Control.Menu.SDC_DeviceStatus, (int)Func.DeviceStatus),
-                new PopMenuItem("Menu_HART_RefValue", ImagesManager.Control.Menu.SDC_Ref, (int)Func.RefValue),
+                new PopMenuItem("Menu_HART_CommStatus", ImagesManager.Control.Menu.SDC_CommStatus, (int)FunctionCode.CommStatus),
+                new PopMenuItem("Menu_HART_DeviceStatus", ImagesManager.Control.Menu.SDC_DeviceStatus, (int)FunctionCode.DeviceStatus),
+                new PopMenuItem("Menu_HART_RefValue", ImagesManager.Control.Menu.SDC_Ref, (int)FunctionCode.StandardSource),
             };
             // The Help entry is appended last and only when help was found by InitialForm.
             if (helpVisible)
-                popList.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)Func.Help));
+                popList.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)FunctionCode.Help));
             MenuForm.Entity.Initial(popList);
             // The menu is a shared modeless instance, so this handler is replaced on each tap. The
             // result is acted on only when the menu reports true.
@@ -173,16 +173,16 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     switch ((entity as MenuForm).FuncCode)
                     {
-                        case (int)Func.CommStatus:
+                        case (int)FunctionCode.CommStatus:
                             CommStatusTapped();
                             break;
-                        case (int)Func.DeviceStatus:
+                        case (int)FunctionCode.DeviceStatus:
                             DeviceStatusTapped();
                             break;
-                        case (int)Func.RefValue:
+                        case (int)FunctionCode.StandardSource:
                             StandardSourceTapped();
                             break;
-                        case (int)Func.Help:
+                        case (int)FunctionCode.Help:
                             // The item may have been disposed while the menu was open, so this is
                             // checked before help is read.
                             if ((mainDrawData != null) && (!mainDrawData.IsDisposed))

@@ -37,7 +37,7 @@ namespace VALDENOR.SDCControls.Forms
         /// </summary>
         protected override bool Update(UpdateType updateType, int symbolID)
         {
-            if (mainDrawData != null && !mainDrawData.IsDisposed && (updateType == UpdateType.ALL_VALUES || updateType == UpdateType.DATA_VALID))
+            if (mainDrawData != null && !mainDrawData.IsDisposed && (updateType == UpdateType.UPDATE_BOTH || updateType == UpdateType.UPDATE_STRUCTURE))
             {
                 this.Title = mainDrawData.GetLabel();
             }

@@ -34,12 +34,12 @@ namespace VALDENOR.SDCControls.Forms
             if (mainDrawData != null)
             {
                 // If update for label
-                if (updateType == SDCModule.UpdateType.DeviceStatus || updateType == SDCModule.UpdateType.AllUpdate)
+                if (updateType == SDCModule.UpdateType.UPDATE_STRUCTURE || updateType == SDCModule.UpdateType.UPDATE_BOTH)
                 {
                     Title = mainDrawData.GetLabel();
                 }
                 // Update Display via local buffer
-                if (updateType == SDCModule.UpdateType.AllUpdate || updateType == SDCModule.UpdateType.ValueUpdate)
+                if (updateType == SDCModule.UpdateType.UPDATE_BOTH || updateType == SDCModule.UpdateType.UPDATE_ONE_VALUE)
                 {
                     if (mainDrawData.DoRefreshActions() == SDCModule.RETURNCODE.SUCCESS)
                     {

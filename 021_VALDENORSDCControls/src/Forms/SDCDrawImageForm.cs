@@ -9,7 +9,6 @@ using VALDENOR.Resources;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Windows.Controls;
 
-using VALDENOR.SDCControls.Helper;
 using SDCModule;
 using SDCModule.SDCDrawClass;
 
@@ -26,7 +25,7 @@ namespace VALDENOR.SDCControls.Forms
         /// sdcImage shows the contain of Image.
         /// !! not alowed to change the Name characteristic and location
         /// </summary>
-        private ucSDCPictureBox sdcPictureBox;
+        private ucPictureBox sdcPictureBox;
 
 
         #region Properties
@@ -80,7 +79,7 @@ namespace VALDENOR.SDCControls.Forms
             //!! not alowed to change the Name characteristic and location
             //[Template_FormDD24-Function-all.vsdx :p54 f21]
             // Initialize the sdcImage
-            sdcPictureBox = new ucSDCPictureBox();
+            sdcPictureBox = new ucPictureBox();
             // The picture box lives inside the panel, so its Location in InitialPictureBox is
             // relative to the panel, not to the form.
             sdcPictureBox.Parent = panel;
@@ -161,12 +160,12 @@ namespace VALDENOR.SDCControls.Forms
         {
             List<VALDENOR.UI.Components.PopMenuItem> menuItems = new List<VALDENOR.UI.Components.PopMenuItem>()
             {
-                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_CommStatus",ImagesManager.Control.Menu.SDC_CommStatus,(int)eFunctionCode.CmmStatus),
-                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_DeviceStatus",ImagesManager.Control.Menu.SDC_DeviceStatus,(int)eFunctionCode.DeviceStatus),
-                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_RefValue",ImagesManager.Control.Menu.SDC_Ref,(int)eFunctionCode.StandardSource),
+                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_CommStatus",ImagesManager.Control.Menu.SDC_CommStatus,(int)FunctionCode.CommStatus),
+                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_DeviceStatus",ImagesManager.Control.Menu.SDC_DeviceStatus,(int)FunctionCode.DeviceStatus),
+                new VALDENOR.UI.Components.PopMenuItem("Menu_HART_RefValue",ImagesManager.Control.Menu.SDC_Ref,(int)FunctionCode.StandardSource),
             };
             // Help is offered only when InitialForm found non-empty help text for the item.
-            if (helpVisible) menuItems.Add(new VALDENOR.UI.Components.PopMenuItem("Menu_HART_Help",ImagesManager.Control.Menu.SDC_Help,(int)eFunctionCode.Help) );
+            if (helpVisible) menuItems.Add(new VALDENOR.UI.Components.PopMenuItem("Menu_HART_Help",ImagesManager.Control.Menu.SDC_Help,(int)FunctionCode.Help) );
 
             // The menu form is shared through Entity, so its items and result callback are
             // replaced every time the menu opens.
@@ -179,16 +178,16 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     switch ((entity as VALDENOR.UI.Components.MenuForm).FuncCode)
                     {
-                        case (int)eFunctionCode.CmmStatus:
+                        case (int)FunctionCode.CommStatus:
                             CommStatusTapped();
                             break;
-                        case (int)eFunctionCode.DeviceStatus:
+                        case (int)FunctionCode.DeviceStatus:
                             DeviceStatusTapped();
                             break;
-                        case (int)eFunctionCode.StandardSource:
+                        case (int)FunctionCode.StandardSource:
                             StandardSourceTapped();
                             break;
-                        case (int)eFunctionCode.Help:
+                        case (int)FunctionCode.Help:
                             // The menu is modeless, so the item may have been released by the time
                             // a choice arrives; it is checked again before reading help and label.
                             if (mainDrawData != null && !mainDrawData.IsDisposed)
@@ -321,8 +320,8 @@ namespace VALDENOR.SDCControls.Forms
                     {
                         switch (tempRITEMdB.DisplayType)
                         {
-                            case menuItemDrawingStyles.menuItemDrawingStyleDefault:
-                            case menuItemDrawingStyles.menuItemDrawingStyleDrawListLayout:
+                            case menuItemDrawingStyles.mds_dialog:
+                            case menuItemDrawingStyles.mds_window:
                                 {
                                     if (tempRITEMdB.DrawList.Count > 0)
                                     {
@@ -339,7 +338,7 @@ namespace VALDENOR.SDCControls.Forms
                                     hist.expTblDlg = true;
                                     // The history marks this list as opened from an image, in
                                     // dialog path, with table expansion on.
-                                    hist.parentStyle = menuItemDrawingStyles.menuItemDrawingStyleImage;
+                                    hist.parentStyle = menuItemDrawingStyles.mds_image;
                                     (tempRITEMdB as SDCDrawLayout).FillSelfForTable(tempRITEMdB.SymbolID, hist);
                                     using (SDCDrawItemListForm frm = new SDCDrawItemListForm(tempRITEMdB,true))
                                     {
@@ -353,7 +352,7 @@ namespace VALDENOR.SDCControls.Forms
                                 }
                                 break;
 
-                            case menuItemDrawingStyles.menuItemDrawingStyleEditDisplay:
+                            case menuItemDrawingStyles.mds_edDisp:
                                 {
                                     SDCDrawEditDisplay edDisp = tempRITEMdB as SDCDrawEditDisplay;
                                     if (edDisp != null)
@@ -367,7 +366,7 @@ namespace VALDENOR.SDCControls.Forms
                                 }
                                 break;
 
-                            case menuItemDrawingStyles.menuItemDrawingStyleMethodType:
+                            case menuItemDrawingStyles.mds_method:
                                 {
                                     SDCDrawMethod tempDF = tempRITEMdB as SDCDrawMethod;
                                     if (tempDF != null)

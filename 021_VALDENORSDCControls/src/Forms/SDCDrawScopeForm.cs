@@ -3,7 +3,6 @@ using VALDENOR.SDCControls.BaseComponent;
 using VALDENOR.UI.Components;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Themes;
 using SDCModule;
 using SDCModule.SDCDrawClass;
 using System;
@@ -87,14 +86,14 @@ namespace VALDENOR.SDCControls.Forms
         {
             List<PopMenuItem> menu = new List<PopMenuItem>()
             {
-                new PopMenuItem("Menu_HART_CommStatus", ImagesManager.Control.Menu.SDC_CommStatus, (int)MenuItemAction.CommStatus),
-                new PopMenuItem("Menu_HART_DeviceStatus", ImagesManager.Control.Menu.SDC_DeviceStatus, (int)MenuItemAction.DeviceStatus),
-                new PopMenuItem("Menu_HART_RefValue", ImagesManager.Control.Menu.SDC_Ref, (int)MenuItemAction.RefValue)
+                new PopMenuItem("Menu_HART_CommStatus", ImagesManager.Control.Menu.SDC_CommStatus, (int)FunctionCode.CommStatus),
+                new PopMenuItem("Menu_HART_DeviceStatus", ImagesManager.Control.Menu.SDC_DeviceStatus, (int)FunctionCode.DeviceStatus),
+                new PopMenuItem("Menu_HART_RefValue", ImagesManager.Control.Menu.SDC_Ref, (int)FunctionCode.StandardSource)
             };
 
             // The Help entry is added only when InitialForm found nonempty help text.
             if (helpVisible)
-                menu.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)MenuItemAction.Help));
+                menu.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)FunctionCode.Help));
 
             MenuForm.Entity.Initial(menu);
             MenuForm.Entity.ModalessFormResult = delegate(Object entity, Boolean result)
@@ -103,16 +102,16 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     switch ((entity as MenuForm).FuncCode)
                     {
-                        case (int)MenuItemAction.CommStatus:
+                        case (int)FunctionCode.CommStatus:
                             CommStatusTapped();
                             break;
-                        case (int)MenuItemAction.DeviceStatus:
+                        case (int)FunctionCode.DeviceStatus:
                             DeviceStatusTapped();
                             break;
-                        case (int)MenuItemAction.RefValue:
+                        case (int)FunctionCode.StandardSource:
                             StandardSourceTapped();
                             break;
-                        case (int)MenuItemAction.Help:
+                        case (int)FunctionCode.Help:
                             // The menu result arrives later, so the scope may have been disposed
                             // in the meantime.
                             if (drawScope != null && !drawScope.IsDisposed)
@@ -159,7 +158,7 @@ namespace VALDENOR.SDCControls.Forms
                 this.UpdateSourceMember(dataList);
             }
             );
-            return RETURNCODE.RETURN_OK;
+            return RETURNCODE.SUCCESS;
         }
 
         #region Helper
@@ -170,11 +169,11 @@ namespace VALDENOR.SDCControls.Forms
         protected Boolean GenerateScopeList()
         {
             Boolean result = false;
-            if (drawScope.InitialScope() == RETURNCODE.RETURN_OK)
+            if (drawScope.InitialScope() == RETURNCODE.SUCCESS)
             {
                 if (drawScope.IsValid())
                 {
-                    if (drawScope.ScopeType == itemType.Scope)
+                    if (drawScope.ScopeType == itemType.iT_Chart)
                     {
                         if (drawScope.ChartData != null)
                         {
@@ -227,7 +226,7 @@ namespace VALDENOR.SDCControls.Forms
 
                 newItem.Tag = itemData;
                 newItem.Enabled = false;
-                newItem.ItemStyle = ListItemStyle.Style_Normal;
+                newItem.ItemStyle = ListItemStyle.None;
             }
             return newItem;
         }
@@ -241,7 +240,7 @@ namespace VALDENOR.SDCControls.Forms
             Int32 counter = 0;
             if (drawScope != null && drawScope.ChartData != null)
             {
-                if (drawScope.ChartData.ChartSourcesDoRefreshActions() == RETURNCODE.RETURN_OK)
+                if (drawScope.ChartData.ChartSourcesDoRefreshActions() == RETURNCODE.SUCCESS)
                 {
                     foreach (SDCListItemData item in scopeBox.SDCItemList)
                     {

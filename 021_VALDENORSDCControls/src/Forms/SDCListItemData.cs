@@ -103,7 +103,7 @@ namespace VALDENOR.SDCControls.Forms
 			set { _IsDynamic = value; }
 		}
 
-		protected ListItemStyle _ItemStyle = ListItemStyle.Arrow;
+		protected ListItemStyle _ItemStyle = ListItemStyle.Next;
 		public ListItemStyle ItemStyle {
 			get { return _ItemStyle; }
 			set

@@ -9,7 +9,6 @@ namespace VALDENOR.SDCControls.Forms
     using ConstantsHelper = VALDENOR.Windows.Helper;
     using VALDENOR.Windows.Controls;
     using VALDENOR.Module.Common;
-    using VALDENOR.Module.Helpers;
 
     /// <summary>
     /// Modal message screen with a title, a read-only centred text area, and Back/OK buttons that

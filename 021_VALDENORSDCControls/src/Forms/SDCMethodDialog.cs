@@ -37,8 +37,8 @@ namespace VALDENOR.SDCControls.Forms
         /// </summary>
         protected AutoResetEvent constructEvent;
 
-        public SDCSupportModule.ShowMethodsDataSyncEventHandler ShowMethodsDataSyncEvent;
-        public SDCSupportModule.CloseMethodDialogSyncEventHandler CloseMethodDialogEvent;
+        public SDCModule.SDCSupportModule.ShowMethodsDataSyncEventHandler ShowMethodsDataSyncEvent;
+        public SDCModule.SDCSupportModule.CloseMethodDialogSyncEventHandler CloseMethodDialogEvent;
         public AutoResetEvent ClosedEvent { get; set; }
         public override string Title
         {
@@ -147,8 +147,8 @@ namespace VALDENOR.SDCControls.Forms
             CurrentMethodData = new SDCMethodDialogData(hCmethodCallPtr);
 
             constructEvent = waitEvent;
-            ShowMethodsDataSyncEvent = new SDCSupportModule.ShowMethodsDataSyncEventHandler(ShowMethodUI);
-            CloseMethodDialogEvent = new SDCSupportModule.CloseMethodDialogSyncEventHandler(CloseMethodDialog);
+            ShowMethodsDataSyncEvent = new SDCModule.SDCSupportModule.ShowMethodsDataSyncEventHandler(ShowMethodUI);
+            CloseMethodDialogEvent = new SDCModule.SDCSupportModule.CloseMethodDialogSyncEventHandler(CloseMethodDialog);
             ClosedEvent = new AutoResetEvent(false);
         }
 
@@ -224,9 +224,9 @@ namespace VALDENOR.SDCControls.Forms
             string errorMessage, currentValue;
             switch (CurrentMethodData.GetMethodDialogShowType())
             {
-                case UI_DATA_TYPE.UI_EDIT_DISPLAY:
-                case UI_DATA_TYPE.UI_EDIT_BOX:
-                case UI_DATA_TYPE.UI_TEXT_EDIT_BOX:
+                case UI_DATA_TYPE.EDIT:
+                case UI_DATA_TYPE.HARTDATE:
+                case UI_DATA_TYPE.TIME:
                     errorMessage = string.Empty;
                     currentValue = methodItem.EditText;
                     if (!CurrentMethodData.ValidateAndUpdateEditBoxValue(currentValue, ref errorMessage))
@@ -240,7 +240,7 @@ namespace VALDENOR.SDCControls.Forms
                         return;
                     }
                     break;
-                case UI_DATA_TYPE.UI_SELECT_BOX:
+                case UI_DATA_TYPE.COMBO:
                     if (!CurrentMethodData.ValidateAndUpdateComboBoxValue(methodItem.CurrentSelection))
                     {
                         using (SDCMessageForm messageForm=new SDCMessageForm())
@@ -308,15 +308,15 @@ namespace VALDENOR.SDCControls.Forms
                         //Deal the Text information only to save the performance
                         switch (CurrentMethodData.GetMethodDialogShowType())
                         {
-                            case UI_DATA_TYPE.UI_DYNAMIC:
-                            case UI_DATA_TYPE.UI_EDIT_DISPLAY:
-                            case UI_DATA_TYPE.UI_EDIT_BOX:
-                            case UI_DATA_TYPE.UI_SELECT_BOX:
-                            case UI_DATA_TYPE.UI_TEXT_EDIT_BOX:
+                            case UI_DATA_TYPE.TEXT_MESSAGE:
+                            case UI_DATA_TYPE.EDIT:
+                            case UI_DATA_TYPE.HARTDATE:
+                            case UI_DATA_TYPE.COMBO:
+                            case UI_DATA_TYPE.TIME:
                                 lblInformation.Text = CurrentMethodData.GetMethodDialogTextMessage();
                                 lblInformation.Size = panel.Size;
                                 break;
-                            case UI_DATA_TYPE.UI_NONE:
+                            case UI_DATA_TYPE.UNKNOWN_UI_DATA_TYPE:
                             default:
                                 break;
                         }
@@ -380,24 +380,24 @@ namespace VALDENOR.SDCControls.Forms
         {
             switch (CurrentMethodData.GetMethodDialogShowType())
             {
-                case UI_DATA_TYPE.UI_NONE:
+                case UI_DATA_TYPE.UNKNOWN_UI_DATA_TYPE:
                     //Nothing to do
                     break;
-                case UI_DATA_TYPE.UI_DYNAMIC:
-                    previousControlType = UI_DATA_TYPE.UI_DYNAMIC;
+                case UI_DATA_TYPE.TEXT_MESSAGE:
+                    previousControlType = UI_DATA_TYPE.TEXT_MESSAGE;
                     SetUpInformationBox();
                     break;
-                case UI_DATA_TYPE.UI_EDIT_DISPLAY:
-                case UI_DATA_TYPE.UI_EDIT_BOX:
-                case UI_DATA_TYPE.UI_TEXT_EDIT_BOX:
-                    previousControlType = UI_DATA_TYPE.UI_EDIT_DISPLAY;
+                case UI_DATA_TYPE.EDIT:
+                case UI_DATA_TYPE.HARTDATE:
+                case UI_DATA_TYPE.TIME:
+                    previousControlType = UI_DATA_TYPE.EDIT;
                     SetUpInformationBox();
-                    SetUpEditListItem(UI_DATA_TYPE.UI_EDIT_DISPLAY);
+                    SetUpEditListItem(UI_DATA_TYPE.EDIT);
                     break;
-                case UI_DATA_TYPE.UI_SELECT_BOX:
-                    previousControlType = UI_DATA_TYPE.UI_SELECT_BOX;
+                case UI_DATA_TYPE.COMBO:
+                    previousControlType = UI_DATA_TYPE.COMBO;
                     SetUpInformationBox();
-                    SetUpEditListItem(UI_DATA_TYPE.UI_SELECT_BOX);
+                    SetUpEditListItem(UI_DATA_TYPE.COMBO);
                     break;
                 default:
                     break;
@@ -409,12 +409,12 @@ namespace VALDENOR.SDCControls.Forms
             methodItem = new SDCMethodListItem(this.Title, currentHelp, type,CurrentMethodData);
             if (isReadOnly)
             {
-                methodItem.ItemStyle = ListItemStyle.ReadOnly;
+                methodItem.ItemStyle = ListItemStyle.None;
                 methodItem.Enabled = false;
             }
             else
             {
-                methodItem.ItemStyle = ListItemStyle.Edit;
+                methodItem.ItemStyle = ListItemStyle.None;
                 methodItem.Enabled = true;
             }
             if (isPassword)
@@ -528,17 +528,17 @@ namespace VALDENOR.SDCControls.Forms
         {
             switch (previousControlType)
             {
-                case UI_DATA_TYPE.UI_NONE:
+                case UI_DATA_TYPE.UNKNOWN_UI_DATA_TYPE:
                     break;
-                case UI_DATA_TYPE.UI_DYNAMIC:
+                case UI_DATA_TYPE.TEXT_MESSAGE:
 
                     lblInformation.Text = string.Empty;
                     panel.Controls.Remove(lblInformation);
 
                     break;
-                case UI_DATA_TYPE.UI_EDIT_DISPLAY:
-                case UI_DATA_TYPE.UI_EDIT_BOX:
-                case UI_DATA_TYPE.UI_TEXT_EDIT_BOX:
+                case UI_DATA_TYPE.EDIT:
+                case UI_DATA_TYPE.HARTDATE:
+                case UI_DATA_TYPE.TIME:
                     {
                         panel.Controls.Remove(methodItem);
                         panel.Controls.Remove(lblInformation);
@@ -553,7 +553,7 @@ namespace VALDENOR.SDCControls.Forms
                         lblInformation.Text = string.Empty;
                     }
                     break;
-                case UI_DATA_TYPE.UI_SELECT_BOX:
+                case UI_DATA_TYPE.COMBO:
                     {
                         panel.Controls.Remove(methodItem);
                         panel.Controls.Remove(lblInformation);

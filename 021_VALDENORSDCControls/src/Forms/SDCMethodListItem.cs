@@ -24,12 +24,12 @@ namespace VALDENOR.SDCControls.Forms
 
 		#region Data Member & Properties
 
-		protected UI_DATA_TYPE editType = UI_DATA_TYPE.UI_NONE;
+		protected UI_DATA_TYPE editType = UI_DATA_TYPE.UNKNOWN_UI_DATA_TYPE;
 		protected string methodTitle = string.Empty;
 		protected string editHelp = string.Empty;
-		protected SDCDrawClass.SDCMethodDialogData editData = null;
+		protected SDCModule.SDCDrawClass.SDCMethodDialogData editData = null;
 
-		protected COMBO_BOX_TYPE comboType = COMBO_BOX_TYPE.COMBO_BOX_NORMAL;
+		protected COMBO_BOX_TYPE comboType = COMBO_BOX_TYPE.UNKNOWN_COMBO_BOX_TYPE;
 		protected List<string> selectionLabels = null;
 		protected List<int> selectionValues = null;
 
@@ -72,7 +72,7 @@ namespace VALDENOR.SDCControls.Forms
 
 		#region Method
 
-		public SDCMethodListItem(string methodName, string help, UI_DATA_TYPE type, SDCDrawClass.SDCMethodDialogData data)
+		public SDCMethodListItem(string methodName, string help, UI_DATA_TYPE type, SDCModule.SDCDrawClass.SDCMethodDialogData data)
 		{
 			this.methodTitle = methodName;
 			this.editHelp = help;
@@ -94,42 +94,42 @@ namespace VALDENOR.SDCControls.Forms
 			{
 				switch(editType)
 				{
-				case UI_DATA_TYPE.UI_EDIT:
-				case UI_DATA_TYPE.UI_KEYBOARD:
-				case UI_DATA_TYPE.UI_NUMERIC_KEYPAD:
+				case UI_DATA_TYPE.EDIT:
+				case UI_DATA_TYPE.HARTDATE:
+				case UI_DATA_TYPE.TIME:
 					int max = 0;
 					int limit = 0;
 					// max and limit are filled by the call; MaxChars 0 leaves the edit box length
 					// unlimited on tap.
-					this.HeadText = this.EditText = this.editData.GetEditBoxValue(ref max, ref limit);
+					this.HeadText = this.EditText = this.editData.GetEditBoxValue(out max, out limit);
 					this.MaxChars = max;
 					this.DecimalLimit = limit;
 					break;
 					
-				case UI_DATA_TYPE.UI_COMBO:
-					if (this.editData.GetComboList(ref selectionLabels, ref selectionValues) == RETURNCODE.SDC_OK)
+				case UI_DATA_TYPE.COMBO:
+					if (this.editData.GetComboList(out selectionLabels, out selectionValues) == RETURNCODE.SUCCESS)
 					{
 						this.CurrentSelection = this.editData.GetCurrentComboSelection();
 						this.comboType = this.editData.GetComboType();
 						
-						if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_CB_DATA)
+						if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_TYPE_MULTI_SELECT)
 						{
 							// Multi-select combos show the selection as a bit set in hex, for
 							// example 5 gives "05".
 							this.HeadText = this.CurrentSelection.ToString("X02");
-							this.ItemStyle = ListItemStyle.Layout;
+							this.ItemStyle = ListItemStyle.None;
 						}
-						else if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_ENUM && this.CurrentSelection >= 0 && this.CurrentSelection < this.selectionLabels.Count)
+						else if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_TYPE_SINGLE_SELECT && this.CurrentSelection >= 0 && this.CurrentSelection < this.selectionLabels.Count)
 						{
 							this.HeadText		= this.selectionLabels[this.CurrentSelection];
-							this.ItemStyle		= ListItemStyle.Enum;
+							this.ItemStyle		= ListItemStyle.None;
 						}
 					}
 					break;
 
-				case UI_DATA_TYPE.UI_VARIABLE_UNCOMMIT_RESPONSE:
+				case UI_DATA_TYPE.VARIABLES_CHANGED_MSG:
 					this.HeadText = "Some variable values have changed during the execution of this method .\r\nCommit or Cancel these changes after leaving the method execution dialog.";
-					this.ItemStyle = ListItemStyle.Highlight;
+					this.ItemStyle = ListItemStyle.None;
 					// This entry is a notice only, so it is disabled and its tap case does
 					// nothing.
 					this.Enabled = false;
@@ -142,9 +142,9 @@ namespace VALDENOR.SDCControls.Forms
 		{
 			switch(this.editType)
 			{
-			case UI_DATA_TYPE.UI_EDIT:
-			case UI_DATA_TYPE.UI_KEYBOARD:
-			case UI_DATA_TYPE.UI_NUMERIC_KEYPAD:
+			case UI_DATA_TYPE.EDIT:
+			case UI_DATA_TYPE.HARTDATE:
+			case UI_DATA_TYPE.TIME:
 				using (SDCMethodTextEditForm form = new SDCMethodTextEditForm(this.methodTitle, this.editHelp, this.editData))
 				{
 					if (form.InitialForm() == true)
@@ -169,8 +169,8 @@ namespace VALDENOR.SDCControls.Forms
 				}
 				break;
 
-			case UI_DATA_TYPE.UI_COMBO:
-				if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_CB_DATA)
+			case UI_DATA_TYPE.COMBO:
+				if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_TYPE_MULTI_SELECT)
 				{
 					using (SDCMethodMultiSelectionForm form = new SDCMethodMultiSelectionForm(this.methodTitle, this.editHelp))
 					{
@@ -196,7 +196,7 @@ namespace VALDENOR.SDCControls.Forms
 						}
 					}
 				}
-				else if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_ENUM)
+				else if (this.comboType == COMBO_BOX_TYPE.COMBO_BOX_TYPE_SINGLE_SELECT)
 				{
 					using (SDCMethodSingleSelectionForm form = new SDCMethodSingleSelectionForm(this.methodTitle, this.editHelp))
 					{
@@ -225,7 +225,7 @@ namespace VALDENOR.SDCControls.Forms
 				}
 				break;
 
-			case UI_DATA_TYPE.UI_VARIABLE_UNCOMMIT_RESPONSE:
+			case UI_DATA_TYPE.VARIABLES_CHANGED_MSG:
 				break;
 			}
 		}

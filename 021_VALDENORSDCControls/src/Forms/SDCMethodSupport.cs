@@ -1,6 +1,5 @@
 using VALDENOR.Resources;
 using VALDENOR.SDCControls.DrawBaseListItem;
-using VALDENOR.Windows.Drawing;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
 using SDCModule;
@@ -154,7 +153,7 @@ namespace VALDENOR.SDCControls.Forms
         /// <returns></returns>
         public RETURNCODE ConstructMethodDialog(IntPtr currentMethodCall)
         {
-            RETURNCODE result = RETURNCODE.FAIL;
+            RETURNCODE result = RETURNCODE.FAILURE;
             IntPtr ptr = IntPtr.Zero;
             AutoResetEvent constructDialogEvent = null;
             try
@@ -192,7 +191,7 @@ namespace VALDENOR.SDCControls.Forms
                         SDCMethodDialog tempDialogUI = MethodDialogMaps[currentMethodCall];
                         if (tempDialogUI != null)
                         {
-                            result = RETURNCODE.OK;
+                            result = RETURNCODE.SUCCESS;
                         }
                     }
                     else
@@ -399,7 +398,7 @@ namespace VALDENOR.SDCControls.Forms
         /// <returns></returns>
         public RETURNCODE ConstructMethodMenu(IntPtr currentMethodCall, IntPtr showData, IntPtr userInputData)
         {
-            RETURNCODE result = RETURNCODE.FAIL;
+            RETURNCODE result = RETURNCODE.FAILURE;
             // The menu opens only when all three pointers are non-zero; otherwise FAIL is returned
             // at once.
             if (!IntPtr.Zero.Equals(currentMethodCall) && !IntPtr.Zero.Equals(showData) && !IntPtr.Zero.Equals(userInputData))

@@ -92,7 +92,7 @@ namespace VALDENOR.SDCControls.Forms {
         }
 
         private void subItemListBox_OnBackTapped(object sender, EventArgs e) {
-            this.DialogResult = DialogResult.Cancel;
+            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
         private void subItemListBox_OnMenuTapped(object sender, EventArgs e) {
@@ -148,7 +148,7 @@ namespace VALDENOR.SDCControls.Forms {
 
             // A variable is shown only when its edit control type is BIT_ENUM. The checked value
             // is the combined bit mask of the ticked items.
-            if (mainVariable != null && mainVariable.EditControlType == VariableEditControlType.BIT_ENUM) {
+            if (mainVariable != null && mainVariable.EditControlType == VariableEditControlType.chkComboType) {
                 //It is a multi select variable.
                 UInt32 currentValue;
                 List<EnumData> enumList = null;

@@ -12,7 +12,6 @@ namespace VALDENOR.SDCControls.Forms
     using VALDENOR.Windows.Controls;
     using VALDENOR.Module.Base;
     using VALDENOR.Module.Common;
-    using VALDENOR.Module.Helpers;
     using System.Windows.Forms;
 
     /// <summary>

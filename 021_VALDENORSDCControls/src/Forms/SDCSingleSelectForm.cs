@@ -70,14 +70,14 @@ namespace VALDENOR.SDCControls.Forms
 
             List<PopMenuItem> PopMenuList = new List<PopMenuItem>()
 			    {
-				    new PopMenuItem("Menu_HART_CommStatus",ImagesManager.Control.Menu.SDC_CommStatus, (int)MenuFuncCode.SPMethod_CommStatus),
-				    new PopMenuItem("Menu_HART_DeviceStatus",ImagesManager.Control.Menu.SDC_DeviceStatus, (int)MenuFuncCode.SPMethod_DeviceStatus),
-				    new PopMenuItem("Menu_HART_RefValue",ImagesManager.Control.Menu.SDC_Ref,(int)MenuFuncCode.SPMethod_RefValue),
+				    new PopMenuItem("Menu_HART_CommStatus",ImagesManager.Control.Menu.SDC_CommStatus, (int)FunctionCode.CommStatus),
+				    new PopMenuItem("Menu_HART_DeviceStatus",ImagesManager.Control.Menu.SDC_DeviceStatus, (int)FunctionCode.DeviceStatus),
+				    new PopMenuItem("Menu_HART_RefValue",ImagesManager.Control.Menu.SDC_Ref,(int)FunctionCode.StandardSource),
 			    };
             // Help is offered only when helpVisible is set; the OK item is always added last.
             if (this.helpVisible)
-                PopMenuList.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)MenuFuncCode.SPMethod_Help));
-            PopMenuList.Add(new PopMenuItem("Menu_OK", ImagesManager.Control.Menu.OK, (int)MenuFuncCode.SPMethod_OK));
+                PopMenuList.Add(new PopMenuItem("Menu_HART_Help", ImagesManager.Control.Menu.SDC_Help, (int)FunctionCode.Help));
+            PopMenuList.Add(new PopMenuItem("Menu_OK", ImagesManager.Control.Menu.OK, (int)FunctionCode.OK));
 
             MenuForm.Entity.Initial(PopMenuList);
             #endregion
@@ -92,10 +92,10 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     switch ((entity as MenuForm).FuncCode)
                     {
-                        case (int)MenuFuncCode.SPMethod_CommStatus: CommStatusTapped(); break;
-                        case (int)MenuFuncCode.SPMethod_DeviceStatus: DeviceStatusTapped(); break;
-                        case (int)MenuFuncCode.SPMethod_RefValue: StandardSourceTapped(); break;
-                        case (int)MenuFuncCode.SPMethod_Help:
+                        case (int)FunctionCode.CommStatus: CommStatusTapped(); break;
+                        case (int)FunctionCode.DeviceStatus: DeviceStatusTapped(); break;
+                        case (int)FunctionCode.StandardSource: StandardSourceTapped(); break;
+                        case (int)FunctionCode.Help:
                             // Help text comes from the variable when there is one, otherwise from
                             // bitData; with neither, nothing is shown.
                             if (this.mainVariable != null)
@@ -103,7 +103,7 @@ namespace VALDENOR.SDCControls.Forms
                             else if (this.bitData != null)
                                 this.HelpTapped(this.bitData.GetHelp(), this.bitData.GetLabel());
                             break;
-                        case (int)MenuFuncCode.SPMethod_OK: OKTapped(); break;
+                        case (int)FunctionCode.OK: OKTapped(); break;
                     }
                 }
             };
@@ -114,7 +114,7 @@ namespace VALDENOR.SDCControls.Forms
         protected bool GenerateRadioList()
         {
             bool RetValue = false;
-            if (this.mainVariable != null && this.mainVariable.EditControlType == VariableEditControlType.fReferenceArray)
+            if (this.mainVariable != null && this.mainVariable.EditControlType == VariableEditControlType.comboBoxType)
             {
                 string CurrentSelectString;
 

@@ -43,9 +43,9 @@ namespace VALDENOR.SDCControls.Forms
     private bool isTextSelected = false;
     private bool multiLine = false;
     private bool focused = false;
-    private SDCModule.SDCTextType textStyle = SDCTextType.Numeric;
+    private SDCModule.SDCTextType textStyle = SDCTextType.PES_NUM_FLOAT;
     private bool _Border = true;
-    private BoxStyle boxStyle = BoxStyle.WithBorder;
+    private BoxStyle boxStyle = BoxStyle.KeypadBox;
     private string hint = string.Empty;
     /// <summary>
     /// -2 is below the valid range, so the first read of InputIndex clamps it to Text.Length - 1
@@ -58,7 +58,7 @@ namespace VALDENOR.SDCControls.Forms
     public StringAlignment Alignment = StringAlignment.Near;
     public SDCTextBox()
     {
-      this.Style = SDCTextType.Numeric;
+      this.Style = SDCTextType.PES_NUM_FLOAT;
       this.BackColor = ThemesManager.Theme.TextBoxBackClr;
       this.ForeColor = Color.White;
       this.Font = new System.Drawing.Font("Bitstream Vera Sans Mono", 27F, FontStyle.Regular);
@@ -363,7 +363,7 @@ namespace VALDENOR.SDCControls.Forms
     private bool ShouldSerializeStyle()
     {
     	// Check if the value differs from a default or ambient value
-	    return !(textStyle==SDCModule.SDCTextType.Numeric);
+	    return !(textStyle==SDCModule.SDCTextType.PES_NUM_FLOAT);
     }
 
     #endregion
@@ -381,10 +381,10 @@ namespace VALDENOR.SDCControls.Forms
           boxStyle = value;
           switch (value)
           {
-            case BoxStyle.Default:
+            case BoxStyle.NumericBox:
               this._Border = false;
               break;
-            case BoxStyle.WithBorder:
+            case BoxStyle.KeypadBox:
             default:
               _Border = true;
               break;
@@ -401,7 +401,7 @@ namespace VALDENOR.SDCControls.Forms
     private bool ShouldSerializeBoxStyle()
     {
     	// Check if the value differs from a default or ambient value
-	    return !(boxStyle==BoxStyle.WithBorder);
+	    return !(boxStyle==BoxStyle.KeypadBox);
     }
     #endregion
 
@@ -892,14 +892,14 @@ namespace VALDENOR.SDCControls.Forms
 
     #region 公共方法
     /// <summary>
-    /// BoxStyle picks the input mode. WithBorder accepts free text up to MaxLength. Default treats
+    /// BoxStyle picks the input mode. KeypadBox accepts free text up to MaxLength. NumericBox treats
     /// value as a keypad token: a digit, Clear, Back, ".", "+/-", Left, Right or Exp. In both modes
-    /// a selected text is replaced by the next input, except line breaks and, in Default, caret
+    /// a selected text is replaced by the next input, except line breaks and, in NumericBox, caret
     /// moves.
     /// </summary>
     public void InputChar(string value)
     {
-      if (BoxStyle == BoxStyle.WithBorder)
+      if (BoxStyle == BoxStyle.KeypadBox)
       {
         if ((value.Length==1&&value[0]== (char)System.Windows.Forms.Keys.Back)||string.Equals(value,"Back",StringComparison.OrdinalIgnoreCase))
         {
@@ -917,7 +917,7 @@ namespace VALDENOR.SDCControls.Forms
             InsertText(value);
         }
       }
-      else if (BoxStyle == BoxStyle.Default)
+      else if (BoxStyle == BoxStyle.NumericBox)
       {
         if (TextSelected && value != "\r" && value != "\n" && value != "\r\n" && value != "\n\r" && !string.Equals(value, "Left", StringComparison.OrdinalIgnoreCase) && !string.Equals(value, "Right", StringComparison.OrdinalIgnoreCase)) ClearText();
         Regex regex = new Regex(@"\d");

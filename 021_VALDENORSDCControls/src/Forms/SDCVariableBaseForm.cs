@@ -165,23 +165,23 @@ namespace VALDENOR.SDCControls.Forms
             SDCVariableBaseForm form = null;
             switch (variableData.EditControlType)
             {
-                case VariableEditControlType.MULTISELECT:
+                case VariableEditControlType.chkComboType:
                     form = new SDCMultiSelectForm(variableData, isFormReadOnly);
                     break;
-                case VariableEditControlType.SELECT:
+                case VariableEditControlType.comboBoxType:
                     form = new SDCSingleSelectForm(variableData, isFormReadOnly);
                     break;
-                case VariableEditControlType.EDIT:
-                case VariableEditControlType.DISPLAY:
-                    if (variableData.CurrentType == variableType.INTEGER ||
-                        variableData.CurrentType == variableType.UNSIGNED || variableData.CurrentType == variableType.FLOAT ||
-                        variableData.CurrentType == variableType.DOUBLE)
+                case VariableEditControlType.editBoxType:
+                case VariableEditControlType.dateBoxType:
+                    if (variableData.CurrentType == variableType.vT_Integer ||
+                        variableData.CurrentType == variableType.vT_Unsigned || variableData.CurrentType == variableType.vT_FloatgPt ||
+                        variableData.CurrentType == variableType.vT_Double)
                     {
                         form = new SDCNumericEditForm(variableData, isFormReadOnly);
                     }
-                    else if (variableData.CurrentType == variableType.ASCII || variableData.CurrentType == variableType.EUCODE
-                        || variableData.CurrentType == variableType.PASSWORD || variableData.CurrentType == variableType.BITSTRING
-                        || variableData.CurrentType == variableType.HART_DATE_FORMAT)
+                    else if (variableData.CurrentType == variableType.vT_Ascii || variableData.CurrentType == variableType.vT_EUC
+                        || variableData.CurrentType == variableType.vT_Password || variableData.CurrentType == variableType.vT_BitString
+                        || variableData.CurrentType == variableType.vT_HartDate)
                     {
                         form = new SDCTextEditForm(variableData, isFormReadOnly);
                     }

@@ -97,7 +97,7 @@ namespace VALDENOR.SDCControls.Forms {
                 }
             }
 
-            this.DialogResult = DialogResult.Cancel;
+            this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
         private void subItemListBox_OnMenuTapped(object sender, EventArgs e) {
@@ -188,9 +188,9 @@ namespace VALDENOR.SDCControls.Forms {
         protected bool GenerateSubItemList() {
             bool hasSubItem = false;
 
-            // varIDs is cleared first so that calling this again does not keep pointers from an
+            // activeVariables is cleared first so that calling this again does not keep pointers from an
             // earlier build.
-            varIDs.Clear();
+            activeVariables.Clear();
 
             List<IntPtr> displayList;
             if (waoData.GetWAODisplayList(out displayList) == RETURNCODE.SUCCESS) {
@@ -203,7 +203,7 @@ namespace VALDENOR.SDCControls.Forms {
                     // Variables that fail to initialise are left out silently, so the list can be
                     // shorter than the display list.
                     if (temp.InitialVariable() == RETURNCODE.SUCCESS) {
-                        varIDs.Add(varptr);
+                        activeVariables.Add(varptr);
 
                         subItem = GenerateSubItem(temp);
 

@@ -115,7 +115,7 @@ namespace VALDENOR.CloudClient.LinkToServer
         /// </summary>
         static ClientWrapper()
         {
-            clientId = Settings.VALDENORHost.SerialNumber;
+            clientId = Core.Settings.VALDENORHost.SerialNumber;
             devRelation = new OnlineData() { OrganizationName = LinkProfile.CompanyName == "" ? string.Empty : LinkProfile.CompanyName }; 
             Devstate = DevState.DisConnect;
             DevType = "VALDENOR";

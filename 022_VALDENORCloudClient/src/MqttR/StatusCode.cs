@@ -14,6 +14,7 @@ namespace VALDENOR.CloudClient.MqttR
         RequestTimeout = 408,
         Gone = 410,
         NotImplemented = 501,
-        ServiceUnavailable = 503
+        ServiceUnavailable = 503,
+        ActionCarryCode = 0
     }
 }

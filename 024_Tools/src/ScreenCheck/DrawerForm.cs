@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Resources.Themes;
 using VALDENOR.Windows.Controls;
 
 using Tools.Forms;

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using VALDENOR.Windows.Resources.Themes;
 using VALDENOR.Windows.Controls;
-using VALDENOR.VALDENORLog;
 
 using Tools.Forms;
 using VALDENOR.Core;

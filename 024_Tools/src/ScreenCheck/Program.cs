@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using VALDENOR.VALDENORLog;
-using VALDENOR.Core.UI;
 using VALDENOR.Windows.Controls;
-using VALDENOR.Windows.Animations;
 using VALDENOR.Core.Platform;
 
 using SelreFen.OS;

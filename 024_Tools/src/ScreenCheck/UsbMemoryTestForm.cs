@@ -6,10 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 
 using VALDENOR.Core;
-using VALDENOR.VALDENORLog;
-using VALDENOR.Device.TDX.PCB_Dmage;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Resources.Themes;
 using VALDENOR.Windows.Controls;
 
 using SelreFen.IO.Profile;

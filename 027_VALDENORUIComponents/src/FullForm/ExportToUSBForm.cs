@@ -120,6 +120,11 @@ namespace VALDENOR.UI.Components.FullForm
         {
 
         }
+
+        public ExportToUSBForm(string destPath, string sourcePath, bool isCopyChildFloders)
+            : this(new List<string> { destPath }, new List<string> { sourcePath }, isCopyChildFloders)
+        {
+        }
         #endregion
         #region 窗体事件
         private void ExportToUSBForm_Load(object sender, EventArgs e)
@@ -521,14 +526,14 @@ namespace VALDENOR.UI.Components.FullForm
         }
         #region Designer
         private System.ComponentModel.IContainer components = null;
-        private VALDENOR.Windows.Forms.ucTitleBar titleBar;
+        private VALDENOR.UI.Components.ucTitleBar titleBar;
         private VALDENOR.Windows.Controls.ucLabel lblMSG;
         private VALDENOR.Windows.Controls.ucProgressBar progressBar;
         private VALDENOR.Windows.Controls.ucLabel lblProgress;
 
         private void InitializeComponent()
         {
-            this.titleBar = new VALDENOR.Windows.Forms.ucTitleBar();
+            this.titleBar = new VALDENOR.UI.Components.ucTitleBar();
             this.lblMSG = new VALDENOR.Windows.Controls.ucLabel();
             this.progressBar = new VALDENOR.Windows.Controls.ucProgressBar();
             this.lblProgress = new VALDENOR.Windows.Controls.ucLabel();

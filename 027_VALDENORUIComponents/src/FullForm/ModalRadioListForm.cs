@@ -3,10 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using VALDENOR.Resources;
-using VALDENOR.Devices;
 using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
-using VALDENOR.Helper;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Windows.Forms;
 

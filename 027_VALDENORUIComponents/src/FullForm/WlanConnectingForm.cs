@@ -58,7 +58,7 @@ namespace VALDENOR.UI.Components.FullForm
                 {
                     // The linked state is checked first, so a link seen on the same tick as the
                     // timeout still returns Yes.
-                    if (WifiModule.Entity.ModuleState == WifiModuleState.WGM_LINKED)
+                    if (WifiModule.Entity.ModuleState == WifiModuleState.Connected)
                     {
                         this.DialogResult = DialogResult.Yes;
                         // The timer is stopped and disposed before Close so that no later tick can
@@ -67,10 +67,10 @@ namespace VALDENOR.UI.Components.FullForm
                         timer1.Dispose();
                         this.Close();
                     }
-                    else if (WifiModule.Entity.ModuleState == WifiModuleState.WGM_DEVICE_NOT_FOUND
+                    else if (WifiModule.Entity.ModuleState == WifiModuleState.ConnectFailed
                         || timeout > 10)
                     {
-                        // Retry covers both a missing module and the timeout; callers cannot tell
+                        // Retry covers both a failed connection and the timeout; callers cannot tell
                         // the two apart from the result.
                         this.DialogResult = DialogResult.Retry;
                         timer1.Enabled = false;

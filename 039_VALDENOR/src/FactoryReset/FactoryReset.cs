@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using VALDENOR.Core;
-using VALDENOR.Communication.Link;
 using SelreFen.IO.Log;
 using VALDENOR.Resources;
 using VALDENOR.Diagnosis;
@@ -49,7 +48,7 @@ namespace VALDENOR.FactoryReset
                         resetFilesList.Add("WLANSettings.Config");
                         resetFilesList.Add("SerialSettings.Config");
                         // Delete following files/dir if Manufacture reset action is executed
-                        if (Settings.FactoryResetConfig.ManufactureReset)
+                        if (Core.Settings.FactoryResetConfig.ManufactureReset)
                         {
                             // Delete PModule Management history data
                             resetFilesList.Add("PModuleHistory.config");
@@ -112,7 +111,7 @@ namespace VALDENOR.FactoryReset
                     }
                     catch (Exception ex)
                     {
-                        LogHelper.WriteError(typeof(VALDENOR.App.Program), string.Format("Factory reset got exception: {0}", ex.ToString()));
+                        LogHelper.WriteError(typeof(VALDENOR.Program), string.Format("Factory reset got exception: {0}", ex.ToString()));
                     }
                 }
                 finally

@@ -7,19 +7,15 @@ using VALDENOR.Core;
 using VALDENOR.Resources;
 using SelreFen.Comm.Core;
 using VALDENOR.Diagnosis;
-using VALDENOR.MCU;
 using VALDENOR.Core.DataManager;
-using VALDENOR.Core.DataManager.Results.GP;
 using VALDENOR.Documenting;
 using VALDENOR.Documenting.DataAccess;
 using System.IO;
 using System.Runtime.InteropServices;
-using VALDENOR.Module.Debug;
 using VALDENOR.UI.Base;
 using SelreFen.IO.Log;
 using SelreFen.OS;
 using SelreFen.Application.Core;
-using VALDENOR.Setting;
 using SelreFen.IO.Profile;
 
 namespace VALDENOR.SCPI
@@ -219,7 +215,7 @@ namespace VALDENOR.SCPI
         {
             OSMemoryStatus ms = new OSMemoryStatus();
             ms.dwLength = Marshal.SizeOf(ms);
-            Native.GlobalMemoryStatusCE(ref ms);
+            Native.GlobalMemoryStatusCE(out ms);
 
             string result = string.Format("{0},{1}", ms.dwAvailPhys, ms.dwTotalPhys - ms.dwAvailPhys);
             ScpiListener.Entity.WriteToOutBuffer(result);
@@ -238,7 +234,7 @@ namespace VALDENOR.SCPI
             ulong pdwFreeBytesForCaller = 0;
             ulong pdwTotalNumberOfBytes = 0;
             ulong pdwFreeBytes = 0;
-            if (!Native.GetDiskFreeSpaceEx(diskName, out pdwFreeBytesForCaller, out pdwTotalNumberOfBytes, out pdwFreeBytes))
+            if (!Native.GetDiskFreeSpaceEx(diskName, ref pdwFreeBytesForCaller, ref pdwTotalNumberOfBytes, ref pdwFreeBytes))
             {
                 AddMessageToErrorQueue(CustomError.Execution_Error, commandInfo);
                 return false;

@@ -20,7 +20,6 @@ namespace VALDENOR.SCPI
     using VALDENOR.Documenting.QuickTest;
     using VALDENOR.UI.QuickTest.Results;
     using VALDENOR.CloudClient.LinkToServer;
-    using System.Reflection;
     using VALDENOR.CloudClient.MqttR.Serialization;
     using VALDENOR.BGM111;
     using VALDENOR.Module.Common;

@@ -655,10 +655,10 @@ namespace VALDENOR.SCPI
                 case HartProcessItem.PV:
                     val = "PV";
                     break;
-                case HartProcessItem.AO:
+                case HartProcessItem.PVAO:
                     val = "AO";
                     break;
-                case HartProcessItem.Percent:
+                case HartProcessItem.PercentOfRange:
                     val = "%";
                     break;
                 case HartProcessItem.SV:
@@ -692,10 +692,10 @@ namespace VALDENOR.SCPI
                     item = HartProcessItem.PV;
                     break;
                 case "AO":
-                    item = HartProcessItem.AO;
+                    item = HartProcessItem.PVAO;
                     break;
                 case "%":
-                    item = HartProcessItem.Percent;
+                    item = HartProcessItem.PercentOfRange;
                     break;
                 case "SV":
                     item = HartProcessItem.SV;
@@ -768,10 +768,10 @@ namespace VALDENOR.SCPI
                     item = HartProcessItem.PV;
                     break;
                 case "AO":
-                    item = HartProcessItem.AO;
+                    item = HartProcessItem.PVAO;
                     break;
                 case "%":
-                    item = HartProcessItem.Percent;
+                    item = HartProcessItem.PercentOfRange;
                     break;
                 case "SV":
                     item = HartProcessItem.SV;

@@ -7,11 +7,11 @@ using System.Text;
 using VALDENOR.Core;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Profile;
-using VALDENOR.IPMBase;
 using VALDENOR.UI;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Common;
 using SelreFen.Application.Core;
+using SelreFen.Conversion;
 using SelreFen.IO.Zip;
 using VALDENOR.CloudClient;
 using VALDENOR.UI.Setup.Service.Update;
@@ -77,7 +77,7 @@ namespace VALDENOR.SCPI
                         strValue = string.Format("{0}{1}", value > 0d ? "+" : "-", "OL");
                     }
                     else
-                        strValue = TextFormat.Format(value, trimmedVar.Digits, trimmedVar.Decimals);
+                        strValue = TextConverter.Format(value, trimmedVar.Digits, trimmedVar.Decimals);
 
                     sendStr.Append(strValue.PadLeft(8));
                     sendStr.Append(channel.PV.Unit.Name.ToUpper().PadLeft(6));
@@ -94,7 +94,7 @@ namespace VALDENOR.SCPI
         /// </summary>
         private sealed class ForwardOutputContext
         {
-            public g commandContext;
+            public ScpiAddressContext commandContext;
             public IClient Scpi;
 
             /// <summary>
@@ -133,7 +133,7 @@ namespace VALDENOR.SCPI
                             strValue = string.Format("{0}{1}", pv.Value > 0d ? "+" : "-", "OL");
                         }
                         else
-                            strValue = TextFormat.Format(pv.Value, 6, decimals);
+                            strValue = TextConverter.Format(pv.Value, 6, decimals);
                     }
                     sendStr.Append(strValue);
                     sendStr.Append(":");
@@ -192,7 +192,7 @@ namespace VALDENOR.SCPI
             /// </summary>
             public void ShowUpdateForm()
             {
-                using (UpdateForm updateForm = new UpdateForm(UpdateMode.Local, packageFilePath))
+                using (UpdateForm updateForm = new UpdateForm(UpdateMode.Remote, packageFilePath))
                 {
                     updateForm.IsNeedConfirm = isNeedConfirm;
                     updateForm.IsShowResult = isShowResult;

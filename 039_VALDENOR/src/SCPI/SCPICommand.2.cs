@@ -1,16 +1,12 @@
-using BGMDriver;
 using Microsoft.Win32;
 using VALDENOR.BGM111;
 using VALDENOR.CloudClient;
-using VALDENOR.Communication.Excel;
 using VALDENOR.Core;
 using VALDENOR.Core.HARTDDVersion;
 using VALDENOR.Core.Platform;
 using VALDENOR.Core.Power;
-using VALDENOR.Core.Setting;
 using VALDENOR.Core.Settings;
 using VALDENOR.Core.Settings.Configs;
-using VALDENOR.UI.Setup.SystemDialog;
 using VALDENOR.Wlan.WGM110;
 using System;
 using System.Text;

@@ -6,13 +6,10 @@ using SelreFen.Protocols.SCPI;
 using SelreFen.Application.Core;
 using SelreFen.IO.Profile;
 using SelreFen.Conversion;
-using VALDENOR.UI.DataLogger.View;
-using VALDENOR.UI.Setup.ViewEditor;
 using VALDENOR.Core;
 using VALDENOR.Core.Settings;
+using Configs = VALDENOR.Core.Settings.Configs;
 using VALDENOR.UI.Base;
-using VALDENOR.UI.Setup.Diagnosis;
-using VALDENOR.UI.Setup.Communication.FieldBus;
 using VALDENOR.UI.Setup.Communication;
 using VALDENOR.Module.Pressure;
 using VALDENOR.Module.Electricity;
@@ -20,7 +17,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.Diagnosis;
 using VALDENOR.BGM111;
 using VALDENOR.Wlan.WGM110;
-using VALDENOR.UI.Base.Common;
 
 namespace VALDENOR.SCPI
 {

@@ -3,12 +3,9 @@
 using VALDENOR.Core;
 using VALDENOR.Core.Settings;
 using VALDENOR.FieldBus.HART;
-using VALDENOR.FieldBus.Setting;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Pressure;
-using VALDENOR.Application;
-using VALDENOR.UI.Components.Diagram;
 
 using System;
 using System.Collections.Generic;
@@ -20,15 +17,10 @@ using SelreFen.Conversion;
 using SelreFen.IO.Profile;
 
 using VALDENOR.Module.Electricity;
-using VALDENOR.Module.Extend;
 using VALDENOR.UI.Base;
-using VALDENOR.UI.Components.Controls;
-using VALDENOR.UI.Resources;
 using VALDENOR.Wlan.WGM110;
 using SelreFen.OS;
 
-using BleNotificationType = VALDENOR.Module.Pressure.BleNotificationType;
-using IRouteService = VALDENOR.Communication.IRouteService;
 using System.Linq;
 using SelreFen.IO.Zip;
 using VALDENOR.CloudClient;
@@ -110,7 +102,7 @@ namespace VALDENOR.SCPI
                             {
                                 if (IPM.Entity.IsOnline)
                                 {
-                                    ScpiListener.Entity.WriteToOutBuffer("AA " + IPM.Entity.Value.ToString());
+                                    ScpiListener.Entity.WriteToOutBuffer("AA " + IPM.Entity.PV.Value.ToString());
                                 }
                                 else
                                 {
@@ -606,7 +598,7 @@ namespace VALDENOR.SCPI
             }
             try
             {
-                (IPM.Entity as PressureModule).PMCommand.GetOverPItems(ref overPItems);
+                (IPM.Entity as PressureModule).PMCommand.GetOverPItems(out overPItems);
 
                 System.Text.StringBuilder receipt = new System.Text.StringBuilder();
 

@@ -7,6 +7,8 @@ using SelreFen.OS.Platform;
 using VALDENOR.Communication.Comm;
 using VALDENOR.Core;
 using VALDENOR.Core.DataManager;
+using VALDENOR.Core.Settings;
+using Settings = VALDENOR.Core.Settings;
 using System.Text.RegularExpressions;
 using VALDENOR.CloudClient.MqttR.Serialization;
 using VALDENOR.UI.DataLogger;
@@ -691,7 +693,7 @@ namespace VALDENOR.SCPI
         {
             OSMemoryStatus gm = new OSMemoryStatus();
             gm = new OSMemoryStatus();
-            Native.GlobalMemoryStatus(ref gm);
+            Native.GlobalMemoryStatus(out gm);
             ScpiListener.Entity.WriteToOutBuffer(string.Format("{0},{1},{2},{3},{4},{5},{6},{7}", 
                                             gm.dwAvailPageFile,gm.dwAvailPhys,gm.dwAvailVirtual,gm.dwLength,gm.dwMemoryLoad,gm.dwTotalPageFile,gm.dwTotalPhys,gm.dwTotalVirtual));
             return true;
@@ -824,7 +826,7 @@ namespace VALDENOR.SCPI
                     {
                         string responseSCPI="",responseModule="";
                         VALDENOR.Module.Channels.PressureModule ip = (VALDENOR.Module.Channels.PressureModule)module;
-                        res = ip.PMCommand.ForwardCommand(cmd, ref responseSCPI, ref responseModule);
+                        res = ip.PMCommand.ForwardCommand(cmd, out responseSCPI, out responseModule);
                         if(!string.IsNullOrEmpty(responseModule))ScpiListener.Entity.WriteToOutBuffer(responseModule);
                     }
                 }

@@ -18,10 +18,7 @@ using SelreFen.Conversion;
 using VALDENOR.Core;
 using VALDENOR.Core.Platform;
 using VALDENOR.Core.Power;
-using VALDENOR.Core.Log;
 using VALDENOR.Core.Settings;
-using VALDENOR.Protocols.SCPI;
-using VALDENOR.UI.Commands;
 using VALDENOR.UI.Components;
 using VALDENOR.Wlan.WGM110;
 using VALDENOR.Windows.Forms;
@@ -250,7 +247,7 @@ namespace VALDENOR.SCPI
                 Marshal.Copy(sarr, 0, ptr, len);
 
                 COPYDATASTRUCT cds = new COPYDATASTRUCT();
-                cds.dwData = 0;
+                cds.dwData = IntPtr.Zero;
                 cds.cbData = len;
                 cds.lpData = ptr;
                 SelreFen.OS.Native.SendMessage(hwnd, WM.WM_COPYDATA, IntPtr.Zero, ref cds);
@@ -371,7 +368,7 @@ namespace VALDENOR.SCPI
         private static bool QueryModuleTemperature(CommandInfo commandInfo)
         {
             float f_modTemp = 0;
-            if (IPM.Entity.PMCommand.GetModuleTemperature(ref f_modTemp))
+            if (IPM.Entity.PMCommand.GetModuleTemperature(out f_modTemp))
             {
                 ScpiListener.Entity.WriteToOutBuffer(
                     string.Format("{0},{1}", f_modTemp, commandInfo.ParamInfo[0].Value == "1" ? TemperatureUnit.C.Id.ToString() : TemperatureUnit.C.Alias));
@@ -870,7 +867,7 @@ namespace VALDENOR.SCPI
                 return false;
             }
             byte[] recived = null;
-            HartError hartError = datalink.ForwardHARTCmd(adArray, ref recived);
+            HartError hartError = datalink.ForwardHARTCmd(adArray, out recived);
             if (HartError.IsNullOrNoError(hartError) && recived != null && recived.Length > 0)
             {
                 String data = Convert.ToBase64String(recived);

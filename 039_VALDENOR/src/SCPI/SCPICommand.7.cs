@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
 using SelreFen.Application.Core;
+using SelreFen.Conversion;
 using SelreFen.Application.ExceptionV2;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Log;
@@ -14,26 +15,13 @@ using SelreFen.Protocols;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.Module.Pressure;
 using VALDENOR.Core.Settings;
-using VALDENOR.Core.Messages;
 using VALDENOR.Module.Channels;
-using VALDENOR.UI.Base.Forms;
-using VALDENOR.UI.Base.Setups;
-using VALDENOR.UI.Base.UserControls;
-using VALDENOR.UI.Base.Service;
-using VALDENOR.Module.Calibration;
-using VALDENOR.Communication.Protocol.Hart;
-using VALDENOR.Communication.Protocol.Hart.Models;
 using System.Text;
 using VALDENOR.Core;
 using VALDENOR.BGM111;
-using VALDENOR.Wlan;
 using VALDENOR.UI.Base;
 using SelreFen.OS;
 using VALDENOR.Resources.Strings;
-using SelreFen.Application.LM32.Communication.Devices;
-using SelreFen.Application.LM32.Configruation.Specs;
-using SelreFen.Application.LM32.Configruation;
-using VALDENOR.UI.Base.Applications;
 
 namespace VALDENOR.SCPI
 {
@@ -199,7 +187,7 @@ namespace VALDENOR.SCPI
 
                             // The display's digit and decimal settings are kept, so the reply
                             // matches the resolution shown on screen.
-                            string value = TextFormat.Format(x, IPM.Entity.TemperatureVar.Digits, IPM.Entity.TemperatureVar.Decimals);
+                            string value = TextConverter.Format(x, IPM.Entity.TemperatureVar.Digits, IPM.Entity.TemperatureVar.Decimals);
                             // The text ends with ':' and two fixed raw bytes are appended after
                             // it. The reply therefore goes out as a byte array rather than a
                             // string. Its length is the UTF-8 text length plus 2.
@@ -366,7 +354,7 @@ namespace VALDENOR.SCPI
                                 // 1006.
                                 if (_parameters[2] == "I")
                                 {
-                                    ElectricityMeasurement _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.AMETER];
+                                    ElectricChannel _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.AMETER];
                                     // Loading a channel makes it the MeasurementChannel that
                                     // R:MVAL, W:OVALZ and W:MZERO check.
                                     Electricity.Entity.LoadChannel(_mc);
@@ -374,19 +362,19 @@ namespace VALDENOR.SCPI
                                 }
                                 else if (_parameters[2] == "V")
                                 {
-                                    ElectricityMeasurement _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.VMETER];
+                                    ElectricChannel _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.VMETER];
                                     Electricity.Entity.LoadChannel(_mc);
                                     ScpiListener.Entity.WriteToOutBuffer(FormatAsciiCommand(address, isHexAddress, ":F:{0}:OK", _parameters[1]));
                                 }
                                 else if (_parameters[2] == "S")
                                 {
-                                    ElectricityMeasurement _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.SWITCH];
+                                    ElectricChannel _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.SWITCH];
                                     Electricity.Entity.LoadChannel(_mc);
                                     ScpiListener.Entity.WriteToOutBuffer(FormatAsciiCommand(address, isHexAddress, ":F:{0}:OK", _parameters[1]));
                                 }
                                 else if (_parameters[2] == "H")
                                 {
-                                    ElectricityMeasurement _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.HART];
+                                    ElectricChannel _mc = Electricity.MeasurementChannelDic[ChannelFunctionType.HART];
                                     Electricity.Entity.LoadChannel(_mc);
                                     ScpiListener.Entity.WriteToOutBuffer(FormatAsciiCommand(address, isHexAddress, ":F:{0}:OK", _parameters[1]));
                                 }
@@ -472,7 +460,7 @@ namespace VALDENOR.SCPI
                         if (_parameters.Length >= 3)
                         {
                             // _cotinueRead ends up false only for "1" with no job running. That is
-                            // the one condition that starts ContinuousReadJob1.
+                            // the one condition that starts the forward output job.
                             bool _onOrOff = _parameters[2] == "1";
 
                             bool _cotinueRead = true;
@@ -489,8 +477,8 @@ namespace VALDENOR.SCPI
                             // OK at the end and leaves the running job unchanged.
                             if (!_cotinueRead)
                             {
-                                ContinuousReadJob1 _scpiCon = new ContinuousReadJob1(); 
-                                _scpiCon.Context = _request;
+                                ForwardOutputContext _scpiCon = new ForwardOutputContext();
+                                _scpiCon.commandContext = _request;
 
 
                                 // OK is queued before the thread starts, so the acknowledgement
@@ -504,7 +492,7 @@ namespace VALDENOR.SCPI
                                 bExitRunningThread = false;
                                 suspendRunningEvent.Reset();
 
-                                AutoUpdataTh = new Thread(_scpiCon.Run);
+                                AutoUpdataTh = new Thread(_scpiCon.SendOutputLoop);
                                 // The job runs at below-normal priority as a background thread, so
                                 // it yields to command handling and does not keep the process
                                 // alive on exit.
@@ -515,8 +503,8 @@ namespace VALDENOR.SCPI
                             }
                             else if (_parameters[2] == "3" && AutoUpdataTh == null)
                             {
-                                // "3" starts ContinuousReadJob3, set up the same way as job 1.
-                                ContinuousReadJob3 _scpiCon = new ContinuousReadJob3();
+                                // "3" starts the pressure stream, set up the same way as job 1.
+                                PressureStreamContext _scpiCon = new PressureStreamContext();
                                 _scpiCon.Context = _request;
 
 
@@ -526,15 +514,15 @@ namespace VALDENOR.SCPI
                                 bExitRunningThread = false;
                                 suspendRunningEvent.Reset();
 
-                                AutoUpdataTh = new Thread(_scpiCon.Run);
+                                AutoUpdataTh = new Thread(_scpiCon.SendPressureLoop);
                                 AutoUpdataTh.Priority = ThreadPriority.BelowNormal;
                                 AutoUpdataTh.IsBackground = true;
                                 AutoUpdataTh.Start();
                             }
                             else if (_parameters[2] == "2" && AutoUpdataTh == null)
                             {
-                                // "2" starts ContinuousReadJob2, set up the same way as job 1.
-                                ContinuousReadJob2 _scpiCon = new ContinuousReadJob2();
+                                // "2" starts the pressure stream, set up the same way as job 1.
+                                PressureStreamContext _scpiCon = new PressureStreamContext();
                                 _scpiCon.Context = _request;
 
 
@@ -544,7 +532,7 @@ namespace VALDENOR.SCPI
                                 bExitRunningThread = false;
                                 suspendRunningEvent.Reset();
 
-                                AutoUpdataTh = new Thread(_scpiCon.Run);
+                                AutoUpdataTh = new Thread(_scpiCon.SendPressureLoop);
                                 AutoUpdataTh.Priority = ThreadPriority.BelowNormal;
                                 AutoUpdataTh.IsBackground = true;
                                 AutoUpdataTh.Start();

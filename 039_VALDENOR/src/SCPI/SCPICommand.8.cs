@@ -206,8 +206,8 @@ namespace VALDENOR.SCPI
             {
                 UIHelper.UIThread(Program.Mainform, new UIThreadDelegate(() =>
                 {
-                    UpdateState updateState = new UpdateState();
-                    updateState.Update(packageFilePath, isNeedConfirm, isShowResult);
+                    UpdateContext updateState = new UpdateContext { packageFilePath = packageFilePath, isNeedConfirm = isNeedConfirm, isShowResult = isShowResult };
+                    updateState.ShowUpdateForm();
                 }));
             }
             catch

@@ -2,13 +2,11 @@ using System;
 using VALDENOR;
 using Microsoft.Win32;
 using SelreFen.Protocols.SCPI;
-using SelreFen.Comm;
 using SelreFen.Comm.Core;
 using SelreFen.IO.Profile;
 using SelreFen.IO.Zip;
 using SelreFen.IO.Log;
 using static SelreFen.Protocols.SCPI.ScpiListener;
-using VALDENOR.Communication.Core.SCPI;
 namespace VALDENOR.SCPI
 {
     public partial class SCPICommand

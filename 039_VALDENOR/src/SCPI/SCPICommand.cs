@@ -295,7 +295,7 @@ namespace VALDENOR.SCPI
             CalibrationRole role = CalibrationRole.Customer;
 
             byte byCalibrationMode = 0;
-            ECalibrationType clearType = ECalibrationType.mA;
+            ECalibrationItem clearType = ECalibrationItem.mA;
 
             try
             {  
@@ -304,7 +304,7 @@ namespace VALDENOR.SCPI
                     role = CalibrationRole.Factory;
                 }
                 byCalibrationMode = byte.Parse(commandInfo.ParamInfo[1].Value);
-                clearType = (ECalibrationType)byte.Parse(commandInfo.ParamInfo[2].Value);
+                clearType = (ECalibrationItem)byte.Parse(commandInfo.ParamInfo[2].Value);
             }
             catch
             {
@@ -314,7 +314,7 @@ namespace VALDENOR.SCPI
 
             if (byCalibrationMode == 0)
             {
-                if (clearType == ECalibrationType.mA)
+                if (clearType == ECalibrationItem.mA)
                 {
                     ElectricBoard.ClearMultiCalibrationData(role, ECalibrationItem.Electric_mA);
                 }
@@ -325,7 +325,7 @@ namespace VALDENOR.SCPI
             }
             else if (byCalibrationMode == 1)
             {
-                if (clearType == ECalibrationType.mA)
+                if (clearType == ECalibrationItem.mA)
                 {
                     ElectricBoard.ClearLinearCalibrationData(ECalibrationItem.Electric_mA);
                 }

@@ -19,7 +19,6 @@ using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.ScreenLocker;
 using SelreFen.Application.ExceptionV2;
 using SelreFen.OS;
 using IChannel = VALDENOR.Module.Base.IChannel;
@@ -46,7 +45,7 @@ namespace VALDENOR.UI
             = null;
         private MainScreen2 _screen2
             = null;
-        private MainScreen3 _screen3
+        private MainScreenCustom _screen3
             = null;
 
         private Timer shotTimer = new Timer();
@@ -99,7 +98,7 @@ namespace VALDENOR.UI
             ShutDownNoticeTimer.Interval = 60000;
 
 
-            VALDENOR.SCPI.SCPICommand.CaptchaBoxEvent += new CaptchaBoxEventHandler(SCPICommand_CaptchaBoxEvent);
+            VALDENOR.SCPI.SCPICommand.CaptchaBoxEvent += new SCPICommand.CaptchaBoxEventHandler(SCPICommand_CaptchaBoxEvent);
             VALDENOR.Module.Pressure.IPM.Entity.OnAlarmConfigChanged += Entity_OnAlarmConfigChanged;
             // Called once here so the gauge has its limits before the first config change arrives.
             Entity_OnAlarmConfigChanged(VALDENOR.Module.Pressure.IPM.Entity);
@@ -206,7 +205,7 @@ namespace VALDENOR.UI
             _screen2.Location = new Point(0, 0);
             _screen2.Parent = _secondTabPage;
 
-            _screen3 = new MainScreen3();
+            _screen3 = new MainScreenCustom();
             _screen3.Location = new Point(0, 0);
             _screen3.Parent = _thirsTabPage;
 

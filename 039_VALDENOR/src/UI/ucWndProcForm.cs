@@ -54,7 +54,7 @@ namespace VALDENOR.UI
                     string str = System.Text.Encoding.Default.GetString(strbyte, 0, strbyte.Length);
 
                     // Any nonzero dwData is passed to Exit as true.
-                    bool bshutdown = (mystr.dwData == 0) ? false : true;
+                    bool bshutdown = (mystr.dwData == IntPtr.Zero) ? false : true;
 
                     if (!string.IsNullOrEmpty(str) && ("EXIT_VALDENOR_EXE_NOTIFY".Equals(str)))
                         VALDENOR.Core.ApplicationEx.Exit(bshutdown);

@@ -12,7 +12,7 @@ namespace VALDENOR.Core.Snapshot
     public delegate void OnSnapshotStateChangedEventHandler(bool succeed, string message);
 
     /// <summary>
-    /// 截屏：整屏存为 FilePath.Snapshots 下的 PNG（以时间命名），最多 Max 张；需插有 SD 卡。
+    /// 截屏：整屏存为 FilePath.Snapshots 下的 PNG（名称与时间编入文件名），最多 Max 张；需插有 SD 卡。
     /// </summary>
     public static class Entity
     {
@@ -55,7 +55,10 @@ namespace VALDENOR.Core.Snapshot
                             {
                                 using (Graphics g = Graphics.FromImage(bmp))
                                     g.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
-                                string fileName = string.Format(@"{0}\{1:yyyyMMdd_HHmmss}.png", FilePath.Snapshots, DateTime.Now);
+                                // 文件名如截屏管理界面所读：名称长度两位、名称、时间文字长度两位、时间文字（'_' 代替 ':'）。
+                                string name = "Snapshot";
+                                string time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss").Replace(':', '_');
+                                string fileName = string.Format(@"{0}\{1:00}{2}{3:00}{4}.png", FilePath.Snapshots, name.Length, name, time.Length, time);
                                 bmp.Save(fileName, ImageFormat.Png);
                             }
                             succeed = true;

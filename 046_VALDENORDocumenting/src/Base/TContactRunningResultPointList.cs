@@ -183,10 +183,10 @@ namespace VALDENOR.Documenting.Base
 			{
 				// Only repeats that have both an On and an Off point count. Returns null if no
 				// repeat has both.
-				if (pointDictionary != null && pointDictionary.ContainsKey((int)SwitchStatus.On) && pointDictionary.ContainsKey((int)SwitchStatus.Off))
+				if (pointDictionary != null && pointDictionary.ContainsKey((int)SwitchStatus.Closed) && pointDictionary.ContainsKey((int)SwitchStatus.Open))
 				{
 					// On minus Off, signed. For example, On 5.2 and Off 4.9 gives a gap of 0.3.
-					TValue tmp = pointDictionary[(int)SwitchStatus.On].ContactResultPoint.ActionValue - pointDictionary[(int)SwitchStatus.Off].ContactResultPoint.ActionValue;
+					TValue tmp = pointDictionary[(int)SwitchStatus.Closed].ContactResultPoint.ActionValue - pointDictionary[(int)SwitchStatus.Open].ContactResultPoint.ActionValue;
 					if (result == null)
 						result = tmp;
 					if (Math.Abs((float)result) < Math.Abs((float)tmp))

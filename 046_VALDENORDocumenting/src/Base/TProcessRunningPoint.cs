@@ -48,7 +48,7 @@ namespace VALDENOR.Documenting.Base
 				// decrease as Previous, whatever the step size.
 				if (_currentReadingIndex != value)
 				{
-					RunningPointActionType actionType = (value > _currentReadingIndex) ? RunningPointActionType.Next : RunningPointActionType.Previous;
+					RunningPointActionType actionType = (value > _currentReadingIndex) ? RunningPointActionType.ToNext : RunningPointActionType.ToPrevious;
 					_currentReadingIndex = value;
 					TriggerReadingIndexChangedEvent(this, _currentReadingIndex, actionType);
 				}

@@ -11,7 +11,7 @@ namespace VALDENOR.Documenting.Base
     public class TProcessTestSettings
     {
         private ushort _repeats = 1;    // 重複次數
-        private TorqueData _processMode = TorqueData.None;
+        private TorqueData _processMode = TorqueData.NUpNDown;
         private ushort _readingTimes = 1;   // 取樣點次數
         private ushort _dwellTimeSeconds;   // 到時間
         private ushort _readingIntervalSeconds; //讀取間隔
@@ -120,7 +120,7 @@ namespace VALDENOR.Documenting.Base
         /// Public Constructor
         /// </summary>
         public TProcessTestSettings(DataInterface.Base.DITProcessTestSettings diSetting) :
-            this(diSetting.Repeats, diSetting.ProcessMode, diSetting.ReadingTimes,
+            this(diSetting.Repeats, (TorqueData)diSetting.ProcessMode, diSetting.ReadingTimes,
                 diSetting.DwellTimeSeconds, diSetting.ReadingIntervalSeconds,
                 DataInterface.Base.DITProcessTestSettings.ConvertToPoints(diSetting.TestPointList)
                 )

@@ -47,7 +47,7 @@ namespace VALDENOR.Documenting.Base
         public TResultContactPoint(DITResultContactPoint resultPoint)
             : base(resultPoint)
         {
-            SwStatus = resultPoint.SwStatus;
+            SwStatus = (SwitchStatus)resultPoint.SwStatus;
             // The action value is rebuilt from its stored number and decimal count.
             ActionValue = new TValue(resultPoint.ActionValue, resultPoint.ActionValueDecimal);
         }

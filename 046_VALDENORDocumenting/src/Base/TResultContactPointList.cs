@@ -93,6 +93,21 @@ namespace VALDENOR.Documenting.Base
             this._List = list;
         }
 
+        /// <summary>
+        /// Rebuilds the list from its stored form; each point goes back under its repeat and status.
+        /// </summary>
+        public TResultContactPointList(VALDENOR.Documenting.DataInterface.Base.DITResultContactPointList resultPointList)
+        {
+            if (resultPointList.ResultPoints != null)
+            {
+                foreach (var diPoint in resultPointList.ResultPoints)
+                {
+                    TResultContactPoint point = new TResultContactPoint(diPoint);
+                    this[point.RepeatIndex, point.SwStatus] = point;
+                }
+            }
+        }
+
 
         public void Clear()
         {
@@ -139,9 +154,9 @@ namespace VALDENOR.Documenting.Base
             foreach (var dic1 in List)
             {
                 //执行过该状态
-                if (dic1 != null && dic1.ContainsKey((int)SwitchStatus.HaveContact) && dic1.ContainsKey((int)SwitchStatus.NoContact))
+                if (dic1 != null && dic1.ContainsKey((int)SwitchStatus.Closed) && dic1.ContainsKey((int)SwitchStatus.Open))
                 {
-                    TValue diviation = dic1[(int)SwitchStatus.HaveContact].ActionValue - dic1[(int)SwitchStatus.NoContact].ActionValue;
+                    TValue diviation = dic1[(int)SwitchStatus.Closed].ActionValue - dic1[(int)SwitchStatus.Open].ActionValue;
                     if (maxError == null)
                         maxError = diviation;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SelreFen.Application.Core;
 using VALDENOR.Documenting.Common;
-using VALDENOR.Documenting.Json;
 using VALDENOR.Documenting.DataInterface.Base;
 
 namespace VALDENOR.Documenting.Base

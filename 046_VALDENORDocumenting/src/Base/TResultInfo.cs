@@ -9,10 +9,8 @@ using VALDENOR.Documenting.Error;
 using VALDENOR.Documenting.DataInterface.Base;
 using VALDENOR.Documenting.Instruments;
 
-using VALDENOR.Documenting.DataInterface.Helpers;
 using SelreFen.Application.Core;
 using VALDENOR.Documenting.Base;
-using VALDENOR.Documenting.Instruments.Dev;
 
 namespace VALDENOR.Documenting.Base
 {

@@ -1,4 +1,3 @@
-using VALDENOR.Documenting.Model;
 using VALDENOR.Documenting.Common;
 
 namespace VALDENOR.Documenting.Base
@@ -8,7 +7,7 @@ namespace VALDENOR.Documenting.Base
     /// </summary>
     public enum RunningPointActionType
     {
-        Forward, Backward, Stop, Start
+        ToNext, ToPrevious, Stop, Start
     }
 
     /// <summary>

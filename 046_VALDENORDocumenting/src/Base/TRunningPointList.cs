@@ -132,7 +132,7 @@ namespace VALDENOR.Documenting.Base
                 {
                     TRunningPoint upPoint = new TProcessRunningPoint(calpoints[i].SetValue, repeat, ProcessDirection.UP, i, IsSkip(calpoints[i], rangeLower, rangeUpper), dwellTimeSeconds, readingTimes, readingIntervalSeconds);
                     up.Add(upPoint);
-                    if (processMode != Stroke.UpOnly)
+                    if (processMode != Stroke.NUp)
                     {
                         TRunningPoint downPoint = new TProcessRunningPoint(calpoints[cycleCount - i - 1].SetValue, repeat, ProcessDirection.DOWN, cycleCount - i - 1, IsSkip(calpoints[cycleCount - i - 1], rangeLower, rangeUpper), dwellTimeSeconds, readingTimes, readingIntervalSeconds);
                         down.Add(downPoint);
@@ -142,7 +142,7 @@ namespace VALDENOR.Documenting.Base
                 // A fresh list is needed because up and down are cleared and reused on the next
                 // repeat.
                 List<TRunningPoint> list = new List<TRunningPoint>();
-                if (processMode == Stroke.UpOnly)
+                if (processMode == Stroke.NUp)
                 {
                     list.AddRange(up);
                 }
@@ -311,7 +311,7 @@ namespace VALDENOR.Documenting.Base
         {
             get { return _position; }
             // Current is read before the assignment because it depends on _position. Moving to a
-            // higher index reports Start and moving to a lower one reports Stop. No event fires
+            // higher index reports ToNext and moving to a lower one reports ToPrevious. No event fires
             // when the value is unchanged. Current may be null in the event when the new position
             // is out of range.
             private set
@@ -324,7 +324,7 @@ namespace VALDENOR.Documenting.Base
                     _position = value;
 
                     if (onRunningPointChanged != null)
-                        onRunningPointChanged(this, Current, previous, (isForward ? RunningPointActionType.Start : RunningPointActionType.Stop));
+                        onRunningPointChanged(this, Current, previous, (isForward ? RunningPointActionType.ToNext : RunningPointActionType.ToPrevious));
                 }
             }
         }
@@ -464,7 +464,7 @@ namespace VALDENOR.Documenting.Base
         /// </summary>
         public void Reset()
         {
-            // The position is reset first, so any Stop event for the old point fires before the
+            // The position is reset first, so any ToPrevious event for the old point fires before the
             // points themselves are reset.
             Position = -1;
 
@@ -488,7 +488,7 @@ namespace VALDENOR.Documenting.Base
         /// <summary>
         /// Moves to the index just before the first contact point, so the next MoveNext starts the
         /// contacts. With 2 repeats of 6 points this is 11. Indication points keep their state.
-        /// Coming from a lower position, this raises Start for the last indication point.
+        /// Coming from a lower position, this raises ToNext for the last indication point.
         /// </summary>
         public void ResetToContactStart()
         {

@@ -37,11 +37,11 @@ namespace VALDENOR.Documenting.Base
         {
             // Up runs from LowLimit to HighLimit, and every other direction runs the other way.
             // For example, with low 2 and high 5, Down starts at 5 and ends at 2.
-            get { return this.ProcessDirection == ProcessDirection.Up ? this.LowLimit : this.HighLimit; }
+            get { return this.ProcessDirection == ProcessDirection.UP ? this.LowLimit : this.HighLimit; }
         }
         public double EndValue
         {
-            get { return this.ProcessDirection == ProcessDirection.Up ? this.HighLimit : this.LowLimit; }
+            get { return this.ProcessDirection == ProcessDirection.UP ? this.HighLimit : this.LowLimit; }
         }
         #endregion //Public Properties
 

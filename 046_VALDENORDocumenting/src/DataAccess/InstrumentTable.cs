@@ -14,7 +14,6 @@ using VALDENOR.Documenting.Helper;
 using VALDENOR.Documenting.Search;
 using SelreFen.Application.Core;
 using SelreFen.Data.SQLite;
-using VALDENOR.Documenting.DataInterface.EventArgsExt;
 namespace VALDENOR.Documenting.DataAccess
 {
     #region  数据库接口

@@ -13,11 +13,9 @@ using VALDENOR.Documenting.DataInterface.Base;
 using VALDENOR.Documenting.DataInterface.Error;
 using VALDENOR.Documenting.Helper;
 using VALDENOR.Documenting.Instruments;
-using VALDENOR.Documenting.Functions;
 using VALDENOR.Documenting.Search;
 using VALDENOR.Documenting.DataInterface.Instruments;
 using VALDENOR.Module.Common;
-using VALDENOR.Documenting.DataInterface.Standards;
 
 namespace VALDENOR.Documenting.DataAccess
 {

@@ -1,6 +1,5 @@
 using VALDENOR.Documenting.Common;
 using VALDENOR.Documenting.DataInterface.Base;
-using VALDENOR.Documenting.Exchange.DataSearchInfos;
 using VALDENOR.Documenting.Helper;
 using VALDENOR.Documenting.Search;
 using ProtoBuf;

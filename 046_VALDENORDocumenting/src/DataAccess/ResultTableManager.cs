@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 
 using VALDENOR.Documenting.Helper;
-using VALDENOR.Core.Result.Base;
 using VALDENOR.Documenting.DataInterface;
-using VALDENOR.Documenting.DataAccess.Task;
 using VALDENOR.Documenting.Search;
 using VALDENOR.Documenting.DataInterface.Base;
 using VALDENOR.Documenting.DataInterface.Instruments;
-using VALDENOR.Documenting.DataInterface.Tasks;
 
 using SelreFen.Conversion;
 

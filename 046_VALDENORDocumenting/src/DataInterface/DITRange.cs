@@ -2,8 +2,6 @@ using System;
 using System.Security;
 
 using VALDENOR.Module.Common;
-using VALDENOR.Module.Helper;
-using VALDENOR.Core.CalPoints;
 using SelreFen.Application.Core;
 
 using ProtoBuf;

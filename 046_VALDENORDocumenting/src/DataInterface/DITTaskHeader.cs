@@ -2,9 +2,6 @@ using System;
 
 using VALDENOR.Documenting.Common;
 
-using VALDENOR.Documenting.DataInterface.Helpers;
-using VALDENOR.Documenting.Base.Helpers;
-using VALDENOR.Documenting.DataInterface.Lib;
 using ProtoBuf;
 
 namespace VALDENOR.Documenting.DataInterface

@@ -5,11 +5,9 @@ using VALDENOR.Module.Common;
 using System.Data.SQLite;
 using VALDENOR.Documenting.DataInterface;
 using VALDENOR.Documenting.DataInterface.Error;
-using VALDENOR.Documenting.Base.Error;
 using VALDENOR.Documenting.Base;
 using VALDENOR.Documenting.Common;
 
-using VALDENOR.Documenting.DataInterface.Helpers;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;
 
@@ -51,12 +49,13 @@ namespace VALDENOR.Documenting.Error
         }
 
         /// <summary>
-        /// span is ignored and the band is symmetric. For example, Accuracy.Value 0.002 with
-        /// idealValue -150 gives -0.3 to 0.3. An ideal value of zero gives a zero-width band.
+        /// span is ignored and the band is symmetric. Accuracy is a percentage of the reading: for
+        /// example, Accuracy.Value 0.2 with idealValue -150 gives -0.3 to 0.3. An ideal value of zero
+        /// gives a zero-width band.
         /// </summary>
         public override void GetAbsoluteTolerance(double span, double idealValue, out double toleranceLower, out double toleranceUpper)
         {
-            double value = this.Accuracy.Value * Math.Abs(idealValue);
+            double value = this.Accuracy.Value * Math.Abs(idealValue) / 100.0d;
             toleranceLower = -value;
             toleranceUpper = value;
         }

@@ -38,6 +38,8 @@ namespace VALDENOR.Documenting.Helper
             // task profile folder otherwise.
             if (!System.IO.Directory.Exists(VALDENOR.Core.FilePath.SDCard))
                 dataFilePath = string.Format("{0}\\TaskData.db", VALDENOR.Core.FilePath.Profiles_Task);
+            // SQLite opens the file by its name as given, so the separators must be the system's.
+            dataFilePath = dataFilePath.Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
 
             // A new file is only stamped with the version, while an existing file is checked and

@@ -7,12 +7,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.Documenting.Base;
 using VALDENOR.Module.Functions;
 using VALDENOR.Documenting.Error;
-using VALDENOR.Documenting.Adjustment;
-using VALDENOR.Common;
-using VALDENOR.Module.Framework;
-using VALDENOR.Module.Common.Assembly;
-using VALDENOR.Module.Instruments;
-using VALDENOR.Module.Common.XferData;
 
 namespace VALDENOR.Documenting.Instruments
 {

@@ -6,7 +6,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.Module.Functions;
 using VALDENOR.Documenting.Error;
 using VALDENOR.Documenting.Base;
-using VALDENOR.Documenting.Repositories;
 using VALDENOR.Documenting.Search;
 using SelreFen.Data.SQLite;
 using SelreFen.Conversion;
@@ -71,9 +70,9 @@ namespace VALDENOR.Documenting.Instruments
             CreationFlag creationFlag, TRange input, TError error, TTestInfo testInfo, Guid groupID = new Guid(),
             int resultCount = 0, TaskFuzzySearchKey searchKey = null, PressureType pType= PressureType.Gauge, double scaleDivision=0)
             : base(name, sn, note, owner, location, model, creationFlag, input, input,
-            new TStandardXferFunction(XferFunType.Equal, input,input), error, testInfo, groupID,resultCount,searchKey, pType)
+            new TStandardXferFunction(XferFunType.Linear, input,input), error, testInfo, groupID,resultCount,searchKey, pType)
         {
-            // The base call passes input as both input and output with an Equal transfer function,
+            // The base call passes input as both input and output with a Linear transfer function,
             // so a dial gauge's output range always matches its input.
             this.ScaleDivision = scaleDivision;
         }

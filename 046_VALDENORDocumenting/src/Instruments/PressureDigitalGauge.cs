@@ -41,7 +41,7 @@ namespace VALDENOR.Documenting.Instruments
         public PressureDigitalGauge(string name, string sn, string note, string owner, string location, string model, CreationFlag creationFlag, TRange input,
                                         TError error, TTestInfo testInfo, Guid groupID, int resultCount, TaskFuzzySearchKey searchKey,
                                         PressureType pType)
-            : base(name, sn, note, owner, location, model, creationFlag, input, input, new TStandardXferFunction(XferFunType.LINEAR, input, input), error, testInfo, groupID, resultCount, searchKey, pType)
+            : base(name, sn, note, owner, location, model, creationFlag, input, input, new TStandardXferFunction(XferFunType.Linear, input, input), error, testInfo, groupID, resultCount, searchKey, pType)
         {
         }
 

@@ -65,7 +65,7 @@ namespace VALDENOR.Documenting.Instruments
             : base(diInstrument)
         {
             PType = PressureType.ABS;
-            PType = diInstrument.PType;
+            PType = (PressureType)diInstrument.PType;
         }
     }
 }

@@ -8,7 +8,6 @@ using VALDENOR.Documenting.Base;
 using VALDENOR.Documenting.Common;
 using VALDENOR.Documenting.Helper;
 using VALDENOR.Documenting.DataInterface;
-using VALDENOR.Documenting.Data;
 using VALDENOR.Documenting.DataInterface.Error;
 using VALDENOR.Documenting.DataInterface.Base;
 
@@ -32,7 +31,7 @@ namespace VALDENOR.Documenting.Instruments
         public static readonly float[] AccuracyArray = new float[] { 0.05f, 0.1f, 0.2f, 0.5f, 1f, 1.5f, 2f, 2.5f };
 
         private TransmitterType _transmitterType = TransmitterType.Analog;
-        private HARTProcessType _hartProcessType = HARTProcessType.PA;
+        private HARTProcessType _hartProcessType = HARTProcessType.PV;
 
         public override InstrumentCategory InstrumentCategory
         {
@@ -101,11 +100,11 @@ namespace VALDENOR.Documenting.Instruments
             {
                 switch (HartProcessType)
                 {
-                    case HARTProcessType.PA:                        
-                        // For PA the output range is a copy of the input range.
+                    case HARTProcessType.PV:                        
+                        // For PV the output range is a copy of the input range.
                         this.OutputRange = new TRange(this.InputRange);
                         break;
-                    case HARTProcessType.SCPI:
+                    case HARTProcessType.PERCENT:
                         this.OutputRange = new TRange("0%~100%", 6, 0, 100, -10, 110, new TextualUnit("%"), "");
                         break;
                     default:

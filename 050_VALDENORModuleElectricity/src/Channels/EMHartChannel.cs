@@ -5,7 +5,6 @@ using VALDENOR.Module.Base;
 using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Functions;
-using VALDENOR.Module.Sensors.SensorObject;
 using VALDENOR.Resources;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;

@@ -11,8 +11,6 @@ using VALDENOR.Module.Base;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Functions;
-using VALDENOR.Module.Global;
-using VALDENOR.Module.Channels.Settings;
 
 namespace VALDENOR.Module.Electricity.Channels
 {

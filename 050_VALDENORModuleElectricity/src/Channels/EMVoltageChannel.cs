@@ -3,7 +3,6 @@ using VALDENOR.Core;
 using VALDENOR.Core.Platform.Electric;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.ChannelSettings;
-using VALDENOR.Module.Electricity.Calibration.CalRangeItem;
 using VALDENOR.Module.Common;
 using VALDENOR.Resources;
 using SelreFen.Application.Core;

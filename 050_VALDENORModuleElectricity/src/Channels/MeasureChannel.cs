@@ -10,7 +10,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Functions;
 using VALDENOR.Module.Channels;
-using VALDENOR.Module.Global;
 
 namespace VALDENOR.Module.Electricity.Channels
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.DataLink;
 using VALDENOR.FieldBus.HART.Device;
-using VALDENOR.FieldBus.HART.Device.AD;
 using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.SDC;
 using VALDENOR.Resources;
@@ -595,6 +594,28 @@ namespace VALDENOR.Module.Electricity.Hart
 			return false;
 		}
 
+		/// <summary>
+		/// Reads the current item's unit back from the device after SetPVUnit. The read raises the
+		/// parameter-changed event, which updates the cached unit and marks the ranges stale. True
+		/// only when the device now reports the given unit.
+		/// </summary>
+		public bool RefreshParam(Unit value)
+		{
+			try
+			{
+				ushort hartUnitId;
+				var unitParam = HART.OnlineHartDDDevice.FindParam(ProccessItem + "Unit") as VALDENOR.FieldBus.HARTDD.Parser.Common.EnumParam;
+				if (unitParam == null || unitParam.ReadCommand == null || !HUnitMaps.GetHartUnitId(value.Id, out hartUnitId))
+					return false;
+				var error = HART.OnlineHartDDDevice.SendCommand(unitParam.ReadCommand, null);
+				return error.IsNoError && unitParam.Value == hartUnitId;
+			}
+			catch
+			{ }
+
+			return false;
+		}
+
 		public bool SetHartRange(float lrv, float urv, Unit unit)
 		{
 			try
@@ -801,7 +822,7 @@ namespace VALDENOR.Module.Electricity.Hart
 					// Only a response error counts toward going offline; any other outcome,
 					// including success, resets the count. From three misses on, NaN is stored, so
 					// HartPVValue stops holding the last good value.
-					if (error.ErrorCode == HartErrorCode.Response)
+					if (error.ErrorCode == HartErrorCode.NoResponse)
 					{
 						_HartNoResponseCount++;
 						if (_HartNoResponseCount >= 3)

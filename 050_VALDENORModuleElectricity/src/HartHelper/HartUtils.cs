@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using VALDENOR.Core.Platform.Electric;
 using VALDENOR.Resources;
 using VALDENOR.FieldBus.HART;
-using VALDENOR.FieldBus.HARTDD.Parser.Attribute;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
 using VALDENOR.FieldBus.HARTDD.Parser;
 using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.FieldBus.HART.Device;
-using VALDENOR.FieldBus.HART.Dictionary;
 using VALDENOR.FieldBus.HART.Common;
 
 using SelreFen.Application.Core;
@@ -100,7 +98,7 @@ namespace VALDENOR.Module.Electricity.HartHelper
                 uint id;
                 switch (device.DeviceCategory)
                 {
-                    case HDeviceCategory.Electric:
+                    case HDeviceCategory.Temperature:
                         {
                             foreach (var data in pvUnitParam.Tables.Keys)
                             {
@@ -153,7 +151,7 @@ namespace VALDENOR.Module.Electricity.HartHelper
                                 // For an unknown device category, units matching the default
                                 // category come first and the rest are appended after. Positions
                                 // from one shared counter keep the keys in choicesList unique.
-                                if (Hart.DEFAULT_DEVICE_CATEGORY == HDeviceCategory.Pressure)
+                                if (FieldBus.HART.Hart.DEFAULT_DEVICE_CATEGORY == HDeviceCategory.Pressure)
                                 {
                                     if (unit is PressureUnit)
                                     {
@@ -218,7 +216,7 @@ namespace VALDENOR.Module.Electricity.HartHelper
                 uint id;
                 switch (device.DeviceCategory)
                 {
-                    case HDeviceCategory.Electric:
+                    case HDeviceCategory.Temperature:
                         {
                             foreach (var data in pvUnitParam.Tables.Keys)
                             {
@@ -258,7 +256,7 @@ namespace VALDENOR.Module.Electricity.HartHelper
                                 id = data;
                                 HUnitMaps.GetSystemUnitId((ushort)id, ref unit_id);
                                 unit = Unit.ParseText(unit_id.ToString());
-                                if (Hart.DEFAULT_DEVICE_CATEGORY == HDeviceCategory.Pressure)
+                                if (FieldBus.HART.Hart.DEFAULT_DEVICE_CATEGORY == HDeviceCategory.Pressure)
                                 {
                                     if (unit is PressureUnit)
                                     {

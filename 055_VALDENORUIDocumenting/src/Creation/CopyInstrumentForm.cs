@@ -6,7 +6,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Helper;
 
 namespace VALDENOR.UI.Documenting.Creation
 {

@@ -15,9 +15,7 @@ using VALDENOR.Module;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Common;
 
-using VALDENOR.Device;
 using VALDENOR.Documenting;
-using VALDENOR.Documenting.Conversions;
 using VALDENOR.Documenting.Common;
 using VALDENOR.Documenting.DataAccess;
 using VALDENOR.Documenting.DataInterface.Instruments;
@@ -28,8 +26,6 @@ using VALDENOR.Documenting.Search;
 using VALDENOR.UI.Documenting.CreationProfile;
 
 using VALDENOR.UI.HART;
-using VALDENOR.UI.Components.OutputConditionManagement;
-using VALDENOR.UI.HART.Common;
 using SelreFen.IO.Profile;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;

@@ -1,14 +1,10 @@
 using VALDENOR.Core;
-using VALDENOR.Documenting.Arithmetic;
 using VALDENOR.Module;using VALDENOR.UI.Components;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Pressure;
-using VALDENOR.UI.Resources.Themes;
 using SelreFen.Application.Core;
 using SelreFen.IO.Profile;
 using VALDENOR.Module.Electricity;
-using VALDENOR.UI.Documenting.Switch;
-using VALDENOR.Documenting.Delegate;
 
 namespace VALDENOR.UI.Documenting.CreationProfile
 {
@@ -34,7 +30,7 @@ namespace VALDENOR.UI.Documenting.CreationProfile
         public SwitchCreationSettings(string name, double inputLRV, double inputURV, int inputDigits, int inputUnitId,
             PressureType ptype, double setPoint, VALDENOR.Documenting.Common.SwitchSetActionType setActionType, SwitchCategory category,
             double deadBandMin, double deadBandMax, double accuracy)
-            : base(VALDENOR.Documenting.Common.InstrumentCategory.Switch, name, inputLRV, inputURV, inputDigits, inputUnitId, 0, 0, 0, 0, 0)
+            : base(VALDENOR.Documenting.Common.InstrumentCategory.PressureSwitch, name, inputLRV, inputURV, inputDigits, inputUnitId, 0, 0, 0, 0, 0)
         {
             this.DeadbandMin = deadBandMin;
             this.DeadbandMax = deadBandMax;

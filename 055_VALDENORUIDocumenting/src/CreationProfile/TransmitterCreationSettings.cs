@@ -105,7 +105,7 @@ namespace VALDENOR.UI.Documenting.CreationProfile
                                            TransmitterType tmType,
                                            HARTProcessType hType
                                            )
-            : base(InstrumentCategory.kTransmitter, name, inputLRV, inputURV, inputDigits, inputUnitId, outputLRV, outputURV, outputDiaits, outputUnitId, (int)xferType)
+            : base(InstrumentCategory.PressureTransmitter, name, inputLRV, inputURV, inputDigits, inputUnitId, outputLRV, outputURV, outputDiaits, outputUnitId, (int)xferType)
         {
             this.Accuracy = accuracy;
             this.PType = pType;

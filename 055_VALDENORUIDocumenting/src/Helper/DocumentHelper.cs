@@ -17,10 +17,10 @@ namespace VALDENOR.UI.Documenting.Helper
 
             switch (category)
             {
-                case InstrumentCategory.PressureGauge:
+                case InstrumentCategory.PressureDialGauge:
                     ret = ImagesManager.Instruments.DialGaugeSmall;
                     break;
-                case InstrumentCategory.PressureDigitalGuage:
+                case InstrumentCategory.PressureDigitalGauge:
                     ret = ImagesManager.Instruments.DigitalGaugeSmall;
                     break;
                 case InstrumentCategory.PressureTransmitter:
@@ -29,7 +29,7 @@ namespace VALDENOR.UI.Documenting.Helper
                 case InstrumentCategory.PressureSwitch:
                     ret = ImagesManager.Instruments.PressureSwitchSmall;
                     break;
-                case InstrumentCategory.Folder:
+                case InstrumentCategory.Group:
                     ret = ImagesManager.General.FolderSmall;
                     break;
             }
@@ -47,10 +47,10 @@ namespace VALDENOR.UI.Documenting.Helper
 
             switch (category)
             {
-                case InstrumentCategory.PressureGauge:
+                case InstrumentCategory.PressureDialGauge:
                     ret = StringsManager.GetString("PressureDialGauge");
                     break;
-                case InstrumentCategory.PressureDigitalGuage:
+                case InstrumentCategory.PressureDigitalGauge:
                     ret = StringsManager.GetString("PressureDigitalGauge");
                     break;
                 case InstrumentCategory.PressureTransmitter:

@@ -335,7 +335,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
         {
             switch (_task.Category)
             {
-                case VALDENOR.Documenting.Common.InstrumentCategory.DialGauge:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureDialGauge:
                     liReadoutFormat.Visible = liTapping.Visible = true;
                     _dialGaugeSettings.Load();
                     if (_task.Instrument.TestInfo != null)
@@ -375,7 +375,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     liRepeats.SelectedIndex = _repeat - 1;
                     liStroke.SelectedIndex = (int)_stroke;
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.DigitalGauge:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureDigitalGauge:
                     liReadoutFormat.Visible = liTapping.Visible = false;
                     _digitalGaugeSettings.Load();
                     if (_task.Instrument.TestInfo != null)
@@ -404,7 +404,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     liRepeats.SelectedIndex = _repeat - 1;
                     liStroke.SelectedIndex = (int)_stroke;
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.Transmitter:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureTransmitter:
                     liReadoutFormat.Visible = liTapping.Visible = false;
                     _transmitterSettings.Load();
                     _transmitterType = (this.UUT as VALDENOR.Documenting.Instruments.PressureTransmitter).TransmitterType;
@@ -436,7 +436,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     liRepeats.SelectedIndex = _repeat - 1;
                     liStroke.SelectedIndex = (int)_stroke;
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.Switch:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureSwitch:
                     // Switches are tested at their single set point, so only the repeat option is
                     // left and it moves to the top of the panel.
                     lblPointsCount.Visible = lblSetPoints.Visible = liSetPoints.Visible = liStroke.Visible = liReadoutFormat.Visible = liTapping.Visible = false;
@@ -575,7 +575,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
         {
             // Runs before the reference check, so the profile is saved even when the check below
             // rejects the run.
-            if (this.UUT.InputRange.Unit is PressureUnit && UUT.InstrumentCategory != InstrumentCategory.Switch)
+            if (this.UUT.InputRange.Unit is PressureUnit && UUT.InstrumentCategory != InstrumentCategory.PressureSwitch)
                 SaveConfigTestPoints(this.UUT as VALDENOR.Documenting.Instruments.PressureInstrument, this._setPoints);
 
             IChannel pmm = null;
@@ -594,7 +594,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
             TValue max = 0;
             // A switch must be covered over its whole input range. Other instruments only need the
             // span of their set points. With an empty point list, min and max stay 0.
-            if (this._task.Category == VALDENOR.Documenting.Common.InstrumentCategory.Switch)
+            if (this._task.Category == VALDENOR.Documenting.Common.InstrumentCategory.PressureSwitch)
             {
                 min = this._task.Instrument.InputRange.LRV;
                 max = this._task.Instrument.InputRange.URV;
@@ -628,7 +628,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
             // instrument's type and unit.
             pmm = IPM.Entity;
 
-            if (_task.Category == VALDENOR.Documenting.Common.InstrumentCategory.Transmitter)
+            if (_task.Category == VALDENOR.Documenting.Common.InstrumentCategory.PressureTransmitter)
             {
                 if (_transmitterType == TransmitterType.Analog420mA)
                 {
@@ -658,7 +658,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     emm = Electricity.MeasurementChannelDic[ChannelFunctionType.HartPv];
                 }
             }
-            else if (_task.Category == VALDENOR.Documenting.Common.InstrumentCategory.Switch)
+            else if (_task.Category == VALDENOR.Documenting.Common.InstrumentCategory.PressureSwitch)
             {
                 EMSwitchChannel ec = (Electricity.MeasurementChannelDic[ChannelFunctionType.SWT] as EMSwitchChannel);
                 TRange range = ec.SwitchNormal;
@@ -680,7 +680,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
             TTestInfo setStageInfo = null;
             switch (this._task.Category)
             {
-                case VALDENOR.Documenting.Common.InstrumentCategory.DialGauge:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureDialGauge:
                     _dialGaugeSettings.SetPointsCount = this._setPointsCount;
                     _dialGaugeSettings.Repeat = _repeat;
                     _dialGaugeSettings.Stroke = _stroke;
@@ -702,7 +702,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     else
                         testform = new TypicalTestForm(runningInfo);
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.DigitalGauge:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureDigitalGauge:
                     _digitalGaugeSettings.SetPointsCount = this._setPointsCount;
                     _digitalGaugeSettings.Repeat = _repeat;
                     _digitalGaugeSettings.Stroke = _stroke;
@@ -717,7 +717,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     runningInfo = new TRunningInfo(null, _task, runningList, pmm, emm);
                     testform = new TypicalTestForm(runningInfo);
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.Transmitter:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureTransmitter:
                     _transmitterSettings.SetPointsCount = this._setPointsCount;
                     _transmitterSettings.Repeat = _repeat;
                     _transmitterSettings.Stroke = _stroke;
@@ -732,7 +732,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     runningInfo = new TRunningInfo(null, _task, runningList, pmm, emm);
                     testform = new TypicalTestForm(runningInfo);
                     break;
-                case VALDENOR.Documenting.Common.InstrumentCategory.Switch:
+                case VALDENOR.Documenting.Common.InstrumentCategory.PressureSwitch:
                     _switchSettings.Repeat = _repeat;
                     _switchSettings.Save();
 
@@ -763,7 +763,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
         {
             if (!HartService.Entity.IsHartConnected)
             {
-                if (PopupMessageBox.Show(StringsManager.GetString(StringKey.AskToConnectHART), "HART", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if (GlobalPopupManager.ShowMessagePopup(StringsManager.GetString(StringKey.AskToConnectHART), "HART", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     // Subscribed before polling starts so that a connection made during polling
                     // still signals the event.
@@ -805,7 +805,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                 this._HARTProcessType != HARTProcessType.None && (int)this.UUT.XferFunction.FunType != (int)HartService.Entity.TransferFunction
                 )
             {
-                if (DialogResult.Yes == PopupMessageBox.Show(VALDENOR.Resources.StringsManager.GetString(StringKey.AskToChangeHART), "HART", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
+                if (DialogResult.Yes == GlobalPopupManager.ShowMessagePopup(VALDENOR.Resources.StringsManager.GetString(StringKey.AskToChangeHART), "HART", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                 {
                     string errMsg = string.Empty;
                     bool unitChanged = false;
@@ -851,7 +851,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     GlobalPopupManager.CloseSplashingPopup(popupID);
                     if (!string.IsNullOrEmpty(errMsg))
                     {
-                        PopupMessageBox.Show(errMsg, "HART", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        GlobalPopupManager.ShowMessagePopup(errMsg, "HART", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return false;
                     }
                 }

@@ -36,7 +36,7 @@ namespace VALDENOR.UI.Documenting.RunInfoProfile
         #endregion
 
         public DigitalGaugeRunInfoSettings(ushort repeat, int setpointsCount, Stroke stroke)
-            : base(VALDENOR.Documenting.Common.InstrumentCategory.DigitalGauge, repeat)
+            : base(VALDENOR.Documenting.Common.InstrumentCategory.PressureDigitalGauge, repeat)
         {
             SetPointsCount = setpointsCount;
             Stroke = stroke;

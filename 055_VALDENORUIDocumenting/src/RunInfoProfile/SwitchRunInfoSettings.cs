@@ -8,7 +8,7 @@ namespace VALDENOR.UI.Documenting.RunInfoProfile
         /// <summary>
         /// Only the repeat count varies; the category is always SWITCH.
         /// </summary>
-        public SwitchRunInfoSettings(ushort repeat) : base(SWITCH, repeat)
+        public SwitchRunInfoSettings(ushort repeat) : base(PressureSwitch, repeat)
         {
 
         }

@@ -47,7 +47,7 @@ namespace VALDENOR.UI.Documenting.RunInfoProfile
         /// <summary>
         /// Values are stored as given, with no range check.
         /// </summary>
-        public TransmitterRunInfoSettings(ushort repeat, int setpointsCount, Stroke stroke) : base(TRANSMITTER, repeat)
+        public TransmitterRunInfoSettings(ushort repeat, int setpointsCount, Stroke stroke) : base(PressureTransmitter, repeat)
         {
             SetPointsCount = setpointsCount;
             Stroke = stroke;

@@ -100,7 +100,7 @@ namespace VALDENOR.UI.Documenting.Search
         /// </summary>
         public static TaskSearchSettings SearchSettings = new TaskSearchSettings("",
                                                                 false,
-                                                                InstrumentCategory.Pressure,
+                                                                InstrumentCategory.PressureDialGauge,
                                                                 false,
                                                                 false,
                                                                 DateTimeInternal.Today,

@@ -11,7 +11,6 @@ using VALDENOR.Module.Common;
 using VALDENOR.UI.Documenting.Test.Components;
 using VALDENOR.UI.Components;
 using VALDENOR.UI.Components.PopupForms;
-using VALDENOR.UI.HART.Device;
 using VALDENOR.Resources;
 using VALDENOR.UI.Documenting.Test.Channels;
 using VALDENOR.Windows.Forms;
@@ -50,7 +49,7 @@ namespace VALDENOR.UI.Documenting.Test
 
             // Set last, after the state handler is subscribed, so the handler shows the running
             // panel and hides the result panels.
-            RunningInfo.RunningState = RunningState.IsRunning;
+            RunningInfo.RunningState = RunningState.Running;
         }
 
         protected void InitialTestFormComponents()
@@ -123,7 +122,7 @@ namespace VALDENOR.UI.Documenting.Test
             {
                 // Events that arrive after a stop are dropped, so the lists stay fixed while the
                 // results are built and saved.
-                if (RunningInfo.RunningState == RunningState.IsRunning)
+                if (RunningInfo.RunningState == RunningState.Running)
                 {
                     // Engage values go to _openValues and every other status to _closeValues.
                     // FallMakeRiseBreak shows engage values under the action point (column 1).
@@ -179,14 +178,14 @@ namespace VALDENOR.UI.Documenting.Test
             {
                 switch (state)
                 {
-                    case RunningState.IsRunning:
+                    case RunningState.Running:
                         _runningPanel.Visible = true;
                         btnMenu.Image = ImagesManager.General.Stop;
 
                         pnlResultGeneral.Visible = false;
                         pnlResultData.Visible = false;
                         break;
-                    case RunningState.IsStop:
+                    case RunningState.Finished:
                         _runningPanel.Visible = false;
                         btnMenu.Image = ImagesManager.General.More;
 
@@ -386,7 +385,7 @@ namespace VALDENOR.UI.Documenting.Test
         {
             switch (RunningInfo.RunningState)
             {
-                case RunningState.IsRunning:
+                case RunningState.Running:
                     if (GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("Msg_AskToExitTest")
                         , StringsManager.GetString("Task_Title"),
                         MessageBoxButtons.OKCancel, MessageBoxIcon.Hand) == DialogResult.OK)
@@ -395,12 +394,12 @@ namespace VALDENOR.UI.Documenting.Test
                         // instead of closing. With no values, the form closes as Cancel.
                         int count = _openValues.Count <= _closeValues.Count ? _closeValues.Count : _openValues.Count;
                         if (count > 0)
-                            RunningInfo.RunningState = RunningState.IsStop;
+                            RunningInfo.RunningState = RunningState.Finished;
                         else
                             DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     }
                     break;
-                case RunningState.IsStop:
+                case RunningState.Finished:
                     DialogResult = System.Windows.Forms.DialogResult.Cancel;
                     break;
             }
@@ -408,7 +407,7 @@ namespace VALDENOR.UI.Documenting.Test
 
         protected override void Menu_Tapped()
         {
-            if (RunningInfo.RunningState == RunningState.IsStop)
+            if (RunningInfo.RunningState == RunningState.Finished)
             {
                 List<PopMenuItem> items = new List<PopMenuItem>()
                 {
@@ -441,7 +440,7 @@ namespace VALDENOR.UI.Documenting.Test
                 // ask for confirmation.
                 int count = _openValues.Count <= _closeValues.Count ? _closeValues.Count : _openValues.Count;
                 if (count > 0)
-                    RunningInfo.RunningState = RunningState.IsStop;
+                    RunningInfo.RunningState = RunningState.Finished;
                 else
                     DialogResult = System.Windows.Forms.DialogResult.Cancel;
             }
@@ -470,7 +469,7 @@ namespace VALDENOR.UI.Documenting.Test
 
             CreateDataTable();
             // Set last so the state handler shows the rebuilt table and hides the results.
-            RunningInfo.RunningState = RunningState.IsRunning;
+            RunningInfo.RunningState = RunningState.Running;
         }
 
         private void SaveResults()

@@ -499,10 +499,10 @@ namespace VALDENOR.UI.Documenting.Test
             {
                 if (_currentPoint.Tapped)
                 {
-                    // When no later point is left, the run goes to WaitComplete rather than
+                    // When no later point is left, the run goes to Finished rather than
                     // staying on the last point.
                     if (!MoveToNextTestPoint())
-                        RunningInfo.RunningState = RunningState.WaitComplete;
+                        RunningInfo.RunningState = RunningState.Finished;
                 }
                 else
                 {

@@ -13,11 +13,9 @@ using VALDENOR.Documenting.Instruments;
 using VALDENOR.UI.Documenting.Test.Channels;
 using VALDENOR.UI.Documenting.Test.Components;
 using VALDENOR.Resources.Themes;
-using VALDENOR.UI.Documenting.Test.ProcessSteps;
 using VALDENOR.UI.Documenting.Helper;
 using VALDENOR.UI.Documenting.Creation;
 using SelreFen.Application.Core;
-using VALDENOR.UI.Documenting.Display;
 
 namespace VALDENOR.UI.Documenting.Test
 {

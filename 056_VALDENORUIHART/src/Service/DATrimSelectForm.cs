@@ -4,9 +4,7 @@ namespace VALDENOR.UI.HART.Service
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using VALDENOR.FieldBus.HART.Command;
     using VALDENOR.FieldBus.HARTDD.Parser.Common;
-    using VALDENOR.Module.Electricity.Hart.HartService.Entity;
     using VALDENOR.Resources;
     using VALDENOR.UI.Components;
     using VALDENOR.UI.Components.PopupForms;

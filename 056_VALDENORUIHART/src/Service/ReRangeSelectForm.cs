@@ -7,7 +7,6 @@ namespace VALDENOR.UI.HART.Service
     using VALDENOR.FieldBus.HART;
     using VALDENOR.FieldBus.HARTDD.Parser.Common;
     using VALDENOR.Module.Electricity.HartHelper;
-    using VALDENOR.Module.Electricity.Hart.HartService.Entity;
     using VALDENOR.Resources;
     using VALDENOR.UI.Components;
     using VALDENOR.UI.Components.PopupForms;

@@ -155,7 +155,7 @@ namespace VALDENOR.UI.QuickTest.Creation
         /// </summary>
         private void liPType_OnOptionsSelectedChanged(object sender, EventArgs e)
         {
-            _range.SetPressureType((PressureType)liPType.SelectedIndex);
+            TPressureRange.SetPressureType(_range, (PressureType)liPType.SelectedIndex);
 
             liRange.TailText = _range.RangeTextWithoutUnit;
             liRange.TailAdditionalText = _range.UnitName;

@@ -13,6 +13,8 @@ using VALDENOR.Resources;
 using VALDENOR.Wlan.WGM110;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Core;
+using Settings = VALDENOR.Core.Settings;
+using PopupForms = VALDENOR.UI.Components.PopupForms;
 
 namespace VALDENOR.UI.Setup.Communication
 {

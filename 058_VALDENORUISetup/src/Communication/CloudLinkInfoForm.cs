@@ -30,7 +30,7 @@ namespace VALDENOR.UI.Setup.Communication
         /// <summary>
         /// Until a state arrives the menu offers only removal.
         /// </summary>
-        private DevState currentState = DevState.UnRegistered;
+        private DevState currentState = DevState.DisConnect;
 
         public CloudLinkInfoForm()
         {
@@ -304,7 +304,7 @@ namespace VALDENOR.UI.Setup.Communication
         {
             UIHelper.UIThread(this, () =>
             {
-                if (state == DevState.Online)
+                if (state == DevState.ConnectedAndOnline)
                 {
                     lbInfos.Visible = true;
                     DrawRelation();
@@ -333,7 +333,7 @@ namespace VALDENOR.UI.Setup.Communication
             List<PopMenuItem> menuItems = null;
             // Pairing and refresh are offered only while online; removing the binding is offered
             // in every state.
-            if (currentState == DevState.Online)//当已经绑定时          
+            if (currentState == DevState.ConnectedAndOnline)//当已经绑定时          
                 menuItems = new List<PopMenuItem>() {
                     new PopMenuItem("Menu_QRCode", ImagesManager.Control.Menu.QRCode, 0),
                     new PopMenuItem("Menu_Refresh", ImagesManager.Control.Menu.Reset, 1),

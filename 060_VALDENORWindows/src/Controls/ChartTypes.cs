@@ -77,7 +77,7 @@ namespace VALDENOR.Windows.Controls
     /// <summary>
     /// Space around the grid of ucLogChart, in pixels.
     /// </summary>
-    public struct Margin
+    public class Margin
     {
         public int Left;
         public int Top;

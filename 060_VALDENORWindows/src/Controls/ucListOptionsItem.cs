@@ -11,7 +11,9 @@ namespace VALDENOR.Windows.Controls
 	/// Edit styles draw every option and react to taps; View styles draw only the selected option
 	/// and ignore taps.
 	/// </summary>
-	public enum ListOptionsItemStyle { TextEdit, ImageEdit, TextView, ImageView }
+	public enum ListOptionsItemStyle { TextEdit, ImageEdit, TextView, ImageView,
+		// Other names the setting screens use: a fixed value shown, or one to choose.
+		Normal = TextView, List = TextView, Confirm = TextEdit, None = TextEdit }
 	public delegate void OnOptionsSelectedChangedHandler(object sender, EventArgs e);
 
 	/// <summary>

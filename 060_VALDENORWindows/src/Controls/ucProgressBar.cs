@@ -14,6 +14,7 @@ namespace VALDENOR.Windows.Controls
     {
         None,
         Percent,
+        Percentage = Percent,
     }
 
     /// <summary>

@@ -135,6 +135,24 @@ namespace VALDENOR.Windows.Controls
             Invalidate();
         }
 
+        /// <summary>
+        /// As above; the table is redrawn only when refresh is true.
+        /// </summary>
+        public void SetCellText(TableCell cell, string text, Font font, Color textColor, Color backColor, bool refresh)
+        {
+            if (cell == null) return;
+            cell.SetText(null, IntPtr.Zero, text, font, textColor, backColor);
+            if (refresh) Invalidate();
+        }
+
+        /// <summary>
+        /// The row at rowNumber, or null when there is none.
+        /// </summary>
+        public TableRow this[int rowNumber]
+        {
+            get { return (rowNumber < 0 || rowNumber >= _rows.Count) ? null : _rows[rowNumber]; }
+        }
+
         public void SetRowText(int rowNumber, string[] cellTexts, Font font, Color textColor, Color backColor)
         {
             if (rowNumber < 0 || rowNumber >= _rows.Count) return;

@@ -15,6 +15,17 @@ namespace VALDENOR.Windows.Helper
         BottomLeft = 0x100,
         BottomCenter = 0x200,
         BottomRight = 0x400,
+        // Short names for the middle row.
+        Left = MiddleLeft,
+        Center = MiddleCenter,
+        Middle = MiddleCenter,
+        // Bottom-left under its other name.
+        LeftBottom = BottomLeft,
+        // Middle-row names the data logger and snapshot screens use.
+        LeftCenter = MiddleLeft,
+        RightCenter = MiddleRight,
+        VCenter = MiddleCenter,
+        DefaultEnum = MiddleCenter,
     }
 
     public enum VerticalAlignment

@@ -8,7 +8,7 @@ namespace VALDENOR.Windows.Helper
     using VALDENOR.Windows.Forms;
     using SelreFen.OS;
 
-    public sealed class GraphicsHelper
+    public static class GraphicsHelper
     {
         /// <summary>
         /// Any value not listed maps to Middle.
@@ -279,7 +279,7 @@ namespace VALDENOR.Windows.Helper
         /// <summary>
         /// Same as above, but with the caller's key colour.
         /// </summary>
-        public static void DrawImageWithDefaultColorKey(Graphics g, Image image, Rectangle destRect, Rectangle srcRect,
+        public static void DrawImageWithDefaultColorKey(this Graphics g, Image image, Rectangle destRect, Rectangle srcRect,
                                                         Color keyColor)
         {
             if ((null != g) && (null != image))

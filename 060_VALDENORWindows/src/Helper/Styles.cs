@@ -11,6 +11,13 @@ namespace VALDENOR.Windows.Helper
         ImageAboveText,
         TextBeforeImage,
         TextAboveImage,
+        // Other names the screens use for these layouts.
+        Default = Overlay,
+        ImageAtLeftTextAtRight = ImageBeforeText,
+        TextLeftImageRight = TextBeforeImage,
+        OverlayImageBelowText = Overlay,
+        // A label with text only.
+        None = Overlay,
     }
 
     /// <summary>
@@ -22,6 +29,34 @@ namespace VALDENOR.Windows.Helper
         Next,
         Radio,
         Check,
+        // Other names the setting screens use: plain rows, rows that open an editor, selectable rows.
+        Normal = None,
+        HeadAndTail = None,
+        Text = None,
+        Setting = Next,
+        Edit = Next,
+        SelectedIcon = Check,
+        // Names the setup screens use: plain and information rows, rows that open an editor, rows picked in delete mode.
+        LiquidSimple = None,
+        HeadOnlyText = None,
+        TextStyle = None,
+        Border = None,
+        WithIcon35 = None,
+        RedButton = None,
+        Style1 = None,
+        WithTailTextButton = Next,
+        Style3 = Check,
+        Checked = Check,
+        // Names the data logger, snapshot and HART screens use: plain rows, rows picked in delete mode.
+        Default = None,
+        Custom = None,
+        Standard = None,
+        UnSelectable = None,
+        Bottom = None,
+        Blue = None,
+        List = None,
+        DeleteBtn = Check,
+        CheckButton = Check,
     }
 
     /// <summary>
@@ -34,6 +69,27 @@ namespace VALDENOR.Windows.Helper
         Double,
         IPAddress,
         Password,
+        // Other names the screens use: the MD5 password box, the IP box, signed numbers, whole numbers.
+        MD5Password = Password,
+        IP = IPAddress,
+        NumberAndNegative = Double,
+        FullKeyBoardANum = Integer,
+        Number = Integer,
+        Numeric = Integer,
+        Float = Double,
+        Decimal = Double,
+        // Names the setup screens use: page numbers and counts, percent and time values.
+        Style2 = Integer,
+        W18_TITLE = Integer,
+        INT = Integer,
+        Float0 = Double,
+        Float1 = Double,
+        IsFraction = Double,
+        // Names the data logger, snapshot and HART screens use: whole numbers, and decimal (Flowing) numbers.
+        Int = Integer,
+        Display = Integer,
+        HalfSizeText = Integer,
+        Flowing = Double,
     }
 
     /// <summary>
@@ -43,6 +99,9 @@ namespace VALDENOR.Windows.Helper
     {
         KeypadBox,
         NumericBox,
+        // Keypad boxes under other names: one drawn without its border, the unit text box.
+        NoBorder = KeypadBox,
+        Text = KeypadBox,
     }
 
     /// <summary>
@@ -53,6 +112,10 @@ namespace VALDENOR.Windows.Helper
         Normal,
         DefaultKeyColor,
         SetKeyColor,
+        // Drawn with the default transparent key colour.
+        TransparentDraw = DefaultKeyColor,
+        // The whole image scaled into the box, drawn plainly.
+        ZoomXY = Normal,
     }
 
     /// <summary>

@@ -49,7 +49,7 @@ namespace SelreFen.Resources.Strings
                     if (reader.NodeType == XmlNodeType.Element && reader.Name == "String")
                     {
                         string name = reader.GetAttribute("Name");
-                        string text = reader.IsEmptyElement ? string.Empty : reader.ReadElementContentAsString();
+                        string text = reader.IsEmptyElement ? string.Empty : reader.ReadString();
                         if (name != null)
                             resource._strings[name] = text;
                     }

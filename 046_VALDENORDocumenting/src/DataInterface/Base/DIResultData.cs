@@ -1,8 +1,6 @@
 using System;
 using System.Security;
 
-using VALDENOR.Core.CalPoints;
-using VALDENOR.Core.Result;
 
 using ProtoBuf;
 

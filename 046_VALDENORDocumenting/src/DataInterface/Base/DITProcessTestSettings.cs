@@ -87,7 +87,7 @@ namespace VALDENOR.Documenting.DataInterface.Base
         public DITProcessTestSettings(TProcessTestSettings setting)
         {
             Repeats = setting.Repeats;
-            ProcessMode = setting.ProcessMode;
+            ProcessMode = (DIStroke)setting.ProcessMode;
             ReadingTimes = setting.ReadingTimes;
             DwellTimeSeconds = setting.DwellTimeSeconds;
             ReadingIntervalSeconds = setting.ReadingIntervalSeconds;

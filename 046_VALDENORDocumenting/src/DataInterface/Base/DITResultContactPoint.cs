@@ -43,7 +43,7 @@ namespace VALDENOR.Documenting.DataInterface.Base
         public DITResultContactPoint(TResultContactPoint point)
 			: base(point)
 		{
-			this.SwStatus = point.SwStatus;
+			this.SwStatus = (DISwitchStatus)point.SwStatus;
 			this.ActionValue = point.ActionValue.Value;
 			this.ActionValueDecimal = point.ActionValue.Decimals;
 		}

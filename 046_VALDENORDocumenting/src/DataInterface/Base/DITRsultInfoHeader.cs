@@ -21,9 +21,9 @@ namespace VALDENOR.Documenting.DataInterface.Base
         private bool _isPassed = false;
 
         /// <summary>
-        /// The result type defaults to ADJUSTMENT until it is set.
+        /// The result type defaults to AsFound until it is set.
         /// </summary>
-        private ResultType _resultType = ResultType.ADJUSTMENT;
+        private ResultType _resultType = ResultType.AsFound;
 
         private string _operator = null;
 

@@ -66,7 +66,7 @@ namespace VALDENOR.Documenting.DataInterface.Instruments
             : base(instrument)
         {
             this._pType = DIPressureType.G;
-            this.PType = instrument.PType;
+            this.PType = (DIPressureType)instrument.PType;
         }
 
         #endregion Constructors

@@ -34,9 +34,9 @@ namespace VALDENOR.Documenting.DataInterface.Instruments
         }
 
         /// <summary>
-        /// Starts as Separated, which is the value used when the field is absent.
+        /// Starts as PV, which is the value used when the field is absent.
         /// </summary>
-        private HARTProcessType _hartProcessType = HARTProcessType.Separated;
+        private HARTProcessType _hartProcessType = HARTProcessType.PV;
         /// <summary>
         /// 数据处理类型
         /// </summary>

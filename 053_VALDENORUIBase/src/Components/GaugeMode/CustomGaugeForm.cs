@@ -8,9 +8,7 @@ using VALDENOR.Resources;
 using VALDENOR.UI.Components;
 using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
-using VALDENOR.Windows.Enums;
 using VALDENOR.Windows.Forms;
-using VALDENOR.Windows.Forms.Dialog;
 using VALDENOR.Windows.Helper;
 using SelreFen.Application.Core;
 

@@ -70,17 +70,17 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
 
             Image btnMenuImg = ImagesManager.General.More;
             string titleString = string.Empty;
-            if (_creationMode == CreationMode.Edit)
+            if (_creationMode == CreationMode.EDIT)
             {
                 titleString = StringsManager.GetString("Edit");
                 btnMenuImg = ImagesManager.General.Ok;
             }
-            else if (_creationMode == CreationMode.New)
+            else if (_creationMode == CreationMode.NEW)
             {
                 titleString = StringsManager.GetString("New");
                 btnMenuImg = ImagesManager.General.Ok;
             }
-            else if (_creationMode == CreationMode.View)
+            else if (_creationMode == CreationMode.VIEW)
                 titleString = StringsManager.GetString("PressureDialGauge");
             this.titleBar.Title = titleString;
             this.titleBar.Style = TitleBarStyle.OnlyBackIcon;
@@ -125,7 +125,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                 _accuracy = PGProfile.Accuracy;
                 // If the helper offers no default for this span and accuracy, the profile's saved
                 // scale division is used instead.
-                if (!DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, ref _resolution))
+                if (!DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, out _resolution))
                     _resolution = PGProfile.ScaleDivision;
                 liName.TailText = liSN.TailText = "";
             }
@@ -188,7 +188,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
             liScaleDivision.Parent = panel;
             liScaleDivision.Tapped += liScaleDivision_Tapped;
 
-            if (_creationMode == CreationMode.View)
+            if (_creationMode == CreationMode.VIEW)
             {
                 // View mode shows the items in plain style; the other modes show them as editable
                 // settings.
@@ -287,7 +287,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                     liRange.TailText = _range.RangeText;
                     // A changed span alters the suggested scale division, so it is recomputed and
                     // shown.
-                    DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, ref _resolution);
+                    DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, out _resolution);
                     liScaleDivision.TailText = string.Format("{0:0.######}{1}", _resolution, _range.Unit.Name);
                 }
             };
@@ -324,7 +324,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                 // The label is rewritten even when the dialog is cancelled. The scale division is
                 // replaced only when the helper yields a default.
                 liAccuracy.TailText = string.Format("{0}%", TextConverter.Format(_accuracy, 3));
-                if (DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, ref _resolution))
+                if (DialPressureGaugeResolutionHelper.Instance.GetDefaultResolution(_range.Span, _accuracy, out _resolution))
                     liScaleDivision.TailText = string.Format("{0:0.######}{1}", _resolution, _range.Unit.Name);
             }
         }
@@ -379,7 +379,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
         /// </summary>
         void btnMenu_Tapped(object sender, EventArgs e)
         {
-            if (_creationMode == CreationMode.View)
+            if (_creationMode == CreationMode.VIEW)
             {
                 List<PopMenuItem> popMenuList = new List<PopMenuItem>();
                 // The func codes 0, 1 and 2 given here must match the cases in the switch below.
@@ -442,7 +442,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                 TRange.SetDigits(_range, digits);
                 // Edit mode writes into the same DialGauge object that was passed in, so the
                 // caller's instance holds the changes.
-                if (_creationMode == CreationMode.Edit)
+                if (_creationMode == CreationMode.EDIT)
                 {
                     _refGauge.Name = liName.TailText;
                     _refGauge.SN = liSN.TailText;
@@ -474,7 +474,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
         {
             // The edit form receives this form's gauge object, so an OK there has already updated
             // it. Abort tells this form's caller that the gauge was edited.
-            using (GaugeInfoForm GaugeInfoForm = new GaugeInfoForm(CreationMode.Edit, _refGauge))
+            using (GaugeInfoForm GaugeInfoForm = new GaugeInfoForm(CreationMode.EDIT, _refGauge))
             {
                 if (GaugeInfoForm.ShowDialog() == DialogResult.OK)
                 {

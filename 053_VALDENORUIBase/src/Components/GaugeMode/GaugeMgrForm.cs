@@ -194,7 +194,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
             }
             else
             {
-                using (GaugeInfoForm frm = new GaugeInfoForm(CreationMode.Modify, info))
+                using (GaugeInfoForm frm = new GaugeInfoForm(CreationMode.VIEW, info))
                 {
                     // The detail form's result decides the action: Abort saves the edited gauge,
                     // Ignore deletes it, and Yes selects it and closes this form.
@@ -320,7 +320,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
             }
             else
             {
-                using (GaugeInfoForm frm = new GaugeInfoForm(CreationMode.New, null))
+                using (GaugeInfoForm frm = new GaugeInfoForm(CreationMode.NEW, null))
                 {
                     if (DialogResult.OK == frm.ShowDialog())
                     {

@@ -10,11 +10,9 @@ using VALDENOR.UI.Components;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Resources;
 using System.Windows.Forms.VisualStyles;
-using VALDENOR.UI.Base.ChannelForm;
 using VALDENOR.UI.Setup;
 using VALDENOR.Module.Channels;
 using VALDENOR.UI.QuickTest;
-using VALDENOR.Module.Setups;
 using VALDENOR.Windows;
 using VALDENOR.Windows.Controls;
 

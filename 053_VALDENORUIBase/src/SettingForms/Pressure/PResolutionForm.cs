@@ -94,13 +94,13 @@ namespace VALDENOR.UI.Base.SettingForms.Pressure
 
                 // The calls follow the order of options, so pressure4/5/6 match rows liDigits4/5/6
                 // by position, not by digit count.
-                _range.SetDigits(options[0]);
+                TRange.SetDigits(_range, options[0]);
                 string pressure4 = Format(pressure, _range.Digits, _range.Decimals);
 
-                _range.SetDigits(options[1]);
+                TRange.SetDigits(_range, options[1]);
                 string pressure5 = Format(pressure, _range.Digits, _range.Decimals);
 
-                _range.SetDigits(options[2]);
+                TRange.SetDigits(_range, options[2]);
                 string pressure6 = Format(pressure, _range.Digits, _range.Decimals);
 
                 liDigits4.TailAdditionalText = liDigits5.TailAdditionalText = liDigits6.TailAdditionalText = unit;

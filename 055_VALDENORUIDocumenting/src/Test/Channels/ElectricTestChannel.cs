@@ -11,7 +11,6 @@ using VALDENOR.Module.Base;
 using VALDENOR.Module.Common;
 using VALDENOR.Resources;
 using VALDENOR.Documenting.Common;
-using VALDENOR.Documenting.FindInstrument;
 using VALDENOR.Documenting.Error;
 
 using SelreFen.Conversion;

@@ -2,7 +2,6 @@ using System;
 using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Channels;
 using System.Drawing;
-using VALDENOR.UI.Channel;
 using VALDENOR.Module.Common;
 
 namespace VALDENOR.UI.QuickTest.Running.Channels

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components;
 using VALDENOR.Core.Settings;
+using Configs = VALDENOR.Core.Settings.Configs;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Helper;

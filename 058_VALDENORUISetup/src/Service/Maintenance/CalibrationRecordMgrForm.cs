@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using VALDENOR.Core;
+using Settings = VALDENOR.Core.Settings;
 using VALDENOR.Windows.Helper;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Controls;
 using VALDENOR.UI.Setup.Service.Calibration;
 using VALDENOR.UI.Components;
-using VALDENOR.UI.Setup.Service.Overhaul;
 
 namespace VALDENOR.UI.Setup.Service.Maintenance
 {

@@ -154,7 +154,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             lblPage.Transparent = false;
             lblPage.BackColor = ThemesManager.Theme.MainScreenBackColor;
 
-            ((PressureModule)IPM.Entity).PMCommand.GetOverPItems(ref _allItems);
+            ((PressureModule)IPM.Entity).PMCommand.GetOverPItems(out _allItems);
             // The items must be loaded first, because the grid takes its TotalItemCount from
             // _allItems.
             InitialPageList();

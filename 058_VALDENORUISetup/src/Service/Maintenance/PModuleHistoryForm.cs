@@ -69,7 +69,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             lblPage.BackColor = ThemesManager.Theme.MainScreenBackColor;
 
             // Must run before InitialPageList, which reads the loaded History count.
-            PModuleHistoryConfig.LoadProfile(ref _historyConfig);
+            PModuleHistoryConfig.LoadProfile(out _historyConfig);
 
             InitialPageList();
 

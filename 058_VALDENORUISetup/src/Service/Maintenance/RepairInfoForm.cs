@@ -6,10 +6,7 @@ using System.Drawing;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Controls;
 using VALDENOR.UI.Components;
-using VALDENOR.UI.Service;
-using VALDENOR.UI.Service.Maintenance;
 using VALDENOR.Windows.Helper;
-using VALDENOR.Windows.Forms.Setting;
 using VALDENOR.Resources;
 using VALDENOR.Core;
 

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using VALDENOR.Core;
+using Settings = VALDENOR.Core.Settings;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Pressure;
 using VALDENOR.Resources;

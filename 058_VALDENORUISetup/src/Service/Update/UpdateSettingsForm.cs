@@ -105,12 +105,12 @@ namespace VALDENOR.UI.Setup.Service.Update
                 {
                     switch (state)
                     {
-                        case RemoteDownloadState.NO_NEW_VERSION:
+                        case RemoteDownloadState.IsTheLatestVersion:
                             liVersionInfo.Visible = false;
                             _progressBar.Visible = false;
                             _btnOperate.Visible = false;
                             break;
-                        case RemoteDownloadState.UN_DOWNLOAD:
+                        case RemoteDownloadState.WaitingToStart:
                             liVersionInfo.Visible = true;
 
                             this.liVersionInfo.HeadText = @"V " + Updater.Entity.LocalUpdateInfo.VersionCode;
@@ -119,7 +119,7 @@ namespace VALDENOR.UI.Setup.Service.Update
                             _btnOperate.Visible = true;
                             _btnOperate.Image = VALDENOR.Resources.ImagesManager.Setup.Download;
                             break;
-                        case RemoteDownloadState.DOWNLOADING:
+                        case RemoteDownloadState.Downloading:
                             liVersionInfo.Visible = true;
 
                             this.liVersionInfo.HeadText = @"V " + Updater.Entity.LocalUpdateInfo.VersionCode;
@@ -130,7 +130,7 @@ namespace VALDENOR.UI.Setup.Service.Update
                             _btnOperate.Visible = true;
                             _btnOperate.Image = VALDENOR.Resources.ImagesManager.Setup.CancelDownloading;
                             break;
-                        case RemoteDownloadState.PAUSE_DOWNLOAD:
+                        case RemoteDownloadState.Downloading_Pause:
                             liVersionInfo.Visible = true;
 
                             this.liVersionInfo.HeadText = @"V " + Updater.Entity.LocalUpdateInfo.VersionCode;
@@ -141,7 +141,7 @@ namespace VALDENOR.UI.Setup.Service.Update
                             _btnOperate.Visible = true;
                             _btnOperate.Image = VALDENOR.Resources.ImagesManager.Setup.Download;
                             break;
-                        case RemoteDownloadState.DOWNLOADED:
+                        case RemoteDownloadState.Downloaded:
                             liVersionInfo.Visible = true;
 
                             this.liVersionInfo.HeadText = @"V " + Updater.Entity.LocalUpdateInfo.VersionCode;
@@ -163,9 +163,9 @@ namespace VALDENOR.UI.Setup.Service.Update
             UIHelper.UIThreadSafe(this,
                 () =>
                 {
-                    // Progress is applied only while DOWNLOADING, so a late progress event cannot
-                    // overwrite the paused value or the 100 set for DOWNLOADED.
-                    if (Updater.Entity.DownloadState == RemoteDownloadState.DOWNLOADING)
+                    // Progress is applied only while Downloading, so a late progress event cannot
+                    // overwrite the paused value or the 100 set for Downloaded.
+                    if (Updater.Entity.DownloadState == RemoteDownloadState.Downloading)
                         _progressBar.Value = Updater.Entity.DownloadedPercent;
                 });
         }
@@ -196,22 +196,22 @@ namespace VALDENOR.UI.Setup.Service.Update
                 RemoteDownloadState state=Updater.Entity.CheckVersion(info);
                 switch (state)
                 {
-                    case RemoteDownloadState.NO_NEW_VERSION:
+                    case RemoteDownloadState.IsTheLatestVersion:
                         GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("RemoteUpdate_Message_IsLastest"),
                             StringsManager.GetString("RemoteUpdate_MessageTitle"), MessageBoxButtons.OK, MessageBoxIcon.Question);
                         break;
-                    // UN_DOWNLOAD and DOWNLOADED need no popup; the version row shows them.
-                    case RemoteDownloadState.UN_DOWNLOAD:
+                    // WaitingToStart and Downloaded need no popup; the version row shows them.
+                    case RemoteDownloadState.WaitingToStart:
                         break;
-                    case RemoteDownloadState.DOWNLOADING:
-                    case RemoteDownloadState.PAUSE_DOWNLOAD:
+                    case RemoteDownloadState.Downloading:
+                    case RemoteDownloadState.Downloading_Pause:
                         GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("RemoteUpdate_Message_Downloading"),
                             StringsManager.GetString("RemoteUpdate_MessageTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         break;
-                    case RemoteDownloadState.DOWNLOADED:
+                    case RemoteDownloadState.Downloaded:
                         break;
                 }
-                // The checked state is written back in every branch, including NO_NEW_VERSION,
+                // The checked state is written back in every branch, including IsTheLatestVersion,
                 // because _btnOperate_Tapped decides its action from DownloadState.
                 Updater.Entity.DownloadState = state;
             }
@@ -222,22 +222,22 @@ namespace VALDENOR.UI.Setup.Service.Update
         }
 
         /// <summary>
-        /// Toggle: UN_DOWNLOAD and PAUSE_DOWNLOAD start downloading, DOWNLOADING pauses, and
-        /// DOWNLOADED asks before installing. NO_NEW_VERSION does nothing, and the button is hidden
+        /// Toggle: WaitingToStart and Downloading_Pause start downloading, Downloading pauses, and
+        /// Downloaded asks before installing. IsTheLatestVersion does nothing, and the button is hidden
         /// in that state.
         /// </summary>
         private void _btnOperate_Tapped(object sender, EventArgs e)
         {
             switch (Updater.Entity.DownloadState)
             {
-                case RemoteDownloadState.UN_DOWNLOAD:
-                case RemoteDownloadState.PAUSE_DOWNLOAD:
-                    Updater.Entity.DownloadState = RemoteDownloadState.DOWNLOADING;
+                case RemoteDownloadState.WaitingToStart:
+                case RemoteDownloadState.Downloading_Pause:
+                    Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
                     break;
-                case RemoteDownloadState.DOWNLOADING:
-                    Updater.Entity.DownloadState = RemoteDownloadState.PAUSE_DOWNLOAD;
+                case RemoteDownloadState.Downloading:
+                    Updater.Entity.DownloadState = RemoteDownloadState.Downloading_Pause;
                     break;
-                case RemoteDownloadState.DOWNLOADED:
+                case RemoteDownloadState.Downloaded:
                     if (GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("RemoteUpdate_Message_Install"), 
                         StringsManager.GetString("RemoteUpdate_MessageTitle"), MessageBoxButtons.YesNo, MessageBoxIcon.Question)== DialogResult.Yes)
                     {

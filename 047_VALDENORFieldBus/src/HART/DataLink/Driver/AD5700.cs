@@ -256,7 +256,7 @@ namespace VALDENOR.Fieldbus.HART.DataLink.Driver
                 Hart.StopBits = System.IO.Ports.StopBits.One;
                 Hart.Parity = System.IO.Ports.Parity.Odd;
 
-                Hart.ReceivedBytesThreshold = 1;
+                // ReceivedBytesThreshold stays at its default of 1; Mono does not implement setting it.
                 Hart.Open();
 
                 uint data;

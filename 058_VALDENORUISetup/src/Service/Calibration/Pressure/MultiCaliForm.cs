@@ -187,7 +187,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
             bool canStartCal = false;
             bool isCalPre = false;
             int applicationType = 0;
-            IPM.Entity.PMCommand.GetCalState(ref canStartCal, ref isCalPre, ref applicationType);
+            IPM.Entity.PMCommand.GetCalState(out canStartCal, out isCalPre, out applicationType);
 
             // The AI role shows stored data when a calibration can be started; every other role
             // shows it only when a previous calibration exists (isCalPre).
@@ -201,7 +201,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                 // 1 the highpoint; in three-point mode, the rows are low, mid and high.
                 if (this._isTwoPoints)
                 {
-                    if (IPM.Entity.PMCommand.CDPM_GetCalMidpoint(this._role, ref setPoint, ref measurement))
+                    if (IPM.Entity.PMCommand.CDPM_GetCalMidpoint(this._role, out setPoint, out measurement))
                     {
                         // Stored points come back in kPa and are converted to the display unit
                         // here.
@@ -217,7 +217,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                         // calibration point.
                         this._caliDataTable.AddRow(this._rowHight, new string[] { "","" });
                     }
-                    if (IPM.Entity.PMCommand.CDPM_GetCalHighpoint(this._role, ref setPoint, ref measurement))
+                    if (IPM.Entity.PMCommand.CDPM_GetCalHighpoint(this._role, out setPoint, out measurement))
                     {
                         this._caliDataTable.AddRow(this._rowHight, new string[]
                         {
@@ -232,7 +232,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                 }
                 else
                 {
-                    if (IPM.Entity.PMCommand.CDPM_GetCalLowpoint(this._role, ref setPoint, ref measurement))
+                    if (IPM.Entity.PMCommand.CDPM_GetCalLowpoint(this._role, out setPoint, out measurement))
                     {
                         this._caliDataTable.AddRow(this._rowHight, new string[] 
                         {
@@ -244,7 +244,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                     {
                         this._caliDataTable.AddRow(this._rowHight, new string[] { "","" });
                     }
-                    if (IPM.Entity.PMCommand.CDPM_GetCalMidpoint(this._role, ref setPoint, ref measurement))
+                    if (IPM.Entity.PMCommand.CDPM_GetCalMidpoint(this._role, out setPoint, out measurement))
                     {
                         this._caliDataTable.AddRow(this._rowHight, new string[] 
                         {
@@ -256,7 +256,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                     {
                        this._caliDataTable.AddRow(this._rowHight, new string[] { "", "" }); 
                     }
-                    if (IPM.Entity.PMCommand.CDPM_GetCalHighpoint(this._role, ref setPoint, ref measurement))
+                    if (IPM.Entity.PMCommand.CDPM_GetCalHighpoint(this._role, out setPoint, out measurement))
                     {
                         this._caliDataTable.AddRow(this._rowHight, new string[] 
                         {
@@ -272,7 +272,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
 
                 // The date label changes only when GetCalDate succeeds; on failure, it keeps
                 // whatever text it already had.
-                if (IPM.Entity.PMCommand.GetCalDate(IPM.Entity.Model, IPM.Entity.SWVersion, this._role, ref calDate))
+                if (IPM.Entity.PMCommand.GetCalDate(IPM.Entity.Model, IPM.Entity.SWVersion, this._role, out calDate))
                 {
                     if (!string.IsNullOrEmpty(calDate))
                     {

@@ -1,0 +1,14 @@
+namespace VALDENOR.UI.Base.Components.GaugeMode
+{
+    /// <summary>
+    /// Codes of the gauge manager's menu items.
+    /// </summary>
+    public enum FuncEnum
+    {
+        Reset,
+        New,
+        Setpagenumber,
+        Deletemode,
+        DeletemodeDelete,
+    }
+}

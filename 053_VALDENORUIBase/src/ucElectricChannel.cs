@@ -1,0 +1,67 @@
+using System;
+using System.Drawing;
+using SelreFen.OS;
+using VALDENOR.Module.Base;
+using VALDENOR.Module.Channels;
+using VALDENOR.Module.Electricity;
+using VALDENOR.Windows.Controls;
+using VALDENOR.Windows.Helper;
+
+namespace VALDENOR.UI.Base
+{
+    /// <summary>
+    /// Electric channel view: the measuring channel's reading and unit, refreshed whenever the
+    /// channel reports a new process value. Tapping the view raises Tapped.
+    /// </summary>
+    public class ucElectricChannel : ucUserControl
+    {
+        private ucLabel lblValue;
+        private ucLabel lblUnit;
+        private ElectricChannel _channel;
+
+        public ucElectricChannel()
+        {
+            SuspendLayout();
+            lblValue = new ucLabel();
+            lblValue.Location = new Point(40, 40);
+            lblValue.Size = new Size(560, 150);
+            lblValue.Font = new Font("Arial", 72F, FontStyle.Bold);
+            lblValue.Alignment = Alignment.MiddleRight;
+            lblValue.IsForwardingClickToParent = true;
+            lblValue.Parent = this;
+            lblUnit = new ucLabel();
+            lblUnit.Location = new Point(610, 40);
+            lblUnit.Size = new Size(170, 150);
+            lblUnit.Font = new Font("Arial", 28F, FontStyle.Bold);
+            lblUnit.Alignment = Alignment.MiddleLeft;
+            lblUnit.IsForwardingClickToParent = true;
+            lblUnit.Parent = this;
+            ResumeLayout(false);
+            _channel = Electricity.Entity.MeasurementChannel;
+            if (_channel != null)
+            {
+                ShowReading();
+                _channel.OnProcessValueChanged += new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+            }
+        }
+
+        private void channel_OnProcessValueChanged(IChannel sender)
+        {
+            if (IsDisposed) return;
+            UIHelper.UIThread(this, ShowReading);
+        }
+
+        private void ShowReading()
+        {
+            lblValue.Text = _channel.PV == null ? "---" : _channel.PV.ValueText;
+            lblUnit.Text = _channel.PV == null ? string.Empty : _channel.PV.UnitName;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _channel != null)
+                _channel.OnProcessValueChanged -= new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+            base.Dispose(disposing);
+        }
+    }
+}

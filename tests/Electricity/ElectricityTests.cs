@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using SelreFen.Application.Core;
+using VALDENOR.Module.Common;
+using VALDENOR.Module.Electricity.Channels;
+using VALDENOR.Module.Functions;
+using Xunit;
+
+namespace VALDENOR.Tests
+{
+    /// <summary>
+    /// Building any electric channel builds Electricity's channel table, whose HART channel opens
+    /// the HART modem's port COM2 through HartService. Mono opens that name in the working
+    /// folder, so COM2 is made a pseudo-terminal there (an idle modem) while these tests run.
+    /// </summary>
+    public class HartModemPort : IDisposable
+    {
+        private readonly Process _socat;
+
+        public HartModemPort()
+        {
+            if (File.Exists("COM2")) return;
+            _socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=COM2 pty,raw,echo=0,link=COM2.modem") { UseShellExecute = false });
+            for (int i = 0; i < 50 && !File.Exists("COM2"); i++) Thread.Sleep(100);
+        }
+
+        public void Dispose()
+        {
+            if (_socat == null) return;
+            _socat.Kill();
+            _socat.WaitForExit();
+            File.Delete("COM2");
+            File.Delete("COM2.modem");
+        }
+    }
+
+    public class ElectricityTests : IClassFixture<HartModemPort>
+    {
+        [Fact]
+        public void CurrentReadingIsScaledToPercentOfSpan()
+        {
+            EMCurrentChannel channel = new EMCurrentChannel();
+            channel.ChannelSettings.ScaleConfig = new ScaleConfig(true, XferFunType.Linear,
+                new TRange(6, 4, 20, ElectricUnit.mA), new TRange(6, 0, 100, new TextualUnit("%")));
+
+            channel.SetProcessValues(12, 12, 12, 12);
+
+            Assert.Equal(12, channel.TaredVar.Value, 6);
+            Assert.Equal(50, channel.ScaledVar.Value, 6);
+        }
+
+        [Fact]
+        public void CurrentPastTheInnerLimitIsFlaggedOverRange()
+        {
+            EMCurrentChannel channel = new EMCurrentChannel();
+            bool? reported = null;
+            channel.OnOverrangeChanged += (sender, isOverrange) => reported = isOverrange;
+
+            channel.SetProcessValues(30.9, 30.9, 30.9, 30.9);
+            Assert.False(channel.IsOverRange);
+
+            // The limit is judged on the trimmed value (index 1), not on the filtered one.
+            channel.SetProcessValues(0, 31.2, 0, 0);
+            Assert.True(channel.IsOverRange);
+            Assert.True(channel.IsOverRangeAlarm);
+            Assert.True(reported);
+        }
+
+        [Fact]
+        public void SwitchKeepsOnlyTheLatestTwoActions()
+        {
+            EMSwitchChannel channel = new EMSwitchChannel();
+            channel.AddSwitchAction(SwitchStatus.Open, 1.0, 3, PressureUnit.kPa);
+            channel.AddSwitchAction(SwitchStatus.Close, 2.0, 3, PressureUnit.kPa);
+            channel.AddSwitchAction(SwitchStatus.Open, 3.0, 3, PressureUnit.kPa);
+
+            Assert.Equal(2, channel.GetSwitchValueCount());
+            Assert.Equal(SwitchStatus.Close, channel.GetSwitchActionFirst().Status);
+            Assert.Equal(SwitchStatus.Open, channel.GetSwitchActionSecond().Status);
+        }
+    }
+}
