@@ -20,6 +20,11 @@ namespace SelreFen.Application.ExceptionV2
             // 测试时间间隔
             _IntervalMillseconds = intervalMillseconds < 300 ? 300 : intervalMillseconds;
 
+            if (_SuspendEvent != null)
+                _SuspendEvent.Close();
+
+            _SuspendEvent = new AutoResetEvent(false);
+
             if (_DiagnosisMgrThread == null)
             {
                 //检测线程
@@ -27,11 +32,6 @@ namespace SelreFen.Application.ExceptionV2
                 _DiagnosisMgrThread.IsBackground = true;
                 _DiagnosisMgrThread.Start();
             }
-
-            if (_SuspendEvent != null)
-                _SuspendEvent.Close();
-
-            _SuspendEvent = new AutoResetEvent(false);
         }
 
         static public void Uninitialize()

@@ -48,7 +48,7 @@ namespace VALDENOR.UI.Documenting
                     _selectedInfos.Clear();
                     if (_pnlList != null)
                     {
-                        _pnlList.ItemStyle = ListItemStyle.Chosenable;
+                        _pnlList.ItemStyle = ListItemStyle.Check;
                         _pnlList.UpdateCurrentPage();
                     }
                 }
@@ -429,7 +429,7 @@ namespace VALDENOR.UI.Documenting
             numericBox.Title = StringsManager.GetString("PageNumber");
             numericBox.LowLimit = 1;
             numericBox.HighLimit = _pnlList.TotalPageCount;
-            numericBox.Style = TextStyle.IntegerPattern;
+            numericBox.Style = TextStyle.Integer;
             numericBox.Message = string.Format("({0}~{1})", (int)numericBox.LowLimit, (int)numericBox.HighLimit);
             // The box works in one-based page numbers, the grid in zero-based ones, hence the +1
             // here and the -1 below.

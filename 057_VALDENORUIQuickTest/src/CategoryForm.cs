@@ -438,7 +438,7 @@ namespace VALDENOR.UI.QuickTest
                 }
                 else return false;
 
-                Electricity.Entity.SetChannelState(Electricity.MeasurementChannelDic[ChannelFunctionType.ReadHart].ModuleName);
+                Electricity.Entity.LoadChannel(Electricity.MeasurementChannelDic[ChannelFunctionType.ReadHart]);
                 HartService.Entity.StartToReadHart(false);
 
                 Guid popGuid = GlobalPopupManager.ShowSplashingPopup(StringsManager.GetString("HARTConnectting"), "HART");
@@ -493,7 +493,7 @@ namespace VALDENOR.UI.QuickTest
                     }
                     if (processType != HARTProcessType.NoProcessType && (int)uut.XferFunction.FunType != (int)HartService.Entity.TransferFunction)
                     {
-                        if (!HartService.Entity.SetTransferFunction(uut.XferFunction.FunType))
+                        if (!HartService.Entity.SetTransferFunction((TransferFunctionType)uut.XferFunction.FunType))
                             msg = StringsManager.GetString("ChangeHARTXFuncFailed");
                     }
 
@@ -509,20 +509,20 @@ namespace VALDENOR.UI.QuickTest
             }
 
             // Selects which process item the device reads alongside PV. NoProcessType maps to
-            // PrimaryVoltage. The call's result is not checked, and true is returned regardless.
+            // PV. The call's result is not checked, and true is returned regardless.
             switch (processType)
             {
                 case HARTProcessType.NoProcessType:
-                    HartService.Entity.SetProccessItem(HartProcessItem.PrimaryVoltage, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.PV, false);
                     break;
                 case HARTProcessType.PVAndSV:
-                    HartService.Entity.SetProccessItem(HartProcessItem.SecondaryVariable, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.SV, false);
                     break;
                 case HARTProcessType.PVAndOutput:
-                    HartService.Entity.SetProccessItem(HartProcessItem.Output, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.PVAO, false);
                     break;
                 case HARTProcessType.PVAndTV:
-                    HartService.Entity.SetProccessItem(HartProcessItem.TertiaryVariable, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.TV, false);
                     break;
             }
 

@@ -146,7 +146,7 @@ namespace Tools.ScreenCheck
             this.lblGateway.Size = new System.Drawing.Size(400, 50);
             this.lblGateway.TabIndex = 1;
             this.lblGateway.Text = "ucLabel1"; 
-            this.lblGateway.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.Horizontal;
+            this.lblGateway.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.ImageBeforeText;
             // 
             // lblIP
             // 
@@ -157,7 +157,7 @@ namespace Tools.ScreenCheck
             this.lblIP.Size = new System.Drawing.Size(400, 50);
             this.lblIP.TabIndex = 2;
             this.lblIP.Text = "ucLabel1"; 
-            this.lblIP.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.Horizontal;
+            this.lblIP.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.ImageBeforeText;
             // 
             // LANTestForm
             // 

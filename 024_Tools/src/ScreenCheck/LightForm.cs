@@ -122,7 +122,7 @@ namespace Tools.ScreenCheck
             this.lblText.Size = new System.Drawing.Size(600, 150);
             this.lblText.TabIndex = 8;
             this.lblText.Text = "屏幕亮度测试"; 
-            this.lblText.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.Horizontal;
+            this.lblText.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.ImageBeforeText;
             // 
             // LightForm
             // 

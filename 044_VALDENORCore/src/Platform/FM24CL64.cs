@@ -11,6 +11,15 @@ namespace VALDENOR.Core.Platform
     public class FM24CL64
     {
         public const int SIZE = 8192;
+
+        /// <summary>
+        /// 存储区起始地址：出厂区与标签区（各一个 256 字节的块）。
+        /// </summary>
+        public enum AddressType
+        {
+            Factory = 0x0000,
+            Tag = 0x0100,
+        }
         private const byte SLAVE_ADDRESS = 0x50;
 
         private static IntPtr _Handle = IntPtr.Zero;

@@ -24,7 +24,7 @@ namespace VALDENOR.Core.Power
         /// 电池自报的错误码（BatteryStatus 低 4 位）为 0。
         /// </summary>
         public bool IsBatteryOk { get; private set; }
-        public int LifePercent { get; private set; }
+        public byte LifePercent { get; private set; }
 
         /// <summary>毫伏</summary>
         public ushort Voltage { get; private set; }
@@ -75,7 +75,7 @@ namespace VALDENOR.Core.Power
                 if (SMBus.ReadWord(SMBus.CMD_BATTERY_STATUS, out value))
                     info.IsBatteryOk = (value & 0x000F) == 0;
                 if (SMBus.ReadWord(SMBus.CMD_RELATIVE_STATE_OF_CHARGE, out value))
-                    info.LifePercent = value > 100 ? 100 : value;
+                    info.LifePercent = (byte)(value > 100 ? 100 : value);
                 if (SMBus.ReadWord(SMBus.CMD_CURRENT, out value))
                     info.Current = (short)value;
                 if (SMBus.ReadWord(SMBus.CMD_REMAINING_CAPACITY, out value))

@@ -7,6 +7,9 @@ namespace VALDENOR.Documenting.Common
     {
         Local,
 
-        Remote
+        Remote,
+
+        // 快速测试用的名称：本机新建、未保存的设备
+        New = Local, Idle = Local
     }
 }

@@ -7,6 +7,9 @@ namespace VALDENOR.Documenting.Common
     {
         Output,
 
-        Input
+        Input,
+
+        // 快速测试压力表用的名称
+        Largest = Output
     }
 }

@@ -7,6 +7,9 @@ namespace VALDENOR.Documenting.Common
     {
         Value,
 
-        Percent
+        Percent,
+
+        // 快速测试压力表用的名称：按量程百分比分段
+        Gauge = Percent
     }
 }

@@ -9,6 +9,9 @@ namespace VALDENOR.Documenting.Common
 
         RELATIVETOREADING,
 
-        ABSOLUTE
+        ABSOLUTE,
+
+        // 快速测试用的名称
+        PercentSpan = RELATIVETOSPAN, Span = RELATIVETOSPAN
     }
 }

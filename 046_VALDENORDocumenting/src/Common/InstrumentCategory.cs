@@ -15,6 +15,13 @@ namespace VALDENOR.Documenting.Common
 
         PressureSwitch = 4,
 
-        Group = 100
+        Group = 100,
+
+        // 快速测试用的名称；All 为全部类别（同 Group）
+        DialGauge = PressureDialGauge, pressure = PressureDialGauge,
+        DigitalGauge = PressureDigitalGauge, pressure_vacuum = PressureDigitalGauge,
+        Transmitter = PressureTransmitter, transmitter = PressureTransmitter,
+        pressure_switch = PressureSwitch,
+        All = Group
     }
 }

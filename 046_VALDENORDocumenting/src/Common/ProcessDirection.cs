@@ -9,6 +9,9 @@ namespace VALDENOR.Documenting.Common
 
         UP = 0,
 
-        DOWN = 1
+        DOWN = 1,
+
+        // 快速测试用的名称
+        Increase = UP
     }
 }

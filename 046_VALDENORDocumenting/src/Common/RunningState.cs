@@ -9,6 +9,9 @@ namespace VALDENOR.Documenting.Common
 
         Running,
 
-        Finished
+        Finished,
+
+        // 快速测试用的名称
+        Final = Finished
     }
 }

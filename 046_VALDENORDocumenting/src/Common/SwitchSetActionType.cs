@@ -5,6 +5,9 @@ namespace VALDENOR.Documenting.Common
     /// </summary>
     public enum SwitchSetActionType
     {
-        Open, Closed, Unknown
+        Open, Closed, Unknown,
+        // 快速测试用的名称：设定点动作为断开（下降沿）或闭合（上升沿）
+        On = Open, OpenOnIncrease = Open, Increase = Open, FallingEdge = Open,
+        Off = Closed, Rise = Closed
     }
 }

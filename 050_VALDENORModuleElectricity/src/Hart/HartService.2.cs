@@ -98,6 +98,11 @@ namespace VALDENOR.Module.Electricity.Hart
         /// Loop Current,practical current
         /// </summary>
         [EnumDescription("HART_Loop_Current")]
-        LoopCurrent
+        LoopCurrent,
+
+        /// <summary>
+        /// The HART link handed to the SDC configuration screens (HART Communicator app)
+        /// </summary>
+        SDCEnable
     }
 }

@@ -149,7 +149,7 @@ namespace VALDENOR.UI.Documenting.Creation
             if (bmp != null)
                 GraphicsHelper.DrawImageWithDefaultColorKey(g,
                     bmp, new Rectangle(itemRect.Left, itemRect.Top + 2, 40, bmp.Height),
-                    Alignment.Vertical);
+                    Alignment.MiddleLeft);
 
             g.DrawString(obj.ItemName, boldFont,
                 boldBrush, new Rectangle(itemRect.Left + 45, itemRect.Top, itemRect.Width - 45, halfHeight),

@@ -159,24 +159,24 @@ namespace VALDENOR.UI.Documenting.Creation
                     = this.liSetpoint.ItemStyle
                     = this.liAccuracy.ItemStyle
                     = this.liDeadband.ItemStyle
-                    = ListItemStyle.MustEditTitle;
+                    = ListItemStyle.TextStyle;
                 this.liPType.ItemStyle = this.liSwitchCategory.ItemStyle
                     = this.liSwitchType.ItemStyle
-                    = ListOptionsItemStyle.MustEditTitlOrOptions;
+                    = ListOptionsItemStyle.TextView;
             }
             else if (this.CreationMode == CreationMode.EDIT)
             {
-                this.liName.ItemStyle = this.liSN.ItemStyle = this.liModel.ItemStyle = ListItemStyle.MustEditTail;
+                this.liName.ItemStyle = this.liSN.ItemStyle = this.liModel.ItemStyle = ListItemStyle.Edit;
 
                 // EDIT mode requires RefTask with an Instrument. Once results exist, the
                 // measurement fields and options are locked to the same styles as in VIEW.
                 // Otherwise they keep their default styles.
                 if (RefTask.Instrument.ResultCount > 0)
                 {
-                    this.liRange.ItemStyle = this.liSetpoint.ItemStyle = this.liAccuracy.ItemStyle = this.liDeadband.ItemStyle = ListItemStyle.MustEditTitle;
+                    this.liRange.ItemStyle = this.liSetpoint.ItemStyle = this.liAccuracy.ItemStyle = this.liDeadband.ItemStyle = ListItemStyle.TextStyle;
                     this.liPType.ItemStyle = this.liSwitchCategory.ItemStyle
                         = this.liSwitchType.ItemStyle
-                        = ListOptionsItemStyle.MustEditTitlOrOptions;
+                        = ListOptionsItemStyle.TextView;
                 }
             }
             else
@@ -186,11 +186,11 @@ namespace VALDENOR.UI.Documenting.Creation
                     = this.liRange.ItemStyle
                     = this.liSetpoint.ItemStyle
                     = this.liAccuracy.ItemStyle
-                    = ListItemStyle.MustEditTail;
-                this.liDeadband.ItemStyle = ListItemStyle.MustEditTail;
+                    = ListItemStyle.Edit;
+                this.liDeadband.ItemStyle = ListItemStyle.Edit;
                 this.liPType.ItemStyle = this.liSwitchCategory.ItemStyle
                     = this.liSwitchType.ItemStyle
-                    = ListOptionsItemStyle.MustEditTitleAndOptions;
+                    = ListOptionsItemStyle.TextEdit;
             }
         }
 
@@ -438,9 +438,9 @@ namespace VALDENOR.UI.Documenting.Creation
             // whole range with the accuracy held to 3 decimals.
             PressureSwitch s = new PressureSwitch(
                 this.liName.TailText, this.liSN.TailText, "", "", "", this.liModel.TailText,
-                CreationFlag.Normal,
+                CreationFlag.Local,
                 _range,
-                new TError(new SegmentError(ErrorType.Span, new SegmentInfo(_range.LRV, _range.URV, _range.Unit), new SpanErrorTolerance(new TValue(_accuracy, 3)))),
+                new TError(ErrorDivideType.Value, ErrorCalType.Output, new System.Collections.Generic.List<SegmentError> { new SegmentError(ErrorType.RELATIVETOSPAN, new SegmentInfo(_range.LRV, _range.URV, _range.Unit), new SpanErrorTolerance(new TValue(_accuracy, 3))) }),
                 null, _groupID, 0, searchKey, _pressureType, new TValue(_setPoint), _actionType, _switchCategory, _deadbandMin, _deadbandMax);
 
             if (CreationMode == Creation.CreationMode.EDIT)

@@ -136,32 +136,32 @@ namespace VALDENOR.UI.Documenting.Creation
                 liModel.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
                 liSN.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
                 liName.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
-                liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.Text;
+                liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.TextView;
             }
             else if (this.CreationMode == CreationMode.EDIT)
             {
-                liModel.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liSN.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liName.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
+                liModel.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liSN.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liName.ItemStyle = Windows.Helper.ListItemStyle.Edit;
                 if (this.RefTask.Instrument.ResultCount > 0)
                 {
                     liInput.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
                     liOutput.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
                     liAccuracy.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
                     liXferFunTypes.ItemStyle = Windows.Helper.ListItemStyle.TextStyle;
-                    liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.Text;
+                    liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.TextView;
                 }
             }
             else
             {
-                liXferFunTypes.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liAccuracy.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liOutput.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liInput.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liModel.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liSN.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liName.ItemStyle = Windows.Helper.ListItemStyle.TextBoxStyle;
-                liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.Options;
+                liXferFunTypes.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liAccuracy.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liOutput.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liInput.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liModel.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liSN.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liName.ItemStyle = Windows.Helper.ListItemStyle.Edit;
+                liPType.ItemStyle = Windows.Controls.ListOptionsItemStyle.TextEdit;
             }
         }
 
@@ -207,7 +207,7 @@ namespace VALDENOR.UI.Documenting.Creation
                 liName.TailText = GenerateNameIncreasedByNumber(PTProfile.Name);
             }
             // HART output shows "HART-" plus the process type name instead of a range.
-            if (_transmitterType == TransmitterType.Continuous)
+            if (_transmitterType == TransmitterType.Analog)
                 liOutput.TailText = _outPutRange.RangeText;
             else
                 liOutput.TailText = string.Format("HART-{0}", StringsManager.GetString(_hartProcessType.GetEnumDescription()));
@@ -254,7 +254,7 @@ namespace VALDENOR.UI.Documenting.Creation
             TransmitterOutputForm tf = new TransmitterOutputForm(_transmitterType, _outPutRange, _outputRangemA, _outputRangeV);
             if (tf.ShowDialog() == DialogResult.OK)
             {
-                if (tf.TransmitterType == TransmitterType.Continuous)
+                if (tf.TransmitterType == TransmitterType.Analog)
                 {
                     // Only a custom range is remembered for its unit. Picking a preset leaves the
                     // remembered mA and V ranges unchanged.
@@ -338,10 +338,10 @@ namespace VALDENOR.UI.Documenting.Creation
             }
             TaskFuzzySearchKey key = new TaskFuzzySearchKey(liName.TailText, liSN.TailText, "", "", "");
 
-            PressureTransmitter newPT = new PressureTransmitter(liName.TailText, liSN.TailText, "", "", "", liModel.TailText, CreationFlag.CommonCreate,
+            PressureTransmitter newPT = new PressureTransmitter(liName.TailText, liSN.TailText, "", "", "", liModel.TailText, CreationFlag.Local,
                 _inPutRange, _outPutRange, new TStandardXferFunction(_xferFunType, _inPutRange, _outPutRange),
-                new TError((_transmitterType == TransmitterType.Continuous ? ErrorCalType.Continuous : ErrorCalType.HARTContinuous),
-                new SegmentError(ErrorType.Standard, new SegmentInfo((TValue)_inPutRange.LRV, (TValue)_inPutRange.URV, _inPutRange.Unit), new SpanErrorTolerance(new TValue(_accuracy, 3)))),
+                new TError(ErrorDivideType.Value, ErrorCalType.Output, new System.Collections.Generic.List<SegmentError> {
+                new SegmentError(ErrorType.RELATIVETOSPAN, new SegmentInfo((TValue)_inPutRange.LRV, (TValue)_inPutRange.URV, _inPutRange.Unit), new SpanErrorTolerance(new TValue(_accuracy, 3))) }),
                 null, _groupID, 0, key, _pressureType, _transmitterType, _hartProcessType);
 
             newPT.ResetOutputInfo();

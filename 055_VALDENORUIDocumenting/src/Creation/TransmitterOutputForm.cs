@@ -209,7 +209,7 @@ namespace VALDENOR.UI.Documenting.Creation
             #endregion
 
             // Any type other than Normal opens on the HART tab.
-            if (TransmitterType == TransmitterType.Normal)
+            if (TransmitterType == TransmitterType.Analog)
                 _tabControl.SelectedIndex = 0;
             else
                 _tabControl.SelectedIndex = 1;
@@ -237,7 +237,7 @@ namespace VALDENOR.UI.Documenting.Creation
         private void Btn_Tapped(object sender, EventArgs e)
         {
             IsRangeCustom = false;
-            TransmitterType = TransmitterType.Normal;
+            TransmitterType = TransmitterType.Analog;
             // Choosing a standard range clears any earlier HART selection by resetting ProcessType
             // to XMTR.
             ProcessType = HARTProcessType.XMTR;
@@ -263,7 +263,7 @@ namespace VALDENOR.UI.Documenting.Creation
                 {                 
                     IsRangeCustom = true;
                     Output = new TRange(Output.Digits, (entity as RangeEditForm).Lower, (entity as RangeEditForm).Upper, (entity as RangeEditForm).Unit);
-                    TransmitterType = TransmitterType.Normal;
+                    TransmitterType = TransmitterType.Analog;
                     ProcessType = HARTProcessType.XMTR;
                     DialogResult = DialogResult.OK;
                 }

@@ -108,6 +108,6 @@ namespace VALDENOR.UI.Documenting.CreationProfile
         /// setpoint 50, deadband 0 to 10 and accuracy 0.5, rising action, six digits.
         /// </summary>
         public static SwitchCreationSettings PressureSwitchProfile = new SwitchCreationSettings("PSW-000", 0, IPM.Entity.URV, 6,
-                         IPM.Entity.PUnit.Id, IPM.Entity.PType, 0.5 * IPM.Entity.URV, VALDENOR.Documenting.Common.SwitchSetActionType.Increasing, SwitchCategory.Process, 0, 0.1 * IPM.Entity.URV, 0.5);
+                         IPM.Entity.PUnit.Id, IPM.Entity.PType, 0.5 * IPM.Entity.URV, VALDENOR.Documenting.Common.SwitchSetActionType.Open, SwitchCategory.Process, 0, 0.1 * IPM.Entity.URV, 0.5);
     }
 }

@@ -22,7 +22,7 @@ namespace VALDENOR.UI.Documenting.CreationProfile
         }
 
         // 传送器类型
-        private TransmitterType tmType = TransmitterType.MultiType;
+        private TransmitterType tmType = TransmitterType.Analog;
 
         [iProfileBinding]
         public TransmitterType TmType
@@ -140,7 +140,7 @@ namespace VALDENOR.UI.Documenting.CreationProfile
                                                                          0.1,                                                                                //Accuracy
                                                                          Module.Pressure.IPM.Entity.PType,                                                //PressureType
                                                                          XferFunType.Linear,                                                                 //XferFunType
-                                                                         TransmitterType.MultiType,                                                          //TransmitterType
+                                                                         TransmitterType.Analog,                                                          //TransmitterType
                                                                          HARTProcessType.kPressure                                                           //HARTProcessType
                                                                          );
     }

@@ -38,7 +38,7 @@ namespace VALDENOR.UI.Documenting.Helper
         }
 
         /// <summary>
-        /// Unlike the image lookup, Folder has no case here, so Folder and any other unlisted
+        /// Unlike the image lookup, Group has no case here, so Group and any other unlisted
         /// category return null.
         /// </summary>
         public static string GetCategoryName(InstrumentCategory category)

@@ -698,8 +698,8 @@ namespace VALDENOR.UI.Documenting.Results
             // switch Off is open and On is close, on a decreasing one they swap. Both calls write
             // switchRpeat, so the value used below for repeatability is the one from this second,
             // closing-side call.
-            TValue openVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Increase ? SwitchStatus.Off : SwitchStatus.On, out switchRpeat);
-            TValue closeVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Increase ? SwitchStatus.On : SwitchStatus.Off, out switchRpeat);
+            TValue openVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Open ? SwitchStatus.Off : SwitchStatus.On, out switchRpeat);
+            TValue closeVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Open ? SwitchStatus.On : SwitchStatus.Off, out switchRpeat);
 
             // Setpoint deviation is measured against the closing average only, never the opening
             // one.
@@ -790,8 +790,8 @@ namespace VALDENOR.UI.Documenting.Results
                     // On an increasing switch the On point goes to the action column and the Off
                     // point to the reset column; on a decreasing switch they swap. A missing point
                     // (null) leaves its cell blank.
-                    if (onPoint != null) table2.SetCellText(startRow + j, (setType == SwitchSetActionType.Increase) ? (columnType) : (columnType + 1), onPoint.ActionValue.ToString());
-                    if (offPoint != null) table2.SetCellText(startRow + j, (setType == SwitchSetActionType.Increase) ? (columnType + 1) : (columnType), offPoint.ActionValue.ToString());
+                    if (onPoint != null) table2.SetCellText(startRow + j, (setType == SwitchSetActionType.Open) ? (columnType) : (columnType + 1), onPoint.ActionValue.ToString());
+                    if (offPoint != null) table2.SetCellText(startRow + j, (setType == SwitchSetActionType.Open) ? (columnType + 1) : (columnType), offPoint.ActionValue.ToString());
                 }
             }
             #endregion
@@ -818,8 +818,8 @@ namespace VALDENOR.UI.Documenting.Results
             double deadbandMax = (_uut as PressureSwitch).DeadbandMax;
             double switchRpeat;
 
-            TValue openVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Increase ? SwitchStatus.Off : SwitchStatus.On, out switchRpeat);
-            TValue closeVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Increase ? SwitchStatus.On : SwitchStatus.Off, out switchRpeat);
+            TValue openVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Open ? SwitchStatus.Off : SwitchStatus.On, out switchRpeat);
+            TValue closeVal = contactLists[0].GetSwitchingValueAvg(setType == SwitchSetActionType.Open ? SwitchStatus.On : SwitchStatus.Off, out switchRpeat);
 
             ErrorResult spError = TErrorCalculation.CalculateSwitchSetPointDiviationError(_uut, spValue, closeVal);
             ErrorResult rpError = (rows > 1) ? TErrorCalculation.CalculateSwitchRepeatability(_uut, spValue, switchRpeat) : null;
@@ -876,8 +876,8 @@ namespace VALDENOR.UI.Documenting.Results
                 {
                     // The action and reset statuses are picked the same way as on screen: On is
                     // the action point only for an increasing switch.
-                    TResultContactPoint onPoint = cl[j, setType == SwitchSetActionType.Increase ? SwitchStatus.On : SwitchStatus.Off];
-                    TResultContactPoint offPoint = cl[j, setType == SwitchSetActionType.Increase ? SwitchStatus.Off : SwitchStatus.On];
+                    TResultContactPoint onPoint = cl[j, setType == SwitchSetActionType.Open ? SwitchStatus.On : SwitchStatus.Off];
+                    TResultContactPoint offPoint = cl[j, setType == SwitchSetActionType.Open ? SwitchStatus.Off : SwitchStatus.On];
 
                     sbArray[j].AppendFormat("{2}{0}{2}{1}", onPoint != null ? CsvFormatEx.FormatNumberText(onPoint.ActionValue.ToString()) : string.Empty
                         , offPoint != null ? CsvFormatEx.FormatNumberText(offPoint.ActionValue.ToString()) : string.Empty

@@ -97,7 +97,7 @@ namespace VALDENOR.UI.Documenting.Results
             this.lblPage.Name = "lblPage";
             this.lblPage.Size = new System.Drawing.Size(200, 40);
             this.lblPage.TabIndex = 12;
-            this.lblPage.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.Horizontal;
+            this.lblPage.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.ImageBeforeText;
             this.lblPage.Transparent = false;
             // 
             // btnMenu
@@ -266,7 +266,7 @@ namespace VALDENOR.UI.Documenting.Results
                     _selectedInfos.Clear();
                     if (_pnlList != null)
                     {
-                        _pnlList.ItemStyle = ListItemStyle.CheckBox_RightAligned;
+                        _pnlList.ItemStyle = ListItemStyle.Check;
                         _pnlList.UpdateCurrentPage();
                     }
                 }
@@ -405,7 +405,7 @@ namespace VALDENOR.UI.Documenting.Results
             numericBox.Title = StringsManager.GetString("PageNumber");
             numericBox.LowLimit = 1;
             numericBox.HighLimit = _pnlList.TotalPageCount;
-            numericBox.Style = TextStyle.NumberInteger;
+            numericBox.Style = TextStyle.Integer;
             numericBox.Message = string.Format("({0}~{1})", (int)numericBox.LowLimit, (int)numericBox.HighLimit);
             // The box shows 1-based page numbers, while the grid index is 0-based.
             numericBox.Value = _pnlList.CurrentPageIndex + 1;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Text;
 
 using SelreFen.Application.Core;
+using SelreFen.OS;
 using VALDENOR.Core;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Controls;
@@ -89,7 +90,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
         Stroke _stroke = Stroke.Oneway;
         ReadoutFormatType _readoutFormat = ReadoutFormatType.Value;
         bool _tapping = false;
-        TransmitterType _transmitterType = TransmitterType.Analog420mA;
+        TransmitterType _transmitterType = TransmitterType.Analog;
         HARTProcessType _HARTProcessType = HARTProcessType.None;
         /// <summary>
         /// Starts unsignalled. Entity_OnHartDeviceConnected sets it, and because it auto-resets,
@@ -630,7 +631,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
 
             if (_task.Category == VALDENOR.Documenting.Common.InstrumentCategory.PressureTransmitter)
             {
-                if (_transmitterType == TransmitterType.Analog420mA)
+                if (_transmitterType == TransmitterType.Analog)
                 {
                     if (this.UUT.OutputRange.Unit == ElectricUnit.mA)
                     {
@@ -741,7 +742,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     pressureSwitch.TestInfo = setStageInfo;
                     InstrumentTableManager.Update(pressureSwitch);
 
-                    TContactRunningPoint spRunningPoint = new TContactRunningPoint(pressureSwitch.SetPoint, 0, ProcessDirection.UpScale, 0, false, pressureSwitch.InputRange.LRV, pressureSwitch.InputRange.URV, 5);
+                    TContactRunningPoint spRunningPoint = new TContactRunningPoint(pressureSwitch.SetPoint, 0, ProcessDirection.UP, 0, false, pressureSwitch.InputRange.LRV, pressureSwitch.InputRange.URV, 5);
                     runningList = new TRunningPointList(spRunningPoint);
                     runningInfo = new TRunningInfo(null, _task, runningList, pmm, emm);
                     testform = new SwitchTestForm(runningInfo);
@@ -843,7 +844,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
 
                     if (this._HARTProcessType != HARTProcessType.None && (int)this.UUT.XferFunction.FunType != (int)HartService.Entity.TransferFunction)
                     {
-                        if (!HartService.Entity.SetTransferFunction(UUT.XferFunction.FunType)) errMsg = StringsManager.GetString(StringKey.ChangeHARTXFuncFailed);
+                        if (!HartService.Entity.SetTransferFunction((TransferFunctionType)(int)UUT.XferFunction.FunType)) errMsg = StringsManager.GetString(StringKey.ChangeHARTXFuncFailed);
                     }
 
                     #endregion
@@ -868,13 +869,13 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     HartService.Entity.SetProccessItem(HartProcessItem.PV, false);
                     break;
                 case HARTProcessType.AI:
-                    HartService.Entity.SetProccessItem(HartProcessItem.LOOP, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.LoopCurrent, false);
                     break;
                 case HARTProcessType.DI:
-                    HartService.Entity.SetProccessItem(HartProcessItem.VofRANGE, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.PercentOfRange, false);
                     break;
                 case HARTProcessType.PV:
-                    HartService.Entity.SetProccessItem(HartProcessItem.PercentTMT, false);
+                    HartService.Entity.SetProccessItem(HartProcessItem.PV, false);
                     break;
             }
             return true;

@@ -52,6 +52,6 @@ namespace VALDENOR.UI.Documenting.RunInfoProfile
         /// Shared mutable default: one repeat, 5 setpoints, increasing stroke, integer readout, no
         /// tapping. Changing its properties changes them for every user of this field.
         /// </summary>
-        public static DialGaugeRunInfoSettings DialGaugeRunInfo = new DialGaugeRunInfoSettings(1, 5, Stroke.Increasing, ReadoutFormatType.Integer, false);
+        public static DialGaugeRunInfoSettings DialGaugeRunInfo = new DialGaugeRunInfoSettings(1, 5, Stroke.Increasing, ReadoutFormatType.Value, false);
     }
 }

@@ -147,13 +147,13 @@ namespace VALDENOR.UI.Documenting.Search
         {
             RadioListItem[] items = new RadioListItem[]
             {
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Hour)), (int)DateTimeInternal.Last1Hour),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Day)), (int)DateTimeInternal.Last1Day),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Week)), (int)DateTimeInternal.Last1Week),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Month)), (int)DateTimeInternal.Last1Month),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last3Months)), (int)DateTimeInternal.Last3Months),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last6Months)), (int)DateTimeInternal.Last6Months),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.All)), (int)DateTimeInternal.All)
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aDay)), (int)DateTimeInternal.aDay),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aWeek)), (int)DateTimeInternal.aWeek),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aMonth)), (int)DateTimeInternal.aMonth),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.threeMonths)), (int)DateTimeInternal.threeMonths),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.sixMonths)), (int)DateTimeInternal.sixMonths),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aYear)), (int)DateTimeInternal.aYear),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.allTime)), (int)DateTimeInternal.allTime)
             };
 
             RadioListForm frm = new RadioListForm(liCreateTime.HeadText, items);
@@ -173,13 +173,13 @@ namespace VALDENOR.UI.Documenting.Search
         {
             RadioListItem[] items = new RadioListItem[]
             {
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Hour)), (int)DateTimeInternal.Last1Hour),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Day)), (int)DateTimeInternal.Last1Day),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Week)), (int)DateTimeInternal.Last1Week),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last1Month)), (int)DateTimeInternal.Last1Month),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last3Months)), (int)DateTimeInternal.Last3Months),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.Last6Months)), (int)DateTimeInternal.Last6Months),
-                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.All)), (int)DateTimeInternal.All)
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aDay)), (int)DateTimeInternal.aDay),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aWeek)), (int)DateTimeInternal.aWeek),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aMonth)), (int)DateTimeInternal.aMonth),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.threeMonths)), (int)DateTimeInternal.threeMonths),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.sixMonths)), (int)DateTimeInternal.sixMonths),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.aYear)), (int)DateTimeInternal.aYear),
+                new RadioListItem(StringsManager.GetString(EnumDescription.GetEnumDescription(DateTimeInternal.allTime)), (int)DateTimeInternal.allTime)
             };
 
             RadioListForm frm = new RadioListForm(liUpdateTime.HeadText, items);
@@ -270,8 +270,8 @@ namespace VALDENOR.UI.Documenting.Search
             // An empty array makes Ok see no keywords at all.
             this._searchKeys = new string[] { };
             this._isCategoryEnable = false;
-            this._updateTime = DateTimeInternal.All;
-            this._creationTime = DateTimeInternal.All;
+            this._updateTime = DateTimeInternal.allTime;
+            this._creationTime = DateTimeInternal.allTime;
             this._isExecutedEnable = false;
 
             this.liSearchKey.TailText = _searchKey;
@@ -303,7 +303,7 @@ namespace VALDENOR.UI.Documenting.Search
                     _searchKeysEnable = true;
                 }
             }
-            if ((!_searchKeysEnable) && (!_isCategoryEnable) && (!_isExecutedEnable) && (_creationTime == DateTimeInternal.All) && (_updateTime == DateTimeInternal.All))//当所有查询条件都为默认条件时，此时返回true
+            if ((!_searchKeysEnable) && (!_isCategoryEnable) && (!_isExecutedEnable) && (_creationTime == DateTimeInternal.allTime) && (_updateTime == DateTimeInternal.allTime))//当所有查询条件都为默认条件时，此时返回true
             {
                 _isSearchAll = true;
             }

@@ -95,16 +95,16 @@ namespace VALDENOR.UI.Documenting.Search
         /// <summary>
         /// Shared default instance, created when the class is first used. Unless the profile is
         /// loaded later, it starts with an empty search key, the category and executed-state
-        /// filters switched off, Pressure as the stored category, creation range Today and update
-        /// range Anytime.
+        /// filters switched off, PressureDialGauge as the stored category, creation range aDay and update
+        /// range allTime.
         /// </summary>
         public static TaskSearchSettings SearchSettings = new TaskSearchSettings("",
                                                                 false,
                                                                 InstrumentCategory.PressureDialGauge,
                                                                 false,
                                                                 false,
-                                                                DateTimeInternal.Today,
-                                                                DateTimeInternal.Anytime);
+                                                                DateTimeInternal.aDay,
+                                                                DateTimeInternal.allTime);
         private string _searchKey;
         private bool _isCategoryEnable;
         private InstrumentCategory _category;

@@ -80,7 +80,7 @@ namespace VALDENOR.UI.Documenting.Test
 
         private void liOperator_Tapped(object sender, EventArgs e)
         {
-            KeypadBox form = new KeypadBox(true);
+            KeypadBox form = new KeypadBox(true, false);
             form.Title = liOperator.HeadText;
             form.PadText = liOperator.TailText;
             form.MaxLength = 20;

@@ -25,7 +25,7 @@ namespace VALDENOR.UI.Documenting.Test
 
         int _repeats = 0;
         TValue _setValue = null;
-        SwitchSetActionType _switchActionType = SwitchSetActionType.BothMakeBreak;
+        SwitchSetActionType _switchActionType = SwitchSetActionType.Unknown;
         List<TValue> _openValues = new List<TValue>();
         List<TValue> _closeValues = new List<TValue>();
         private IContainer components = null;
@@ -148,8 +148,8 @@ namespace VALDENOR.UI.Documenting.Test
                                 // rolling window of the latest cycles. With repeats 2 and count 5,
                                 // rows 2 and 3 show cycles 3 and 4. A list that lags behind the
                                 // other gets a blank cell for a cycle it has not reached yet.
-                                _dataTable.SetCellText(2 + index, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 1 : 2, _openValues.Count - 1 < count - lastValuesCount + index ? "" : _openValues[count - lastValuesCount + index].ToString(), TableCell.DefaultForeColor);
-                                _dataTable.SetCellText(2 + index, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 2 : 1, _closeValues.Count - 1 < count - lastValuesCount + index ? "" : _closeValues[count - lastValuesCount + index].ToString(), TableCell.DefaultForeColor);
+                                _dataTable.SetCellText(2 + index, _switchActionType == SwitchSetActionType.Open ? 1 : 2, _openValues.Count - 1 < count - lastValuesCount + index ? "" : _openValues[count - lastValuesCount + index].ToString(), TableCell.DefaultForeColor);
+                                _dataTable.SetCellText(2 + index, _switchActionType == SwitchSetActionType.Open ? 2 : 1, _closeValues.Count - 1 < count - lastValuesCount + index ? "" : _closeValues[count - lastValuesCount + index].ToString(), TableCell.DefaultForeColor);
                             }
                         }
                         else if (lastValuesCount >= 3)
@@ -158,14 +158,14 @@ namespace VALDENOR.UI.Documenting.Test
                             // three cycles oldest first. With 5 repeats and 7 open and 6 close
                             // values, they show open[4..6] and close[4..5], and the newest reset
                             // cell stays blank.
-                            _dataTable.SetCellText(2, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 1 : 2, _openValues[count - 3].ToString(), TableCell.DefaultForeColor);
-                            _dataTable.SetCellText(2, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 2 : 1, _closeValues[count - 3].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(2, _switchActionType == SwitchSetActionType.Open ? 1 : 2, _openValues[count - 3].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(2, _switchActionType == SwitchSetActionType.Open ? 2 : 1, _closeValues[count - 3].ToString(), TableCell.DefaultForeColor);
 
-                            _dataTable.SetCellText(3, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 1 : 2, _openValues[count - 2].ToString(), TableCell.DefaultForeColor);
-                            _dataTable.SetCellText(3, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 2 : 1, _closeValues[count - 2].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(3, _switchActionType == SwitchSetActionType.Open ? 1 : 2, _openValues[count - 2].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(3, _switchActionType == SwitchSetActionType.Open ? 2 : 1, _closeValues[count - 2].ToString(), TableCell.DefaultForeColor);
 
-                            _dataTable.SetCellText(4, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 1 : 2, _openValues.Count - 1 < count - 1 ? "" : _openValues[count - 1].ToString(), TableCell.DefaultForeColor);
-                            _dataTable.SetCellText(4, _switchActionType == SwitchSetActionType.FallMakeRiseBreak ? 2 : 1, _closeValues.Count - 1 < count - 1 ? "" : _closeValues[count - 1].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(4, _switchActionType == SwitchSetActionType.Open ? 1 : 2, _openValues.Count - 1 < count - 1 ? "" : _openValues[count - 1].ToString(), TableCell.DefaultForeColor);
+                            _dataTable.SetCellText(4, _switchActionType == SwitchSetActionType.Open ? 2 : 1, _closeValues.Count - 1 < count - 1 ? "" : _closeValues[count - 1].ToString(), TableCell.DefaultForeColor);
                         }
                     }
                 }
@@ -241,8 +241,8 @@ namespace VALDENOR.UI.Documenting.Test
             // action points as Engage, and every other type stores them as Disengage. engageValue
             // is likewise always the reset-point average. calculateError keeps the value from this
             // second call, so repeatability comes from the action-point side.
-            TValue engageValue = beforeOffsetRunningResultPoints[0].GetSwitchingValueAvg(_switchActionType == SwitchSetActionType.FallMakeRiseBreak ? SwitchStatus.Disengage : SwitchStatus.Engage, out calculateError);
-            TValue disengageValue = beforeOffsetRunningResultPoints[0].GetSwitchingValueAvg(_switchActionType == SwitchSetActionType.FallMakeRiseBreak ? SwitchStatus.Engage : SwitchStatus.Disengage, out calculateError);
+            TValue engageValue = beforeOffsetRunningResultPoints[0].GetSwitchingValueAvg(_switchActionType == SwitchSetActionType.Open ? SwitchStatus.Disengage : SwitchStatus.Engage, out calculateError);
+            TValue disengageValue = beforeOffsetRunningResultPoints[0].GetSwitchingValueAvg(_switchActionType == SwitchSetActionType.Open ? SwitchStatus.Engage : SwitchStatus.Disengage, out calculateError);
             ErrorResult spe = TErrorCalculation.CalculateSwitchSetPointDiviationError(UUT, setpointValue, disengageValue);
             ErrorResult repeatability = null;
             // A single cycle has no spread, so repeatability stays null and its cell is left
@@ -311,11 +311,11 @@ namespace VALDENOR.UI.Documenting.Test
                     // Every other type puts engage points there.
                     TResultContactPoint point = it[i, SwitchStatus.Disengage];
                     if (point != null)
-                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.RiseMakeFallBreak ? count : count + 1, point.ActionValue.ToString());
+                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Closed ? count : count + 1, point.ActionValue.ToString());
 
                     point = it[i, SwitchStatus.Engage];
                     if (point != null)
-                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.RiseMakeFallBreak ? count + 1 : count, point.ActionValue.ToString());
+                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Closed ? count + 1 : count, point.ActionValue.ToString());
                 }
             }
         }

@@ -148,7 +148,7 @@ namespace VALDENOR.UI.Documenting.Test
             {
                 // Without dial-gauge process settings, tapping is off and the readout is digital.
                 bool tap = false;
-                ReadoutFormatType readoutFormat = ReadoutFormatType.Digital;
+                ReadoutFormatType readoutFormat = ReadoutFormatType.Value;
                 if (this.UUT.TestInfo.ProcessSetting is TDialGaugeProcessTestSettings)
                 {
                     tap = (this.UUT.TestInfo.ProcessSetting as TDialGaugeProcessTestSettings).TapEnable;

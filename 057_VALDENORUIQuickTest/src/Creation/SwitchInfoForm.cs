@@ -301,10 +301,10 @@ namespace VALDENOR.UI.QuickTest.Creation
         {
             TaskFuzzySearchKey key = new TaskFuzzySearchKey(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
             PressureSwitch newShift = new PressureSwitch(StringsManager.GetString("PressureSwitch"), string.Empty, string.Empty, string.Empty,
-                string.Empty, string.Empty, CreationFlag.Idle, _range, new TError(
+                string.Empty, string.Empty, CreationFlag.Idle, _range, new TError(ErrorDivideType.Value, ErrorCalType.Output, new System.Collections.Generic.List<SegmentError> {
                 new SegmentError(ErrorType.Span,
                 new SegmentInfo(_range.LRV, _range.URV, _range.Unit),
-                new SpanErrorTolerance(new TValue(_accuracy, 3)))),
+                new SpanErrorTolerance(new TValue(_accuracy, 3))) }),
                 null, Guid.Empty, 0, key, _pressureType, new TValue(_setPoint), _actionType, _switchCategory, _deadbandMin, _deadbandMax);
 
             RefTask = new TTask(newShift);

@@ -1,20 +1,17 @@
 namespace VALDENOR.UI.QuickTest.Results
 {
-    using Common;
     using Components;
     using Components.FullForm;
     using Components.PopupForms;
-    using Controls;
-    using Documenting;
-    using Documenting.Common;
-    using Documenting.DataAccess;
-    using Documenting.DataInterface.QuickTest;
-    using Documenting.QuickTest;
+    using Documenting = global::VALDENOR.Documenting;
+    using global::VALDENOR.Documenting.Common;
+    using global::VALDENOR.Documenting.DataAccess;
+    using global::VALDENOR.Documenting.DataInterface.QuickTest;
+    using global::VALDENOR.Documenting.QuickTest;
     using global::VALDENOR.UI.Components.Components;
     using global::VALDENOR.Windows.Controls;
     using global::VALDENOR.Windows.Forms;
     using global::VALDENOR.Windows.Helper;
-    using Helper;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

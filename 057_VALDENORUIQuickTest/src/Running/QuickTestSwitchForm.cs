@@ -15,6 +15,7 @@ using VALDENOR.Resources;
 using VALDENOR.UI.Components;
 using VALDENOR.UI.Components.PopupForms;
 using VALDENOR.UI.QuickTest.Running.Channels;
+using TestChannel = VALDENOR.UI.Documenting.Test.Channels.TestChannel;
 using VALDENOR.UI.QuickTest.Running.Components;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;

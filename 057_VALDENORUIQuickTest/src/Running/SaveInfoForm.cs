@@ -250,7 +250,7 @@ namespace VALDENOR.UI.QuickTest.Running
         {
             // SN and operator set IsEmptyable, but this keypad keeps its default, since an empty
             // name is rejected on OK anyway.
-            KeypadBox form = new KeypadBox(true);
+            KeypadBox form = new KeypadBox(true, false);
             form.Title = liName.HeadText;
             form.PadText = liName.TailText;
             form.MaxLength = 20;
@@ -269,7 +269,7 @@ namespace VALDENOR.UI.QuickTest.Running
 
         private void liSN_Tapped(object sender, EventArgs e)
         {
-            KeypadBox entity = new KeypadBox(true);
+            KeypadBox entity = new KeypadBox(true, false);
             entity.Title = this.liSN.HeadText;
             entity.PadText = this.liSN.TailText;
             entity.MaxLength = 20;
@@ -287,7 +287,7 @@ namespace VALDENOR.UI.QuickTest.Running
 
         private void liOperator_Tapped(object sender, EventArgs e)
         {
-            KeypadBox form = new KeypadBox(true);
+            KeypadBox form = new KeypadBox(true, false);
             form.Title = liOperator.HeadText;
             form.PadText = liOperator.TailText;
             form.MaxLength = 20;

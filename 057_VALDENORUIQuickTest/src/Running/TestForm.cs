@@ -1,6 +1,8 @@
 using VALDENOR.Documenting.Base;
 using VALDENOR.UI.Components;
 using VALDENOR.UI.QuickTest.Running.Channels;
+using TestChannel = VALDENOR.UI.Documenting.Test.Channels.TestChannel;
+using ElectricTestChannel = VALDENOR.UI.Documenting.Test.Channels.ElectricTestChannel;
 using VALDENOR.UI.QuickTest.Running.Components;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Base;
@@ -24,7 +26,7 @@ namespace VALDENOR.UI.QuickTest.Running
             get { return _runningInfo; }
             protected set { _runningInfo = value; }
         }
-        protected Documenting.Instruments.Instrument UUT
+        protected VALDENOR.Documenting.Instruments.Instrument UUT
         {
             get { return RunningInfo.Task.Instrument; }
         }

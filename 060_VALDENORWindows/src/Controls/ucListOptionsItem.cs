@@ -13,7 +13,7 @@ namespace VALDENOR.Windows.Controls
 	/// </summary>
 	public enum ListOptionsItemStyle { TextEdit, ImageEdit, TextView, ImageView,
 		// Other names the setting screens use: a fixed value shown, or one to choose.
-		Normal = TextView, List = TextView, Confirm = TextEdit, None = TextEdit }
+		Normal = TextView, List = TextView, Confirm = TextEdit, None = TextEdit, Disabled = TextView, ReadOnly = TextView }
 	public delegate void OnOptionsSelectedChangedHandler(object sender, EventArgs e);
 
 	/// <summary>

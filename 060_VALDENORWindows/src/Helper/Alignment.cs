@@ -26,6 +26,10 @@ namespace VALDENOR.Windows.Helper
         RightCenter = MiddleRight,
         VCenter = MiddleCenter,
         DefaultEnum = MiddleCenter,
+        // Middle-row names the unit converter and PSV test screens use.
+        VCenter_Left = MiddleLeft,
+        CenterCenter = MiddleCenter,
+        CenterRight = MiddleRight,
     }
 
     public enum VerticalAlignment

@@ -14,10 +14,14 @@ namespace VALDENOR.Windows.Helper
         // Other names the screens use for these layouts.
         Default = Overlay,
         ImageAtLeftTextAtRight = ImageBeforeText,
+        TILeftTextRight = ImageBeforeText,
         TextLeftImageRight = TextBeforeImage,
         OverlayImageBelowText = Overlay,
         // A label with text only.
         None = Overlay,
+        TextAloneWithoutImage = Overlay,
+        // Image and text side by side (the PSV test result labels).
+        Horinzontal = ImageBeforeText,
     }
 
     /// <summary>
@@ -32,6 +36,7 @@ namespace VALDENOR.Windows.Helper
         // Other names the setting screens use: plain rows, rows that open an editor, selectable rows.
         Normal = None,
         HeadAndTail = None,
+        BackAndBorderAndText = None,
         Text = None,
         Setting = Next,
         Edit = Next,
@@ -57,6 +62,11 @@ namespace VALDENOR.Windows.Helper
         List = None,
         DeleteBtn = Check,
         CheckButton = Check,
+        // Names the leak and PSV test screens use: rows that open an editor, result rows, rows picked in delete mode.
+        Long = Next,
+        OnlyHead = Next,
+        Information = None,
+        SelectItem = Check,
     }
 
     /// <summary>
@@ -90,6 +100,8 @@ namespace VALDENOR.Windows.Helper
         Display = Integer,
         HalfSizeText = Integer,
         Flowing = Double,
+        // The PSV test's page number box, bounded by HighLimit.
+        UpperLimit = Integer,
     }
 
     /// <summary>
@@ -116,6 +128,7 @@ namespace VALDENOR.Windows.Helper
         TransparentDraw = DefaultKeyColor,
         // The whole image scaled into the box, drawn plainly.
         ZoomXY = Normal,
+        Automatic = Normal,
     }
 
     /// <summary>

@@ -36,7 +36,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
         /// <summary>
         /// Any direction other than Up is drawn in the falling-run colour.
         /// </summary>
-        public bool IsUp { get { return ProcessDirection == ProcessDirection.Up; } }
+        public bool IsUp { get { return ProcessDirection == ProcessDirection.UP; } }
         #endregion
         #region ctor
         public ErrorGraphPoint(double error, double percent, ProcessDirection dir)

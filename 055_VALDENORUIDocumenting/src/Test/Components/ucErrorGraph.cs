@@ -365,7 +365,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
 
             string err = SelreFen.Conversion.TextConverter.Format(MaxError, Decimals);
             GraphicsHelper.DrawString(gImage, string.Format("Max: {0}{1}", err, ErrorUnit), scaleTextFont, this.ForeColor,
-                this.BackColor, rect, Alignment.Right | Alignment.Middle, true);
+                this.BackColor, rect, Alignment.MiddleRight, true);
         }
         /// <summary>
         /// Draws only the newest point and the segment from its predecessor. Returns false when

@@ -53,7 +53,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
             this.lblValue.Name = "lblValue";
             this.lblValue.Size = new System.Drawing.Size(320, 90);
             this.lblValue.TabIndex = 0;
-            this.lblValue.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.NoTextNoImage;
+            this.lblValue.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.None;
             this.lblValue.Transparent = false;
             // 
             // lblUnit
@@ -62,7 +62,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
             this.lblUnit.Name = "lblUnit";
             this.lblUnit.Size = new System.Drawing.Size(150, 40);
             this.lblUnit.TabIndex = 1;
-            this.lblUnit.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.NoTextNoImage;
+            this.lblUnit.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.None;
             this.lblUnit.Transparent = false;
             // 
             // lblTapped
@@ -71,7 +71,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
             this.lblTapped.Name = "lblTapped";
             this.lblTapped.Size = new System.Drawing.Size(150, 40);
             this.lblTapped.TabIndex = 2;
-            this.lblTapped.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.NoTextNoImage;
+            this.lblTapped.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.None;
             this.lblTapped.Transparent = false;
             // 
             // lblSwitchInfo
@@ -80,7 +80,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
             this.lblSwitchInfo.Name = "lblSwitchInfo";
             this.lblSwitchInfo.Size = new System.Drawing.Size(320, 90);
             this.lblSwitchInfo.TabIndex = 3;
-            this.lblSwitchInfo.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.NoTextNoImage;
+            this.lblSwitchInfo.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.None;
             this.lblSwitchInfo.Transparent = false;
             // 
             // lblTextInput
@@ -89,7 +89,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
             this.lblTextInput.Name = "lblTextInput";
             this.lblTextInput.Size = new System.Drawing.Size(320, 90);
             this.lblTextInput.TabIndex = 4;
-            this.lblTextInput.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.NoTextNoImage;
+            this.lblTextInput.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.None;
             this.lblTextInput.Transparent = false;
             // 
             // ucTestChannel

@@ -40,7 +40,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
                         //初始界面
                         lblSwitchInfo.Visible = lblTapped.Visible = lblTextInput.Visible = false;
                         lblValue.Visible = lblUnit.Visible = true;
-                        lblValue.Alignment = Alignment.HorizontalCenter;
+                        lblValue.Alignment = Alignment.MiddleCenter;
                         lblValue.Font = new Font("Arial Narrow", 70f, FontStyle.Bold);
                         lblUnit.Text = _testCH.UnitText;
                         //注册数据更新事件
@@ -58,7 +58,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
                         //初始界面
                         lblSwitchInfo.Visible = lblTapped.Visible = lblTextInput.Visible = false;
                         lblValue.Visible = lblUnit.Visible = true;
-                        lblValue.Alignment = Alignment.HorizontalCenter;
+                        lblValue.Alignment = Alignment.MiddleCenter;
                         lblValue.Font = new Font("Arial Narrow", 70f, FontStyle.Bold);
                         lblUnit.Text = _testCH.UnitText;
                         //注册数据更新事件
@@ -88,12 +88,12 @@ namespace VALDENOR.UI.Documenting.Test.Components
                         lblTapped.Visible = (_testCH as IndicationTestChannel).TappedEnable;
                         lblTextInput.Border = true;
                         lblTextInput.DashBorder = true;
-                        lblTextInput.Alignment = Alignment.HorizontalCenter;
+                        lblTextInput.Alignment = Alignment.MiddleCenter;
                         lblTextInput.Font = new Font("Arial Narrow", 70f, FontStyle.Bold);
                         lblTapped.Text = StringsManager.GetString("Task_NotTapped");
-                        // Only the V_AI format shows the channel unit; every other format shows
+                        // Only the Value format shows the channel unit; every other format shows
                         // the scale label.
-                        lblUnit.Text = (_testCH as IndicationTestChannel).ReadoutFormat == ReadoutFormatType.V_AI ?
+                        lblUnit.Text = (_testCH as IndicationTestChannel).ReadoutFormat == ReadoutFormatType.Value ?
                             _testCH.UnitText : StringsManager.GetString("ReadoutFormat_Scale");
                         //注册数据更新事件
                         _testCH.OnPVTextChanged += new TestChannel.OnPVTextChangeHandler(_testCH_OnPVTextChanged);

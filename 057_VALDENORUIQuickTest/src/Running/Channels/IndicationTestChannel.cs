@@ -4,6 +4,7 @@ using VALDENOR.Module.Base;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Common;
 using SelreFen.Application.Core;
+using VALDENOR.UI.Documenting.Test.Channels;
 using Res = VALDENOR.Resources.StringsManager;
 
 namespace VALDENOR.UI.QuickTest.Running.Channels

@@ -4,6 +4,7 @@ using VALDENOR.Module.Common;
 using VALDENOR.Module.Pressure;
 using System.Drawing;
 using SelreFen.Application.Core;
+using VALDENOR.UI.Documenting.Test.Channels;
 
 namespace VALDENOR.UI.QuickTest.Running.Channels
 {

@@ -3,6 +3,7 @@ using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Channels;
 using System.Drawing;
 using VALDENOR.Module.Common;
+using VALDENOR.UI.Documenting.Test.Channels;
 
 namespace VALDENOR.UI.QuickTest.Running.Channels
 {

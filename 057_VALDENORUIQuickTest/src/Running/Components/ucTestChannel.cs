@@ -8,6 +8,8 @@ using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Resources;
 using VALDENOR.UI.QuickTest.Running.Channels;
+using TestChannel = VALDENOR.UI.Documenting.Test.Channels.TestChannel;
+using ElectricTestChannel = VALDENOR.UI.Documenting.Test.Channels.ElectricTestChannel;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Helper;
 using SelreFen.Application.Core;

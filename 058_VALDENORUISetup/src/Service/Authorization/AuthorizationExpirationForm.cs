@@ -69,12 +69,12 @@ namespace VALDENOR.UI.Setup.Service.Authorization
             textBox.Parent = this;
 
             numericKeyPad = new ucNumericKeyPad();
+            numericKeyPad.Parent = this;
             numericKeyPad.Location = new Point(0, 330);
             numericKeyPad.Size = new Size(800, 341);
             numericKeyPad.Mode = NumericPadMode.AllNum;
             numericKeyPad.OnPadKeyPressed += new OnKeyboardClickEventHander(numericKeyPad_OnPadKeyPressed);
             numericKeyPad.OnPadEnter += new OnPadEnterEventHandler(numericKeyPad_OnPadEnter);
-            numericKeyPad.Parent = this;
 
             btnDone = new ucButton();
             btnDone.Location = new Point(400, 679);

@@ -175,7 +175,7 @@ namespace Tool.MainBoardCheck.SCommandsCollection
             // The structure is seeded with the current time, then overwritten by the RTC read;
             // ERROR is returned if the read fails.
             SelreFen.OS.SYSTEMTIME sysTime = new SelreFen.OS.SYSTEMTIME(DateTime.Now);
-            if(RTC.GetSysTime(ref sysTime))
+            if(RTC.GetSysTime(out sysTime))
                 return sysTime.ToString();
 
             return RESP_ERROR;      
@@ -216,7 +216,7 @@ namespace Tool.MainBoardCheck.SCommandsCollection
             if (FM24CL64.Write(address, testBytes) == testBytes.Length)
             {
                 byte[] readBytes = null;
-                if (FM24CL64.Read(address, (byte)testBytes.Length, out readBytes) == testBytes.Length)
+                if (FM24CL64.Read(address, (byte)testBytes.Length, ref readBytes) == testBytes.Length)
                 {
                     // Convert to string
                     string readString = Encoding.ASCII.GetString(readBytes, 0, readBytes.Length);

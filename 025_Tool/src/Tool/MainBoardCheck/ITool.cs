@@ -1,0 +1,20 @@
+using VALDENOR.Communication.Comm;
+using VALDENOR.Core.Platform;
+using Tool.MainBoardCheck.SCommandsCollection;
+
+namespace Tool.MainBoardCheck
+{
+    /// <summary>
+    /// The tool's system start-up, run before its form: the board's lines, the test commands on the
+    /// SCPI listener and the communication clients that hand it the commands.
+    /// </summary>
+    public static class ITool
+    {
+        public static void InitializeSystem()
+        {
+            Gpios.Initialize();
+            SCPICommand.Initialize();
+            CommClients.Initialize();
+        }
+    }
+}

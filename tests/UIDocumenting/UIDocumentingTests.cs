@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using SelreFen.Application.Core;
+using SelreFen.Protocols.Ascii;
+using VALDENOR.Documenting;
+using VALDENOR.Documenting.Base;
+using VALDENOR.Documenting.Common;
+using VALDENOR.Documenting.DataAccess;
+using VALDENOR.Documenting.DataInterface;
+using VALDENOR.Documenting.DataInterface.Base;
+using VALDENOR.Documenting.Error;
+using VALDENOR.Documenting.Instruments;
+using VALDENOR.Documenting.Search;
+using VALDENOR.Module.Base;
+using VALDENOR.Module.Channels;
+using VALDENOR.Module.Common;
+using VALDENOR.Module.Pressure;
+using VALDENOR.Stubs.Module;
+using VALDENOR.UI.Components.PopupForms;
+using VALDENOR.UI.Documenting.Creation;
+using VALDENOR.UI.Documenting.Search;
+using VALDENOR.UI.Documenting.Test;
+using VALDENOR.Windows.Controls;
+using VALDENOR.Windows.Helper;
+using Xunit;
+
+namespace VALDENOR.Tests
+{
+    /// <summary>
+    /// The documenting screens (055) under Xvfb: a calibration task run point by point, saved and
+    /// found again, and a creation the form refuses.
+    /// </summary>
+    [Collection("IPM")]
+    public class UIDocumentingTests
+    {
+        static T Field<T>(object owner, string name)
+        {
+            for (Type t = owner.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return (T)f.GetValue(owner);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        /// <summary>A touch on the button, as the touch panel reports it.</summary>
+        static void Tap(ucBaseControl button)
+        {
+            typeof(ucBaseControl).GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(button, new object[] { new GestureEventArgs(20, 20) });
+        }
+
+        static IMessagePopup OpenPopup()
+        {
+            for (int i = 0; i < 250; i++)
+            {
+                foreach (Form form in Application.OpenForms)
+                    if (form is IMessagePopup) return (IMessagePopup)form;
+                Thread.Sleep(20);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// IPM reaches its module over its own serial port; here the module stand-in is its line to
+        /// the module (only the transport is replaced), and IPM initializes from it as at start-up.
+        /// </summary>
+        static PressureModuleCommand ConnectIPM(PressureModuleStandIn device)
+        {
+            PressureModuleCommand own = IPM.Entity.PMCommand;
+            typeof(PressureModule).GetProperty("PMCommand").SetValue(IPM.Entity, new PressureModuleCommand(1, new AsciiDispatcher(device), false), null);
+            Assert.True(IPM.Entity.Initialize());
+            // The barometric module, whose reading IPM takes as the atmosphere, is not there.
+            IPM.Entity.GetAtmosphere = () => 101.325f;
+            IPM.Entity.PUnit = PressureUnit.kPa;
+            IPM.Entity.PType = PressureType.Gauge;
+            return own;
+        }
+
+        /// <summary>As IPM's reading loop: the module's reading goes to IPM in kPa.</summary>
+        static void Apply(PressureModuleStandIn device, double kPa)
+        {
+            device.Pressure_kPa = kPa;
+            float[] pv;
+            string unit;
+            Assert.True(IPM.Entity.PMCommand.ReadPV(out pv, out unit));
+            double value = PressureUnit.ConverttoKPa(pv[0], Units.GetUnitByName(unit));
+            IPM.Entity.SetProcessValues(PressureType.Gauge, value, value, 100);
+        }
+
+        [Fact]
+        public void PressureTaskWithThreePointsRunsIsSavedAndFoundBySearch()
+        {
+            string sn = "DOC-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            TRange range = new TRange(1, 0, 600, PressureUnit.kPa);
+            TError error = new TError(ErrorDivideType.Percent, ErrorCalType.Output, new List<SegmentError> {
+                new SegmentError(ErrorType.RELATIVETOSPAN, new SegmentInfo((TValue)0d, (TValue)100d, new TextualUnit("%")), new SpanErrorTolerance(new TValue(0.1, 3)))
+            });
+            PressureDigitalGauge gauge = new PressureDigitalGauge("Gauge " + sn, sn, "", "", "", "", CreationFlag.Local, range, error, null,
+                Guid.Empty, 0, new TaskFuzzySearchKey("Gauge " + sn, sn, "", "", ""), PressureType.Gauge);
+            gauge.Settings = new InstrumentSettings();
+            InstrumentTableManager.Add(gauge);
+            TTask task = new TTask(gauge);
+
+            // As RunInfoForm starts a digital gauge: three points, one way up, one repeat.
+            List<TPoint> points = new List<TPoint> { new TPoint(0, 1), new TPoint(300, 1), new TPoint(600, 1) };
+            gauge.TestInfo = new TTestInfo(new TProcessTestSettings(1, Stroke.NUp, 1, 1, 1, points));
+            TRunningPointList list = new TRunningPointList(points, Stroke.NUp, 1, 1, 1, 1, double.MinValue, double.MaxValue);
+            TRunningInfo info = new TRunningInfo(null, task, list, IPM.Entity, new IndicationChannel(task.Name, gauge.InputRange));
+
+            PressureModuleStandIn device = new PressureModuleStandIn();
+            PressureModuleCommand own = ConnectIPM(device);
+            try
+            {
+                using (TypicalTestForm form = new TypicalTestForm(info))
+                {
+                    form.Show();
+                    Assert.Equal(RunningState.Running, info.RunningState);
+                    // The gauge reads its nominal value; the standard sees 0.3 kPa more at 300 kPa.
+                    double[] applied = { 0, 300.3, 600 };
+                    foreach (double kPa in applied)
+                    {
+                        Apply(device, kPa);
+                        Tap(Field<ucIconButton>(form, "btnNextPoint"));
+                    }
+                    Assert.Equal(RunningState.Finished, info.RunningState);
+                    Assert.True(Field<bool>(form, "_isPassed"));
+
+                    TResultProcessPointList results = info.ProcessRunningResultPointList.ConvertToResultPointList();
+                    Assert.Equal(3, results[0].Count);
+                    Assert.Equal(300.3, results[0][1].InputValue.ToDouble(), 3);
+
+                    using (SaveInfoForm save = new SaveInfoForm(info, true))
+                    {
+                        save.Show();
+                        Tap(Field<ucButton>(save, "btnOK"));
+                        Assert.Equal(DialogResult.OK, save.DialogResult);
+                    }
+                }
+            }
+            finally
+            {
+                typeof(PressureModule).GetProperty("PMCommand").SetValue(IPM.Entity, own, null);
+            }
+
+            List<DITRsultInfoHeader> saved = ResultTableManager.LoadResultsByTaskID(task.ID);
+            Assert.Single(saved);
+            TResultInfo result = ResultTableManager.Load(saved[0].ID);
+            Assert.True(result.IsPassed);
+            Assert.Equal(3, result.ResultData.ProcessPointList[0].Count);
+
+            // The search screen finds the task by its serial number with the saved search settings.
+            TaskSearchSettings.SearchSettings.SearchKey = sn;
+            TaskSearchSettings.SearchSettings.IsCategoryEnable = false;
+            TaskSearchSettings.SearchSettings.IsExtcuteEnable = false;
+            TaskSearchSettings.SearchSettings.CreationDateTime = DateTimeInternal.allTime;
+            TaskSearchSettings.SearchSettings.UpdateTime = DateTimeInternal.allTime;
+            using (SearchResultForm found = new SearchResultForm())
+            {
+                Assert.Equal(1, Field<int>(found, "_count"));
+                List<DITTaskHeader> tasks = InstrumentTableManager.Search(Field<SearchCondition>(found, "_condition"), 0, 10);
+                Assert.Equal(task.ID, tasks[0].ID);
+                Assert.Equal(1, tasks[0].ResultCount);
+            }
+        }
+
+        [Fact]
+        public void CreationWithAnEmptyNameIsRefused()
+        {
+            GlobalPopupManager.Start();
+            Assert.True(GlobalPopupManager.InitializedEvent.WaitOne(5000, false));
+            int before = InstrumentTableManager.GetInstrumentCount();
+
+            using (TransmitterForm form = new TransmitterForm("PressureTransmitter", CreationMode.NEW, null, Guid.Empty))
+            {
+                form.Show();
+                ucListItem liName = Field<ucListItem>(form, "liName");
+                liName.TailText = string.Empty;
+                // The OK button (btnMenu in NEW mode) waits on the message popup, so it is tapped off this thread.
+                Thread ok = new Thread(() => Tap(Field<ucIconButton>(form, "btnMenu")));
+                ok.IsBackground = true;
+                ok.Start();
+
+                IMessagePopup popup = OpenPopup();
+                Assert.NotNull(popup);
+                Assert.Equal(VALDENOR.Resources.StringsManager.GetString("Msg_NameCannotBeEmpty"), Field<string>(popup, "_message"));
+                popup.Invoke((MethodInvoker)delegate { Tap(Field<ucIconButton>(popup, "btnOK")); });
+                Assert.True(ok.Join(5000));
+
+                Assert.NotEqual(DialogResult.OK, form.DialogResult);
+                Assert.Null(form.RefTask);
+            }
+            Assert.Equal(before, InstrumentTableManager.GetInstrumentCount());
+        }
+    }
+}
