@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO.Ports;
 using System.Text;
+using System.Threading;
 using SelreFen.Comm.Core;
 
 namespace VALDENOR.Stubs.Module
@@ -10,9 +12,10 @@ namespace VALDENOR.Stubs.Module
     /// Stand-in for a pressure measurement module on the instrument's internal bus (the device
     /// behind PressureModuleCommand). It is the transport the code talks through (an IComm), so an
     /// AsciiDispatcher over it sends the module's ASCII commands ("001:R:OVER::\r") and gets
-    /// "001:F:R:OVER:&lt;data&gt;\r\n" back, as a module would. It answers identity, range,
+    /// "001:F:OVER:&lt;data&gt;" and Terminator back, as a module would. It answers identity, range,
     /// reading and zero commands; the reading and the identity are set by whoever uses it.
-    /// With Silent set it answers nothing, like a module that is unplugged.
+    /// With Silent set it answers nothing, like a module that is unplugged. Serve puts it behind a
+    /// serial line instead (the device end of a socat pseudo-terminal).
     /// </summary>
     public class PressureModuleStandIn : IComm
     {
@@ -29,6 +32,8 @@ namespace VALDENOR.Stubs.Module
         public double Pressure_kPa;
         public double ZeroOffset_kPa;
         public bool Silent;
+        /// <summary>Ends each reply; IPM's AsyncAsciiDispatcher splits replies at a NUL ("\0").</summary>
+        public string Terminator = "\r\n";
         /// <summary>Every command received, without address and terminator.</summary>
         public readonly List<string> Received = new List<string>();
 
@@ -71,6 +76,31 @@ namespace VALDENOR.Stubs.Module
 
         public event DataReceivedEventHandler OnDataReceived { add { } remove { } }
 
+        /// <summary>Answers the commands read from the serial line portName until the returned port is closed.</summary>
+        public SerialPort Serve(string portName)
+        {
+            SerialPort port = new SerialPort(portName) { ReadTimeout = 100 };
+            port.Open();
+            Thread reader = new Thread(() => {
+                byte[] buf = new byte[256];
+                while (port.IsOpen)
+                {
+                    try
+                    {
+                        Write(buf, 0, port.Read(buf, 0, buf.Length));
+                        byte[] reply;
+                        lock (output) { reply = output.ToArray(); output.Clear(); }
+                        port.Write(reply, 0, reply.Length);
+                    }
+                    catch (TimeoutException) { }
+                    catch (Exception) { return; }
+                }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            return port;
+        }
+
         private void Answer(string line)
         {
             // "001:R:OVER::" -> address "001", command "R:OVER", arguments after it.
@@ -94,15 +124,15 @@ namespace VALDENOR.Stubs.Module
                 case "W:OZERO": ZeroOffset_kPa = Pressure_kPa; data = "OK"; break;
                 case "W:MZERO": ZeroOffset_kPa = 0; data = "OK"; break;
                 default:
-                    Reply(parts[0], "E", command, "ERR");
+                    Reply(parts[0], "E", parts[2], "ERR");
                     return;
             }
-            Reply(parts[0], "F", command, data);
+            Reply(parts[0], "F", parts[2], data);
         }
 
         private void Reply(string address, string status, string command, string data)
         {
-            byte[] bytes = Encoding.ASCII.GetBytes(string.Format("{0}:{1}:{2}:{3}\r\n", address, status, command, data));
+            byte[] bytes = Encoding.ASCII.GetBytes(string.Format("{0}:{1}:{2}:{3}{4}", address, status, command, data, Terminator));
             lock (output) foreach (byte b in bytes) output.Enqueue(b);
         }
     }
