@@ -33,6 +33,7 @@ namespace VALDENOR.Communication.Comm
             : base(portName, baudRate, parity, dataBits, stopBits)
         {
             DataReceived += new SerialDataReceivedEventHandler(iSerialClient_DataReceived);
+            SerialDataWatcher.Watch(this);
         }
 
         /// <summary>

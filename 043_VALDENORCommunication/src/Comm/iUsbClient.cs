@@ -199,6 +199,7 @@ namespace VALDENOR.Communication.Comm
                 // once on the same port.
                 UsbSerial.DataReceived -= new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
                 UsbSerial.DataReceived += new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
+                SerialDataWatcher.Watch(UsbSerial);
                 UsbSerial.WriteTimeout = 5000;
                 // Send(string) and SendCommand encode their text through this setting.
                 UsbSerial.Encoding = Encoding.UTF8;

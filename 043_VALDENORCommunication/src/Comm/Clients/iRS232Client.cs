@@ -141,6 +141,7 @@ namespace VALDENOR.Communication.Comm.Clients
                 // twice.
                 RS232Serial.DataReceived -= iSerialClient_DataReceived;
                 RS232Serial.DataReceived += iSerialClient_DataReceived;
+                SerialDataWatcher.Watch(RS232Serial);
                 // A write blocks for at most 5 s.
                 RS232Serial.WriteTimeout = 5000;
                 RS232Serial.Encoding = Encoding.UTF8;
