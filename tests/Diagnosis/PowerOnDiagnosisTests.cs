@@ -1,0 +1,36 @@
+using System;
+using System.Runtime.InteropServices;
+using SelreFen.Application.ExceptionV2;
+using VALDENOR.Core;
+using VALDENOR.Core.Platform;
+using VALDENOR.Diagnosis;
+using VALDENOR.Resources;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class PowerOnDiagnosisTests {
+        struct Io { public ushort Number; public ushort Type; }
+
+        // The board stand-in reads back a level set on a pin: here the 1.2 V good input, extended GPIO 101.
+        [DllImport("TdxAllLibrariesDll.dll")]
+        static extern int Gpio_SetLevel(IntPtr gpio, Io io, int level);
+
+        [Fact]
+        public void LowOnePointTwoVoltGoodPinRaisesCode121AndHighPinClearsIt() {
+            // As the program starts: the language (the items' messages come from it), then the GPIOs.
+            StringsManager.SetCurrentLanguage(Helper.GetCurrentLanguageName());
+            Assert.True(Gpios.Initialize());
+            var pin = new Io { Number = 101, Type = 1 };
+            Gpio_SetLevel(IntPtr.Zero, pin, 0);
+            MainBoardPowerOnDiagnosis.PowerOnDiagnosis();
+            var fault = ExceptionManager.Find((ushort)ExceptionCode.MainBoard1P2VAbnormal);
+            Assert.True(fault != null && fault.Active && fault.Option.Diagnosable);
+            Assert.Equal(StringsManager.GetString("Exception121"), fault.Message);
+            Assert.Null(ExceptionManager.Find((ushort)ExceptionCode.MainBoard3P3VAbnormal));
+
+            Gpio_SetLevel(IntPtr.Zero, pin, 1);
+            MainBoardPowerOnDiagnosis.PowerOnDiagnosis();
+            Assert.Null(ExceptionManager.Find((ushort)ExceptionCode.MainBoard1P2VAbnormal));
+        }
+    }
+}
