@@ -220,3 +220,22 @@ BOOL Map_MemoryWrite(void *address, uint32_t value, uint32_t width)
     else *(uint32_t *)address = value;
     return 1;
 }
+
+/* ---- CPU ADC1: channels 0..3 in millivolts (2.55 V rail, 24 V rail, system power, -2.55 V rail);
+ * each rail reads its nominal voltage while its enable line (extended GPIO 55, 79) is high ---- */
+static int ext_level(uint16_t number) { uIo io = { number, 1 }; return Gpio_GetLevel(NULL, io); }
+
+void *Imx7Adc_Init(const char *portName) { (void)portName; return &handle_token; }
+BOOL Imx7Adc_Open(void *h) { return h != NULL; }
+
+uint32_t Imx7Adc_Read(void *h, int32_t *buffer, uint32_t count)
+{
+    int32_t mv[4];
+    if (h == NULL || buffer == NULL || count > 4) return 0;
+    mv[0] = ext_level(55) ? 2550 : 0;
+    mv[1] = ext_level(79) ? 24000 : 0;
+    mv[2] = 5000;
+    mv[3] = ext_level(55) ? -2550 : 0;
+    memcpy(buffer, mv, count * sizeof(int32_t));
+    return count;
+}
