@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using VALDENOR.App.Base;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components;
+using VALDENOR.UI.Setup;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
@@ -13,7 +14,8 @@ namespace VALDENOR.UI.Base
 {
     /// <summary>
     /// The main menu: one button per loaded application (Applications.Apps, enabled ones, by
-    /// Index), three to a row; a tap opens the application. The bottom bar goes back.
+    /// Index), three to a row; a tap opens the application. The settings button after them opens the
+    /// setup menu. The bottom bar goes back.
     /// </summary>
     public class MainMenuForm : ucForm
     {
@@ -22,6 +24,7 @@ namespace VALDENOR.UI.Base
         private const int ButtonHeight = 160;
 
         private ucPanel pnlApps;
+        private ucButton btnSetup;
         private ucMainMenuBar _menuBar;
         private Image _background = ImagesManager.MainScreen.BackGround;
         private System.ComponentModel.IContainer components = null;
@@ -50,6 +53,14 @@ namespace VALDENOR.UI.Base
                 button.Tapped += new EventHandler(appButton_Tapped);
                 button.Parent = pnlApps;
             }
+            btnSetup = new ucButton();
+            btnSetup.Size = new Size(ButtonWidth, ButtonHeight);
+            btnSetup.Location = new Point(left + (apps.Count % Columns) * ButtonWidth, (apps.Count / Columns) * ButtonHeight);
+            btnSetup.Image = ImagesManager.Menu.Settings;
+            btnSetup.ActiveImage = ImagesManager.Menu.SettingsActive;
+            btnSetup.TransParent = false;
+            btnSetup.Tapped += new EventHandler(btnSetup_Tapped);
+            btnSetup.Parent = pnlApps;
 
             _menuBar = new ucMainMenuBar(ImagesManager.General.Back);
             _menuBar.OnbtnMenuTapped = btnMenu;
@@ -62,6 +73,14 @@ namespace VALDENOR.UI.Base
             IApplication app = ((ucButton)sender).Tag as IApplication;
             if (app != null)
                 app.Open();
+        }
+
+        private void btnSetup_Tapped(object sender, EventArgs e)
+        {
+            using (SetupForm form = new SetupForm())
+            {
+                form.ShowDialog();
+            }
         }
 
         private void btnMenu()

@@ -55,7 +55,7 @@ namespace VALDENOR.UI.Base.SettingForms
 
         private void btnDate_Tapped(object sender, EventArgs e)
         {
-            new EditDateForm(DateTimeEx.Now).Show();
+            new EditDateForm(DateTimeEx.Now, true).Show();
         }
 
         private void btnTime_Tapped(object sender, EventArgs e)
