@@ -7,8 +7,6 @@ namespace SelreFen.Application.Core
     /// </summary>
     public enum Roles
     {
-        User = 0,
-        Factory = 1
     }
 
     /// <summary>

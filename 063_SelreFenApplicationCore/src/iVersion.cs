@@ -10,11 +10,6 @@ namespace SelreFen.Application.Core
     {
         public static new iVersion Default = new iVersion("XXX V00.00");
 
-        public iVersion()
-            : base()
-        {
-        }
-
         public iVersion(string text)
             : base(text)
         {

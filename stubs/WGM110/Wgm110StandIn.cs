@@ -29,8 +29,6 @@ namespace VALDENOR.Stubs.WGM110
 
         public readonly List<Network> Networks = new List<Network>();
         public byte[] Mac = { 0x00, 0x0B, 0x57, 0x11, 0x22, 0x33 };
-        /// <summary>Class and command of each command packet received, in order.</summary>
-        public readonly List<ushort> Commands = new List<ushort>();
 
         private readonly SerialPort port;
         private readonly Thread reader;
@@ -63,7 +61,6 @@ namespace VALDENOR.Stubs.WGM110
                     byte cls = input[2], cmd = input[3];
                     byte[] payload = input.GetRange(4, length).ToArray();
                     input.RemoveRange(0, 4 + length);
-                    lock (Commands) Commands.Add((ushort)(cls << 8 | cmd));
                     Answer(cls, cmd, payload);
                 }
             }

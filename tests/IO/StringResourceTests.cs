@@ -15,7 +15,7 @@ namespace VALDENOR.Tests {
             manager.SetCurrentLanguage("en-US");
             Assert.Equal("Warning!", manager.GetString("Warning"));
             Assert.Null(manager.GetString("NoSuchName"));
-            Assert.Equal("English", manager.LoadStringResourceInfo("en-US").Name);
+            Assert.Equal("en-US", manager.LoadStringResourceInfo("en-US").LangName);
             Assert.Equal("en-US", manager.CurrentStringResource.LangName);
         }
     }

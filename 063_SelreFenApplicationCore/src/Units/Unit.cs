@@ -53,7 +53,6 @@ namespace SelreFen.Application.Core
         public bool Enabled
         {
             get { return _Enabled; }
-            set { _Enabled = value; }
         }
 
         private bool _IsCustomized = false;

@@ -13,9 +13,6 @@ namespace SelreFen.Resources.Strings
     {
         private readonly Dictionary<string, string> _strings = new Dictionary<string, string>(StringComparer.Ordinal);
 
-        /// <summary>The language's own display name, e.g. "English".</summary>
-        public string Name { get; private set; }
-
         /// <summary>The culture name, e.g. "en-US".</summary>
         public string LangName { get; private set; }
 
@@ -29,7 +26,7 @@ namespace SelreFen.Resources.Strings
         }
 
         /// <summary>
-        /// Reads the file; with infoOnly only Name and LangName are read.
+        /// Reads the file; with infoOnly only LangName is read.
         /// </summary>
         internal static StringResource Load(string fileName, bool infoOnly)
         {
@@ -40,7 +37,6 @@ namespace SelreFen.Resources.Strings
             using (XmlReader reader = XmlReader.Create(fileName, settings))
             {
                 reader.MoveToContent();
-                resource.Name = reader.GetAttribute("Name");
                 resource.LangName = reader.GetAttribute("LangName") ?? Path.GetFileNameWithoutExtension(fileName);
                 if (infoOnly)
                     return resource;

@@ -61,8 +61,7 @@ namespace SelreFen.Resources.Strings
         }
 
         /// <summary>
-        /// Reads only the name and culture of a language's file; null when it is missing or
-        /// unreadable.
+        /// Reads only the culture of a language's file; null when it is missing or unreadable.
         /// </summary>
         public StringResource LoadStringResourceInfo(string langName)
         {
