@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Ports;
+using System.Threading;
+using Xunit;
+
+namespace VALDENOR.Tests {
+    public class RunningProgramScpiTests {
+        /// <summary>
+        /// Sends the command every second until a line starting with expected comes back. Commands sent
+        /// before the program opens the port wait there and are answered together; the program
+        /// ends each answer with the line ending it last read, "\r" or "\r\n".
+        /// </summary>
+        static string Ask(SerialPort remote, string command, string expected) {
+            for (int i = 0; i < 60; i++) {
+                remote.Write(command + "\r\n");
+                try {
+                    while (true) {
+                        string line = remote.ReadLine().Trim();
+                        if (line.StartsWith(expected)) return line;
+                    }
+                } catch (TimeoutException) { }
+            }
+            return null;
+        }
+
+        [Fact]
+        public void RemoteClientOnTheRs232PortIsAnsweredByTheRunningProgram() {
+            string dir = Path.Combine(Path.GetTempPath(), "valdenor-run-" + Guid.NewGuid().ToString("N"));
+            string profiles = Path.Combine(dir, "FlashDisk/VALDENOR/userdata/Profiles");
+            Directory.CreateDirectory(profiles);
+            // The external module is the RS232 port (ExternalModuleType.SerialPort); start.sh gives
+            // COM1: a pseudo-terminal whose other end is COM1.device.
+            File.WriteAllText(Path.Combine(profiles, "VALDENOR.Host"), "[Host]\r\nExternalModule=2\r\nSerialNumber=RUN01\r\n");
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "../../stubs/start.sh") + "\" VALDENOR.exe") { UseShellExecute = false, WorkingDirectory = dir };
+            psi.EnvironmentVariables.Remove("LD_PRELOAD");
+            Process program = Process.Start(psi);
+            try {
+                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "COM1.device")); i++) Thread.Sleep(100);
+                using (SerialPort remote = new SerialPort(Path.Combine(dir, "COM1.device")) { ReadTimeout = 1000, NewLine = "\r" }) {
+                    remote.Open();
+                    Assert.Equal("'RUN01',VALDENOR-HOST " + typeof(VALDENOR.SCPI.SCPICommand).Assembly.GetName().Version, Ask(remote, "*IDN?", "'RUN01'"));
+                    // The voltage channel (function 2) as read from the idle electric board.
+                    Assert.Matches(@"^2,-?\d+\.\d+,V$", Ask(remote, "ELEC:MEAS?", "2,"));
+                }
+                // Neither a remote command nor the main form ends the program: SIGTERM to the start
+                // script, which hands it on to the program.
+                Process.Start("kill", "-TERM " + program.Id).WaitForExit();
+                Assert.True(program.WaitForExit(20000));
+                Assert.Equal(128 + 15, program.ExitCode);
+            } finally {
+                if (!program.HasExited) {
+                    Process.Start("kill", "-TERM " + program.Id).WaitForExit();
+                    program.WaitForExit(20000);
+                }
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
