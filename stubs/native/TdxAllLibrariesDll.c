@@ -2,8 +2,9 @@
  * Stand-in for the board library TdxAllLibrariesDll.dll: a plain, idle main board with only the
  * entry points the program calls. GPIO inputs read as their pull makes them (pulled up: high),
  * outputs read back what was set; I2C slaves are 256-byte register files that keep what is written
- * (zero at start, but for the charger and the smart battery of a board on mains power); no interrupt
- * ever fires; the board answers a few system-information queries.
+ * (zero at start, but for the charger and the smart battery of a board on mains power); the SPI
+ * converter of the electric board reads its inputs as shorted; no interrupt ever fires; the board
+ * answers a few system-information queries.
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -238,4 +239,33 @@ uint32_t Imx7Adc_Read(void *h, int32_t *buffer, uint32_t count)
     mv[3] = ext_level(55) ? -2550 : 0;
     memcpy(buffer, mv, count * sizeof(int32_t));
     return count;
+}
+
+/* ---- SPI1: the electric board's sigma-delta converter, register n selected by the first byte
+ * (0x40 | n << 3 reads); its ID answers an initialised chip and its data register reads 0 V
+ * (offset binary), written registers keep their value ---- */
+static uint32_t adc_registers[8] = { 0, 0, 0, 0x800000u, 0x04u, 0, 0, 0 };
+
+void *Imx7Spi_Init(const char *portName) { (void)portName; return &handle_token; }
+BOOL Imx7Spi_Open(void *h) { return h != NULL; }
+BOOL Imx7Spi_SetConfigInt(void *h, const char *name, uint32_t value, int storageType)
+{
+    (void)name; (void)value; (void)storageType;
+    return h != NULL;
+}
+
+int32_t Imx7Spi_ReadWrite(void *h, uint8_t *rx, const uint8_t *tx, uint32_t count)
+{
+    uint32_t i, reg, value = 0;
+    if (h == NULL || rx == NULL || tx == NULL || count == 0) return 0;
+    reg = (tx[0] >> 3) & 7;
+    memset(rx, 0, count);
+    if (tx[0] & 0x40) {
+        value = adc_registers[reg];
+        for (i = count - 1; i >= 1; i--, value >>= 8) rx[i] = (uint8_t)value;
+    } else {
+        for (i = 1; i < count; i++) value = (value << 8) | tx[i];
+        adc_registers[reg] = value;
+    }
+    return (int32_t)count;
 }
