@@ -1,9 +1,9 @@
 /*
  * Stand-in for coredll.dll, the Windows CE system library of the device, built as libcoredll.so.
  * Only the entry points the program calls, answering as an idle device with no windows of its own:
- * events, shared memory, time and memory queries work for real; window, drawing, store, power and
- * driver calls report "nothing there" (text measuring uses a fixed 8x16 cell). COM ports open the file an
- * environment variable names (see CreateFile below).
+ * events (named ones shared by all processes), shared memory, time and memory queries work for real;
+ * window, drawing, store, power and driver calls report "nothing there" (text measuring uses a fixed
+ * 8x16 cell). COM ports open the file an environment variable names (see CreateFile below).
  * Strings arrive as UTF-16 (CharSet.Unicode). Handles are pointers to the objects below.
  */
 #include <stdint.h>
@@ -22,6 +22,11 @@
 #include <sys/ioctl.h>
 #include <poll.h>
 #include <termios.h>
+#include <signal.h>
+#include <sched.h>
+#include <sys/file.h>
+#include <sys/syscall.h>
+#include <linux/futex.h>
 
 typedef int32_t BOOL;
 typedef uint16_t WCHAR;
@@ -45,6 +50,8 @@ struct obj {
     char name[128];
     /* event */
     int manual, signalled;
+    int *state;             /* signalled, or the named event's in the shared table */
+    int slot;               /* the named event's place in that table, else -1 */
     /* mapping */
     int fd;
     size_t size;
@@ -106,25 +113,126 @@ static struct obj *as(void *h, int kind)
 
 uint32_t GetLastError(void) { return last_error; }
 
-/* ---- events ---- */
+/* ---- events ----
+   As on CE, a named event is one object for every process: its state lives in a table in
+   /dev/shm/coredll.events that each process maps, and it lives while a running process holds a
+   handle to it (holders that have died are dropped). Unnamed events are the process's own. Every
+   change bumps one shared futex word, on which all waits sleep, so setting an event wakes the
+   waiters in any process. */
+
+#define EV_SLOTS 64
+#define EV_HOLDERS 16
+
+struct ev_slot { char name[128]; int manual, signalled; int32_t holders[EV_HOLDERS]; };
+struct ev_table { int gen; struct ev_slot slots[EV_SLOTS]; };
+
+static struct ev_table *evt = NULL;
+static int ev_fd = -1;
+
+/* with lock held */
+static struct ev_table *ev_table(void)
+{
+    static struct ev_table own;
+    if (evt) return evt;
+    struct stat st;
+    void *p = MAP_FAILED;
+    ev_fd = open("/dev/shm/coredll.events", O_RDWR | O_CREAT, 0666);
+    if (ev_fd >= 0 && fstat(ev_fd, &st) == 0 && ((size_t)st.st_size >= sizeof own || ftruncate(ev_fd, sizeof own) == 0))
+        p = mmap(NULL, sizeof own, PROT_READ | PROT_WRITE, MAP_SHARED, ev_fd, 0);
+    if (p == MAP_FAILED) {
+        if (ev_fd >= 0) close(ev_fd);
+        ev_fd = -1;
+        p = &own; /* no shared table: named events stay in this process */
+    }
+    evt = p;
+    return evt;
+}
+
+static int alive(int32_t pid) { return kill(pid, 0) == 0 || errno == EPERM; }
+
+/* With lock held: the slot of the named event, made if no running process holds it; this process
+   becomes a holder. -1 when the table is full. */
+static int ev_hold(const char *name, int manual, int initial, int *existed)
+{
+    struct ev_table *t = ev_table();
+    int found = -1, free_slot = -1;
+    if (ev_fd >= 0) flock(ev_fd, LOCK_EX);
+    for (int i = 0; i < EV_SLOTS; i++) {
+        struct ev_slot *s = &t->slots[i];
+        int live = 0;
+        for (int j = 0; j < EV_HOLDERS; j++) {
+            if (s->holders[j] && !alive(s->holders[j])) s->holders[j] = 0;
+            if (s->holders[j]) live++;
+        }
+        if (!live) { if (free_slot < 0) free_slot = i; }
+        else if (found < 0 && strcmp(s->name, name) == 0) found = i;
+    }
+    *existed = found >= 0;
+    if (found < 0 && free_slot >= 0) {
+        struct ev_slot *s = &t->slots[free_slot];
+        snprintf(s->name, sizeof s->name, "%s", name);
+        s->manual = manual;
+        __atomic_store_n(&s->signalled, initial, __ATOMIC_SEQ_CST);
+        found = free_slot;
+    }
+    if (found >= 0) {
+        int j = 0;
+        while (j < EV_HOLDERS && t->slots[found].holders[j]) j++;
+        if (j < EV_HOLDERS) t->slots[found].holders[j] = getpid();
+        else found = -1;
+    }
+    if (ev_fd >= 0) flock(ev_fd, LOCK_UN);
+    return found;
+}
+
+/* with lock held */
+static void ev_release(int slot)
+{
+    struct ev_slot *s = &evt->slots[slot];
+    if (ev_fd >= 0) flock(ev_fd, LOCK_EX);
+    for (int j = 0; j < EV_HOLDERS; j++)
+        if (s->holders[j] == getpid()) { s->holders[j] = 0; break; }
+    if (ev_fd >= 0) flock(ev_fd, LOCK_UN);
+}
+
+static void ev_changed(void)
+{
+    __atomic_add_fetch(&evt->gen, 1, __ATOMIC_SEQ_CST);
+    syscall(SYS_futex, &evt->gen, FUTEX_WAKE, INT32_MAX, NULL, NULL, 0);
+}
+
+static void *open_event(const char *n, BOOL manual, BOOL initial, int create)
+{
+    int existed = 0;
+    pthread_mutex_lock(&lock);
+    struct obj *o = n[0] ? find_named(K_EVENT, n) : NULL;
+    if (o) {
+        o->refs++;
+        existed = 1;
+    } else {
+        int slot = -1;
+        ev_table();
+        if (n[0] && (slot = ev_hold(n, manual, initial, &existed)) < 0) {
+            pthread_mutex_unlock(&lock);
+            last_error = ERROR_NOT_SUPPORTED;
+            return NULL;
+        }
+        o = new_obj(K_EVENT, n);
+        o->slot = slot;
+        o->signalled = initial;
+        o->manual = slot >= 0 ? evt->slots[slot].manual : manual;
+        o->state = slot >= 0 ? &evt->slots[slot].signalled : &o->signalled;
+    }
+    pthread_mutex_unlock(&lock);
+    last_error = existed && create ? ERROR_ALREADY_EXISTS : 0;
+    return o;
+}
 
 void *CreateEvent(void *attr, BOOL manual, BOOL initial, const WCHAR *name)
 {
     char n[128];
     to_ascii(name, n, sizeof n);
-    pthread_mutex_lock(&lock);
-    struct obj *o = n[0] ? find_named(K_EVENT, n) : NULL;
-    if (o) {
-        o->refs++;
-        last_error = ERROR_ALREADY_EXISTS;
-    } else {
-        o = new_obj(K_EVENT, n);
-        o->manual = manual;
-        o->signalled = initial;
-        last_error = 0;
-    }
-    pthread_mutex_unlock(&lock);
-    return o;
+    return open_event(n, manual, initial, 1);
 }
 
 /* The system's own named events (e.g. the power manager's) exist on the device: opening one that
@@ -134,12 +242,7 @@ void *OpenEvent(uint32_t access, BOOL inherit, const WCHAR *name)
     char n[128];
     to_ascii(name, n, sizeof n);
     if (!n[0]) { last_error = ERROR_FILE_NOT_FOUND; return NULL; }
-    pthread_mutex_lock(&lock);
-    struct obj *o = find_named(K_EVENT, n);
-    if (o) o->refs++;
-    else { o = new_obj(K_EVENT, n); o->manual = 1; }
-    pthread_mutex_unlock(&lock);
-    return o;
+    return open_event(n, 1, 0, 0);
 }
 
 /* 1 = pulse, 2 = reset, 3 = set */
@@ -147,20 +250,14 @@ BOOL EventModify(void *h, uint32_t func)
 {
     struct obj *o = as(h, K_EVENT);
     if (!o) { last_error = ERROR_INVALID_HANDLE; return 0; }
-    pthread_mutex_lock(&lock);
-    if (func == 2) o->signalled = 0;
-    else {
-        o->signalled = 1;
-        pthread_cond_broadcast(&changed);
-        if (func == 1) {
-            /* a pulse wakes the waiters present now and leaves the event reset */
-            pthread_mutex_unlock(&lock);
-            sched_yield();
-            pthread_mutex_lock(&lock);
-            o->signalled = 0;
-        }
+    if (func == 2) { __atomic_store_n(o->state, 0, __ATOMIC_SEQ_CST); return 1; }
+    __atomic_store_n(o->state, 1, __ATOMIC_SEQ_CST);
+    ev_changed();
+    if (func == 1) {
+        /* a pulse wakes the waiters present now and leaves the event reset */
+        sched_yield();
+        __atomic_store_n(o->state, 0, __ATOMIC_SEQ_CST);
     }
-    pthread_mutex_unlock(&lock);
     return 1;
 }
 
@@ -174,30 +271,57 @@ static void deadline(struct timespec *ts, uint32_t ms)
     if (ts->tv_nsec >= 1000000000L) { ts->tv_sec++; ts->tv_nsec -= 1000000000L; }
 }
 
+/* Takes the signalled events the wait asks for (an auto-reset one is reset by taking it). */
+static uint32_t ev_take(uint32_t n, void **handles, BOOL all)
+{
+    if (!all) {
+        for (uint32_t i = 0; i < n; i++) {
+            struct obj *o = handles[i];
+            int one = 1;
+            if (o->manual ? __atomic_load_n(o->state, __ATOMIC_SEQ_CST)
+                          : __atomic_compare_exchange_n(o->state, &one, 0, 0, __ATOMIC_SEQ_CST, __ATOMIC_SEQ_CST))
+                return WAIT_OBJECT_0 + i;
+        }
+        return WAIT_FAILED;
+    }
+    for (uint32_t i = 0; i < n; i++)
+        if (!__atomic_load_n(((struct obj *)handles[i])->state, __ATOMIC_SEQ_CST)) return WAIT_FAILED;
+    for (uint32_t i = 0; i < n; i++) {
+        struct obj *o = handles[i];
+        int one = 1;
+        if (!o->manual && !__atomic_compare_exchange_n(o->state, &one, 0, 0, __ATOMIC_SEQ_CST, __ATOMIC_SEQ_CST)) {
+            /* another waiter took it first: give back what this one took */
+            while (i-- > 0)
+                if (!((struct obj *)handles[i])->manual) __atomic_store_n(((struct obj *)handles[i])->state, 1, __ATOMIC_SEQ_CST);
+            ev_changed();
+            return WAIT_FAILED;
+        }
+    }
+    return WAIT_OBJECT_0;
+}
+
 uint32_t WaitForMultipleObjects(uint32_t n, void **handles, BOOL all, uint32_t ms)
 {
-    struct timespec ts;
+    struct timespec end, now, left;
     if (n == 0 || !handles) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
     for (uint32_t i = 0; i < n; i++)
         if (!as(handles[i], K_EVENT)) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
-    if (ms != INFINITE) deadline(&ts, ms);
-    pthread_mutex_lock(&lock);
+    clock_gettime(CLOCK_MONOTONIC, &end);
+    end.tv_sec += ms / 1000;
+    end.tv_nsec += (long)(ms % 1000) * 1000000L;
+    if (end.tv_nsec >= 1000000000L) { end.tv_sec++; end.tv_nsec -= 1000000000L; }
     for (;;) {
-        uint32_t hit = WAIT_FAILED, count = 0;
-        for (uint32_t i = 0; i < n; i++) {
-            struct obj *o = handles[i];
-            if (o->signalled) { count++; if (hit == WAIT_FAILED) hit = i; }
+        int gen = __atomic_load_n(&evt->gen, __ATOMIC_SEQ_CST);
+        uint32_t hit = ev_take(n, handles, all);
+        if (hit != WAIT_FAILED) return hit;
+        if (ms != INFINITE) {
+            clock_gettime(CLOCK_MONOTONIC, &now);
+            left.tv_sec = end.tv_sec - now.tv_sec;
+            left.tv_nsec = end.tv_nsec - now.tv_nsec;
+            if (left.tv_nsec < 0) { left.tv_sec--; left.tv_nsec += 1000000000L; }
+            if (left.tv_sec < 0) return WAIT_TIMEOUT;
         }
-        if (all ? count == n : count > 0) {
-            for (uint32_t i = 0; i < n; i++) {
-                struct obj *o = handles[i];
-                if ((all || i == hit) && !o->manual) o->signalled = 0;
-            }
-            pthread_mutex_unlock(&lock);
-            return all ? WAIT_OBJECT_0 : WAIT_OBJECT_0 + hit;
-        }
-        int rc = ms == INFINITE ? pthread_cond_wait(&changed, &lock) : pthread_cond_timedwait(&changed, &lock, &ts);
-        if (rc == ETIMEDOUT) { pthread_mutex_unlock(&lock); return WAIT_TIMEOUT; }
+        syscall(SYS_futex, &evt->gen, FUTEX_WAIT, gen, ms == INFINITE ? NULL : &left, NULL, 0);
     }
 }
 
@@ -345,6 +469,7 @@ BOOL CloseHandle(void *h)
         if (o->fd >= 0) close(o->fd);
         free(o);
     } else if (o->kind == K_EVENT && --o->refs == 0) {
+        if (o->slot >= 0) ev_release(o->slot);
         if (o->name[0]) {
             for (struct obj **p = &named; *p; p = &(*p)->next)
                 if (*p == o) { *p = o->next; break; }

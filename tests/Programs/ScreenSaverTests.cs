@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using SelreFen.OS;
 using SelreFen.OS.IPC;
 using Xunit;
 
@@ -24,10 +27,31 @@ namespace VALDENOR.Tests
                 {
                     Assert.Equal("12.345", form.Controls["lblValue"].Text);
                     Assert.Equal("kPa", form.Controls["lblUnit"].Text);
-                    // Its thread would wait on user activity past the end of the run (the event stand-in is this process's own).
+                    // Its thread would wait on user activity past the end of the run.
                     typeof(global::App.ScreenSaver.MainForm).GetField("hEventUserActive", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, IntPtr.Zero);
                 }
             }
+        }
+
+        [Fact]
+        public void ClosesWhenThePowerManagerSignalsUserActivity()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "saver-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(global::App.ScreenSaver.MainForm).Assembly.Location + "\"");
+            psi.WorkingDirectory = dir;
+            psi.UseShellExecute = false;
+            // On the device the power manager sets this event (of the whole system) when the user touches the screen.
+            IntPtr active = Native.OpenEvent(Native.EVENT_ALL_ACCESS, false, "PowerManager/UserActivity_Active");
+            using (Process saver = Process.Start(psi))
+            {
+                Assert.False(saver.WaitForExit(5000));
+                Native.SetEvent(active);
+                Assert.True(saver.WaitForExit(20000));
+                Assert.Equal(0, saver.ExitCode);
+            }
+            Native.CloseHandle(active);
+            Directory.Delete(dir, true);
         }
     }
 }
