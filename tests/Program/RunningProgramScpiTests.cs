@@ -41,8 +41,10 @@ namespace VALDENOR.Tests {
                 using (SerialPort remote = new SerialPort(Path.Combine(dir, "COM1.device")) { ReadTimeout = 1000, NewLine = "\r" }) {
                     remote.Open();
                     Assert.Equal("'RUN01',VALDENOR-HOST " + typeof(VALDENOR.SCPI.SCPICommand).Assembly.GetName().Version, Ask(remote, "*IDN?", "'RUN01'"));
-                    // The voltage channel (function 2) as read from the idle electric board.
-                    Assert.Matches(@"^2,-?\d+\.\d+,V$", Ask(remote, "ELEC:MEAS?", "2,"));
+                    // The voltage channel (function 2) as read from the idle electric board: 0 V.
+                    string[] measured = Ask(remote, "ELEC:MEAS?", "2,").Split(',');
+                    Assert.Equal("V", measured[2]);
+                    Assert.Equal(0, double.Parse(measured[1], System.Globalization.CultureInfo.InvariantCulture), 2);
                 }
                 // Neither a remote command nor the main form ends the program: SIGTERM to the start
                 // script, which hands it on to the program.
