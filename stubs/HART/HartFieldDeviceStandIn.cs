@@ -9,9 +9,12 @@ namespace VALDENOR.Stubs.HART
     /// Stand-in for a HART field device on the loop behind the modem. It listens on a serial port
     /// (one end of a pseudo-terminal pair made with socat; the program's HART port is the other
     /// end), reads the master's frames and answers those addressed to it, by polling address or by
-    /// long address, as a transmitter would: command 0 with its identity, command 1 with its PV,
-    /// any other command with response code 64 (not implemented). Every reply carries a valid
-    /// check byte. The identity and the PV are set by whoever uses it.
+    /// long address, as a pressure transmitter would, from its own state: command 0 (identity),
+    /// 1 (PV), 2 and 3 (loop current and percent of range from the PV and the range), 13 and 18
+    /// (read and write tag, descriptor, date), 14 (sensor limits), 15 (output information),
+    /// 35 (write range values, checked against the sensor limits) and 44 (write PV unit); any
+    /// other command gets response code 64 (not implemented). Every reply carries a valid check
+    /// byte. The identity, the PV and the rest of the state are set by whoever uses it.
     /// </summary>
     public class HartFieldDeviceStandIn : IDisposable
     {
@@ -26,6 +29,18 @@ namespace VALDENOR.Stubs.HART
         public byte HardwareRevision = 1;
         public byte PVUnit = 12;
         public float PV = 0f;
+        public string Tag = "PT-101";
+        public string Descriptor = "PRESSURE";
+        public DateTime Date = new DateTime(2020, 1, 15);
+        public uint SensorSerialNumber = 0x00ABCD;
+        public float SensorLowerLimit = -100f;
+        public float SensorUpperLimit = 1000f;
+        public float MinimumSpan = 10f;
+        public byte TransferFunction = 0;
+        public float LRV = 0f;
+        public float URV = 500f;
+        public float Damping = 0.5f;
+        public bool WriteProtect = false;
         /// <summary>Command number and data of the last request addressed to this device.</summary>
         public byte LastCommand;
         public byte[] LastData;
@@ -129,27 +144,145 @@ namespace VALDENOR.Stubs.HART
             return true;
         }
 
-        private void Answer(byte delimiter, byte[] address, byte command)
+        private static void PutFloat(List<byte> data, float value)
         {
-            byte responseCode = 0;
-            byte[] data;
+            byte[] f = BitConverter.GetBytes(value);
+            Array.Reverse(f);
+            data.AddRange(f);
+        }
+
+        private static float GetFloat(byte[] data, int index)
+        {
+            byte[] f = new byte[4];
+            Array.Copy(data, index, f, 0, 4);
+            Array.Reverse(f);
+            return BitConverter.ToSingle(f, 0);
+        }
+
+        /// <summary>Packed ASCII: four 6-bit characters in three bytes, padded with spaces.</summary>
+        private static void PutPacked(List<byte> data, string text, int chars)
+        {
+            text = (text ?? string.Empty).ToUpperInvariant().PadRight(chars).Substring(0, chars);
+            for (int i = 0; i < chars; i += 4)
+            {
+                int bits = 0;
+                for (int j = 0; j < 4; j++)
+                    bits = (bits << 6) | (text[i + j] & 0x3F);
+                data.Add((byte)(bits >> 16));
+                data.Add((byte)(bits >> 8));
+                data.Add((byte)bits);
+            }
+        }
+
+        private static string GetPacked(byte[] data, int index, int chars)
+        {
+            char[] text = new char[chars];
+            for (int i = 0; i < chars; i += 4)
+            {
+                int bits = (data[index] << 16) | (data[index + 1] << 8) | data[index + 2];
+                index += 3;
+                for (int j = 3; j >= 0; j--, bits >>= 6)
+                {
+                    int c = bits & 0x3F;
+                    text[i + j] = (char)(c < 0x20 ? c + 0x40 : c);
+                }
+            }
+            return new string(text).TrimEnd();
+        }
+
+        private float PercentOfRange
+        {
+            get { return (PV - LRV) / (URV - LRV) * 100f; }
+        }
+
+        private float LoopCurrent
+        {
+            get { return 4f + 16f * PercentOfRange / 100f; }
+        }
+
+        /// <summary>
+        /// Carries out one command on the device's state; returns its response code and fills in
+        /// the reply data.
+        /// </summary>
+        private byte Execute(byte command, byte[] request, List<byte> data)
+        {
             switch (command)
             {
                 case 0:
-                    data = new byte[] { 254, ManufacturerId, DeviceType, Preambles, UniversalRevision, DeviceRevision,
+                    data.AddRange(new byte[] { 254, ManufacturerId, DeviceType, Preambles, UniversalRevision, DeviceRevision,
                         SoftwareRevision, (byte)(HardwareRevision << 3), 0,
-                        (byte)(DeviceId >> 16), (byte)(DeviceId >> 8), (byte)DeviceId };
-                    break;
+                        (byte)(DeviceId >> 16), (byte)(DeviceId >> 8), (byte)DeviceId });
+                    return 0;
                 case 1:
-                    byte[] f = BitConverter.GetBytes(PV);
-                    Array.Reverse(f);
-                    data = new byte[] { PVUnit, f[0], f[1], f[2], f[3] };
-                    break;
+                    data.Add(PVUnit);
+                    PutFloat(data, PV);
+                    return 0;
+                case 2:
+                    PutFloat(data, LoopCurrent);
+                    PutFloat(data, PercentOfRange);
+                    return 0;
+                case 3:
+                    PutFloat(data, LoopCurrent);
+                    data.Add(PVUnit);
+                    PutFloat(data, PV);
+                    return 0;
+                case 13:
+                    PutPacked(data, Tag, 8);
+                    PutPacked(data, Descriptor, 16);
+                    data.AddRange(new byte[] { (byte)Date.Day, (byte)Date.Month, (byte)(Date.Year - 1900) });
+                    return 0;
+                case 14:
+                    data.AddRange(new byte[] { (byte)(SensorSerialNumber >> 16), (byte)(SensorSerialNumber >> 8), (byte)SensorSerialNumber, PVUnit });
+                    PutFloat(data, SensorUpperLimit);
+                    PutFloat(data, SensorLowerLimit);
+                    PutFloat(data, MinimumSpan);
+                    return 0;
+                case 15:
+                    data.AddRange(new byte[] { 0, TransferFunction, PVUnit });
+                    PutFloat(data, URV);
+                    PutFloat(data, LRV);
+                    PutFloat(data, Damping);
+                    data.AddRange(new byte[] { (byte)(WriteProtect ? 1 : 0), ManufacturerId });
+                    return 0;
+                case 18:
+                    if (request.Length < 21) return 5;
+                    if (WriteProtect) return 7;
+                    Tag = GetPacked(request, 0, 8);
+                    Descriptor = GetPacked(request, 6, 16);
+                    Date = new DateTime(1900 + request[20], request[19], request[18]);
+                    return Execute(13, request, data);
+                case 35:
+                    {
+                        if (request.Length < 9) return 5;
+                        if (WriteProtect) return 7;
+                        if (request[0] != PVUnit) return 2;
+                        float urv = GetFloat(request, 1), lrv = GetFloat(request, 5);
+                        byte code = lrv > SensorUpperLimit ? (byte)9 : lrv < SensorLowerLimit ? (byte)10
+                            : urv > SensorUpperLimit ? (byte)11 : urv < SensorLowerLimit ? (byte)12
+                            : urv == lrv ? (byte)29 : Math.Abs(urv - lrv) < MinimumSpan ? (byte)14 : (byte)0;
+                        if (code != 0 && code != 14) return code;
+                        URV = urv;
+                        LRV = lrv;
+                        data.AddRange(request);
+                        return code;
+                    }
+                case 44:
+                    if (request.Length < 1) return 5;
+                    if (WriteProtect) return 7;
+                    PVUnit = request[0];
+                    data.Add(PVUnit);
+                    return 0;
                 default:
-                    responseCode = 64;
-                    data = new byte[0];
-                    break;
+                    return 64;
             }
+        }
+
+        private void Answer(byte delimiter, byte[] address, byte command)
+        {
+            List<byte> data = new List<byte>();
+            byte responseCode = Execute(command, LastData, data);
+            if (responseCode != 0 && responseCode != 14)
+                data.Clear();
 
             List<byte> reply = new List<byte>();
             for (int i = 0; i < Preambles; i++) reply.Add(0xFF);
@@ -157,7 +290,7 @@ namespace VALDENOR.Stubs.HART
             reply.Add((byte)((delimiter & 0x80) | 0x06));
             reply.AddRange(address);
             reply.Add(command);
-            reply.Add((byte)(data.Length + 2));
+            reply.Add((byte)(data.Count + 2));
             reply.Add(responseCode);
             reply.Add(0x00);
             reply.AddRange(data);

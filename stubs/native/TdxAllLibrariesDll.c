@@ -2,13 +2,22 @@
  * Stand-in for the board library TdxAllLibrariesDll.dll: a plain, idle main board with only the
  * entry points the program calls. GPIO inputs read as their pull makes them (pulled up: high),
  * outputs read back what was set; I2C slaves are 256-byte register files that keep what is written
- * (zero at start, but for the charger and the smart battery of a board on mains power); no interrupt
- * ever fires; the board answers a few system-information queries.
+ * (zero at start, but for the charger and the smart battery of a board on mains power); the board
+ * answers a few system-information queries. The one interrupt that fires is the HART modem's (see
+ * "HART modem" below); no other does.
  */
+#define _GNU_SOURCE
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
 #include <stdio.h>
+#include <fcntl.h>
+#include <unistd.h>
+#include <pthread.h>
+#include <time.h>
+#include <dlfcn.h>
+#include <link.h>
+#include <sys/ioctl.h>
 
 typedef int BOOL;
 typedef struct { uint16_t number; uint16_t type; } uIo;
@@ -74,7 +83,8 @@ uint32_t Imx7Upd_Restore(void *h)
 
 /* ---- GPIO ---- */
 #define MAX_IO 2048
-typedef struct { int used, pullup, levelSet, level, dir; } IoState;
+#define IO_TYPE_GPIO 0
+typedef struct { int used, pullup, levelSet, level, dir, irqtrig; } IoState;
 static IoState ios[MAX_IO];
 
 static IoState *io_state(uIo io) { return &ios[(io.type * 1024u + io.number) % MAX_IO]; }
@@ -95,14 +105,18 @@ BOOL Gpio_SetLevel(void *h, uIo io, int level)
     return 1;
 }
 
+static int modem_carrier_pin(uIo io);
+static volatile int modem_carrier;
+
 int Gpio_GetLevel(void *h, uIo io)
 {
     (void)h;
+    if (modem_carrier_pin(io)) return modem_carrier;
     IoState *s = io_state(io);
     return s->levelSet ? s->level : s->pullup;
 }
 
-/* Takes "name=value" settings; only the pull is remembered. */
+/* Takes "name=value" settings; the pull and the interrupt edge (irqtrig) are remembered. */
 BOOL Gpio_SetConfigString(void *h, uIo io, const char *name, const char *value, int storageType)
 {
     (void)h; (void)storageType;
@@ -111,6 +125,8 @@ BOOL Gpio_SetConfigString(void *h, uIo io, const char *name, const char *value, 
     snprintf(setting, sizeof(setting), "%s%s%s", name ? name : "", name ? "=" : "", value);
     if (strncmp(setting, "pull=", 5) == 0)
         io_state(io)->pullup = strncmp(setting + 5, "up", 2) == 0;
+    else if (strncmp(setting, "irqtrig=", 8) == 0)
+        io_state(io)->irqtrig = strcmp(setting + 8, "rising") == 0 ? 1 : strcmp(setting + 8, "falling") == 0 ? 2 : 3;
     return 1;
 }
 
@@ -122,18 +138,138 @@ uint32_t Gpio_GetConfigInt(void *h, uIo io, const char *name, uint32_t *value)
     return 1;
 }
 
-/* ---- interrupts: mapped, but an idle board never raises one ---- */
+/* ---- interrupts: a GPIO's irq number is 0x100 + its number and maps to the same SysIntr ---- */
+#define MAX_INTR 8
+static struct { uint32_t sysIntr; void *event; int enabled; } intrs[MAX_INTR];
+static pthread_mutex_t intr_lock = PTHREAD_MUTEX_INITIALIZER;
+
 void *Int_Init(void) { return &handle_token; }
 BOOL Int_Deinit(void *h) { return h != NULL; }
 uint32_t Int_RequestSysInterrupt(void *h, uint32_t irq) { return h != NULL && irq != 0 ? irq : 0; }
-BOOL Int_ReleaseSysIntr(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; return 1; }
+
+BOOL Int_ReleaseSysIntr(void *h, uint32_t sysIntr)
+{
+    (void)h;
+    pthread_mutex_lock(&intr_lock);
+    for (int i = 0; i < MAX_INTR; i++)
+        if (intrs[i].sysIntr == sysIntr) intrs[i].sysIntr = 0, intrs[i].event = NULL;
+    pthread_mutex_unlock(&intr_lock);
+    return 1;
+}
+
+static void modem_start(void);
+
 BOOL Int_InterruptInitialize(void *h, uint32_t sysIntr, void *hEvent, void *pvData, uint32_t size)
 {
     (void)pvData; (void)size;
-    return h != NULL && sysIntr != 0 && hEvent != NULL;
+    if (h == NULL || sysIntr == 0 || hEvent == NULL) return 0;
+    pthread_mutex_lock(&intr_lock);
+    int i = 0;
+    while (i < MAX_INTR - 1 && intrs[i].sysIntr != 0 && intrs[i].sysIntr != sysIntr) i++;
+    intrs[i].sysIntr = sysIntr;
+    intrs[i].event = hEvent;
+    intrs[i].enabled = 0;
+    pthread_mutex_unlock(&intr_lock);
+    modem_start();
+    return 1;
 }
-void Int_InterruptDone(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; }
-void Int_InterruptDisable(void *h, uint32_t sysIntr) { (void)h; (void)sysIntr; }
+
+static void set_enabled(uint32_t sysIntr, int enabled)
+{
+    pthread_mutex_lock(&intr_lock);
+    for (int i = 0; i < MAX_INTR; i++)
+        if (intrs[i].sysIntr == sysIntr) intrs[i].enabled = enabled;
+    pthread_mutex_unlock(&intr_lock);
+}
+
+/* InterruptDone re-enables the interrupt after it fired (and after InterruptInitialize). */
+void Int_InterruptDone(void *h, uint32_t sysIntr) { (void)h; set_enabled(sysIntr, 1); }
+void Int_InterruptDisable(void *h, uint32_t sysIntr) { (void)h; set_enabled(sysIntr, 0); }
+
+/* The event is the system library's (coredll.dll): it is set through that library's EventModify,
+   found in the copy of libcoredll.so that the process has loaded. */
+static BOOL (*event_modify)(void *, uint32_t);
+
+static int find_coredll(struct dl_phdr_info *info, size_t size, void *data)
+{
+    (void)size;
+    const char *name = info->dlpi_name, *tail = strrchr(name, '/');
+    if (strcmp(tail ? tail + 1 : name, "libcoredll.so") == 0) { *(const char **)data = name; return 1; }
+    return 0;
+}
+
+/* The line of a GPIO changed: an enabled interrupt on the matching edge fires once (it stays off
+   until InterruptDone) and sets its event. */
+static void gpio_edge(uint16_t number, int level)
+{
+    uIo io = { number, IO_TYPE_GPIO };
+    int trig = io_state(io)->irqtrig;
+    if (!(trig == 3 || (trig == 2 && !level) || (trig == 1 && level))) return;
+    void *event = NULL;
+    pthread_mutex_lock(&intr_lock);
+    for (int i = 0; i < MAX_INTR; i++)
+        if (intrs[i].sysIntr == 0x100u + number && intrs[i].enabled) { intrs[i].enabled = 0; event = intrs[i].event; }
+    pthread_mutex_unlock(&intr_lock);
+    if (event == NULL) return;
+    if (event_modify == NULL) {
+        const char *path = NULL;
+        dl_iterate_phdr(find_coredll, &path);
+        void *lib = path ? dlopen(path, RTLD_LAZY | RTLD_NOLOAD) : NULL;
+        if (lib) event_modify = (BOOL (*)(void *, uint32_t))dlsym(lib, "EventModify");
+    }
+    if (event_modify) event_modify(event, 3);
+}
+
+/* ---- HART modem (AD5700) as wired on the board: its carrier-detect output drives GPIO 94 and its
+ * receive line feeds the UART of COM2 (the file COM2 in the working folder, a pseudo-terminal whose
+ * other end is the loop). The carrier is up while bytes keep arriving on that UART and drops
+ * 20 ms (about two characters at 1200 baud) after the last one. ---- */
+#define MODEM_CD_PIN 94
+#define MODEM_UART "COM2"
+#define MODEM_QUIET_MS 20
+
+static int modem_carrier_pin(uIo io) { return io.number == MODEM_CD_PIN && io.type == IO_TYPE_GPIO; }
+
+static long now_ms(void)
+{
+    struct timespec ts;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    return ts.tv_sec * 1000L + ts.tv_nsec / 1000000L;
+}
+
+static void *modem_watch(void *arg)
+{
+    (void)arg;
+    int fd = -1, last = 0;
+    long changed = 0;
+    for (;;) {
+        if (fd < 0 && (fd = open(MODEM_UART, O_RDONLY | O_NOCTTY | O_NONBLOCK)) < 0) { usleep(100000); continue; }
+        int waiting = 0;
+        if (ioctl(fd, FIONREAD, &waiting) != 0) { close(fd); fd = -1; continue; }
+        if (waiting > last) {
+            changed = now_ms();
+            if (!modem_carrier) { modem_carrier = 1; gpio_edge(MODEM_CD_PIN, 1); }
+        } else if (modem_carrier && now_ms() - changed >= MODEM_QUIET_MS) {
+            modem_carrier = 0;
+            gpio_edge(MODEM_CD_PIN, 0);
+        }
+        last = waiting;
+        usleep(2000);
+    }
+    return NULL;
+}
+
+static void modem_thread(void)
+{
+    pthread_t thread;
+    if (pthread_create(&thread, NULL, modem_watch, NULL) == 0) pthread_detach(thread);
+}
+
+static void modem_start(void)
+{
+    static pthread_once_t once = PTHREAD_ONCE_INIT;
+    pthread_once(&once, modem_thread);
+}
 
 /* ---- I2C ---- */
 typedef struct { uint32_t slave, reg; } I2cState;
