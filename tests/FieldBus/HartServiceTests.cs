@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Electricity.Hart;
@@ -7,25 +8,45 @@ using Xunit;
 namespace VALDENOR.Tests
 {
     /// <summary>
+    /// The modem port COM2 with the HART field device stand-in on its other end, for the tests of
+    /// one class (the pseudo-terminal goes when one end is closed).
+    /// </summary>
+    public class HartLoop : IDisposable
+    {
+        private readonly HartModemPort _port = new HartModemPort();
+        public readonly HartFieldDeviceStandIn Device = new HartFieldDeviceStandIn("COM2.modem");
+
+        public void Dispose()
+        {
+            Device.Dispose();
+            _port.Dispose();
+        }
+    }
+
+    /// <summary>
     /// The HART channel reads its transmitter through the HART service over the AD5700 modem on
     /// COM2, whose other end is the HART field device stand-in.
     /// </summary>
-    public class HartServiceTests : IClassFixture<HartModemPort>
+    public class HartServiceTests : IClassFixture<HartLoop>
     {
+        private readonly HartFieldDeviceStandIn device;
+
+        public HartServiceTests(HartLoop loop)
+        {
+            device = loop.Device;
+        }
+
         [Fact]
         public void HartChannelReadsThePVOfTheDeviceOnTheLoop()
         {
-            using (HartFieldDeviceStandIn device = new HartFieldDeviceStandIn("COM2.modem"))
-            {
-                device.PV = 123.5f;
-                Assert.True(Electricity.Entity.LoadChannel(Electricity.Entity.HARTChannel));
-                HartService service = HartService.Entity;
-                for (int i = 0; i < 200 && service.HartPVValue != 123.5; i++) Thread.Sleep(50);
+            device.PV = 123.5f;
+            Assert.True(Electricity.Entity.LoadChannel(Electricity.Entity.HARTChannel));
+            HartService service = HartService.Entity;
+            for (int i = 0; i < 200 && service.HartPVValue != 123.5; i++) Thread.Sleep(50);
 
-                Assert.Equal(123.5, service.HartPVValue);
-                Assert.Equal(500, service.HartURV);
-                Assert.Equal(1, device.LastCommand);
-            }
+            Assert.Equal(123.5, service.HartPVValue);
+            Assert.Equal(500, service.HartURV);
+            Assert.Equal(1, device.LastCommand);
         }
     }
 }
