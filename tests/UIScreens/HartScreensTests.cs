@@ -1,9 +1,13 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using VALDENOR.App.Base;
+using VALDENOR.Core;
 using VALDENOR.FieldBus.HARTDD.Parser.Common;
+using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Electricity.Hart;
 using VALDENOR.Stubs.HART;
 using VALDENOR.UI.Components;
@@ -99,6 +103,38 @@ namespace VALDENOR.Tests
                 Assert.Equal(35, device.LastCommand);
                 select.Close();
             }
+        }
+
+        [Fact]
+        public void CommunicatorAppOpensThePollingScreen()
+        {
+            VALDENOR.Resources.StringsManager.SetCurrentLanguage("en-US");
+            // The HART Communicator as the program loads it from its Apps folder.
+            string built = Path.Combine(Path.Combine(Path.Combine(SelreFen.OS.Utility.StartupPath, ".."), ".."), Path.Combine("out", "Apps"));
+            Directory.CreateDirectory(FilePath.Apps);
+            foreach (string file in Directory.GetFiles(built))
+                File.Copy(file, Path.Combine(FilePath.Apps, Path.GetFileName(file)), true);
+            IApplication app = Applications.LoadApps().Find(a => a.GetType().Name == "HARTCommunicatorApp");
+            Electricity.Entity.Initialize();
+
+            PollingForm shown = null;
+            EventHandler idle = (sender, e) =>
+            {
+                PollingForm open = OpenForm<PollingForm>();
+                if (open == null) return;
+                shown = open;
+                open.Close();
+            };
+            Application.Idle += idle;
+            try
+            {
+                app.Open();
+            }
+            finally
+            {
+                Application.Idle -= idle;
+            }
+            Assert.NotNull(shown);
         }
     }
 }
