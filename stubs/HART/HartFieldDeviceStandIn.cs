@@ -41,6 +41,8 @@ namespace VALDENOR.Stubs.HART
         public float URV = 500f;
         public float Damping = 0.5f;
         public bool WriteProtect = false;
+        /// <summary>A device taken off the loop: it answers nothing.</summary>
+        public volatile bool Silent;
         /// <summary>Command number and data of the last request addressed to this device.</summary>
         public byte LastCommand;
         public byte[] LastData;
@@ -118,7 +120,7 @@ namespace VALDENOR.Stubs.HART
                     continue;
                 byte[] address = new byte[addrLen];
                 Array.Copy(frame, 1, address, 0, addrLen);
-                if (IsMine(address))
+                if (IsMine(address) && !Silent)
                 {
                     LastData = new byte[count];
                     Array.Copy(frame, head - start, LastData, 0, count);

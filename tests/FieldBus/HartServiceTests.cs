@@ -48,5 +48,29 @@ namespace VALDENOR.Tests
             Assert.Equal(500, service.HartURV);
             Assert.Equal(1, device.LastCommand);
         }
+
+        [Fact]
+        public void DeviceThatStopsAnsweringIsReportedOffline()
+        {
+            HartService service = HartService.Entity;
+            Assert.True(service.ConnectToHartDevice(service.StartToPollDevice(device.PollingAddress), false));
+            string offline = null;
+            service.OnNotifyDeviceOffline += deviceType => offline = deviceType;
+            service.AsyncWorker.Start();
+            service.StartToReadHart();
+            for (int i = 0; i < 100 && service.HartURV != 500; i++) Thread.Sleep(50);
+
+            device.Silent = true;
+            try
+            {
+                for (int i = 0; i < 300 && offline == null; i++) Thread.Sleep(50);
+                Assert.Equal("3244 Temp", offline);
+                Assert.True(double.IsNaN(service.HartPVValue));
+            }
+            finally
+            {
+                device.Silent = false;
+            }
+        }
     }
 }
