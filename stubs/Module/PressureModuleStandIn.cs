@@ -176,7 +176,8 @@ namespace VALDENOR.Stubs.Module
 
         private double PressureAt(DateTime time)
         {
-            lock (state) return pressureSet_kPa + rate_kPa_s * (time - pressureSetAt).TotalSeconds;
+            // A reading that was due before the last change is sent as the pressure then set.
+            lock (state) return pressureSet_kPa + rate_kPa_s * Math.Max(0, (time - pressureSetAt).TotalSeconds);
         }
 
         /// <summary>In continuous output, queues the readings that are due, each as the pressure was at its time.</summary>

@@ -162,7 +162,7 @@ namespace VALDENOR.Tests
                 if (Get(running, "_RunningState").ToString() == "Running") {
                     // The pump raises the pressure until the valve pops at 180 kPa and lets it fall.
                     if (!pumping) { pumping = true; device.Rate_kPa_s = 40; }
-                    else if (device.Rate_kPa_s > 0 && device.Pressure_kPa >= 180) { peak = device.Pressure_kPa; device.Rate_kPa_s = -30; }
+                    else if (device.Rate_kPa_s > 0 && device.Pressure_kPa >= 180) { device.Rate_kPa_s = 0; peak = device.Pressure_kPa; device.Rate_kPa_s = -30; }
                     return false;
                 }
                 recorded = (double)Get(running, "_maxP");
@@ -171,7 +171,7 @@ namespace VALDENOR.Tests
             });
 
             // The highest of the readings, ten a second: at most 4 kPa short of the peak.
-            Assert.InRange(recorded, peak - 4.5, peak + 0.1);
+            Assert.InRange(recorded, peak - 4.5, peak + 0.01);
             Assert.Equal(recorded, double.Parse(shown), 2);
         }
     }
