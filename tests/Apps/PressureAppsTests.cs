@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using VALDENOR.App.Base;
 using VALDENOR.Core;
@@ -13,23 +11,11 @@ using Xunit;
 
 namespace VALDENOR.Tests
 {
-    /// <summary>
-    /// The pressure module on COM3 (the stand-in behind a socat pty), brought up by IPM's own
-    /// start-up loop as the program starts it, and the apps loaded from the Apps folder.
-    /// </summary>
-    public class PressureModuleOnCom3 : IDisposable
+    /// <summary>The pressure module on COM3, and the apps loaded from the Apps folder.</summary>
+    public class PressureAppsOnCom3 : PressureModuleOnCom3
     {
-        public readonly PressureModuleStandIn Device = new PressureModuleStandIn { Pressure_kPa = 100, Terminator = "\0" };
-        private readonly Process socat;
-        private readonly System.IO.Ports.SerialPort port;
-
-        public PressureModuleOnCom3()
+        public PressureAppsOnCom3()
         {
-            socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=COM3.device") { UseShellExecute = false });
-            for (int i = 0; i < 50 && !(File.Exists("COM3") && File.Exists("COM3.device")); i++) Thread.Sleep(100);
-            port = Device.Serve("COM3.device");
-            IPM.StartInitializer();
-            for (int i = 0; i < 600 && !IPM.IsIPMInitializedFinish; i++) Thread.Sleep(100);
             // Without data storage the apps open their test set-up at once.
             VALDENORHost.DLEnable = false;
             string built = Path.Combine(Path.Combine(Path.Combine(SelreFen.OS.Utility.StartupPath, ".."), ".."), Path.Combine("out", "Apps"));
@@ -37,23 +23,13 @@ namespace VALDENOR.Tests
             foreach (string file in Directory.GetFiles(built))
                 File.Copy(file, Path.Combine(FilePath.Apps, Path.GetFileName(file)), true);
         }
-
-        public void Dispose()
-        {
-            IPM.Entity.Dispose();
-            port.Close();
-            socat.Kill();
-            socat.WaitForExit();
-            File.Delete("COM3");
-            File.Delete("COM3.device");
-        }
     }
 
-    public class PressureAppsTests : IClassFixture<PressureModuleOnCom3>
+    public class PressureAppsTests : IClassFixture<PressureAppsOnCom3>
     {
         private readonly PressureModuleStandIn device;
 
-        public PressureAppsTests(PressureModuleOnCom3 module)
+        public PressureAppsTests(PressureAppsOnCom3 module)
         {
             Assert.True(IPM.IsIPMInitializedOk);
             device = module.Device;

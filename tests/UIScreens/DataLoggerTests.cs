@@ -5,9 +5,13 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using VALDENOR.Core;
+using SelreFen.Application.Core;
+using SelreFen.Conversion;
 using VALDENOR.Module.Electricity;
+using VALDENOR.Module.Channels;
 using VALDENOR.Module.Electricity.Scopes;
 using VALDENOR.Module.Pressure;
+using VALDENOR.Stubs.Module;
 using VALDENOR.UI.DataLogger;
 using VALDENOR.Windows.Controls;
 using Xunit;
@@ -15,21 +19,28 @@ using Xunit;
 namespace VALDENOR.Tests
 {
     /// <summary>
-    /// The data logger records the pressure channel and the electrical measurement channel, saves
-    /// the log, and the detail screen reopens it from the CSV file.
+    /// The data logger records the pressure channel (the module stand-in read by IPM) and the
+    /// electrical measurement channel (the board as Electricity reads it), saves the log, and the
+    /// detail screen reopens it from the CSV file.
     /// </summary>
-    public class DataLoggerTests : IClassFixture<HartModemPort>
+    public class DataLoggerTests : IClassFixture<HartModemPort>, IClassFixture<PressureModuleOnCom3>
     {
+        private readonly PressureModuleStandIn device;
+
+        public DataLoggerTests(PressureModuleOnCom3 module)
+        {
+            Assert.True(IPM.IsIPMInitializedOk);
+            device = module.Device;
+        }
+
         static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
-        /// <summary>Runs a log of the given samples with the readings set, saves it and returns its header.</summary>
-        static LoggerHeader Record(int samples, double kPa, double electric)
+        /// <summary>Runs a log of the given samples, saves it and returns its header.</summary>
+        static LoggerHeader Record(int samples)
         {
-            IPM.Entity.SetProcessValues(IPM.Entity.PType, kPa, kPa, 100);
-            Electricity.Entity.MeasurementChannel.SetProcessValues(electric, electric, electric, electric);
             LoggerConfig config = new LoggerConfig();
             config.IntervalMilliSeconds = 100;
             config.Samples = samples;
@@ -40,6 +51,8 @@ namespace VALDENOR.Tests
                 for (int i = 0; i < 100 && form._loggedCount < samples; i++) { Application.DoEvents(); Thread.Sleep(50); }
                 form.Stop();
                 form.Save();
+                // Closing lets go of the channels' events, as the program's closing of the form does.
+                form.Close();
                 return Field<LoggerHeader>(form, "_header");
             }
         }
@@ -52,7 +65,16 @@ namespace VALDENOR.Tests
         [Fact]
         public void SavedLogOfTwoChannelsReopensWithTheSameValues()
         {
-            LoggerHeader header = Record(3, 123.4, 12.5);
+            device.Rate_kPa_s = 0;
+            device.Pressure_kPa = 123.4;
+            Electricity.Entity.Start();
+            // As the channels show them: the module's pressure in IPM's unit, and the board's
+            // shorted inputs, 0 V.
+            ElectricChannel electric = Electricity.Entity.MeasurementChannel;
+            string pressure = TextConverter.Format(PressureUnit.Convert(123.4, PressureUnit.kPa, IPM.Entity.PUnit), IPM.Entity.PV.Digits, IPM.Entity.PV.Decimals);
+            string volts = TextConverter.Format(0, electric.PV.Digits, electric.PV.Decimals);
+            for (int i = 0; i < 100 && (IPM.Entity.PVText != pressure || electric.PVText != volts); i++) Thread.Sleep(100);
+            LoggerHeader header = Record(3);
             try
             {
                 Assert.Equal(3, header.ActualCount);
@@ -63,8 +85,8 @@ namespace VALDENOR.Tests
                     foreach (string row in rows)
                     {
                         string[] fields = row.Split(',');
-                        Assert.Equal(IPM.Entity.PVText, fields[1]);
-                        Assert.Equal(Electricity.Entity.MeasurementChannel.PVText, fields[3]);
+                        Assert.Equal(pressure, fields[1]);
+                        Assert.Equal(volts, fields[3]);
                     }
                 }
             }
@@ -77,7 +99,7 @@ namespace VALDENOR.Tests
         [Fact]
         public void LogStoppedBeforeAnySampleReopensWithItsTitleRowOnly()
         {
-            LoggerHeader header = Record(0, 0, 0);
+            LoggerHeader header = Record(0);
             try
             {
                 Assert.Equal(0, header.ActualCount);
