@@ -85,6 +85,7 @@ uint32_t Imx7Upd_Restore(void *h)
 /* ---- GPIO ---- */
 #define MAX_IO 2048
 #define IO_TYPE_GPIO 0
+#define IO_TYPE_EXT_GPIO 1
 typedef struct { int used, pullup, levelSet, level, dir, irqtrig; } IoState;
 static IoState ios[MAX_IO];
 
@@ -360,7 +361,7 @@ BOOL Map_MemoryWrite(void *address, uint32_t value, uint32_t width)
 
 /* ---- CPU ADC1: channels 0..3 in millivolts (2.55 V rail, 24 V rail, system power, -2.55 V rail);
  * each rail reads its nominal voltage while its enable line (extended GPIO 55, 79) is high ---- */
-static int ext_level(uint16_t number) { uIo io = { number, 1 }; return Gpio_GetLevel(NULL, io); }
+static int ext_level(uint16_t number) { uIo io = { number, IO_TYPE_EXT_GPIO }; return Gpio_GetLevel(NULL, io); }
 
 void *Imx7Adc_Init(const char *portName) { (void)portName; return &handle_token; }
 BOOL Imx7Adc_Open(void *h) { return h != NULL; }

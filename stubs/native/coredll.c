@@ -263,9 +263,9 @@ BOOL EventModify(void *h, uint32_t func)
 
 BOOL ResetEvent(void *h) { return EventModify(h, 2); }
 
-static void deadline(struct timespec *ts, uint32_t ms)
+static void deadline(struct timespec *ts, uint32_t ms, clockid_t clock)
 {
-    clock_gettime(CLOCK_REALTIME, ts);
+    clock_gettime(clock, ts);
     ts->tv_sec += ms / 1000;
     ts->tv_nsec += (long)(ms % 1000) * 1000000L;
     if (ts->tv_nsec >= 1000000000L) { ts->tv_sec++; ts->tv_nsec -= 1000000000L; }
@@ -306,10 +306,7 @@ uint32_t WaitForMultipleObjects(uint32_t n, void **handles, BOOL all, uint32_t m
     if (n == 0 || !handles) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
     for (uint32_t i = 0; i < n; i++)
         if (!as(handles[i], K_EVENT)) { last_error = ERROR_INVALID_HANDLE; return WAIT_FAILED; }
-    clock_gettime(CLOCK_MONOTONIC, &end);
-    end.tv_sec += ms / 1000;
-    end.tv_nsec += (long)(ms % 1000) * 1000000L;
-    if (end.tv_nsec >= 1000000000L) { end.tv_sec++; end.tv_nsec -= 1000000000L; }
+    deadline(&end, ms, CLOCK_MONOTONIC);
     for (;;) {
         int gen = __atomic_load_n(&evt->gen, __ATOMIC_SEQ_CST);
         uint32_t hit = ev_take(n, handles, all);
@@ -419,7 +416,7 @@ BOOL ReadMsgQueue(void *h, void *buffer, uint32_t size, uint32_t *read, uint32_t
     if (read) *read = 0;
     if (flags) *flags = 0;
     if (!o) { last_error = ERROR_INVALID_HANDLE; return 0; }
-    if (ms != INFINITE) deadline(&ts, ms);
+    if (ms != INFINITE) deadline(&ts, ms, CLOCK_REALTIME);
     pthread_mutex_lock(&lock);
     while (!o->closed) {
         int rc = ms == INFINITE ? pthread_cond_wait(&changed, &lock) : pthread_cond_timedwait(&changed, &lock, &ts);
