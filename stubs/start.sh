@@ -2,14 +2,15 @@
 # Starts one of the programs in out/ as on the device, with the stand-ins: the device's root folders
 # (\Temp, \SD Card), its serial ports COM1: (external RS232 port), COM2 (HART modem), COM3 (pressure
 # module) and COM4 (Bluetooth module) as idle pseudo-terminals in the working folder (socat; the other
-# end is COMn.device), the Windows path rule and the
+# end is COMn.device), the phone's line to the Bluetooth module's stand-in (BLE, other end BLE.device),
+# the Windows path rule and the
 # native libraries (stubs/native). Data lands under the working folder as FilePath puts it.
 # Usage: bash stubs/start.sh [Program.exe [arguments]]   (run it under xvfb-run for a screen)
 OUT="$(cd "$(dirname "$0")/../out" && pwd)"
 PROGRAM="${1:-VALDENOR.exe}"; shift
 mkdir -p "/Temp" "/SD Card"
 PIDS=""
-for PORT in COM1: COM2 COM3 COM4; do
+for PORT in COM1: COM2 COM3 COM4 BLE; do
     if [ ! -e "$PORT" ]; then
         socat pty,raw,echo=0,link="$PORT" pty,raw,echo=0,link="${PORT%:}.device" >/dev/null 2>&1 &
         PIDS="$PIDS $!"

@@ -187,6 +187,7 @@ namespace VALDENOR.BGM111
             SelreFen.OS.Platform.USBFn.GetVIDPID(out vid, out pid);
             if (!BGM111DllV2.ble_startBroadcast(BLEName, vid, pid, _address, _advertiseHandle)) return false;
             Status = BLEServiceStatus.Broadcasting;
+            LogHelper.WriteInfo(typeof(BLEService), "Broadcasting as " + BLEName + " from " + MACAddressText);
             return true;
         }
 
