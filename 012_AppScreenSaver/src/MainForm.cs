@@ -360,6 +360,7 @@ namespace App.ScreenSaver
 			this.Controls.Add(this.lblTime);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			this.Name = "MainForm";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "Form1";
 			this.ResumeLayout(false);
 

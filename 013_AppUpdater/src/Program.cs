@@ -297,6 +297,7 @@ namespace App.Updater
 
         private void InitializeComponent()
         {
+            StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             SuspendLayout();
             // 
             // ucForm

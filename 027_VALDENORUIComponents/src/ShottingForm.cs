@@ -63,6 +63,7 @@ namespace VALDENOR.UI.Components
             this.ControlBox = false;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "ShottingForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "ShottingForm";
             this.ResumeLayout(false);
 

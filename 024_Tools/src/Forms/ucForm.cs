@@ -103,6 +103,7 @@ namespace Tools.Forms
 
         private void InitializeComponent()
         {
+            StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             SuspendLayout();
             // 
             // ucForm

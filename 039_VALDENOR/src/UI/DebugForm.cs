@@ -61,6 +61,7 @@ namespace VALDENOR.UI
             ClientSize = new System.Drawing.Size(798, 775);
             Controls.Add(btnSetup);
             Name = "DebugForm";
+            StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             Text = "DebugForm";
             ResumeLayout(false);
         }

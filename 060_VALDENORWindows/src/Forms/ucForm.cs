@@ -404,6 +404,7 @@ namespace VALDENOR.Windows.Forms
 		
 		private void InitializeComponent()
 		{
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.SuspendLayout();
 			// 
 			// ucForm
