@@ -4,7 +4,8 @@
  * outputs read back what was set; I2C slaves are 256-byte register files that keep what is written
  * (zero at start, but for the charger and the smart battery of a board on mains power); the SPI
  * converter of the electric board reads its inputs as shorted; the board answers a few
- * system-information queries. The one interrupt that fires is the HART modem's (see "HART modem"
+ * system-information queries. The power button is held while the file PowerButton exists in the
+ * working folder. The one interrupt that fires is the HART modem's (see "HART modem"
  * below); no other does.
  */
 #define _GNU_SOURCE
@@ -110,10 +111,16 @@ BOOL Gpio_SetLevel(void *h, uIo io, int level)
 static int modem_carrier_pin(uIo io);
 static volatile int modem_carrier;
 
+/* The power button (extended GPIO 178) reads high, pressed, while the file PowerButton exists in
+   the working folder: `touch PowerButton` presses it, `rm PowerButton` lets it go. */
+#define POWER_BUTTON_PIN 178
+#define POWER_BUTTON_FILE "PowerButton"
+
 int Gpio_GetLevel(void *h, uIo io)
 {
     (void)h;
     if (modem_carrier_pin(io)) return modem_carrier;
+    if (io.number == POWER_BUTTON_PIN && io.type == IO_TYPE_EXT_GPIO) return access(POWER_BUTTON_FILE, F_OK) == 0;
     IoState *s = io_state(io);
     return s->levelSet ? s->level : s->pullup;
 }

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
 using SelreFen.OS.IPC;
 using Tools.ScreenCheck;
 using Xunit;
@@ -20,6 +23,25 @@ namespace VALDENOR.Tests
                 Assert.Equal("Audio(PASS)", menu.Controls["btnAudio"].Text);
                 Assert.Equal("Light(Fail)", menu.Controls["btnLight"].Text);
             }
+        }
+
+        static void Pump(int ms)
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                Application.DoEvents();
+        }
+
+        [Fact]
+        public void KeyTestReportsAPressOfThePowerButton()
+        {
+            // The board stand-in holds the power button while the file PowerButton exists.
+            KeyTestForm.Entity.Show();
+            File.WriteAllText("PowerButton", "");
+            try { Pump(600); }
+            finally { File.Delete("PowerButton"); }
+            Pump(600);
+            Assert.Equal("KeyTest(PASS)", MainForm.Entity.Controls["btnKey"].Text);
+            MainForm.Entity.Dispose();
         }
     }
 }
