@@ -4,10 +4,16 @@
 # module) and COM4 (Bluetooth module) as idle pseudo-terminals in the working folder (socat; the other
 # end is COMn.device), the Windows path rule and the
 # native libraries (stubs/native). Data lands under the working folder as FilePath puts it.
+# The device's registry is the folder Registry in the working folder (Mono's machine store, where
+# HKEY_LOCAL_MACHINE lives), seeded from stubs/registry with the keys a CE image holds; the boot
+# library is FlashDisk\VALDENOR\boot.dll (stubs/native/boot.c), as on the device.
 # Usage: bash stubs/start.sh [Program.exe [arguments]]   (run it under xvfb-run for a screen)
 OUT="$(cd "$(dirname "$0")/../out" && pwd)"
 PROGRAM="${1:-VALDENOR.exe}"; shift
 mkdir -p "/Temp" "/SD Card"
+[ -d Registry ] || cp -r "$(dirname "$0")/registry" Registry
+export MONO_REGISTRY_PATH="$PWD/Registry"
+[ -e FlashDisk/VALDENOR/boot.dll ] || { mkdir -p FlashDisk/VALDENOR && cp "$OUT/libboot.so" FlashDisk/VALDENOR/boot.dll; }
 PIDS=""
 for PORT in COM1: COM2 COM3 COM4; do
     if [ ! -e "$PORT" ]; then

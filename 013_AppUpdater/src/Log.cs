@@ -31,7 +31,7 @@ namespace App.Updater
         /// two-argument form names its file by UTC date, so the two can differ near midnight.
         /// </summary>
         public Log()
-            :this(string.Format("{0}\\Log\\{1}.txt", Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), DateTime.Now.ToString("yyyy-MM-dd")))
+            :this(string.Format("{0}\\Log\\{1}.txt", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath), DateTime.Now.ToString("yyyy-MM-dd")))
         {
             
         }
@@ -40,9 +40,9 @@ namespace App.Updater
 
         public Log(string fileName)
         {
-            if (!Directory.Exists(string.Format("{0}\\Log", Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase))))
+            if (!Directory.Exists(string.Format("{0}\\Log", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath))))
             {
-                Directory.CreateDirectory(string.Format("{0}\\Log", Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)));
+                Directory.CreateDirectory(string.Format("{0}\\Log", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath)));
             }
             _fileName = fileName;
         }

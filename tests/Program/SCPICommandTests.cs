@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using SelreFen.Comm.Core;
+using SelreFen.OS.Platform;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.SCPI;
 using Xunit;
@@ -33,6 +34,12 @@ namespace VALDENOR.Tests {
         [Fact]
         public void RegisteredQueryIsAnsweredByTheInstrument() {
             Assert.Equal("VALDENOR-HOST " + typeof(SCPICommand).Assembly.GetName().Version, Ask("SYST:VERS? \"APPLication\""));
+        }
+
+        [Fact]
+        public void UsbIdsAreAnsweredVendorFirst() {
+            USBFn.SetVIDPID(1234, 5678);
+            Assert.Equal("04D2,162E", Ask("DIAG:SYST:VPID?"));
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
-using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using VALDENOR.UI.Components.PopupForms;
 using VALDENOR.Windows.Controls;
@@ -26,7 +25,6 @@ namespace VALDENOR.Tests
             File.WriteAllText(Path.Combine(root, "boot.dll"), "");
             File.WriteAllText(Path.Combine(root, "boot.data"), "{\"slotprefix\":\"boot_\",\"slots\":[{\"active\":\"True\"},{\"active\":\"False\"}]}");
             File.WriteAllText(Path.Combine(dir, "pkg", "Application", "VALDENOR.exe"), "new");
-            Registry.LocalMachine.CreateSubKey(@"init\BootVars").Close();
 
             ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"ServicePath=pkg;RootPath=FlashDisk\\VALDENOR;ShowResult=False;NeedComfirm=False\"",
                 typeof(global::App.Updater.UpdateEntity).Assembly.Location));

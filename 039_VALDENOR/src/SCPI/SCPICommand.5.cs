@@ -575,7 +575,7 @@ namespace VALDENOR.SCPI
         private static bool GetSystemVidPid(CommandInfo commandInfo)
         {
             ushort vendorID, productID;
-            USBFn.GetVIDPID(out productID,out vendorID);
+            USBFn.GetVIDPID(out vendorID, out productID);
             ScpiListener.Entity.WriteToOutBuffer(string.Format("{0},{1}", vendorID.ToString("X4"), productID.ToString("X4")));
             return true;
         }
