@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -12,8 +14,12 @@ namespace VALDENOR.Stubs.WGM110
     /// end, through coredll's VALDENOR_COMn), reads the BGAPI command packets and answers them as
     /// an idle module does: a reset with the boot event, get MAC with its address, Wi-Fi on/off
     /// with their events, a scan with one result event per network in Networks and then the
-    /// scanned event; every other command with a plain success response. The networks are set by
-    /// whoever uses it.
+    /// scanned event; joining one of Networks by its SSID with the connected event, the address
+    /// configuration and, when asked, its signal quality (any other SSID fails); every other command
+    /// with a plain success response. The networks are set by whoever uses it.
+    /// Its TCP calls are real sockets on this machine: a TCP server listens on 127.0.0.1 at the port
+    /// asked, each client it takes becomes an endpoint; a TCP connection is opened to the address
+    /// asked when that is a loopback one (127.x.x.x); bytes go both ways as endpoint data.
     /// </summary>
     public class Wgm110StandIn : IDisposable
     {
@@ -32,6 +38,9 @@ namespace VALDENOR.Stubs.WGM110
 
         private readonly SerialPort port;
         private readonly Thread reader;
+        private readonly Dictionary<byte, IDisposable> endpoints = new Dictionary<byte, IDisposable>();
+        private byte nextEndpoint = 1;
+        private Network joined;
         private readonly List<byte> input = new List<byte>();
         private volatile bool running = true;
 
@@ -109,12 +118,138 @@ namespace VALDENOR.Stubs.WGM110
                 Send(0x88, 3, 4, new byte[] { 0 });
                 return;
             }
-            if (cls == 4 && (cmd == 0 || cmd == 2))   // tcpip start tcp/udp server: result and endpoint
+            if (cls == 3 && cmd == 7)          // sme connect_ssid: connected and an address, or failed
             {
-                Send(0x08, cls, cmd, new byte[] { 0, 0, (byte)(cmd == 0 ? 1 : 2) });
+                string ssid = Encoding.UTF8.GetString(payload, 1, Math.Min(payload[0], payload.Length - 1));
+                Send(0x08, cls, cmd, new byte[] { 0, 0, 0 });
+                lock (Networks) joined = Networks.Find(n => n.Ssid == ssid);
+                if (joined == null) { Send(0x88, 3, 8, new byte[] { 1, 0, 0 }); return; }
+                List<byte> connected = new List<byte> { 0, 0 };
+                connected.AddRange(joined.Bssid);
+                Send(0x88, 3, 5, connected.ToArray());
+                Send(0x88, 4, 0, new byte[] { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1, 1 });
+                return;
+            }
+            if (cls == 3 && cmd == 8)          // sme disconnect
+            {
+                Send(0x08, cls, cmd, new byte[] { 0, 0, 0 });
+                if (joined != null) Send(0x88, 3, 6, new byte[] { 0, 0, 0 });
+                joined = null;
+                return;
+            }
+            if (cls == 3 && cmd == 0x13)       // sme get_signal_quality: the joined network's RSSI
+            {
+                Send(0x08, cls, cmd, new byte[] { 0, 0, 0 });
+                Network net = joined;
+                if (net != null) Send(0x88, 3, 0x16, new byte[] { (byte)(sbyte)net.Rssi, 0 });
+                return;
+            }
+            if (cls == 4 && cmd == 0)          // tcpip start_tcp_server (port): a listener on 127.0.0.1
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, BitConverter.ToUInt16(payload, 0));
+                try { listener.Start(); }
+                catch (SocketException) { Send(0x08, cls, cmd, new byte[] { 1, 1, 0xFF }); return; }
+                byte server = Open(new Closer(listener.Stop));
+                Send(0x08, cls, cmd, new byte[] { 0, 0, server });
+                new Thread(() => Accept(listener)) { IsBackground = true }.Start();
+                return;
+            }
+            if (cls == 4 && cmd == 2)          // tcpip start_udp_server: an endpoint with no socket behind it
+            {
+                Send(0x08, cls, cmd, new byte[] { 0, 0, Open(new Closer(() => { })) });
+                return;
+            }
+            if (cls == 4 && cmd == 1)          // tcpip tcp_connect (address, port) on this machine only
+            {
+                TcpClient client = null;
+                try { if (payload[0] == 127) client = new TcpClient(new IPAddress(new byte[] { payload[0], payload[1], payload[2], payload[3] }).ToString(), BitConverter.ToUInt16(payload, 4)); }
+                catch (SocketException) { }
+                if (client == null) { Send(0x08, cls, cmd, new byte[] { 1, 1, 0xFF }); return; }
+                byte endpoint = Open(client);
+                Send(0x08, cls, cmd, new byte[] { 0, 0, endpoint });
+                Connected(endpoint, client);
+                return;
+            }
+            if (cls == 5 && cmd == 0)          // endpoint send (endpoint, data)
+            {
+                IDisposable target;
+                lock (endpoints) endpoints.TryGetValue(payload[0], out target);
+                TcpClient client = target as TcpClient;
+                try { client.GetStream().Write(payload, 2, Math.Min(payload[1], payload.Length - 2)); }
+                catch (Exception) { Send(0x08, cls, cmd, new byte[] { 1, 1, payload[0] }); return; }
+                Send(0x08, cls, cmd, new byte[] { 0, 0, payload[0] });
+                return;
+            }
+            if (cls == 5 && cmd == 4)          // endpoint close
+            {
+                IDisposable target;
+                lock (endpoints) if (endpoints.TryGetValue(payload[0], out target)) { endpoints.Remove(payload[0]); target.Dispose(); }
+                Send(0x08, cls, cmd, new byte[] { 0, 0, payload[0] });
                 return;
             }
             Send(0x08, cls, cmd, new byte[] { 0, 0 });
+        }
+
+        private class Closer : IDisposable
+        {
+            private readonly Action close;
+            public Closer(Action close) { this.close = close; }
+            public void Dispose() { close(); }
+        }
+
+        private byte Open(IDisposable socket)
+        {
+            lock (endpoints)
+            {
+                while (endpoints.ContainsKey(nextEndpoint) || nextEndpoint == 0xFF) nextEndpoint++;
+                endpoints[nextEndpoint] = socket;
+                return nextEndpoint++;
+            }
+        }
+
+        private void Accept(TcpListener listener)
+        {
+            try
+            {
+                while (running)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    Connected(Open(client), client);
+                }
+            }
+            catch (Exception) { }
+        }
+
+        /// <summary>Reports a connection's endpoint and addresses, then hands on what it receives until it closes.</summary>
+        private void Connected(byte endpoint, TcpClient client)
+        {
+            List<byte> status = new List<byte> { endpoint };
+            foreach (IPEndPoint end in new[] { (IPEndPoint)client.Client.LocalEndPoint, (IPEndPoint)client.Client.RemoteEndPoint })
+            {
+                status.AddRange(end.Address.MapToIPv4().GetAddressBytes());
+                status.AddRange(BitConverter.GetBytes((ushort)end.Port));
+            }
+            Send(0x88, 4, 2, status.ToArray());
+            new Thread(() => {
+                byte[] buffer = new byte[255];
+                int n;
+                try
+                {
+                    while ((n = client.GetStream().Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        List<byte> data = new List<byte> { endpoint };
+                        byte[] received = new byte[n];
+                        Array.Copy(buffer, received, n);
+                        AddArray(data, received);
+                        Send(0x88, 5, 1, data.ToArray());
+                    }
+                }
+                catch (Exception) { }
+                bool open;
+                lock (endpoints) open = endpoints.Remove(endpoint);
+                client.Close();
+                if (open && running) Send(0x88, 5, 3, new byte[] { 0, 0, endpoint });
+            }) { IsBackground = true }.Start();
         }
 
         private static void AddArray(List<byte> to, byte[] data)
@@ -138,6 +273,7 @@ namespace VALDENOR.Stubs.WGM110
         {
             running = false;
             reader.Join(1000);
+            lock (endpoints) foreach (IDisposable endpoint in endpoints.Values) endpoint.Dispose();
             port.Close();
         }
     }

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using VALDENOR.Core.Settings;
 using VALDENOR.Stubs.WGM110;
 using VALDENOR.UI.Setup.Communication;
 using VALDENOR.Wlan.WGM110;
@@ -23,51 +20,21 @@ namespace VALDENOR.Tests
         [Fact]
         public void AccessPointListShowsTheNetworksTheModuleFinds()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "wlan-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            string hostEnd = Path.Combine(dir, "com1"), moduleEnd = Path.Combine(dir, "module");
-            Process socat = Process.Start(new ProcessStartInfo("socat",
-                "pty,raw,echo=0,link=" + hostEnd + " pty,raw,echo=0,link=" + moduleEnd) { UseShellExecute = false });
-            ExternalModuleType oldModule = VALDENORHost.ExternalModule;
-            try
+            // The same network seen on a second access point is listed once.
+            using (new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP", Rssi = -42 },
+                new Wgm110StandIn.Network { Ssid = "Lab-AP", Rssi = -80, Bssid = new byte[] { 2, 0, 0, 0, 0, 2 } },
+                new Wgm110StandIn.Network { Ssid = "Guest", Rssi = -71, Bssid = new byte[] { 2, 0, 0, 0, 0, 1 } }))
+            using (AccessPointsForm form = new AccessPointsForm())
             {
-                for (int i = 0; i < 50 && !(File.Exists(hostEnd) && File.Exists(moduleEnd)); i++) Thread.Sleep(100);
-                Environment.SetEnvironmentVariable("VALDENOR_COM1", hostEnd);
-                VALDENORHost.ExternalModule = ExternalModuleType.WLAN;
-                using (Wgm110StandIn module = new Wgm110StandIn(moduleEnd))
+                form.Show();
+                List<wifi_msg_sme_scan_sort_result_evt_t> shown = (List<wifi_msg_sme_scan_sort_result_evt_t>)typeof(AccessPointsForm)
+                    .GetField("_accessPoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                for (int i = 0; i < 100 && shown.Count < 2; i++)
                 {
-                    module.Networks.Add(new Wgm110StandIn.Network { Ssid = "Lab-AP", Rssi = -42 });
-                    // The same network seen on a second access point is listed once.
-                    module.Networks.Add(new Wgm110StandIn.Network { Ssid = "Lab-AP", Rssi = -80, Bssid = new byte[] { 2, 0, 0, 0, 0, 2 } });
-                    module.Networks.Add(new Wgm110StandIn.Network { Ssid = "Guest", Rssi = -71, Bssid = new byte[] { 2, 0, 0, 0, 0, 1 } });
-                    Assert.True(WifiModule.Entity.Initial(true));
-                    try
-                    {
-                        using (AccessPointsForm form = new AccessPointsForm())
-                        {
-                            form.Show();
-                            List<wifi_msg_sme_scan_sort_result_evt_t> shown = (List<wifi_msg_sme_scan_sort_result_evt_t>)typeof(AccessPointsForm)
-                                .GetField("_accessPoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-                            for (int i = 0; i < 100 && shown.Count < 2; i++)
-                            {
-                                Application.DoEvents();
-                                Thread.Sleep(50);
-                            }
-                            Assert.Equal(new[] { "Lab-AP", "Guest" }, shown.Select(a => a.SSID).ToArray());
-                        }
-                    }
-                    finally
-                    {
-                        WifiModule.Entity.UnInitialize();
-                    }
+                    Application.DoEvents();
+                    Thread.Sleep(50);
                 }
-            }
-            finally
-            {
-                VALDENORHost.ExternalModule = oldModule;
-                socat.Kill();
-                socat.WaitForExit();
-                Directory.Delete(dir, true);
+                Assert.Equal(new[] { "Lab-AP", "Guest" }, shown.Select(a => a.SSID).ToArray());
             }
         }
     }

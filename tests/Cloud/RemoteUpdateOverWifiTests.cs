@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using VALDENOR.Core.Settings.Configs;
+using VALDENOR.RemoteUpdater;
+using VALDENOR.Stubs.UpdateServer;
+using VALDENOR.Stubs.WGM110;
+using VALDENOR.Wlan.WGM110;
+using Xunit;
+
+namespace VALDENOR.Tests
+{
+    /// <summary>
+    /// The remote updater checks and downloads through the Wi-Fi module: the WGM110 stand-in on a
+    /// socat pseudo-terminal (coredll's COM1), whose TCP calls reach the update server stand-in on 127.0.0.1.
+    /// </summary>
+    public class RemoteUpdateOverWifiTests
+    {
+        [Fact]
+        public void UpdateCheckFindsTheOfferedVersionAndDownloadsItsPackage()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                byte[] package = new byte[2500];
+                new Random(7).NextBytes(package);
+                File.WriteAllBytes(Path.Combine(wifi.Folder, "VALDENOR_99.1.0.pgcupdate"), package);
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                new UpdateServerStandIn(wifi.Folder, port);
+                UpdateProfile.RemoteURL = "http://127.0.0.1";
+                UpdateProfile.RemotePort = port;
+                Assert.True(WifiModule.Entity.Open(WLANSettings.DefaultStaticIP, WLANSettings.DefaultStaticNetmask,
+                    WLANSettings.DefaultStaticGateway, true, "Lab-AP", "secret1"));
+                for (int i = 0; i < 50 && !WifiModule.Entity.Connected; i++) Thread.Sleep(100);
+
+                UpdateInfo offer = Updater.Entity.RequestRemotePackInfo();
+                Assert.Equal("99.1.0", offer.VersionCode);
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(offer);
+                Assert.Equal(RemoteDownloadState.WaitingToStart, Updater.Entity.DownloadState);
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 300 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
+                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                Assert.Equal(package, File.ReadAllBytes(Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate"));
+            }
+        }
+    }
+}
