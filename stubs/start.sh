@@ -1,25 +1,26 @@
 #!/bin/bash
 # Starts one of the programs in out/ as on the device, with the stand-ins: the device's root folders
-# (\Temp, \SD Card), its serial ports COM0: (USB serial), COM1: (external RS232 port), COM2 (HART modem),
-# COM3 (pressure module) and COM4 (Bluetooth module) as pseudo-terminals in the working folder (socat; the
-# other end is COMn.device; coredll opens them through VALDENOR_COMn), the devices at their other ends
-# (DeviceStandIns.exe, stubs/StandIns), the Windows path rule and the
+# (\Temp, \SD Card), its serial ports COM1: (external RS232 port), COM2 (HART modem), COM3 (pressure
+# module) and COM4 (Bluetooth module) as idle pseudo-terminals in the working folder (socat; the other
+# end is COMn.device), the Windows path rule and the
 # native libraries (stubs/native). Data lands under the working folder as FilePath puts it.
 # Usage: bash stubs/start.sh [Program.exe [arguments]]   (run it under xvfb-run for a screen)
 OUT="$(cd "$(dirname "$0")/../out" && pwd)"
 PROGRAM="${1:-VALDENOR.exe}"; shift
 mkdir -p "/Temp" "/SD Card"
 PIDS=""
-for PORT in COM0: COM1: COM2 COM3 COM4; do
-    export "VALDENOR_${PORT%:}=$PWD/$PORT"
+for PORT in COM1: COM2 COM3 COM4; do
     if [ ! -e "$PORT" ]; then
         socat pty,raw,echo=0,link="$PORT" pty,raw,echo=0,link="${PORT%:}.device" >/dev/null 2>&1 &
         PIDS="$PIDS $!"
     fi
 done
+# COM0: (USB serial) likewise; coredll's CreateFile opens each COMn: through VALDENOR_COMn.
+[ -e COM0: ] || { socat pty,raw,echo=0,link=COM0: pty,raw,echo=0,link=COM0.device >/dev/null 2>&1 & PIDS="$PIDS $!"; }
+for PORT in COM0: COM1: COM2 COM3 COM4; do export "VALDENOR_${PORT%:}=$PWD/$PORT"; done
 sleep 0.5
-# The devices behind the ports; VALDENOR_PRESSURE_KPA, VALDENOR_PRESSURE_RATE, VALDENOR_HART_TAG,
-# VALDENOR_HART_PV and VALDENOR_WIFI_NETWORKS set them (see stubs/StandIns/Program.cs).
+# The devices at the device ends of the ports (DeviceStandIns.exe, stubs/StandIns), set by VALDENOR_PRESSURE_KPA,
+# VALDENOR_PRESSURE_RATE, VALDENOR_HART_TAG, VALDENOR_HART_PV and VALDENOR_WIFI_NETWORKS (see stubs/StandIns/Program.cs).
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/DeviceStandIns.exe" >/dev/null &
 PIDS="$PIDS $!"
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/$PROGRAM" "$@" &
