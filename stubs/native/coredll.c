@@ -842,15 +842,9 @@ BOOL SipShowIM(uint32_t flags) { return 0; }
 
 void *FindWindow(const WCHAR *cls, const WCHAR *name) { return NULL; }
 BOOL ShowWindow(void *hwnd, int32_t cmd) { return 0; }
-int32_t SendMessage(void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
-int32_t GetWindowLong(void *hwnd, int32_t index) { return 0; }
-intptr_t SetWindowLong(void *hwnd, int32_t index, intptr_t value) { return 0; }
-intptr_t CallWindowProc(void *proc, void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam) { return 0; }
 BOOL EnableWindow(void *hwnd, BOOL enable) { return 0; }
 BOOL SetForegroundWindow(void *hwnd) { return 0; }
 void *GetForegroundWindow(void) { return NULL; }
-BOOL GetGestureInfo(void *hgi, void *info) { return 0; }
-BOOL Gesture(void *hwnd, const void *info, const void *extra) { return 0; }
 BOOL CreateCaret(void *hwnd, int32_t bitmap, int32_t w, int32_t h) { return 0; }
 BOOL SetCaretPos(int32_t x, int32_t y) { return 0; }
 BOOL ShowCaret(void *hwnd) { return 0; }
@@ -858,6 +852,209 @@ BOOL HideCaret(void *hwnd) { return 0; }
 BOOL DestroyCaret(void) { return 0; }
 int32_t ShowCursor(BOOL show) { return show ? 0 : -1; }
 int32_t ScrollWindowEx(void *hwnd, int32_t dx, int32_t dy, void *scroll, void *clip, void *rgn, void *update, uint32_t flags) { return 0; }
+
+/* ---- window procedures and touch gestures ----
+   Stands in for Windows CE's window manager as far as the subclassed controls use it, and for its
+   touch gesture engine. The windows are Mono's; the procedure one installs with
+   SetWindowLong(GWL_WNDPROC) is kept here for it: GetWindowLong gives it back (as 32 bits, which is
+   how the callers keep it), CallWindowProc and SendMessage call a kept one, anything else goes to the
+   default procedure, which leaves WM_GESTURE to the parent window.
+   The touch panel's input is TouchPanelInput, fed by stubs/Touch/TouchPanel.cs from Mono's mouse
+   messages with the window under the pointer and its ancestors, innermost first. A press and a release
+   within TOUCH_SLOP pixels give GID_SELECT at the press (GID_HOLD when held HOLD_MS or more); a drag
+   gives GID_BEGIN, GID_PAN (GF_BEGIN first, GF_END last) and GID_END, and a release while still moving
+   fast GID_SCROLL and GID_INERTIA with the direction and speed (pixels a second) before GID_END. A
+   gesture goes to the innermost window with a procedure, and to the next one while the procedure
+   leaves it to the default one. Gesture() delivers the same way; GetGestureInfo reads the info of the
+   message at hand. A press also sets PowerManager/UserActivity_Active, as CE's power manager does on
+   any user input. */
+
+#define GWL_WNDPROC (-4)
+#define WM_GESTURE 0x0119
+#define GID_BEGIN 1
+#define GID_END 2
+#define GID_PAN 4
+#define GID_SCROLL 8
+#define GID_HOLD 9
+#define GID_SELECT 10
+#define GID_INERTIA 15
+#define GF_BEGIN 1
+#define GF_INERTIA 2
+#define GF_END 4
+#define TOUCH_SLOP 8
+#define HOLD_MS 1000
+#define FLICK_MS 100
+#define FLICK_SPEED 300
+
+typedef intptr_t (*WNDPROC)(void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam);
+
+typedef struct {
+    int32_t cbSize;
+    uint32_t dwFlags, dwID;
+    void *hwndTarget;
+    int16_t x, y;
+    uint32_t dwInstanceID, dwSequenceID;
+    uint64_t ullArguments;
+    uint32_t cbExtraArgs;
+} GESTUREINFO;
+
+struct wnd { void *hwnd; WNDPROC proc; struct wnd *next; };
+static struct wnd *wnds;
+static pthread_mutex_t wnd_lock = PTHREAD_MUTEX_INITIALIZER;
+
+/* the gestures being delivered; a message's lParam points at one */
+static struct gesture { GESTUREINFO gi; void *passed; } gestures[16];
+static unsigned next_gesture;
+
+static WNDPROC proc_of(void *hwnd)
+{
+    WNDPROC p = NULL;
+    pthread_mutex_lock(&wnd_lock);
+    for (struct wnd *w = wnds; w; w = w->next)
+        if (w->hwnd == hwnd) { p = w->proc; break; }
+    pthread_mutex_unlock(&wnd_lock);
+    return p;
+}
+
+static struct gesture *gesture_of(intptr_t h)
+{
+    struct gesture *g = (struct gesture *)h;
+    return g >= gestures && g < gestures + 16 ? g : NULL;
+}
+
+static intptr_t default_proc(void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam)
+{
+    struct gesture *g = msg == WM_GESTURE ? gesture_of(lparam) : NULL;
+    if (g) g->passed = hwnd;
+    return 0;
+}
+
+int32_t GetWindowLong(void *hwnd, int32_t index)
+{
+    return index == GWL_WNDPROC ? (int32_t)(intptr_t)proc_of(hwnd) : 0;
+}
+
+/* Setting 0 (what GetWindowLong gave before any was installed) takes the window's procedure away. */
+intptr_t SetWindowLong(void *hwnd, int32_t index, intptr_t value)
+{
+    if (index != GWL_WNDPROC) return 0;
+    WNDPROC old = NULL;
+    pthread_mutex_lock(&wnd_lock);
+    struct wnd **p = &wnds;
+    while (*p && (*p)->hwnd != hwnd) p = &(*p)->next;
+    if (*p) old = (*p)->proc;
+    if (value && !*p && (*p = calloc(1, sizeof **p))) (*p)->hwnd = hwnd;
+    if (value && *p) (*p)->proc = (WNDPROC)value;
+    else if (*p) { struct wnd *w = *p; *p = w->next; free(w); }
+    pthread_mutex_unlock(&wnd_lock);
+    return (intptr_t)old;
+}
+
+/* A procedure is known by its full address or by the 32 bits GetWindowLong gave. */
+intptr_t CallWindowProc(void *proc, void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam)
+{
+    WNDPROC p = NULL;
+    pthread_mutex_lock(&wnd_lock);
+    for (struct wnd *w = wnds; proc && w && !p; w = w->next)
+        if ((uint32_t)(uintptr_t)w->proc == (uint32_t)(uintptr_t)proc) p = w->proc;
+    pthread_mutex_unlock(&wnd_lock);
+    return (p ? p : default_proc)(hwnd, msg, wparam, lparam);
+}
+
+int32_t SendMessage(void *hwnd, int32_t msg, intptr_t wparam, intptr_t lparam)
+{
+    WNDPROC p = proc_of(hwnd);
+    return (int32_t)(p ? p : default_proc)(hwnd, msg, wparam, lparam);
+}
+
+BOOL GetGestureInfo(intptr_t h, GESTUREINFO *info)
+{
+    struct gesture *g = gesture_of(h);
+    if (!g || !info) { last_error = ERROR_INVALID_HANDLE; return 0; }
+    int32_t size = info->cbSize;
+    memcpy(info, &g->gi, size > 0 && (size_t)size < sizeof *info ? (size_t)size : sizeof *info);
+    info->cbSize = size;
+    return 1;
+}
+
+static void deliver(GESTUREINFO gi, void **windows, int n)
+{
+    struct gesture *g = &gestures[__atomic_fetch_add(&next_gesture, 1, __ATOMIC_SEQ_CST) % 16];
+    gi.cbSize = sizeof gi;
+    for (int i = 0; i < n; i++) {
+        WNDPROC p = proc_of(windows[i]);
+        if (!p) continue;
+        gi.hwndTarget = windows[i];
+        g->gi = gi;
+        g->passed = NULL;
+        p(windows[i], WM_GESTURE, gi.dwID, (intptr_t)g);
+        if (!g->passed) break;
+        /* on from the window that left it to the default procedure */
+        int j = i;
+        while (j < n && windows[j] != g->passed) j++;
+        if (j < n) i = j;
+    }
+}
+
+BOOL Gesture(void *hwnd, const GESTUREINFO *info, const void *extra)
+{
+    deliver(*info, &hwnd, 1);
+    return 1;
+}
+
+static struct { int down, panning, x0, y0, x, y, px, py; uint32_t t0, t, pt; } touch;
+
+static void send_gesture(uint32_t id, uint32_t flags, int x, int y, uint64_t args, void **windows, int n)
+{
+    GESTUREINFO gi = { 0, flags, id, NULL, (int16_t)x, (int16_t)y, 0, 0, args, 0 };
+    deliver(gi, windows, n);
+}
+
+/* what: 1 press, 0 move, 2 release; at (x, y) on the screen, at ms (a tick count). */
+void TouchPanelInput(int32_t what, int32_t x, int32_t y, uint32_t ms, void **windows, int32_t n)
+{
+    if (what == 1) {
+        void *active = open_event("PowerManager_UserActivity_Active", 1, 0, 0);
+        if (active) { EventModify(active, 3); CloseHandle(active); }
+        touch.down = 1; touch.panning = 0;
+        touch.x0 = touch.x = touch.px = x; touch.y0 = touch.y = touch.py = y;
+        touch.t0 = touch.t = touch.pt = ms;
+        return;
+    }
+    if (!touch.down) return;
+    if (x != touch.x || y != touch.y) {
+        touch.px = touch.x; touch.py = touch.y; touch.pt = touch.t;
+        touch.x = x; touch.y = y; touch.t = ms;
+        if (!touch.panning && (abs(x - touch.x0) > TOUCH_SLOP || abs(y - touch.y0) > TOUCH_SLOP)) {
+            touch.panning = 1;
+            send_gesture(GID_BEGIN, 0, touch.x0, touch.y0, 0, windows, n);
+            send_gesture(GID_PAN, GF_BEGIN, touch.x0, touch.y0, 0, windows, n);
+        }
+        if (touch.panning && what == 0) send_gesture(GID_PAN, 0, x, y, 0, windows, n);
+    }
+    if (what == 0) return;
+    touch.down = 0;
+    if (!touch.panning) {
+        send_gesture(ms - touch.t0 >= HOLD_MS ? GID_HOLD : GID_SELECT, 0, touch.x0, touch.y0, 0, windows, n);
+        return;
+    }
+    /* the speed of the last move (along its main direction), if the pointer was still moving */
+    int dx = touch.x - touch.px, dy = touch.y - touch.py;
+    uint32_t dt = touch.t - touch.pt;
+    uint32_t speed = ms - touch.t > FLICK_MS ? 0 : (uint32_t)(abs(dx) > abs(dy) ? abs(dx) : abs(dy)) * 1000u / (dt ? dt : 1);
+    if (speed > 0xFFFF) speed = 0xFFFF;
+    if (speed < FLICK_SPEED) {
+        send_gesture(GID_PAN, GF_END, x, y, 0, windows, n);
+    } else {
+        /* GID_SCROLL_DIR: 0 up, 1 down, 2 left, 3 right */
+        uint32_t dir = abs(dx) >= abs(dy) ? (dx < 0 ? 2 : 3) : (dy < 0 ? 0 : 1);
+        uint64_t args = (uint64_t)(dir << 16 | speed) << 32;
+        send_gesture(GID_PAN, GF_END | GF_INERTIA, x, y, 0, windows, n);
+        send_gesture(GID_SCROLL, 0, x, y, args, windows, n);
+        send_gesture(GID_INERTIA, 0, x, y, args, windows, n);
+    }
+    send_gesture(GID_END, 0, x, y, 0, windows, n);
+}
 
 /* ---- drawing: a screen-less device context ---- */
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using VALDENOR.Resources;
 using VALDENOR.Windows.Controls;
@@ -11,8 +13,8 @@ using Xunit;
 namespace VALDENOR.Tests
 {
     /// <summary>
-    /// The screens' own controls on a form (run under Xvfb): a button press, a paged list and the
-    /// on-screen keyboard typing into a text box.
+    /// The screens' own controls on a form (run under Xvfb): a click and a drag on the screen, a
+    /// paged list and the on-screen keyboard typing into a text box.
     /// </summary>
     public class WindowsControlsTests
     {
@@ -32,8 +34,24 @@ namespace VALDENOR.Tests
             return form;
         }
 
+        /// <summary> Pointer actions on the X display (the test run's DISPLAY). </summary>
+        static void Xdotool(string arguments)
+        {
+            using (Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false }))
+                xdotool.WaitForExit();
+        }
+
+        static void PumpUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 150 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
         [Fact]
-        public void ButtonRaisesTappedWhenTouched()
+        public void ButtonRaisesTappedWhenClickedOnTheScreen()
         {
             ucButton button = new ucButton();
             button.Size = new Size(200, 60);
@@ -41,13 +59,40 @@ namespace VALDENOR.Tests
             button.Tapped += (s, e) => tapped++;
             using (Form form = Host(button))
             {
-                // A touch: the press, then the tap gesture the touch panel reports for it.
-                Mouse(button, "OnMouseDown", 20, 20);
+                // The press shows the pressed look; the release is a tap (CE's GID_SELECT).
+                Point at = button.PointToScreen(new Point(20, 20));
+                Xdotool(string.Format("mousemove {0} {1} mousedown 1", at.X, at.Y));
+                PumpUntil(() => button.Active);
                 Assert.True(button.Active);
-                button.GetType().GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(button, new object[] { new GestureEventArgs(20, 20) });
+                Assert.Equal(0, tapped);
+                Xdotool("mouseup 1");
+                PumpUntil(() => tapped > 0);
                 Assert.Equal(1, tapped);
                 Assert.False(button.Active);
+            }
+        }
+
+        [Fact]
+        public void DragFromAButtonTurnsTheFlipTabControlToTheNextPage()
+        {
+            ucFlipTabControl tabs = new ucFlipTabControl();
+            tabs.Size = new Size(800, 600);
+            ucFlipTabPage first = new ucFlipTabPage();
+            tabs.Controls.Add(first);
+            tabs.Controls.Add(new ucFlipTabPage());
+            ucButton button = new ucButton();
+            button.Size = new Size(600, 200);
+            button.Parent = first;
+            int tapped = 0;
+            button.Tapped += (s, e) => tapped++;
+            using (Form form = Host(tabs))
+            {
+                // The button leaves the pan to its page, which flips once the drag passes 80 px.
+                Point at = button.PointToScreen(new Point(550, 100));
+                Xdotool(string.Format("mousemove {0} {1} mousedown 1 mousemove {2} {1} mousemove {3} {1} mouseup 1", at.X, at.Y, at.X - 50, at.X - 300));
+                PumpUntil(() => tabs.SelectedIndex == 1);
+                Assert.Equal(1, tabs.SelectedIndex);
+                Assert.Equal(0, tapped);
             }
         }
 

@@ -1,0 +1,64 @@
+// Stand-in for the device's touch panel: on the device a touch goes to Windows CE's gesture engine,
+// which sends the controls WM_GESTURE. Here the pointer is the X display's mouse: this message filter
+// hands Mono's mouse messages (press, move with the button down, release) to the gesture engine's
+// stand-in in libcoredll.so (stubs/native/coredll.c, TouchPanelInput), with the point on the screen and
+// the window under the pointer and its ancestors. It does so after Mono has handled each message, so
+// the controls still get the mouse as before. It joins every program through Native, which each of
+// them uses before it shows a window.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace SelreFen.OS
+{
+    public static partial class Native
+    {
+        private static readonly bool touchPanelStarted = TouchPanel.Start();
+    }
+
+    internal sealed class TouchPanel : IMessageFilter
+    {
+        private const int WM_MOUSEMOVE = 0x0200;
+        private const int WM_LBUTTONDOWN = 0x0201;
+        private const int WM_LBUTTONUP = 0x0202;
+        private const int WM_LBUTTONDBLCLK = 0x0203;
+        private const int MK_LBUTTON = 0x0001;
+
+        /// <summary> what: 1 press, 0 move, 2 release. </summary>
+        [DllImport("coredll.dll", EntryPoint = "TouchPanelInput")]
+        private static extern void TouchPanelInput(int what, int x, int y, int ms, IntPtr[] windows, int count);
+
+        internal static bool Start()
+        {
+            System.Windows.Forms.Application.AddMessageFilter(new TouchPanel());
+            return true;
+        }
+
+        public bool PreFilterMessage(ref Message m)
+        {
+            int what;
+            if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_LBUTTONDBLCLK) what = 1;
+            else if (m.Msg == WM_LBUTTONUP) what = 2;
+            else if (m.Msg == WM_MOUSEMOVE && (m.WParam.ToInt64() & MK_LBUTTON) != 0) what = 0;
+            else return false;
+            Control control = Control.FromChildHandle(m.HWnd);
+            if (control == null) return false;
+            int lParam = (int)m.LParam.ToInt64();
+            Point at = control.PointToScreen(new Point((short)lParam, (short)(lParam >> 16)));
+            int ms = Environment.TickCount;
+            // Handed on after Mono has handled the message, as CE's gestures follow its mouse messages.
+            control.BeginInvoke((MethodInvoker)delegate
+            {
+                List<IntPtr> windows = new List<IntPtr>();
+                for (Control c = control; c != null; c = c.Parent)
+                    if (!c.IsDisposed && c.IsHandleCreated) windows.Add(c.Handle);
+                // A window procedure's exception goes where WinForms sends those of its own.
+                try { TouchPanelInput(what, at.X, at.Y, ms, windows.ToArray(), windows.Count); }
+                catch (Exception e) { System.Windows.Forms.Application.OnThreadException(e); }
+            });
+            return false;
+        }
+    }
+}
