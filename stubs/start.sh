@@ -13,6 +13,8 @@ PROGRAM="${1:-VALDENOR.exe}"; shift
 mkdir -p "/Temp" "/SD Card"
 [ -d Registry ] || cp -r "$(dirname "$0")/registry" Registry
 export MONO_REGISTRY_PATH="$PWD/Registry"
+# The device's clock: its offset to the computer's clock is kept in DeviceClock (stubs/native/deviceclock.c).
+export VALDENOR_CLOCK="$PWD/DeviceClock"
 [ -e FlashDisk/VALDENOR/boot.dll ] || { mkdir -p FlashDisk/VALDENOR && cp "$OUT/libboot.so" FlashDisk/VALDENOR/boot.dll; }
 PIDS=""
 for PORT in COM1: COM2 COM3 COM4; do
@@ -22,7 +24,7 @@ for PORT in COM1: COM2 COM3 COM4; do
     fi
 done
 sleep 0.5
-MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/$PROGRAM" "$@" &
+MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so $OUT/libdeviceclock.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/$PROGRAM" "$@" &
 MONO=$!
 # A SIGTERM or Ctrl-C to this script ends the program, then the stand-ins.
 trap 'kill -TERM $MONO 2>/dev/null' TERM INT

@@ -18,6 +18,7 @@
 #include <sys/mman.h>
 #include <sys/stat.h>
 #include <sys/statvfs.h>
+#include <sys/time.h>
 #include <sys/sysinfo.h>
 #include <sys/ioctl.h>
 #include <poll.h>
@@ -767,6 +768,47 @@ int32_t GetTickCount(void)
 
 /* Idle device: all the time passed is idle time. */
 int32_t GetIdleTime(void) { return GetTickCount(); }
+
+/* The device's clock: the computer's clock plus an offset (microseconds) kept in the file that
+   VALDENOR_CLOCK names. Setting it rewrites that offset; reading it goes through gettimeofday, to
+   which the preloaded libdeviceclock.so adds the offset. Without VALDENOR_CLOCK it can't be set. */
+typedef struct { uint16_t wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds; } SYSTEMTIME;
+
+static BOOL read_clock(SYSTEMTIME *st, int local)
+{
+    struct timeval tv;
+    struct tm t;
+    if (st == NULL || gettimeofday(&tv, NULL) != 0) return 0;
+    time_t secs = tv.tv_sec;
+    if (local) localtime_r(&secs, &t); else gmtime_r(&secs, &t);
+    st->wYear = t.tm_year + 1900; st->wMonth = t.tm_mon + 1; st->wDayOfWeek = t.tm_wday; st->wDay = t.tm_mday;
+    st->wHour = t.tm_hour; st->wMinute = t.tm_min; st->wSecond = t.tm_sec; st->wMilliseconds = tv.tv_usec / 1000;
+    return 1;
+}
+
+static BOOL set_clock(SYSTEMTIME st, int local)
+{
+    const char *path = getenv("VALDENOR_CLOCK");
+    struct tm t = { .tm_year = st.wYear - 1900, .tm_mon = st.wMonth - 1, .tm_mday = st.wDay,
+                    .tm_hour = st.wHour, .tm_min = st.wMinute, .tm_sec = st.wSecond, .tm_isdst = -1 };
+    time_t secs = local ? mktime(&t) : timegm(&t);
+    struct timespec now;
+    char tmp[4096];
+    if (path == NULL || secs == (time_t)-1 || st.wMonth < 1 || st.wMonth > 12 || st.wDay < 1 || st.wDay > 31) return 0;
+    clock_gettime(CLOCK_REALTIME, &now);   /* the computer's clock: clock_gettime is not offset */
+    long long offset = (long long)(secs - now.tv_sec) * 1000000LL + st.wMilliseconds * 1000LL - now.tv_nsec / 1000;
+    snprintf(tmp, sizeof(tmp), "%s.new", path);
+    FILE *f = fopen(tmp, "w");
+    if (f == NULL) return 0;
+    fprintf(f, "%lld\n", offset);
+    fclose(f);
+    return rename(tmp, path) == 0;
+}
+
+BOOL GetSystemTime(SYSTEMTIME *st) { return read_clock(st, 0); }
+BOOL GetLocalTime(SYSTEMTIME *st) { return read_clock(st, 1); }
+BOOL SetSystemTime(SYSTEMTIME st) { return set_clock(st, 0); }
+BOOL SetLocalTime(SYSTEMTIME st) { return set_clock(st, 1); }
 
 void Sleep(int32_t ms) { usleep((useconds_t)ms * 1000); }
 

@@ -83,6 +83,8 @@ namespace VALDENOR.Tests {
                 Assert.Equal(new DateTime(2031, 5, 6, 7, 8, 9), newDt.Value);
                 Assert.True(Math.Abs((oldDt - before).TotalSeconds) < 5);
                 Assert.True(Math.Abs((DateTimeEx.Now.Value - newDt.Value).TotalSeconds) < 5);
+                // The device's clock (coredll and the preloaded deviceclock stand-in): every clock read sees it.
+                Assert.Equal(2031, DateTime.UtcNow.Year);
                 Assert.Equal(2031, rtc.wYear);
 
                 rtcAccepts = false;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Threading;
 using SelreFen.OS;
 
@@ -17,10 +19,10 @@ namespace SelreFen.Application.Core
     public delegate bool SetSystemTimeHandler(SYSTEMTIME utcTime);
 
     /// <summary>
-    /// 系统时钟. The time the program shows is the time of the board's real-time clock (UTC, read
-    /// and written through the handlers InitializeSystemTime gets) in TimeZoneEx.SystemTimeZone.
-    /// It is kept as an offset to the computer's clock, which the program never sets. Once a
-    /// second OnDateTimeChanged reports the time.
+    /// 系统时钟. The time the program shows is the system clock (UTC, set through coredll's
+    /// SetSystemTime) in TimeZoneEx.SystemTimeZone; setting it also sets the board's real-time
+    /// clock through the handler InitializeSystemTime gets. Once a second OnDateTimeChanged
+    /// reports the time.
     /// </summary>
     public static class SystemClock
     {
@@ -29,9 +31,7 @@ namespace SelreFen.Application.Core
         public static event OnDateTimeSettingChangedHandler OnDateTimeSettingChanged;
 
         private static readonly object locker = new object();
-        private static GetSystemTimeHandler _GetTime = null;
         private static SetSystemTimeHandler _SetTime = null;
-        private static TimeSpan _Offset = TimeSpan.Zero;
         private static Timer _Timer = null;
 
         /// <summary>
@@ -42,26 +42,18 @@ namespace SelreFen.Application.Core
             get
             {
                 lock (locker)
-                    return DateTime.UtcNow + _Offset;
+                    return DateTime.UtcNow;
             }
         }
 
         /// <summary>
-        /// Takes the real-time clock's handlers, takes its time as the current time and starts the
-        /// once-a-second OnDateTimeChanged.
+        /// Takes the real-time clock's handlers and starts the once-a-second OnDateTimeChanged.
         /// </summary>
         public static void InitializeSystemTime(GetSystemTimeHandler getTime, SetSystemTimeHandler setTime)
         {
             lock (locker)
             {
-                _GetTime = getTime;
                 _SetTime = setTime;
-                SYSTEMTIME st;
-                if (_GetTime != null && _GetTime(out st))
-                {
-                    DateTime rtc = new DateTime(st.wYear, st.wMonth, st.wDay, st.wHour, st.wMinute, st.wSecond, st.wMilliseconds, DateTimeKind.Utc);
-                    _Offset = rtc - DateTime.UtcNow;
-                }
                 if (_Timer == null)
                     _Timer = new Timer(Tick, null, 1000 - DateTime.UtcNow.Millisecond, 1000);
             }
@@ -84,7 +76,8 @@ namespace SelreFen.Application.Core
 
         /// <summary>
         /// Sets the clock to the local time dt. False (and the clock unchanged) when dt is null or
-        /// the real-time clock refuses the time; otherwise OnDateTimeSettingChanged is raised.
+        /// the real-time clock or the system clock refuses the time; otherwise OnDateTimeSettingChanged
+        /// is raised.
         /// </summary>
         public static bool SetSystemTime(DateTimeEx dt)
         {
@@ -93,11 +86,10 @@ namespace SelreFen.Application.Core
             DateTime oldDt;
             lock (locker)
             {
-                oldDt = TimeZoneEx.ToLocal(DateTime.UtcNow + _Offset);
-                DateTime utc = TimeZoneEx.ToUtc(dt.Value);
-                if (_SetTime != null && !_SetTime(new SYSTEMTIME(utc)))
+                oldDt = TimeZoneEx.ToLocal(DateTime.UtcNow);
+                SYSTEMTIME utc = new SYSTEMTIME(TimeZoneEx.ToUtc(dt.Value));
+                if ((_SetTime != null && !_SetTime(utc)) || !Native.SetSystemTime(utc))
                     return false;
-                _Offset = utc - DateTime.UtcNow;
             }
             OnDateTimeSettingChangedHandler handler = OnDateTimeSettingChanged;
             if (handler != null)
@@ -105,8 +97,40 @@ namespace SelreFen.Application.Core
             return true;
         }
 
+        /// <summary>
+        /// The device's form timers count ticks; Mono's fall due by the clock, so after the clock was
+        /// set back they would stay silent until it is past their old due time. Once a second, a
+        /// timer due more than its interval and a second from now counts its interval from now.
+        /// </summary>
+        private static void RestartFormsTimers()
+        {
+            Type timer = typeof(System.Windows.Forms.Timer);
+            Type x11 = timer.Assembly.GetType("System.Windows.Forms.XplatUIX11");
+            FieldInfo queues = x11 == null ? null : x11.GetField("MessageQueues", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo update = timer.GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo expires = timer.GetField("expires", BindingFlags.NonPublic | BindingFlags.Instance);
+            Hashtable all = queues == null ? null : (Hashtable)queues.GetValue(null);
+            if (all == null || update == null || expires == null)
+                return;
+            ArrayList list;
+            lock (all.SyncRoot)
+                list = new ArrayList(all.Values);
+            foreach (object queue in list)
+            {
+                // The form thread changes its list unlocked: a copy is walked.
+                ArrayList timers = (ArrayList)queue.GetType().GetField("timer_list", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(queue);
+                foreach (System.Windows.Forms.Timer t in timers.ToArray())
+                {
+                    DateTime now = DateTime.UtcNow;
+                    if (t != null && ((DateTime)expires.GetValue(t) - now).TotalMilliseconds > t.Interval + 1000)
+                        update.Invoke(t, new object[] { now });
+                }
+            }
+        }
+
         private static void Tick(object state)
         {
+            RestartFormsTimers();
             OnDateTimeChangedHandler handler = OnDateTimeChanged;
             if (handler != null)
             {
