@@ -1,11 +1,20 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using VALDENOR.Core;
+using VALDENOR.FieldBus.HARTDD.Parser.Common;
+using VALDENOR.Module.Base;
+using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Channels;
+using VALDENOR.Module.Common;
 using VALDENOR.Module.Electricity;
+using VALDENOR.Module.Electricity.Channels;
+using VALDENOR.Module.Electricity.Hart;
 using VALDENOR.Module.Functions;
 using VALDENOR.Resources;
 using VALDENOR.UI.Base.SettingForms.Electric;
+using VALDENOR.UI.Components;
+using VALDENOR.UI.HART;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
 using VALDENOR.Windows.Helper;
@@ -13,15 +22,23 @@ using VALDENOR.Windows.Helper;
 namespace VALDENOR.UI.Base
 {
     /// <summary>
-    /// Menu of the electric channel, the counterpart of PressureMenuForm: filter type, peak, scaling
-    /// and the switch wiring diagram. The channel's buttons do nothing while it is offline.
+    /// Menu of the electric channel, the counterpart of PressureMenuForm. The top row selects the
+    /// function (mA, V, HART, switch): the channel is loaded and the choice saved as
+    /// ChannelGeneralSettings.EMeasureType, which the start reads. The row below holds the current
+    /// function's items: zero, resolution, filter, peak and scaling for mA and V; search, process
+    /// variables, settings and service for HART; switch type, reset and wiring diagram for the
+    /// switch. The channel's buttons do nothing while it is offline, the HART screens while no
+    /// device is connected.
     /// </summary>
     public class ElectricMenuForm : ucModalessForm
     {
-        private ucButton btnFilter;
-        private ucButton btnPeak;
-        private ucButton btnScale;
-        private ucButton btnSwitch;
+        private ucButton btnCurrent;
+        private ucButton btnVoltage;
+        private ucButton btnHart;
+        private ucButton btnSwitchFunc;
+        private ucButton[] btnMeasureItems;
+        private ucButton[] btnHartItems;
+        private ucButton[] btnSwitchItems;
         private System.ComponentModel.IContainer components = null;
 
         public ElectricMenuForm()
@@ -29,28 +46,202 @@ namespace VALDENOR.UI.Base
             InitializeComponent();
             BackColor = ThemesManager.Theme.MainScreenBackColor;
             SuspendLayout();
-            InitialButton(btnFilter, "Filter", ImagesManager.MainScreen.ElectricSettings.Filter, ImagesManager.MainScreen.ElectricSettings.FilterActive);
-            InitialButton(btnPeak, "Peak", ImagesManager.MainScreen.ElectricSettings.Peak, ImagesManager.MainScreen.ElectricSettings.PeakActive);
-            InitialButton(btnScale, "Scale", ImagesManager.MainScreen.ElectricSettings.Scale, ImagesManager.MainScreen.ElectricSettings.ScaleActive);
-            InitialButton(btnSwitch, "SwitchWiringDiagram", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive);
+            btnCurrent = NewButton(0, 200, "mA", ImagesManager.MainScreen.ElectricSettings.mA, ImagesManager.MainScreen.ElectricSettings.mAActive, btnCurrent_Tapped);
+            btnVoltage = NewButton(1, 200, "V", ImagesManager.MainScreen.ElectricSettings.V, ImagesManager.MainScreen.ElectricSettings.VActive, btnVoltage_Tapped);
+            btnHart = NewButton(2, 200, "HART", ImagesManager.MainScreen.ElectricSettings.Hart, ImagesManager.MainScreen.ElectricSettings.HartActive, btnHart_Tapped);
+            btnSwitchFunc = NewButton(3, 200, "Measure_Switch", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitchFunc_Tapped);
+            btnMeasureItems = new ucButton[]
+            {
+                NewButton(0, 160, "Zero", ImagesManager.MainScreen.ElectricSettings.Zero, ImagesManager.MainScreen.ElectricSettings.ZeroActive, btnZero_Tapped),
+                NewButton(1, 160, "Resolution", ImagesManager.MainScreen.ElectricSettings.Resolution, ImagesManager.MainScreen.ElectricSettings.ResolutionActive, btnResolution_Tapped),
+                NewButton(2, 160, "Filter", ImagesManager.MainScreen.ElectricSettings.Filter, ImagesManager.MainScreen.ElectricSettings.FilterActive, btnFilter_Tapped),
+                NewButton(3, 160, "Peak", ImagesManager.MainScreen.ElectricSettings.Peak, ImagesManager.MainScreen.ElectricSettings.PeakActive, btnPeak_Tapped),
+                NewButton(4, 160, "Scale", ImagesManager.MainScreen.ElectricSettings.Scale, ImagesManager.MainScreen.ElectricSettings.ScaleActive, btnScale_Tapped)
+            };
+            btnHartItems = new ucButton[]
+            {
+                NewButton(0, 200, "HART_Search", ImagesManager.MainScreen.ElectricSettings.Search, ImagesManager.MainScreen.ElectricSettings.SearchActive, btnSearch_Tapped),
+                NewButton(1, 200, "HART_Process", ImagesManager.MainScreen.ElectricSettings.Process, ImagesManager.MainScreen.ElectricSettings.ProcessActive, btnProcess_Tapped),
+                NewButton(2, 200, "HART_Settings", ImagesManager.MainScreen.ElectricSettings.Settings, ImagesManager.MainScreen.ElectricSettings.SettingsActive, btnSettings_Tapped),
+                NewButton(3, 200, "HART_Service", ImagesManager.MainScreen.ElectricSettings.Service, ImagesManager.MainScreen.ElectricSettings.ServiceActive, btnService_Tapped)
+            };
+            btnSwitchItems = new ucButton[]
+            {
+                NewButton(0, 160, "Switch_Mechanical", ImagesManager.MainScreen.ElectricSettings.Mec, ImagesManager.MainScreen.ElectricSettings.MecActive, btnMec_Tapped),
+                NewButton(1, 160, "Switch_NPN", ImagesManager.MainScreen.ElectricSettings.NPN, ImagesManager.MainScreen.ElectricSettings.NPNActive, btnNPN_Tapped),
+                NewButton(2, 160, "Switch_PNP", ImagesManager.MainScreen.ElectricSettings.PNP, ImagesManager.MainScreen.ElectricSettings.PNPActive, btnPNP_Tapped),
+                NewButton(3, 160, "Switch_Reset", ImagesManager.MainScreen.ElectricSettings.SwReset, ImagesManager.MainScreen.ElectricSettings.SwResetActive, btnSwReset_Tapped),
+                NewButton(4, 160, "SwitchWiringDiagram", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitch_Tapped)
+            };
+            btnCurrent.Top = btnVoltage.Top = btnHart.Top = btnSwitchFunc.Top = 0;
+            ShowFunctionItems();
             ResumeLayout(false);
         }
 
-        private static void InitialButton(ucButton button, string textKey, Image image, Image activeImage)
+        /// <summary>
+        /// A button of the lower row (the top row's are moved up by the caller), index places of
+        /// the given width.
+        /// </summary>
+        private ucButton NewButton(int index, int width, string textKey, Image image, Image activeImage, EventHandler tapped)
         {
+            ucButton button = new ucButton();
+            button.Location = new Point(index * width, 122);
+            button.Size = new Size(width, 112);
             button.Text = StringsManager.GetString(textKey);
-            button.TextRect = new Rectangle(16, 130, 160, 30);
+            button.TextRect = new Rectangle(16, 70, width - 32, 30);
             button.AutoAdjustmentFont = true;
             button.Image = image;
             button.ActiveImage = activeImage;
+            button.TransParent = false;
+            button.Tapped += tapped;
+            button.Parent = this;
+            return button;
+        }
+
+        /// <summary>
+        /// Shows the lower row of the function now measured.
+        /// </summary>
+        private void ShowFunctionItems()
+        {
+            ElectricChannel channel = Electricity.Entity.MeasurementChannel;
+            foreach (ucButton button in btnMeasureItems)
+                button.Visible = !(channel is EMHartChannel || channel is EMSwitchChannel);
+            foreach (ucButton button in btnHartItems)
+                button.Visible = channel is EMHartChannel;
+            foreach (ucButton button in btnSwitchItems)
+                button.Visible = channel is EMSwitchChannel;
+        }
+
+        /// <summary>
+        /// Loads the function's channel (in the given range, if any) and saves the function for
+        /// the next start.
+        /// </summary>
+        private void LoadFunction(ChannelFunctionType function, TRange range)
+        {
+            if (!Electricity.Entity.IsOnline) return;
+            ElectricChannel channel = Electricity.MeasurementChannelDic[function];
+            if (range == null ? Electricity.Entity.LoadChannel(channel) : Electricity.Entity.LoadChannel(channel, range))
+                ChannelGeneralSettings.Entity.EMeasureType = (int)function;
+            else
+                Sound.Error();
+            ShowFunctionItems();
+        }
+
+        private void btnCurrent_Tapped(object sender, EventArgs e)
+        {
+            LoadFunction(ChannelFunctionType.Current, null);
+        }
+
+        private void btnVoltage_Tapped(object sender, EventArgs e)
+        {
+            LoadFunction(ChannelFunctionType.Voltage, null);
+        }
+
+        private void btnHart_Tapped(object sender, EventArgs e)
+        {
+            LoadFunction(ChannelFunctionType.HART, null);
+        }
+
+        private void btnSwitchFunc_Tapped(object sender, EventArgs e)
+        {
+            LoadFunction(ChannelFunctionType.Switch, null);
+        }
+
+        private void btnMec_Tapped(object sender, EventArgs e)
+        {
+            EMSwitchChannel channel = (EMSwitchChannel)Electricity.MeasurementChannelDic[ChannelFunctionType.Switch];
+            LoadFunction(ChannelFunctionType.Switch, channel.SwitchNormal);
+        }
+
+        private void btnNPN_Tapped(object sender, EventArgs e)
+        {
+            EMSwitchChannel channel = (EMSwitchChannel)Electricity.MeasurementChannelDic[ChannelFunctionType.Switch];
+            LoadFunction(ChannelFunctionType.Switch, channel.SwitchNPN);
+        }
+
+        private void btnPNP_Tapped(object sender, EventArgs e)
+        {
+            EMSwitchChannel channel = (EMSwitchChannel)Electricity.MeasurementChannelDic[ChannelFunctionType.Switch];
+            LoadFunction(ChannelFunctionType.Switch, channel.SwitchPNP);
+        }
+
+        private void btnSwReset_Tapped(object sender, EventArgs e)
+        {
+            EMSwitchChannel channel = Channel as EMSwitchChannel;
+            if (channel != null)
+                channel.ClearSwitchAction();
+        }
+
+        private void btnZero_Tapped(object sender, EventArgs e)
+        {
+            ElectricChannel channel = Channel;
+            if (channel != null && channel.ZeroEnable && !Electricity.Entity.Zero())
+                Sound.Error();
+        }
+
+        private void btnResolution_Tapped(object sender, EventArgs e)
+        {
+            ElectricChannel channel = Channel;
+            if (channel == null) return;
+            NumericBox box = new NumericBox();
+            box.Title = StringsManager.GetString("Resolution");
+            box.Style = TextStyle.Int;
+            box.LowLimit = 0;
+            box.HighLimit = TRange.MAX_INTEGER;
+            box.Value = ChannelGeneralSettings.Entity.EleDecimals;
+            box.ModalessFormResult = delegate(object entity, bool result)
+            {
+                if (result)
+                {
+                    ChannelGeneralSettings.Entity.EleDecimals = (int)box.Value;
+                    TVar.SetDigits(channel.PV, channel.PV.Digits, ChannelGeneralSettings.Entity.EleDecimals);
+                }
+            };
+            box.Show();
+        }
+
+        private void btnSearch_Tapped(object sender, EventArgs e)
+        {
+            if (Channel is EMHartChannel)
+                new SearchingForm().Show();
+        }
+
+        /// <summary>
+        /// The connected device's menu of the given name, or null.
+        /// </summary>
+        private static HartMenu DeviceMenu(string name)
+        {
+            if (!(Channel is EMHartChannel) || HartService.Entity.HART == null || HartService.Entity.HART.OnlineHartDDDevice == null)
+                return null;
+            return HartMenu.FindChildMenu(name, HartService.Entity.HART.OnlineHartDDDevice.Menu);
+        }
+
+        private void btnProcess_Tapped(object sender, EventArgs e)
+        {
+            HartMenu menu = DeviceMenu("ProcessMenu");
+            if (menu != null)
+                new HartSettingForm(menu).Show();
+        }
+
+        private void btnSettings_Tapped(object sender, EventArgs e)
+        {
+            HartMenu menu = DeviceMenu("SetupMenu");
+            if (menu != null)
+                new HartSettingForm(menu, true).Show();
+        }
+
+        private void btnService_Tapped(object sender, EventArgs e)
+        {
+            HartMenu menu = DeviceMenu("ServiceMenu");
+            if (menu != null)
+                new HartServiceForm(menu).Show();
         }
 
         private static ElectricChannel Channel
         {
             get
             {
-                ElectricChannel channel = Electricity.Entity.MeasurementChannel;
-                return channel != null && channel.IsOnline ? channel : null;
+                return Electricity.Entity.IsOnline ? Electricity.Entity.MeasurementChannel : null;
             }
         }
 
@@ -104,34 +295,10 @@ namespace VALDENOR.UI.Base
 
         private void InitializeComponent()
         {
-            btnFilter = new ucButton();
-            btnPeak = new ucButton();
-            btnScale = new ucButton();
-            btnSwitch = new ucButton();
             SuspendLayout();
-            btnFilter.Location = new Point(0, 0);
-            btnFilter.Size = new Size(200, 234);
-            btnFilter.TransParent = false;
-            btnFilter.Tapped += new EventHandler(btnFilter_Tapped);
-            btnPeak.Location = new Point(200, 0);
-            btnPeak.Size = new Size(200, 234);
-            btnPeak.TransParent = false;
-            btnPeak.Tapped += new EventHandler(btnPeak_Tapped);
-            btnScale.Location = new Point(400, 0);
-            btnScale.Size = new Size(200, 234);
-            btnScale.TransParent = false;
-            btnScale.Tapped += new EventHandler(btnScale_Tapped);
-            btnSwitch.Location = new Point(600, 0);
-            btnSwitch.Size = new Size(200, 234);
-            btnSwitch.TransParent = false;
-            btnSwitch.Tapped += new EventHandler(btnSwitch_Tapped);
             AutoScaleDimensions = new SizeF(96F, 96F);
             AutoScaleMode = AutoScaleMode.Dpi;
             ClientSize = new Size(800, 264);
-            Controls.Add(btnFilter);
-            Controls.Add(btnPeak);
-            Controls.Add(btnScale);
-            Controls.Add(btnSwitch);
             FormBorderStyle = FormBorderStyle.None;
             Location = new Point(0, 146);
             Name = "ElectricMenuForm";

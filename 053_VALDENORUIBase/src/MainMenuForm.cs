@@ -3,8 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using VALDENOR.App.Base;
+using VALDENOR.Core.Settings;
+using VALDENOR.Documenting;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components;
+using VALDENOR.UI.DataLogger;
+using VALDENOR.UI.Documenting;
+using VALDENOR.UI.QuickTest;
 using VALDENOR.UI.Setup;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Forms;
@@ -13,9 +18,10 @@ using VALDENOR.Windows.Helper;
 namespace VALDENOR.UI.Base
 {
     /// <summary>
-    /// The main menu: one button per loaded application (Applications.Apps, enabled ones, by
-    /// Index), three to a row; a tap opens the application. The settings button after them opens the
-    /// setup menu. The bottom bar goes back.
+    /// The main menu, three buttons to a row: the task (the documenting task manager with the TASK
+    /// function enabled, else the quick test), the data logger (with the DATALOGGER function
+    /// enabled), one button per loaded application (Applications.Apps, enabled ones, by Index; a
+    /// tap opens the application), the data manager and the setup menu. The bottom bar goes back.
     /// </summary>
     public class MainMenuForm : ucForm
     {
@@ -24,6 +30,9 @@ namespace VALDENOR.UI.Base
         private const int ButtonHeight = 160;
 
         private ucPanel pnlApps;
+        private ucButton btnTask;
+        private ucButton btnDatalog;
+        private ucButton btnFiles;
         private ucButton btnSetup;
         private ucMainMenuBar _menuBar;
         private Image _background = ImagesManager.MainScreen.BackGround;
@@ -38,34 +47,61 @@ namespace VALDENOR.UI.Base
             List<IApplication> apps = new List<IApplication>(Applications.Apps);
             apps.RemoveAll(app => app == null || !app.Enable);
             apps.Sort((a, b) => a.Index.CompareTo(b.Index));
-            int left = (pnlApps.Width - Columns * ButtonWidth) / 2;
-            for (int i = 0; i < apps.Count; i++)
-            {
-                ucButton button = new ucButton();
-                button.Size = new Size(ButtonWidth, ButtonHeight);
-                button.Location = new Point(left + (i % Columns) * ButtonWidth, (i / Columns) * ButtonHeight);
-                button.Text = apps[i].AppName;
-                button.TextRect = new Rectangle(0, ButtonHeight - 40, ButtonWidth, 40);
-                button.Image = apps[i].AppImage;
-                button.ActiveImage = apps[i].AppActiveImage;
-                button.Tag = apps[i];
-                button.TransParent = false;
-                button.Tapped += new EventHandler(appButton_Tapped);
-                button.Parent = pnlApps;
-            }
-            btnSetup = new ucButton();
-            btnSetup.Size = new Size(ButtonWidth, ButtonHeight);
-            btnSetup.Location = new Point(left + (apps.Count % Columns) * ButtonWidth, (apps.Count / Columns) * ButtonHeight);
-            btnSetup.Image = ImagesManager.Menu.Settings;
-            btnSetup.ActiveImage = ImagesManager.Menu.SettingsActive;
-            btnSetup.TransParent = false;
-            btnSetup.Tapped += new EventHandler(btnSetup_Tapped);
-            btnSetup.Parent = pnlApps;
+            int count = 0;
+            btnTask = NewButton(count++, null, ImagesManager.Menu.Task, ImagesManager.Menu.TaskActive, btnTask_Tapped);
+            if (VALDENORHost.DLEnable)
+                btnDatalog = NewButton(count++, null, ImagesManager.Menu.Datalog, ImagesManager.Menu.DatalogActive, btnDatalog_Tapped);
+            foreach (IApplication app in apps)
+                NewButton(count++, app.AppName, app.AppImage, app.AppActiveImage, appButton_Tapped).Tag = app;
+            btnFiles = NewButton(count++, null, ImagesManager.Menu.Files, ImagesManager.Menu.FilesActive, btnFiles_Tapped);
+            btnSetup = NewButton(count++, null, ImagesManager.Menu.Settings, ImagesManager.Menu.SettingsActive, btnSetup_Tapped);
 
             _menuBar = new ucMainMenuBar(ImagesManager.General.Back);
             _menuBar.OnbtnMenuTapped = btnMenu;
             _menuBar.Parent = this;
             ResumeLayout(false);
+        }
+
+        private ucButton NewButton(int index, string text, Image image, Image activeImage, EventHandler tapped)
+        {
+            ucButton button = new ucButton();
+            button.Size = new Size(ButtonWidth, ButtonHeight);
+            button.Location = new Point((pnlApps.Width - Columns * ButtonWidth) / 2 + (index % Columns) * ButtonWidth, (index / Columns) * ButtonHeight);
+            if (text != null)
+            {
+                button.Text = text;
+                button.TextRect = new Rectangle(0, ButtonHeight - 40, ButtonWidth, 40);
+            }
+            button.Image = image;
+            button.ActiveImage = activeImage;
+            button.TransParent = false;
+            button.Tapped += tapped;
+            button.Parent = pnlApps;
+            return button;
+        }
+
+        private void btnTask_Tapped(object sender, EventArgs e)
+        {
+            using (Form form = VALDENORHost.TASKEnable ? (Form)new TaskMgrForm(TGroup.RootGroup, string.Empty) : new CategoryForm())
+            {
+                form.ShowDialog();
+            }
+        }
+
+        private void btnDatalog_Tapped(object sender, EventArgs e)
+        {
+            using (LoggerResultsMgrForm form = new LoggerResultsMgrForm(false))
+            {
+                form.ShowDialog();
+            }
+        }
+
+        private void btnFiles_Tapped(object sender, EventArgs e)
+        {
+            using (DataManagerForm form = new DataManagerForm())
+            {
+                form.ShowDialog();
+            }
         }
 
         private void appButton_Tapped(object sender, EventArgs e)

@@ -64,7 +64,14 @@ namespace VALDENOR.UI.Base
             ResumeLayout(false);
             Tapped += new EventHandler(MainScreenCustom_Tapped);
             IPM.Entity.OnProcessValueChanged += new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+            IPM.Entity.OnIPMOnlineStateChanged += new OnIPMOnlineStateChangedEventHandler(IPM_OnIPMOnlineStateChanged);
             InitialGauge(IPM.Entity.IsOnline);
+        }
+
+        private void IPM_OnIPMOnlineStateChanged(bool online)
+        {
+            if (IsDisposed) return;
+            UIHelper.UIThread(this, delegate { InitialGauge(online); });
         }
 
         /// <summary>
@@ -169,6 +176,7 @@ namespace VALDENOR.UI.Base
             if (disposing)
             {
                 IPM.Entity.OnProcessValueChanged -= new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+                IPM.Entity.OnIPMOnlineStateChanged -= new OnIPMOnlineStateChangedEventHandler(IPM_OnIPMOnlineStateChanged);
                 if (Entity == this) Entity = null;
             }
             base.Dispose(disposing);

@@ -11,7 +11,8 @@ namespace VALDENOR.UI.Base
 {
     /// <summary>
     /// Electric channel view: the measuring channel's reading and unit, refreshed whenever the
-    /// channel reports a new process value. Tapping the view raises Tapped.
+    /// channel reports a new process value, and following Electricity to the channel it loads.
+    /// Tapping the view raises Tapped.
     /// </summary>
     public class ucElectricChannel : ucUserControl
     {
@@ -37,12 +38,26 @@ namespace VALDENOR.UI.Base
             lblUnit.IsForwardingClickToParent = true;
             lblUnit.Parent = this;
             ResumeLayout(false);
-            _channel = Electricity.Entity.MeasurementChannel;
+            Electricity.Entity.OnMeasureChannelChanged += new OnMeasureChannelChangedEventHandler(Electricity_OnMeasureChannelChanged);
+            BindChannel(Electricity.Entity.MeasurementChannel);
+        }
+
+        private void BindChannel(ElectricChannel channel)
+        {
+            if (_channel != null)
+                _channel.OnProcessValueChanged -= new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+            _channel = channel;
             if (_channel != null)
             {
                 ShowReading();
                 _channel.OnProcessValueChanged += new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
             }
+        }
+
+        private void Electricity_OnMeasureChannelChanged(Electricity electricity)
+        {
+            if (IsDisposed) return;
+            UIHelper.UIThread(this, delegate { BindChannel(electricity.MeasurementChannel); });
         }
 
         private void channel_OnProcessValueChanged(IChannel sender)
@@ -59,8 +74,11 @@ namespace VALDENOR.UI.Base
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && _channel != null)
-                _channel.OnProcessValueChanged -= new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
+            if (disposing)
+            {
+                Electricity.Entity.OnMeasureChannelChanged -= new OnMeasureChannelChangedEventHandler(Electricity_OnMeasureChannelChanged);
+                BindChannel(null);
+            }
             base.Dispose(disposing);
         }
     }

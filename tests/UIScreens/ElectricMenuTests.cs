@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using SelreFen.Comm.Core;
+using SelreFen.Protocols.SCPI;
+using VALDENOR.Module.Base;
+using VALDENOR.Module.ChannelSettings;
+using VALDENOR.Module.Electricity;
+using VALDENOR.Module.Electricity.Hart;
+using VALDENOR.SCPI;
+using VALDENOR.Stubs.HART;
+using VALDENOR.UI.Base;
+using VALDENOR.UI.Components;
+using VALDENOR.UI.HART;
+using VALDENOR.UI.HART.Service;
+using VALDENOR.Windows.Controls;
+using VALDENOR.Windows.Helper;
+using Xunit;
+
+namespace VALDENOR.Tests
+{
+    /// <summary>
+    /// The main screen's electric menu selects the channel's function, which main screen 1 follows
+    /// and the next start loads; with HART, its items open the HART screens on the HART stand-in.
+    /// </summary>
+    public class ElectricMenuTests : IClassFixture<HartLoop>
+    {
+        private readonly HartFieldDeviceStandIn device;
+
+        public ElectricMenuTests(HartLoop loop)
+        {
+            device = loop.Device;
+            VALDENOR.Resources.StringsManager.SetCurrentLanguage("en-US");
+            Electricity.Entity.Initialize();
+        }
+
+        class ReplyClient : IClient
+        {
+            public string Reply;
+            public readonly AutoResetEvent Replied = new AutoResetEvent(false);
+            public void Send(string message) { Send(Encoding.UTF8.GetBytes(message)); }
+            public void Send(byte[] bytes) { Reply = Encoding.UTF8.GetString(bytes); Replied.Set(); }
+        }
+
+        static bool commandsInitialized;
+
+        static string Ask(string command)
+        {
+            if (!commandsInitialized) { SCPICommand.InitialApplicationCommands(); commandsInitialized = true; }
+            ReplyClient client = new ReplyClient();
+            ScpiListener.Entity.WriteToCommandBuffer(Encoding.UTF8.GetBytes(command + "\n"), client);
+            Assert.True(client.Replied.WaitOne(5000), "no reply to " + command);
+            return client.Reply;
+        }
+
+        static T Field<T>(object owner, string name, Type type = null)
+        {
+            return (T)(type ?? owner.GetType()).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        static void Tap(ucBaseControl control)
+        {
+            typeof(ucBaseControl).GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(control, new object[] { new GestureEventArgs(20, 20) });
+            Application.DoEvents();
+        }
+
+        static T OpenForm<T>() where T : Form
+        {
+            foreach (Form form in Application.OpenForms)
+                if (form is T) return (T)form;
+            return null;
+        }
+
+        /// <summary>The function the next start loads, from the saved settings.</summary>
+        static int SavedFunction()
+        {
+            typeof(ChannelGeneralSettings).GetField("_Entity", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            return ChannelGeneralSettings.Entity.EMeasureType;
+        }
+
+        [Fact]
+        public void FunctionChosenInTheMenuIsMeasuredShownAndLoadedAtTheNextStart()
+        {
+            using (ucElectricChannel view = new ucElectricChannel())
+            using (ElectricMenuForm menu = new ElectricMenuForm())
+            {
+                menu.Show();
+                Tap(Field<ucButton>(menu, "btnCurrent"));
+                Assert.Equal("1", Ask("ELEC:FUNC?"));
+                Assert.Equal("mA", Field<ucLabel>(view, "lblUnit").Text);
+                Assert.Equal((int)ChannelFunctionType.Current, SavedFunction());
+
+                Tap(Field<ucButton>(menu, "btnVoltage"));
+                Assert.Equal("2", Ask("ELEC:FUNC?"));
+                Assert.Equal("V", Field<ucLabel>(view, "lblUnit").Text);
+                Assert.Equal((int)ChannelFunctionType.Voltage, SavedFunction());
+                Assert.True(Field<ucButton[]>(menu, "btnMeasureItems")[0].Visible);
+                Assert.False(Field<ucButton[]>(menu, "btnHartItems")[0].Visible);
+            }
+        }
+
+        [Fact]
+        public void HartItemsOpenTheHartScreensAndTheServiceScreenReRangesTheDevice()
+        {
+            device.PollingAddress = 0;
+            device.LRV = 0;
+            using (ElectricMenuForm menu = new ElectricMenuForm())
+            {
+                menu.Show();
+                try
+                {
+                    Tap(Field<ucButton>(menu, "btnHart"));
+                    Assert.Equal(ChannelFunctionType.HART, Electricity.Entity.MeasurementChannel.FunctionType);
+                    Assert.Equal((int)ChannelFunctionType.HART, SavedFunction());
+                    ucButton[] items = Field<ucButton[]>(menu, "btnHartItems");
+                    Assert.True(items[0].Visible);
+                    for (int i = 0; i < 200 && (HartService.Entity.HART.OnlineHartDDDevice == null || HartService.Entity.HartURV != 500); i++) Thread.Sleep(50);
+
+                    Tap(items[0]);
+                    Assert.NotNull(OpenForm<SearchingForm>());
+                    OpenForm<SearchingForm>().Close();
+                    Tap(items[1]);
+                    Tap(items[2]);
+                    Assert.Equal(2, Count<HartSettingForm>());
+                    Tap(items[3]);
+                    HartServiceForm service = OpenForm<HartServiceForm>();
+                    Assert.NotNull(service);
+
+                    service.GetType().GetMethod("item_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(service, new object[] { Field<IList>(service, "_items")[0] });
+                    ReRangeSelectForm select = OpenForm<ReRangeSelectForm>();
+                    select.GetType().GetMethod("btnLRVReRange_Tapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(select, new object[] { null, EventArgs.Empty });
+                    NumericBox box = OpenForm<NumericBox>();
+                    Field<ucTextBox>(box, "textBox", typeof(NumericBox)).Text = "100";
+                    Tap(Field<ucButton>(box, "btnDone", typeof(NumericBox)));
+                    Assert.Equal(100f, device.LRV);
+                    Assert.Equal(35, device.LastCommand);
+                }
+                finally
+                {
+                    foreach (Form form in new ArrayList(Application.OpenForms))
+                        if (form != menu) form.Close();
+                    Tap(Field<ucButton>(menu, "btnVoltage"));
+                }
+            }
+        }
+
+        static int Count<T>()
+        {
+            int count = 0;
+            foreach (Form form in Application.OpenForms)
+                if (form is T) count++;
+            return count;
+        }
+    }
+}
