@@ -48,7 +48,7 @@ namespace VALDENOR.Core
         /// </summary>
         public static string GetCurrentLanguageName()
         {
-            return VALDENORHost.Language;
+            return VALDENORHost.CurrentLanguage;
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace VALDENOR.Core
         /// </summary>
         public static void SetCurrentLanguageName(string name)
         {
-            VALDENORHost.Language = name;
+            VALDENORHost.CurrentLanguage = name;
         }
     }
 }

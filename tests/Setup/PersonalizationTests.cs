@@ -50,7 +50,7 @@ namespace VALDENOR.Tests
             {
                 // The second parameter 0: no reboot.
                 Assert.Equal("zh-CN", Scpi("SYST:LANG zh-CN,0", "SYST:LANG?").Trim());
-                Assert.Equal("zh-CN", new iProfile(FilePath.Profiles + "\\VALDENOR.Host").GetValue("Host", "Language", null));
+                Assert.Equal("zh-CN", new iProfile(FilePath.Profiles + "\\VALDENOR.Host").GetValue("General", "CurrentLanguage", null));
 
                 StringsManager.SetCurrentLanguage(Helper.GetCurrentLanguageName());
                 Assert.True(StringsManager.IsSimplifiedChinese);
@@ -65,6 +65,22 @@ namespace VALDENOR.Tests
                 Helper.SetCurrentLanguageName("en-US");
                 StringsManager.SetCurrentLanguage("en-US");
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void LanguageListSetOverScpiIsKeptApartFromTheCurrentLanguage()
+        {
+            try
+            {
+                Assert.Equal("en-US,zh-CN", Scpi("SYST:LANG:CONF \"en-US,zh-CN\"", "SYST:LANG:CONF?").Trim());
+                Assert.Equal("en-US", Scpi("SYST:LANG:CONF \"en-US,zh-CN\"", "SYST:LANG?").Trim());
+                // Where App.Updater appends languages to the list.
+                Assert.Equal("en-US,zh-CN", new iProfile(FilePath.Profiles + "\\VALDENOR.Host").GetValue("General", "Language", null));
+            }
+            finally
+            {
+                VALDENORHost.Language = "en-US";
             }
         }
 

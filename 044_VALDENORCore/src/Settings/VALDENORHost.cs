@@ -22,11 +22,12 @@ namespace VALDENOR.Core.Settings
 
     /// <summary>
     /// 本机的出厂信息与功能配置（型号、序列号、日期、选配功能、外接模块），
-    /// 存于 Profiles\VALDENOR.Host 的 [Host] 节；每项第一次读取后留在内存中，每次设置立即写入。
+    /// 存于 Profiles\VALDENOR.Host 的 [Host] 节（语言两项在 [General] 节）；每项第一次读取后留在内存中，每次设置立即写入。
     /// </summary>
     public static class VALDENORHost
     {
         private static readonly string Section = "Host";
+        private static readonly string GeneralSection = "General";
         private static iProfile _profile = null;
         private static readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
@@ -42,20 +43,25 @@ namespace VALDENOR.Core.Settings
 
         private static string GetString(string key, string defaultValue)
         {
+            return GetString(Section, key, defaultValue);
+        }
+
+        private static string GetString(string section, string key, string defaultValue)
+        {
             lock (_values)
             {
                 string value;
-                if (!_values.TryGetValue(key, out value))
+                if (!_values.TryGetValue(section + "\\" + key, out value))
                 {
                     try
                     {
-                        value = Profile.GetValue(Section, key, defaultValue);
+                        value = Profile.GetValue(section, key, defaultValue);
                     }
                     catch
                     {
                         value = defaultValue;
                     }
-                    _values[key] = value;
+                    _values[section + "\\" + key] = value;
                 }
                 return value;
             }
@@ -69,10 +75,15 @@ namespace VALDENOR.Core.Settings
 
         private static void Set(string key, object value)
         {
+            Set(Section, key, value);
+        }
+
+        private static void Set(string section, string key, object value)
+        {
             lock (_values)
             {
-                _values[key] = Convert.ToString(value);
-                Profile.SetValue(Section, key, value);
+                _values[section + "\\" + key] = Convert.ToString(value);
+                Profile.SetValue(section, key, value);
             }
         }
 
@@ -94,9 +105,14 @@ namespace VALDENOR.Core.Settings
         public static string ProductionDate { get { return GetString("ProductionDate", string.Empty); } set { Set("ProductionDate", value); } }
 
         /// <summary>
-        /// 界面语言名，如 en-US（Lang 目录下的语言文件名）。
+        /// 可选的界面语言，以逗号分隔，如 en-US,zh-CN；存于 [General] 节，App.Updater 追加语言时也写这里。
         /// </summary>
-        public static string Language { get { return GetString("Language", "en-US"); } set { Set("Language", value); } }
+        public static string Language { get { return GetString(GeneralSection, "Language", "en-US"); } set { Set(GeneralSection, "Language", value); } }
+
+        /// <summary>
+        /// 当前界面语言名，如 en-US（lang 目录下的语言文件名）；存于 [General] 节，App.Updater 也从这里读。
+        /// </summary>
+        public static string CurrentLanguage { get { return GetString(GeneralSection, "CurrentLanguage", "en-US"); } set { Set(GeneralSection, "CurrentLanguage", value); } }
 
         public static bool ElectricEnable { get { return GetBool("ElectricEnable", true); } set { Set("ElectricEnable", value); } }
         public static bool BTEnable { get { return GetBool("BTEnable", true); } set { Set("BTEnable", value); } }
