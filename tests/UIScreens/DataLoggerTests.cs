@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -7,6 +8,7 @@ using System.Windows.Forms;
 using VALDENOR.Core;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;
+using SelreFen.IO.Profile;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Electricity.Scopes;
@@ -93,6 +95,42 @@ namespace VALDENOR.Tests
             finally
             {
                 new DataLoggerDataMgr().DeleteResult(header.Guid.ToString());
+            }
+        }
+
+        [Fact]
+        public void LogSavedWithADecimalCommaReopensSplitIntoItsColumns()
+        {
+            string file = Path.GetTempFileName();
+            iProfile profile = new iProfile(file);
+            profile.SetValue("CSV", "DecimalSymbol", (int)',');
+            CsvFormatEx.Initialize(profile, false);
+            device.Rate_kPa_s = 0;
+            device.Pressure_kPa = 123.4;
+            string pressure = TextConverter.Format(PressureUnit.Convert(123.4, PressureUnit.kPa, IPM.Entity.PUnit), IPM.Entity.PV.Digits, IPM.Entity.PV.Decimals);
+            for (int i = 0; i < 100 && IPM.Entity.PVText != pressure; i++) Thread.Sleep(100);
+            LoggerHeader header = Record(2);
+            try
+            {
+                using (ResultDetailForm detail = Reopen(header))
+                using (Bitmap bitmap = new Bitmap(550, 50))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    ucPageList<string> list = Field<ucPageList<string>>(detail, "_pageList");
+                    foreach (string row in list.GetPageData(0))
+                    {
+                        // Drawn as the list draws its rows: the date and time, then the values.
+                        list.OnDrawItem(g, row, new Rectangle(0, 0, 550, 50), detail.Font, detail.Font, Brushes.White);
+                        Assert.Equal(pressure.Replace('.', ','), row.Split('\t')[1]);
+                    }
+                }
+            }
+            finally
+            {
+                new DataLoggerDataMgr().DeleteResult(header.Guid.ToString());
+                profile.SetValue("CSV", "DecimalSymbol", (int)'.');
+                CsvFormatEx.Initialize(profile, false);
+                File.Delete(file);
             }
         }
 

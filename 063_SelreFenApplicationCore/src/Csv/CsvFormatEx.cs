@@ -12,7 +12,6 @@ namespace SelreFen.Application.Core
     {
         public static readonly iSymbolInfo SIDot = new iSymbolInfo(".");
         internal static readonly iSymbolInfo SIComma = new iSymbolInfo(",");
-        internal static readonly iSymbolInfo SISemicolon = new iSymbolInfo(";");
         internal static readonly iSymbolInfo SITab = new iSymbolInfo("\t");
         internal static readonly iSymbolInfo SICrLf = new iSymbolInfo("\r\n");
         internal static readonly iSymbolInfo SILf = new iSymbolInfo("\n");
@@ -45,10 +44,10 @@ namespace SelreFen.Application.Core
     }
 
     /// <summary>
-    /// The format of the CSV files the program exports: decimal symbol '.' or ',', list separator
-    /// ',', ';' or tab (never the decimal symbol: with ',' as decimal symbol a ',' separator
-    /// becomes ';'), line break CR LF or LF. They are kept in the profile given to Initialize,
-    /// section "CSV", keys DecimalSymbol, ListSeparator and LineBreak (the AsciiIndex).
+    /// The format of the CSV files the program exports: decimal symbol '.' or ',', line break CR LF
+    /// or LF. The list separator follows the decimal symbol, as the result viewers split the rows:
+    /// ',' with a decimal point, a tab with a decimal comma. They are kept in the profile given to
+    /// Initialize, section "CSV", keys DecimalSymbol, ListSeparator and LineBreak (the AsciiIndex).
     /// </summary>
     public static class CsvFormatEx
     {
@@ -74,8 +73,8 @@ namespace SelreFen.Application.Core
         }
 
         /// <summary>
-        /// Reads the format from profile; unknown or missing entries keep the defaults ('.', ',',
-        /// CR LF). With saveDefault the format in use is written back.
+        /// Reads the format from profile; unknown or missing entries keep the defaults ('.', CR LF).
+        /// With saveDefault the format in use is written back.
         /// </summary>
         public static void Initialize(iProfile profile, bool saveDefault)
         {
@@ -83,10 +82,7 @@ namespace SelreFen.Application.Core
                 return;
             iSymbolInfo symbol = Read(profile, "DecimalSymbol", _DecimalSymbol, iSymbolInfo.SIDot, iSymbolInfo.SIComma);
             _DecimalSymbol = symbol;
-            symbol = Read(profile, "ListSeparator", _ListSeparator, iSymbolInfo.SIComma, iSymbolInfo.SISemicolon, iSymbolInfo.SITab);
-            if (symbol.Symbol == _DecimalSymbol.Symbol)
-                symbol = iSymbolInfo.SISemicolon;
-            _ListSeparator = symbol;
+            _ListSeparator = symbol == iSymbolInfo.SIDot ? iSymbolInfo.SIComma : iSymbolInfo.SITab;
             _LineBreak = Read(profile, "LineBreak", _LineBreak, iSymbolInfo.SICrLf, iSymbolInfo.SILf);
             if (saveDefault)
             {
