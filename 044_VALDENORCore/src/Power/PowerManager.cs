@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using VALDENOR.Core.Platform;
 using VALDENOR.Core.Settings;
+using SelreFen.OS;
 
 namespace VALDENOR.Core.Power
 {
@@ -16,13 +17,15 @@ namespace VALDENOR.Core.Power
 
     /// <summary>
     /// 电源管理：外接电源与电池状态（充电芯片 BQ25890 与智能电池），以及无操作后的待机（关背光）、
-    /// 待机后关机和休眠。超时取自 SystemSettings（秒，-1 为永不）；触摸或按键即重新计时并唤醒。
+    /// 待机后关机和休眠（关背光至触摸或电源键）。超时取自 SystemSettings（秒，-1 为永不）；触摸或按键即重新计时并唤醒。
     /// </summary>
     public static class PowerManager
     {
         private const int BATTERY_POLL_INTERVAL = 5000;
         private const int IDLE_TICK = 1000;
         private const int WATCHER_INTERVAL = 500;
+        private const int WAKE_POLL = 100;
+        private const string USER_ACTIVE_EVENT = "PowerManager/UserActivity_Active";
 
         /// <summary>
         /// 关机前询问；输出 false 则不关机。
@@ -281,7 +284,7 @@ namespace VALDENOR.Core.Power
                 }
                 if (_isStandBy && powerOff > 0 && standBy > 0 && _idleSeconds == standBy + powerOff && !IsACOnline)
                     toPowerOff = true;
-                if (sleep > 0 && _idleSeconds == sleep)
+                if (sleep > 0 && _idleSeconds >= sleep)
                     toSleep = true;
             }
             if (toStandBy)
@@ -294,8 +297,40 @@ namespace VALDENOR.Core.Power
                 PowerSleepHandler handler = OnPowerToSleeped;
                 if (handler != null)
                     handler(out intoSleep);
-                _isSleeped = intoSleep;
+                if (intoSleep)
+                    Sleep();
             }
+        }
+
+        /// <summary>
+        /// 休眠：关背光，直到触摸（系统置 PowerManager/UserActivity_Active，或本程序收到点击）
+        /// 或按下并松开电源键时唤醒（松开后才唤醒，这一按不算截屏）。
+        /// </summary>
+        private static void Sleep()
+        {
+            IntPtr active = Native.OpenEvent(Native.EVENT_ALL_ACCESS, false, USER_ACTIVE_EVENT);
+            if (active != IntPtr.Zero)
+                Native.ResetEvent(active);
+            BackLight.SetBackLightPercent(0);
+            _isSleeped = true;
+            Thread waker = new Thread(delegate ()
+            {
+                bool pressed = false;
+                while (_isSleeped)
+                {
+                    bool touched = active != IntPtr.Zero && Native.WaitForSingleObject(active, WAKE_POLL) == Native.WAIT_OBJECT_0;
+                    if (active == IntPtr.Zero)
+                        Thread.Sleep(WAKE_POLL);
+                    bool isPressed = Gpios.IsInitialized && Gpios.IsPowerButtonPress;
+                    if (touched || (pressed && !isPressed))
+                        OnUserActivity();
+                    pressed = isPressed;
+                }
+                if (active != IntPtr.Zero)
+                    Native.CloseHandle(active);
+            });
+            waker.IsBackground = true;
+            waker.Start();
         }
 
         private static void EnterStandBy()
