@@ -2,8 +2,9 @@
  * Stand-in for coredll.dll, the Windows CE system library of the device, built as libcoredll.so.
  * Only the entry points the program calls, answering as an idle device with no windows of its own:
  * events (named ones shared by all processes), shared memory, time and memory queries work for real;
- * window, drawing, store, power and driver calls report "nothing there" (text measuring uses a fixed
- * 8x16 cell). COM ports open the file an environment variable names (see CreateFile below).
+ * text and copies between device contexts are drawn on Mono's Graphics (see "drawing" below);
+ * window, other drawing, store, power and driver calls report "nothing there".
+ * COM ports open the file an environment variable names (see CreateFile below).
  * Strings arrive as UTF-16 (CharSet.Unicode). Handles are pointers to the objects below.
  */
 #include <stdint.h>
@@ -859,62 +860,318 @@ BOOL DestroyCaret(void) { return 0; }
 int32_t ShowCursor(BOOL show) { return show ? 0 : -1; }
 int32_t ScrollWindowEx(void *hwnd, int32_t dx, int32_t dy, void *scroll, void *clip, void *rgn, void *update, uint32_t flags) { return 0; }
 
-/* ---- drawing: a screen-less device context ---- */
+/* ---- drawing: device contexts on Mono's libgdiplus ----
+   Under Mono, Graphics.GetHdc hands out the libgdiplus Graphics itself as the HDC and Font.ToHfont the
+   libgdiplus Font as the HFONT. So DrawText and StretchBlt work on those through libgdiplus's flat API
+   and cairo (both already loaded by Mono; found with dlopen). Each DC keeps the font selected into it,
+   its text colour and background mode (as CE, per DC, in a small table). GetDC and CreateCompatibleDC
+   hand out DCs of this stand-in (numbers below 0x10000, never a pointer): they measure text on a 1x1
+   bitmap. Pens, brushes and stock objects are numbers below 0x10000 too and select nothing. */
+#include <dlfcn.h>
+#include <stddef.h>
 
-static intptr_t next_gdi = 0x1000;
-static void *gdi_handle(void) { return (void *)__sync_add_and_fetch(&next_gdi, 1); }
+typedef struct { float x, y, w, h; } RECTF;
+typedef struct { int32_t left, top, right, bottom; } RECT;
 
-void *GetDC(void *hwnd) { return gdi_handle(); }
-BOOL ReleaseDC(void *hwnd, void *hdc) { return 1; }
-void *CreateCompatibleDC(void *hdc) { return gdi_handle(); }
-BOOL DeleteDC(void *hdc) { return 1; }
-void *SelectObject(void *hdc, void *obj) { return NULL; }
-BOOL DeleteObject(void *obj) { return obj != NULL; }
+#define GDI_FUNCS(X) \
+    X(gdip, int, GdipCreateFromHDC, (void *, void **)) \
+    X(gdip, int, GdipDeleteGraphics, (void *)) \
+    X(gdip, int, GdipCreateBitmapFromScan0, (int, int, int, int, void *, void **)) \
+    X(gdip, int, GdipGetImageGraphicsContext, (void *, void **)) \
+    X(gdip, int, GdipGetGenericFontFamilySansSerif, (void **)) \
+    X(gdip, int, GdipCreateFont, (void *, float, int, int, void **)) \
+    X(gdip, int, GdipCreateStringFormat, (int, int, void **)) \
+    X(gdip, int, GdipDeleteStringFormat, (void *)) \
+    X(gdip, int, GdipSetStringFormatAlign, (void *, int)) \
+    X(gdip, int, GdipSetStringFormatLineAlign, (void *, int)) \
+    X(gdip, int, GdipSetStringFormatTrimming, (void *, int)) \
+    X(gdip, int, GdipSetStringFormatHotkeyPrefix, (void *, int)) \
+    X(gdip, int, GdipMeasureString, (void *, const WCHAR *, int, void *, const RECTF *, void *, RECTF *, int *, int *)) \
+    X(gdip, int, GdipDrawString, (void *, const WCHAR *, int, void *, const RECTF *, void *, void *)) \
+    X(gdip, int, GdipCreateSolidFill, (uint32_t, void **)) \
+    X(gdip, int, GdipDeleteBrush, (void *)) \
+    X(gdip, int, GdipFillRectangle, (void *, void *, float, float, float, float)) \
+    X(gdip, int, GdipSetClipRect, (void *, float, float, float, float, int)) \
+    X(cairo, void *, cairo_get_target, (void *)) \
+    X(cairo, void *, cairo_get_source, (void *)) \
+    X(cairo, void, cairo_surface_flush, (void *)) \
+    X(cairo, void, cairo_save, (void *)) \
+    X(cairo, void, cairo_restore, (void *)) \
+    X(cairo, void, cairo_identity_matrix, (void *)) \
+    X(cairo, void, cairo_new_path, (void *)) \
+    X(cairo, void, cairo_rectangle, (void *, double, double, double, double)) \
+    X(cairo, void, cairo_clip, (void *)) \
+    X(cairo, void, cairo_translate, (void *, double, double)) \
+    X(cairo, void, cairo_scale, (void *, double, double)) \
+    X(cairo, void, cairo_set_source_surface, (void *, void *, double, double)) \
+    X(cairo, void, cairo_pattern_set_filter, (void *, int)) \
+    X(cairo, void, cairo_set_operator, (void *, int)) \
+    X(cairo, void, cairo_paint, (void *))
+#define GDI_DECLARE(lib, ret, name, args) static ret (*p_##name) args;
+GDI_FUNCS(GDI_DECLARE)
+
+static pthread_mutex_t gdi_lock = PTHREAD_MUTEX_INITIALIZER;
+static int gdi_state;           /* 0 not tried, 1 loaded, -1 missing */
+
+static int gdi_ready(void)
+{
+    if (gdi_state == 0) {
+        void *gdip = dlopen("libgdiplus.so.0", RTLD_NOW), *cairo = dlopen("libcairo.so.2", RTLD_NOW);
+        if (!gdip) gdip = dlopen("libgdiplus.so", RTLD_NOW);
+        gdi_state = gdip && cairo ? 1 : -1;
+#define GDI_LOAD(lib, ret, name, args) if (gdi_state > 0 && !(p_##name = (ret (*) args)dlsym(lib, #name))) gdi_state = -1;
+        GDI_FUNCS(GDI_LOAD)
+    }
+    return gdi_state > 0;
+}
+
+#define OWN_DC 0x8000           /* this stand-in's DCs: OWN_DC + slot */
+#define IS_OBJECT(p) ((uintptr_t)(p) >= 0x10000)
+#define DCS 256
+#define OPAQUE 2
+
+/* hdc 0: free slot. font NULL: the default font. */
+static struct dc { void *hdc; void *font; int32_t text, bk; } dcs[DCS];
+static int dc_next;
+
+static intptr_t next_gdi = 0;
+static void *gdi_handle(void) { return (void *)(0x1000 + (__sync_add_and_fetch(&next_gdi, 1) & 0x3FFF)); }
+
+/* The slot of hdc; with make, a new one (a foreign DC takes the next slot round the table, not an own DC's). */
+static struct dc *dc_of(void *hdc, int make)
+{
+    if ((uintptr_t)hdc >= OWN_DC && (uintptr_t)hdc < OWN_DC + DCS) return &dcs[(uintptr_t)hdc - OWN_DC];
+    if (!IS_OBJECT(hdc)) return NULL;
+    for (int i = 0; i < DCS; i++) if (dcs[i].hdc == hdc) return &dcs[i];
+    if (!make) return NULL;
+    for (int n = 0; n < DCS; n++) {
+        struct dc *d = &dcs[dc_next];
+        dc_next = (dc_next + 1) % DCS;
+        if (!d->hdc || IS_OBJECT(d->hdc)) {
+            *d = (struct dc){ hdc, NULL, 0, OPAQUE };
+            return d;
+        }
+    }
+    return NULL;
+}
+
+static void *own_dc(void)
+{
+    void *h = NULL;
+    pthread_mutex_lock(&gdi_lock);
+    for (int pass = 0; pass < 2 && !h; pass++)          /* a free slot, else one a foreign DC holds */
+        for (int i = 0; i < DCS && !h; i++)
+            if (pass ? IS_OBJECT(dcs[i].hdc) : !dcs[i].hdc) {
+                h = (void *)(uintptr_t)(OWN_DC + i);
+                dcs[i] = (struct dc){ h, NULL, 0, OPAQUE };
+            }
+    pthread_mutex_unlock(&gdi_lock);
+    return h ? h : gdi_handle();
+}
+
+static BOOL free_dc(void *hdc)
+{
+    pthread_mutex_lock(&gdi_lock);
+    struct dc *d = IS_OBJECT(hdc) ? NULL : dc_of(hdc, 0);
+    if (d) d->hdc = NULL;
+    pthread_mutex_unlock(&gdi_lock);
+    return 1;
+}
+
+void *GetDC(void *hwnd) { return own_dc(); }
+BOOL ReleaseDC(void *hwnd, void *hdc) { return free_dc(hdc); }
+void *CreateCompatibleDC(void *hdc) { return own_dc(); }
+BOOL DeleteDC(void *hdc) { return free_dc(hdc); }
+
+void *SelectObject(void *hdc, void *obj)
+{
+    void *old = NULL;
+    if (obj && !IS_OBJECT(obj)) return NULL;        /* a pen, brush or stock object */
+    pthread_mutex_lock(&gdi_lock);
+    struct dc *d = dc_of(hdc, 1);
+    if (d) {
+        old = d->font;
+        d->font = obj;
+    }
+    pthread_mutex_unlock(&gdi_lock);
+    return old;
+}
+
+/* A font is Mono's own object: deleting it only takes it out of the DCs that still hold it. */
+BOOL DeleteObject(void *obj)
+{
+    pthread_mutex_lock(&gdi_lock);
+    for (int i = 0; IS_OBJECT(obj) && i < DCS; i++)
+        if (dcs[i].hdc && dcs[i].font == obj) dcs[i].font = NULL;
+    pthread_mutex_unlock(&gdi_lock);
+    return obj != NULL;
+}
+
 void *GetStockObject(int32_t index) { return (void *)(intptr_t)(0x100 + index); }
 void *CreatePen(int32_t style, int32_t width, uint32_t color) { return gdi_handle(); }
 void *CreateSolidBrush(int32_t color) { return gdi_handle(); }
-int32_t SetBkMode(void *hdc, int32_t mode) { return 2; }
-int32_t SetTextColor(void *hdc, int32_t color) { return 0; }
+
+/* Sets one of the DC's values (its text colour or background mode), returning the one before. */
+static int32_t dc_swap(void *hdc, size_t field, int32_t value, int32_t old)
+{
+    pthread_mutex_lock(&gdi_lock);
+    struct dc *d = dc_of(hdc, 1);
+    if (d) {
+        int32_t *p = (int32_t *)((char *)d + field);
+        old = *p;
+        *p = value;
+    }
+    pthread_mutex_unlock(&gdi_lock);
+    return old;
+}
+
+int32_t SetBkMode(void *hdc, int32_t mode) { return dc_swap(hdc, offsetof(struct dc, bk), mode, OPAQUE); }
+int32_t SetTextColor(void *hdc, int32_t color) { return dc_swap(hdc, offsetof(struct dc, text), color & 0xFFFFFF, 0); }
+
 BOOL RoundRect(void *hdc, int32_t l, int32_t t, int32_t r, int32_t b, int32_t w, int32_t h) { return 1; }
-BOOL StretchBlt(void *d, int32_t x, int32_t y, int32_t w, int32_t h, void *s, int32_t sx, int32_t sy, int32_t sw, int32_t sh, uint32_t rop) { return 1; }
 int32_t GetObject(void *obj, int32_t size, void *out) { return 0; }
 void *SHLoadDIBitmap(const WCHAR *file) { return NULL; }
 int32_t AddFontResource(const WCHAR *file) { return 0; }
 
-typedef struct { int32_t left, top, right, bottom; } RECT;
+/* Whole pixels that cover v. */
+static int32_t up(float v) { int32_t i = (int32_t)v; return i + (v > i); }
 
-#define CELL_W 8
-#define CELL_H 16
+/* A Graphics to draw on for hdc (*made: delete it after): a new one on what Mono's Graphics draws on
+   (GetHdc leaves that one busy), or for this stand-in's own DCs a 1x1 bitmap kept for measuring. */
+static void *dc_graphics(void *hdc, int *made)
+{
+    static void *measuring;
+    void *g = NULL, *bitmap = NULL;
+    *made = 0;
+    if (IS_OBJECT(hdc)) {
+        if (p_GdipCreateFromHDC(hdc, &g) == 0) *made = 1;
+        return *made ? g : NULL;
+    }
+    if (!measuring && p_GdipCreateBitmapFromScan0(1, 1, 0, 0x26200A, NULL, &bitmap) == 0)
+        p_GdipGetImageGraphicsContext(bitmap, &measuring);
+    return measuring;
+}
+
+/* CE's system font where a DC has none selected. */
+static void *default_font(void)
+{
+    static void *font;
+    void *family = NULL;
+    if (!font && p_GdipGetGenericFontFamilySansSerif(&family) == 0) p_GdipCreateFont(family, 13, 0, 2, &font);
+    return font;
+}
+
+#define DT_CENTER 0x1
+#define DT_RIGHT 0x2
+#define DT_VCENTER 0x4
+#define DT_BOTTOM 0x8
 #define DT_WORDBREAK 0x10
 #define DT_SINGLELINE 0x20
+#define DT_NOCLIP 0x100
 #define DT_CALCRECT 0x400
+#define DT_NOPREFIX 0x800
+#define DT_PATH_ELLIPSIS 0x4000
+#define DT_END_ELLIPSIS 0x8000
+#define DT_WORD_ELLIPSIS 0x40000
 
-/* Lays the text out in fixed 8x16 cells: breaks at line ends, and with DT_WORDBREAK at the
-   rectangle's width. With DT_CALCRECT the rectangle becomes the text's bounds. Returns the height. */
+/* The string format that lays text out as DrawText does with these DT_ flags: lines break at line ends
+   (not with DT_SINGLELINE) and with DT_WORDBREAK at the rectangle's width; an ellipsis ends each line
+   that is too long; '&' marks a mnemonic unless DT_NOPREFIX; vertical centring and bottom alignment
+   apply to a single line. Drawing clips by itself (dc_clip). */
+static void *text_format(int32_t format, int calc)
+{
+    void *sf = NULL;
+    int flags = 0x800;                                       /* trailing spaces count, as in GDI */
+    int ellipsis = !calc && (format & (DT_END_ELLIPSIS | DT_WORD_ELLIPSIS | DT_PATH_ELLIPSIS));
+    if (!ellipsis && ((format & DT_SINGLELINE) || !(format & DT_WORDBREAK))) flags |= 0x1000;   /* no wrap */
+    if (!calc) flags |= 0x4000;                              /* no clip */
+    if (p_GdipCreateStringFormat(flags, 0, &sf) != 0) return NULL;
+    if (!calc) {
+        p_GdipSetStringFormatAlign(sf, (format & DT_CENTER) ? 1 : (format & DT_RIGHT) ? 2 : 0);
+        p_GdipSetStringFormatLineAlign(sf, !(format & DT_SINGLELINE) ? 0 : (format & DT_VCENTER) ? 1 : (format & DT_BOTTOM) ? 2 : 0);
+        p_GdipSetStringFormatTrimming(sf, (format & DT_END_ELLIPSIS) ? 3 : (format & DT_WORD_ELLIPSIS) ? 4 : (format & DT_PATH_ELLIPSIS) ? 5 : 0);
+    }
+    p_GdipSetStringFormatHotkeyPrefix(sf, (format & DT_NOPREFIX) ? 0 : 1);
+    return sf;
+}
+
+/* Draws the text in the DC's font and text colour within the rectangle (on a white box where the
+   background mode is opaque), or with DT_CALCRECT only sets the rectangle's right and bottom to the
+   text's bounds. Returns the text's height. */
 int32_t DrawText(void *hdc, const WCHAR *text, int32_t count, RECT *rc, int32_t format)
 {
-    int32_t len = 0, lines = 1, col = 0, widest = 0;
-    int32_t room = (rc->right - rc->left) / CELL_W;
-    if (room < 1) room = 1;
-    if (count < 0) while (text[len]) len++; else len = count;
-    for (int32_t i = 0; i < len; i++) {
-        if (text[i] == '\n' && !(format & DT_SINGLELINE)) {
-            lines++;
-            col = 0;
-            continue;
+    int32_t n = 0, m = 0, height = 0, made = 0;
+    if (count < 0) while (text[n]) n++; else n = count;
+    WCHAR *s = malloc(((size_t)n + 1) * sizeof(WCHAR));
+    if (!s) return 0;
+    for (int32_t i = 0; i < n; i++)
+        if (!((format & DT_SINGLELINE) && (text[i] == '\r' || text[i] == '\n'))) s[m++] = text[i];
+    pthread_mutex_lock(&gdi_lock);
+    struct dc *d = dc_of(hdc, 0), state = d ? *d : (struct dc){ hdc, NULL, 0, OPAQUE };
+    int calc = (format & DT_CALCRECT) != 0;
+    void *g = gdi_ready() ? dc_graphics(hdc, &made) : NULL, *font = g ? (state.font ? state.font : default_font()) : NULL;
+    void *sf = font ? text_format(format, calc) : NULL, *brush = NULL;
+    if (sf) {
+        int wrap = (format & DT_WORDBREAK) && !(format & DT_SINGLELINE);
+        RECTF layout = { rc->left, rc->top, calc && !wrap ? 0 : rc->right - rc->left, calc ? 0 : rc->bottom - rc->top }, box = { 0 };
+        p_GdipMeasureString(g, s, m, font, &layout, sf, &box, NULL, NULL);
+        height = up(box.h);
+        if (calc) {
+            rc->right = rc->left + up(box.w);
+            rc->bottom = rc->top + height;
+        } else {
+            /* libgdiplus puts the glyphs' top at the rectangle's top, GDI the line's top: move down by the difference */
+            int la = !(format & DT_SINGLELINE) ? 0 : (format & DT_VCENTER) ? 1 : (format & DT_BOTTOM) ? 2 : 0;
+            float dy = layout.y + (la == 1 ? (layout.h - box.h) / 2 : la == 2 ? layout.h - box.h : 0) - box.y;
+            if (!(format & DT_NOCLIP)) p_GdipSetClipRect(g, layout.x, layout.y, layout.w, layout.h, 0);
+            layout.y += dy;
+            if (state.bk == OPAQUE && m > 0 && p_GdipCreateSolidFill(0xFFFFFFFF, &brush) == 0) {
+                p_GdipFillRectangle(g, brush, box.x, box.y + dy, box.w, box.h);
+                p_GdipDeleteBrush(brush);
+            }
+            uint32_t c = (uint32_t)state.text;
+            if (p_GdipCreateSolidFill(0xFF000000 | (c & 0xFF) << 16 | (c & 0xFF00) | (c >> 16 & 0xFF), &brush) == 0) {
+                p_GdipDrawString(g, s, m, font, &layout, sf, brush);
+                p_GdipDeleteBrush(brush);
+            }
+            if (la) height = up(box.y + dy + box.h) - rc->top;
         }
-        if (text[i] == '\r') continue;
-        if ((format & DT_WORDBREAK) && !(format & DT_SINGLELINE) && col == room) {
-            lines++;
-            col = 0;
-        }
-        col++;
-        if (col > widest) widest = col;
+        p_GdipDeleteStringFormat(sf);
     }
-    if (len == 0) lines = 1;
-    if (format & DT_CALCRECT) {
-        rc->right = rc->left + widest * CELL_W;
-        rc->bottom = rc->top + lines * CELL_H;
+    if (made) p_GdipDeleteGraphics(g);
+    pthread_mutex_unlock(&gdi_lock);
+    free(s);
+    return height;
+}
+
+/* libgdiplus's Graphics opens with its back end (0: cairo) and its cairo context. */
+struct gdip_graphics { int backend; void *ct; };
+
+/* Copies the source rectangle of one Graphics' surface onto the destination rectangle of the other,
+   stretched pixel by pixel (SRCCOPY, as GDI's default stretch mode). */
+BOOL StretchBlt(void *d, int32_t x, int32_t y, int32_t w, int32_t h, void *s, int32_t sx, int32_t sy, int32_t sw, int32_t sh, uint32_t rop)
+{
+    struct gdip_graphics *dg = d, *sg = s;
+    if (!IS_OBJECT(d) || !IS_OBJECT(s) || w <= 0 || h <= 0 || sw <= 0 || sh <= 0) return 0;
+    pthread_mutex_lock(&gdi_lock);
+    BOOL ok = gdi_ready() && dg->backend == 0 && sg->backend == 0;
+    if (ok) {
+        void *src = p_cairo_get_target(sg->ct);
+        p_cairo_surface_flush(src);
+        p_cairo_save(dg->ct);
+        p_cairo_identity_matrix(dg->ct);
+        p_cairo_new_path(dg->ct);
+        p_cairo_rectangle(dg->ct, x, y, w, h);
+        p_cairo_clip(dg->ct);
+        p_cairo_translate(dg->ct, x, y);
+        p_cairo_scale(dg->ct, (double)w / sw, (double)h / sh);
+        p_cairo_set_source_surface(dg->ct, src, -sx, -sy);
+        p_cairo_pattern_set_filter(p_cairo_get_source(dg->ct), 3);     /* nearest */
+        p_cairo_set_operator(dg->ct, 1);                                 /* source */
+        p_cairo_paint(dg->ct);
+        p_cairo_restore(dg->ct);
+        p_cairo_surface_flush(p_cairo_get_target(dg->ct));
     }
-    return lines * CELL_H;
+    pthread_mutex_unlock(&gdi_lock);
+    return ok;
 }
