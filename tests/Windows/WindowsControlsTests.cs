@@ -109,6 +109,35 @@ namespace VALDENOR.Tests
             }
         }
 
+        [Fact]
+        public void LabelDrawsItsTextInItsColourCentredInItsRectangle()
+        {
+            ucLabel label = new ucLabel();
+            label.Size = new Size(300, 60);
+            label.IsEllipsis = true;    // the label's text goes through Native.DrawText (CE's DrawText)
+            label.BackColor = Color.Black;
+            label.ForeColor = Color.FromArgb(255, 0, 0);
+            label.Font = new Font("Arial", 20F, FontStyle.Bold);
+            label.Text = "88.8";
+            using (Form form = Host(label))
+            using (Bitmap screen = new Bitmap(300, 60))
+            {
+                using (Graphics g = Graphics.FromImage(screen))
+                    typeof(ucLabel).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(label, new object[] { new PaintEventArgs(g, label.ClientRectangle) });
+                int left = int.MaxValue, right = -1;
+                for (int y = 0; y < screen.Height; y++)
+                    for (int x = 0; x < screen.Width; x++)
+                        if (screen.GetPixel(x, y).ToArgb() == label.ForeColor.ToArgb())
+                        {
+                            left = Math.Min(left, x);
+                            right = Math.Max(right, x);
+                        }
+                Assert.True(right - left > 30, "the text's pixels in the label's colour");
+                Assert.InRange(left - (screen.Width - 1 - right), -6, 6);
+            }
+        }
+
         static void Press(ucKeypad keypad, int x, int y)
         {
             Mouse(keypad, "OnMouseDown", x, y);
