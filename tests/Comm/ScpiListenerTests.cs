@@ -69,10 +69,22 @@ namespace VALDENOR.Tests {
             parser.AddCustomCommand("TRACe#(1:4)[:DATA]?");
             CommandInfo[] infos = parser.GetCommandsInfo("pres:filter 1,#h1F;:TRACE3?");
             Assert.Equal(CommandError.No_error, infos[0].ErrorMessage);
-            Assert.Equal(new[] { "1", "31" }, Array.ConvertAll(infos[0].ParamInfo, p => p.Value));
+            Assert.Equal(new[] { "1", "31", "" }, Array.ConvertAll(infos[0].ParamInfo, p => p.Value));
             Assert.Equal(CommandError.No_error, infos[1].ErrorMessage);
             Assert.Equal(1, infos[1].IndexInCustomCommands);
             Assert.Equal(3, infos[1].NumericSuffix[0]);
+        }
+
+        [Fact]
+        public void ParserHandsOnThePatternsWordAndAnEmptyValueForEachLeftOutParameter() {
+            ScpiParser parser = new ScpiParser();
+            parser.AddCustomCommand("SYSTem:BRIGhtness Percentage|Value,<Numeric>");
+            parser.AddCustomCommand("HART:SEARCH Start|Stop|Zero[,<Numeric>][,<Numeric>]");
+            Assert.Equal(new[] { "Percentage", "60" }, Array.ConvertAll(parser.GetCommandInfo("syst:brig p,60").ParamInfo, p => p.Value));
+            Assert.Equal("Value", parser.GetCommandInfo("SYST:BRIG VALUE,2000").ParamInfo[0].Value);
+            CommandInfo search = parser.GetCommandInfo("HART:SEARCH zero");
+            Assert.Equal(CommandError.No_error, search.ErrorMessage);
+            Assert.Equal(new[] { "Zero", "", "" }, Array.ConvertAll(search.ParamInfo, p => p.Value));
         }
     }
 }

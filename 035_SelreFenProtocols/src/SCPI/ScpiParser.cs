@@ -232,14 +232,15 @@ namespace SelreFen.Protocols.SCPI
         }
 
         /// <summary>
-        /// One ParameterInfo per given parameter; with no parameters there is a single empty one,
-        /// so ParamInfo[0].Value reads as "" for an omitted optional parameter.
+        /// One ParameterInfo per parameter the pattern defines (at least one), so an optional
+        /// parameter that is left out reads as its default, "" unless the pattern names one.
         /// </summary>
         private CommandError GetParameters(CommandInfo info, CustomCommandInfo custom)
         {
             string[] items = SplitString(info.ParamPart, ',');
             int given = (items.Length == 1 && items[0].Trim().Length == 0) ? 0 : items.Length;
-            ParameterInfo[] infos = new ParameterInfo[items.Length];
+            CustomParameterAttr[] attrs = custom.CustomParamAttr;
+            ParameterInfo[] infos = new ParameterInfo[Math.Max(items.Length, attrs == null ? 0 : attrs.Length)];
             info.ParamInfo = infos;
             if (given > custom.MaxParamCount)
             {
@@ -250,11 +251,10 @@ namespace SelreFen.Protocols.SCPI
                 return CommandError.Missing_parameter;
             }
 
-            CustomParameterAttr[] attrs = custom.CustomParamAttr;
-            for (int i = 0; i < items.Length; i++)
+            for (int i = 0; i < infos.Length; i++)
             {
                 CustomParameterAttr attr = (attrs != null && i < attrs.Length) ? attrs[i] : null;
-                string text = items[i].Trim();
+                string text = i < items.Length ? items[i].Trim() : string.Empty;
                 if (text.Length == 0)
                 {
                     if (attr != null && !attr.IsOptional)
@@ -275,8 +275,8 @@ namespace SelreFen.Protocols.SCPI
         }
 
         /// <summary>
-        /// Literal keywords first (long or short form), then the types in the order the pattern
-        /// lists them. Null when nothing fits.
+        /// Literal keywords first (long or short form, any case, handed on as the pattern spells
+        /// them), then the types in the order the pattern lists them. Null when nothing fits.
         /// </summary>
         private ParameterInfo ParseParameter(string text, CustomParameterAttr attr)
         {
@@ -288,7 +288,7 @@ namespace SelreFen.Protocols.SCPI
             {
                 if (KeywordMatches(text, value))
                 {
-                    return new ParameterInfo(text, ParameterType.Character, NumericSubType.None, string.Empty, false);
+                    return new ParameterInfo(value, ParameterType.Character, NumericSubType.None, string.Empty, false);
                 }
             }
             foreach (ParameterType type in attr.OptionalTypes)
