@@ -14,12 +14,14 @@ namespace SelreFen.OS
         }
 
         /// <summary>
-        /// Runs the work on the control's thread and waits for it.
+        /// Runs the work on the control's thread: at once when called there, else queued there
+        /// without waiting (a caller that needs the outcome waits on its own event, as
+        /// MainForm.OnPowerToShutdownEvent does; a remote command that shows a window returns).
         /// </summary>
         public static void UIThread(this Control control, UIThreadDelegate work)
         {
             if (control.InvokeRequired)
-                control.Invoke(work);
+                control.BeginInvoke(work);
             else
                 work();
         }

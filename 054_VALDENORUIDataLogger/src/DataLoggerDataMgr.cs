@@ -123,7 +123,7 @@ namespace VALDENOR.UI.DataLogger
                     IsoDateTimeConverter timeConverter = new IsoDateTimeConverter() { DateTimeFormat = "yyyy'-'MM'-'dd'T'HH':'mm':'ss" };
                     LoggerHeader jsonHeader =JsonConvert.DeserializeObject<LoggerHeader>(sr.ReadToEnd(), timeConverter);
                     sr.Close();
-                    LoggerHeaderPB pbHeader = new LoggerHeaderPB();
+                    LoggerHeaderPB pbHeader = jsonHeader.ToPbHeader();
                     //将loggerHeader对象proto编码为byte
                     ProtobufSerializer pbs = new ProtobufSerializer();
                     byte[] headerBytes = pbs.Serialize(pbHeader);

@@ -214,7 +214,7 @@ namespace VALDENOR.UI.DataLogger
         /// <summary>
         /// Header信息转换成Protobuf格式
         /// </summary>
-        public void ToPbHeader()
+        public LoggerHeaderPB ToPbHeader()
         {
             // Version is fixed at 0 and Note is left empty, because this header has no note field.
             LoggerHeaderPB pbHeader = new LoggerHeaderPB();
@@ -234,6 +234,7 @@ namespace VALDENOR.UI.DataLogger
             pbHeader.TriggerMode = TriggerMode;
             pbHeader.Version = 0;
             pbHeader.Note = string.Empty;
+            return pbHeader;
         }
 
     }

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
+using VALDENOR.CloudClient.MqttR.Serialization;
+using VALDENOR.UI.DataLogger;
 using Xunit;
 
 namespace VALDENOR.Tests {
@@ -45,6 +47,19 @@ namespace VALDENOR.Tests {
                     string[] measured = Ask(remote, "ELEC:MEAS?", "2,").Split(',');
                     Assert.Equal("V", measured[2]);
                     Assert.Equal(0, double.Parse(measured[1], System.Globalization.CultureInfo.InvariantCulture), 2);
+                    // A remote recording: the start answers at once, so the instrument answers while
+                    // the recording window is up; once saved, the list gives its header. The window
+                    // is made on the UI thread: the state (which makes one if none is there) waits.
+                    LoggerConfigPB config = new LoggerConfigPB { Name = "Remote", IntervalMilliseconds = 1000, TestTimeSeconds = 600, Operator = "Tester" };
+                    Assert.Equal("0,\"No error\"", Ask(remote, "DAT:STAR:ASYN G1," + Convert.ToBase64String(new ProtobufSerializer().Serialize(config)) + ";:SYST:ERR?", "0,"));
+                    Thread.Sleep(2000);
+                    Assert.NotNull(Ask(remote, "Application:DataLoggerState?", "Running"));
+                    remote.Write("DAT:STOP:ASYN G1,1\r\n");
+                    string listed = Ask(remote, "DAT:LIST? 0,1", "Ci");
+                    Assert.NotNull(listed);
+                    LoggerHeaderPB header = new ProtobufSerializer().Deserialize<LoggerHeaderPB>(Convert.FromBase64String(listed));
+                    Assert.Equal("Remote", header.Name);
+                    Assert.True(Math.Abs((DateTime.Now - header.StartTime).TotalMinutes) < 5);
                 }
                 // Neither a remote command nor the main form ends the program: SIGTERM to the start
                 // script, which hands it on to the program.
