@@ -8,8 +8,8 @@ namespace SelreFen.IO.Log
     /// Writes the program's trace lines to log.txt in the log folder (the same folder as
     /// VALDENOR.Core.FilePath.Log: FlashDisk\VALDENOR\userdata\Log under the working folder).
     /// The file stays open between Start and Stop; lines written while stopped are dropped. When
-    /// log.txt passes MaxFileSize it becomes log2.txt, log2.txt becomes log3.txt and so on up to
-    /// MaxFiles, which is the numbering the SCPI trace query reads back.
+    /// log.txt passes MaxFileSize it becomes log1.txt, log1.txt becomes log2.txt and so on, MaxFiles
+    /// files in all, which is the numbering the SCPI trace query reads back (TRACe{n} is log{n-1}.txt).
     /// </summary>
     public static class LogHelper
     {
@@ -86,7 +86,7 @@ namespace SelreFen.IO.Log
 
         private static string FileName(int number)
         {
-            return Path.Combine(LogFolder, number <= 1 ? "log.txt" : string.Format("log{0}.txt", number));
+            return Path.Combine(LogFolder, number <= 1 ? "log.txt" : string.Format("log{0}.txt", number - 1));
         }
 
         private static void Open()
