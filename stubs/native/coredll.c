@@ -819,9 +819,76 @@ BOOL FindClosePartition(void *h) { return 1; }
 
 BOOL KernelIoControl(uint32_t code, void *in, int32_t insize, void *out, int32_t outsize, void *returned) { last_error = ERROR_NOT_SUPPORTED; return 0; }
 uint32_t SetSystemPowerState(const WCHAR *state, uint32_t flags, uint32_t options) { return ERROR_NOT_SUPPORTED; }
-int32_t GetFileVersionInfoSize(const WCHAR *file, int32_t *handle) { last_error = ERROR_NOT_SUPPORTED; return 0; }
-BOOL GetFileVersionInfo(const WCHAR *file, int32_t handle, int32_t len, void *buffer) { return 0; }
-BOOL VerQueryValue(void *buffer, const WCHAR *sub, void **block, int32_t *len) { return 0; }
+
+/* The version resource (type RT_VERSION) of a program file, found as the loader finds it: the PE
+   resource directory, type 16, its first name and language. Copies up to cap bytes into buf (when
+   given) and answers the resource's size, 0 when the file has none. */
+static int32_t version_resource(const WCHAR *file, void *buf, int32_t cap)
+{
+    char path[1024];
+    struct stat st;
+    uint8_t *p;
+    int32_t size = 0;
+    int fd;
+    to_path(file, path, sizeof path);
+    if ((fd = open(path, O_RDONLY)) < 0) { last_error = ERROR_FILE_NOT_FOUND; return 0; }
+    if (fstat(fd, &st) != 0 || st.st_size < 64
+        || (p = mmap(NULL, st.st_size, PROT_READ, MAP_PRIVATE, fd, 0)) == MAP_FAILED) { close(fd); return 0; }
+    close(fd);
+    uint32_t n = (uint32_t)st.st_size;
+#define U16(o) ((uint32_t)(o) + 2 <= n ? (uint32_t)(p[o] | p[(o) + 1] << 8) : 0)
+#define U32(o) ((uint32_t)(o) + 4 <= n ? (uint32_t)p[o] | p[(o) + 1] << 8 | p[(o) + 2] << 16 | (uint32_t)p[(o) + 3] << 24 : 0)
+    uint32_t pe = U32(0x3C), opt = pe + 24, sec = opt + U16(pe + 20), nsec = U16(pe + 6);
+    uint32_t dir = opt + (U16(opt) == 0x20B ? 112 : 96) + 2 * 8;   /* data directory 2: resources */
+    uint32_t rva = U32(dir), root = 0, i, e, off = 0;
+    if (U16(0) != 0x5A4D || U32(pe) != 0x4550 || rva == 0) goto done;
+    for (i = 0; i < nsec; i++)
+        if (rva >= U32(sec + 40 * i + 12) && rva < U32(sec + 40 * i + 12) + U32(sec + 40 * i + 16))
+            root = U32(sec + 40 * i + 20) + rva - U32(sec + 40 * i + 12);
+    if (root == 0) goto done;
+    /* level 1: the entry with id 16; levels 2 and 3: the first entry */
+    for (e = root + 16, i = 0; i < U16(root + 12) + U16(root + 14); i++, e += 8)
+        if (U32(e) == 16) { off = U32(e + 4); break; }
+    if (!(off & 0x80000000u)) goto done;
+    off = U32(root + (off & 0x7FFFFFFFu) + 16 + 4);
+    if (!(off & 0x80000000u)) goto done;
+    off = U32(root + (off & 0x7FFFFFFFu) + 16 + 4);
+    if (off & 0x80000000u) goto done;
+    rva = U32(root + off);
+    for (i = 0; i < nsec; i++)
+        if (rva >= U32(sec + 40 * i + 12) && rva < U32(sec + 40 * i + 12) + U32(sec + 40 * i + 16)) {
+            uint32_t at = U32(sec + 40 * i + 20) + rva - U32(sec + 40 * i + 12), len = U32(root + off + 4);
+            if (at + len <= n) {
+                size = (int32_t)len;
+                if (buf) memcpy(buf, p + at, size < cap ? size : cap);
+            }
+        }
+#undef U16
+#undef U32
+done:
+    munmap(p, st.st_size);
+    return size;
+}
+
+int32_t GetFileVersionInfoSize(const WCHAR *file, int32_t *handle)
+{
+    if (handle) *handle = 0;
+    return version_resource(file, NULL, 0);
+}
+BOOL GetFileVersionInfo(const WCHAR *file, int32_t handle, int32_t len, void *buffer)
+{
+    return version_resource(file, buffer, len) > 0;
+}
+/* Only the root block "\\": the VS_FIXEDFILEINFO after the key "VS_VERSION_INFO" (offset 40). */
+BOOL VerQueryValue(void *buffer, const WCHAR *sub, void **block, int32_t *len)
+{
+    uint8_t *v = buffer;
+    uint32_t signature = v[40] | v[41] << 8 | v[42] << 16 | (uint32_t)v[43] << 24;
+    if (!sub || sub[0] != '\\' || sub[1] != 0 || (v[2] | v[3] << 8) < 52 || signature != 0xFEEF04BDu) return 0;
+    *block = v + 40;
+    *len = v[2] | v[3] << 8;
+    return 1;
+}
 
 static uint32_t wave_volume = 0xFFFFFFFFu;
 int32_t waveOutGetVolume(void *hwo, uint32_t *volume) { *volume = wave_volume; return 0; }

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using System.Threading;
 using SelreFen.Comm.Core;
+using SelreFen.IO.Log;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.SCPI;
 using Xunit;
@@ -33,6 +35,36 @@ namespace VALDENOR.Tests {
         [Fact]
         public void RegisteredQueryIsAnsweredByTheInstrument() {
             Assert.Equal("VALDENOR-HOST " + typeof(SCPICommand).Assembly.GetName().Version, Ask("SYST:VERS? \"APPLication\""));
+        }
+
+        [Fact]
+        public void BrightnessSetByTheShortWordIsReadBackByIt() {
+            Assert.Equal("60", Ask("SYST:BRIG P,60;:SYST:BRIG? p"));
+        }
+
+        [Fact]
+        public void ProgramStartedWithItsCommandLineLeftOutRaisesNoError() {
+            while (!Ask("SYST:ERR?").StartsWith("0,")) { }
+            Assert.Equal("0,\"No error\"", Ask("PROG:RUN \"\\bin\\true\";:SYST:ERR?"));
+        }
+
+        [Fact]
+        public void SecondTraceIsTheLogBeforeTheRollover() {
+            string log = Path.Combine(Path.Combine(Path.Combine(Path.Combine("FlashDisk", "VALDENOR"), "userdata"), "Log"), "log.txt");
+            string marker = Guid.NewGuid().ToString("N"), line = new string('x', 1000);
+            LogHelper.Start();
+            LogHelper.WriteInfo(typeof(SCPICommandTests), marker);
+            // Lines until log.txt passes its size and starts afresh.
+            for (long size = 0, i = 0; i < 2000 && new FileInfo(log).Length >= size; i++) {
+                size = new FileInfo(log).Length;
+                LogHelper.WriteInfo(typeof(SCPICommandTests), line);
+            }
+            Assert.Contains(marker, Ask("TRAC2?"));
+        }
+
+        [Fact]
+        public void VersionListOfTheProgramFolderGivesEachAssemblysProductVersion() {
+            Assert.Contains("\"System.Data.SQLite.dll\",1.0.111.0\n", Ask("DIAG:VERS? ALL"));
         }
 
         [Fact]

@@ -870,7 +870,7 @@ namespace VALDENOR.SCPI
                 }
                 else if (item is FileInfo)
                 {
-                    Match m = Regex.Match(item.Name, searchPattern, RegexOptions.Singleline);
+                    Match m = Regex.Match(item.Name, "^" + searchPattern.Replace(".", @"\.") + "$", RegexOptions.Singleline);
                     if (m.Success)
                     {
                         fis.Add((FileInfo)item);
