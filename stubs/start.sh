@@ -30,4 +30,6 @@ trap 'kill -TERM $MONO 2>/dev/null' TERM INT
 wait $MONO; RC=$?
 while kill -0 $MONO 2>/dev/null; do wait $MONO; RC=$?; done
 [ -n "$PIDS" ] && kill $PIDS 2>/dev/null
+# Until the socats have removed their links, a start right after this one would take them as its own ports.
+wait $PIDS 2>/dev/null
 exit $RC
