@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using VALDENOR.Core.Settings;
+using VALDENOR.Stubs.BGM111;
 using VALDENOR.Stubs.HART;
 using VALDENOR.Stubs.Module;
 using VALDENOR.Stubs.UpdateServer;
@@ -12,8 +13,9 @@ namespace VALDENOR.Stubs
 {
     /// <summary>
     /// Stand-in for the devices at the device ends of the serial ports that stubs/start.sh makes in
-    /// the working folder: the pressure module behind COM3, the HART field device behind COM2 and,
-    /// when the Host profile's ExternalModule is 1 (WLAN), the Wi-Fi module behind COM1:. Their state
+    /// the working folder: the pressure module behind COM3, the HART field device behind COM2, the
+    /// Bluetooth module behind COM4 and, when the Host profile's ExternalModule is 1 (WLAN), the Wi-Fi
+    /// module behind COM1:. Their state
     /// is set by environment variables when it starts (see Main). It runs until it is ended.
     /// "DeviceStandIns.exe UpdateServer FOLDER [PORT]" runs the update server stand-in instead.
     /// </summary>
@@ -54,6 +56,9 @@ namespace VALDENOR.Stubs
                 }
                 devices.Add(wifi);
             }
+
+            // The Bluetooth module behind COM4, with one phone at BLE.device.
+            devices.Add(new Bgm111StandIn().Serve("COM4.device", "BLE"));
 
             // Further devices come here, each on the device end of its port.
             Console.WriteLine("Device stand-ins ready: " + devices.Count);
