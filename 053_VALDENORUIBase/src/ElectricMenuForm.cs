@@ -46,46 +46,45 @@ namespace VALDENOR.UI.Base
             InitializeComponent();
             BackColor = ThemesManager.Theme.MainScreenBackColor;
             SuspendLayout();
-            btnCurrent = NewButton(0, 200, "mA", ImagesManager.MainScreen.ElectricSettings.mA, ImagesManager.MainScreen.ElectricSettings.mAActive, btnCurrent_Tapped);
-            btnVoltage = NewButton(1, 200, "V", ImagesManager.MainScreen.ElectricSettings.V, ImagesManager.MainScreen.ElectricSettings.VActive, btnVoltage_Tapped);
-            btnHart = NewButton(2, 200, "HART", ImagesManager.MainScreen.ElectricSettings.Hart, ImagesManager.MainScreen.ElectricSettings.HartActive, btnHart_Tapped);
-            btnSwitchFunc = NewButton(3, 200, "Measure_Switch", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitchFunc_Tapped);
+            btnCurrent = NewButton(0, 0, 200, "mA", ImagesManager.MainScreen.ElectricSettings.mA, ImagesManager.MainScreen.ElectricSettings.mAActive, btnCurrent_Tapped);
+            btnVoltage = NewButton(0, 1, 200, "V", ImagesManager.MainScreen.ElectricSettings.V, ImagesManager.MainScreen.ElectricSettings.VActive, btnVoltage_Tapped);
+            btnHart = NewButton(0, 2, 200, "HART", ImagesManager.MainScreen.ElectricSettings.Hart, ImagesManager.MainScreen.ElectricSettings.HartActive, btnHart_Tapped);
+            btnSwitchFunc = NewButton(0, 3, 200, "Measure_Switch", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitchFunc_Tapped);
             btnMeasureItems = new ucButton[]
             {
-                NewButton(0, 160, "Zero", ImagesManager.MainScreen.ElectricSettings.Zero, ImagesManager.MainScreen.ElectricSettings.ZeroActive, btnZero_Tapped),
-                NewButton(1, 160, "Resolution", ImagesManager.MainScreen.ElectricSettings.Resolution, ImagesManager.MainScreen.ElectricSettings.ResolutionActive, btnResolution_Tapped),
-                NewButton(2, 160, "Filter", ImagesManager.MainScreen.ElectricSettings.Filter, ImagesManager.MainScreen.ElectricSettings.FilterActive, btnFilter_Tapped),
-                NewButton(3, 160, "Peak", ImagesManager.MainScreen.ElectricSettings.Peak, ImagesManager.MainScreen.ElectricSettings.PeakActive, btnPeak_Tapped),
-                NewButton(4, 160, "Scale", ImagesManager.MainScreen.ElectricSettings.Scale, ImagesManager.MainScreen.ElectricSettings.ScaleActive, btnScale_Tapped)
+                NewButton(1, 0, 160, "Zero", ImagesManager.MainScreen.ElectricSettings.Zero, ImagesManager.MainScreen.ElectricSettings.ZeroActive, btnZero_Tapped),
+                NewButton(1, 1, 160, "Resolution", ImagesManager.MainScreen.ElectricSettings.Resolution, ImagesManager.MainScreen.ElectricSettings.ResolutionActive, btnResolution_Tapped),
+                NewButton(1, 2, 160, "Filter", ImagesManager.MainScreen.ElectricSettings.Filter, ImagesManager.MainScreen.ElectricSettings.FilterActive, btnFilter_Tapped),
+                NewButton(1, 3, 160, "Peak", ImagesManager.MainScreen.ElectricSettings.Peak, ImagesManager.MainScreen.ElectricSettings.PeakActive, btnPeak_Tapped),
+                NewButton(1, 4, 160, "Scale", ImagesManager.MainScreen.ElectricSettings.Scale, ImagesManager.MainScreen.ElectricSettings.ScaleActive, btnScale_Tapped)
             };
             btnHartItems = new ucButton[]
             {
-                NewButton(0, 200, "HART_Search", ImagesManager.MainScreen.ElectricSettings.Search, ImagesManager.MainScreen.ElectricSettings.SearchActive, btnSearch_Tapped),
-                NewButton(1, 200, "HART_Process", ImagesManager.MainScreen.ElectricSettings.Process, ImagesManager.MainScreen.ElectricSettings.ProcessActive, btnProcess_Tapped),
-                NewButton(2, 200, "HART_Settings", ImagesManager.MainScreen.ElectricSettings.Settings, ImagesManager.MainScreen.ElectricSettings.SettingsActive, btnSettings_Tapped),
-                NewButton(3, 200, "HART_Service", ImagesManager.MainScreen.ElectricSettings.Service, ImagesManager.MainScreen.ElectricSettings.ServiceActive, btnService_Tapped)
+                NewButton(1, 0, 200, "HART_Search", ImagesManager.MainScreen.ElectricSettings.Search, ImagesManager.MainScreen.ElectricSettings.SearchActive, btnSearch_Tapped),
+                NewButton(1, 1, 200, "HART_Process", ImagesManager.MainScreen.ElectricSettings.Process, ImagesManager.MainScreen.ElectricSettings.ProcessActive, btnProcess_Tapped),
+                NewButton(1, 2, 200, "HART_Settings", ImagesManager.MainScreen.ElectricSettings.Settings, ImagesManager.MainScreen.ElectricSettings.SettingsActive, btnSettings_Tapped),
+                NewButton(1, 3, 200, "HART_Service", ImagesManager.MainScreen.ElectricSettings.Service, ImagesManager.MainScreen.ElectricSettings.ServiceActive, btnService_Tapped)
             };
             btnSwitchItems = new ucButton[]
             {
-                NewButton(0, 160, "Switch_Mechanical", ImagesManager.MainScreen.ElectricSettings.Mec, ImagesManager.MainScreen.ElectricSettings.MecActive, btnMec_Tapped),
-                NewButton(1, 160, "Switch_NPN", ImagesManager.MainScreen.ElectricSettings.NPN, ImagesManager.MainScreen.ElectricSettings.NPNActive, btnNPN_Tapped),
-                NewButton(2, 160, "Switch_PNP", ImagesManager.MainScreen.ElectricSettings.PNP, ImagesManager.MainScreen.ElectricSettings.PNPActive, btnPNP_Tapped),
-                NewButton(3, 160, "Switch_Reset", ImagesManager.MainScreen.ElectricSettings.SwReset, ImagesManager.MainScreen.ElectricSettings.SwResetActive, btnSwReset_Tapped),
-                NewButton(4, 160, "SwitchWiringDiagram", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitch_Tapped)
+                NewButton(1, 0, 160, "Switch_Mechanical", ImagesManager.MainScreen.ElectricSettings.Mec, ImagesManager.MainScreen.ElectricSettings.MecActive, btnMec_Tapped),
+                NewButton(1, 1, 160, "Switch_NPN", ImagesManager.MainScreen.ElectricSettings.NPN, ImagesManager.MainScreen.ElectricSettings.NPNActive, btnNPN_Tapped),
+                NewButton(1, 2, 160, "Switch_PNP", ImagesManager.MainScreen.ElectricSettings.PNP, ImagesManager.MainScreen.ElectricSettings.PNPActive, btnPNP_Tapped),
+                NewButton(1, 3, 160, "Switch_Reset", ImagesManager.MainScreen.ElectricSettings.SwReset, ImagesManager.MainScreen.ElectricSettings.SwResetActive, btnSwReset_Tapped),
+                NewButton(1, 4, 160, "SwitchWiringDiagram", ImagesManager.MainScreen.ElectricSettings.Switch, ImagesManager.MainScreen.ElectricSettings.SwitchActive, btnSwitch_Tapped)
             };
-            btnCurrent.Top = btnVoltage.Top = btnHart.Top = btnSwitchFunc.Top = 0;
             ShowFunctionItems();
             ResumeLayout(false);
         }
 
         /// <summary>
-        /// A button of the lower row (the top row's are moved up by the caller), index places of
-        /// the given width.
+        /// A button of the given row (0 the functions, 1 the function's items), index places of
+        /// the given width from the left.
         /// </summary>
-        private ucButton NewButton(int index, int width, string textKey, Image image, Image activeImage, EventHandler tapped)
+        private ucButton NewButton(int row, int index, int width, string textKey, Image image, Image activeImage, EventHandler tapped)
         {
             ucButton button = new ucButton();
-            button.Location = new Point(index * width, 122);
+            button.Location = new Point(index * width, row * 122);
             button.Size = new Size(width, 112);
             button.Text = StringsManager.GetString(textKey);
             button.TextRect = new Rectangle(16, 70, width - 32, 30);
