@@ -41,6 +41,16 @@ namespace VALDENOR.Tests
                 xdotool.WaitForExit();
         }
 
+        static int ScreenColor(Point at)
+        {
+            using (Bitmap pixel = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(pixel))
+                    g.CopyFromScreen(at, Point.Empty, new Size(1, 1));
+                return pixel.GetPixel(0, 0).ToArgb();
+            }
+        }
+
         static void PumpUntil(Func<bool> done)
         {
             for (int i = 0; i < 150 && !done(); i++)
@@ -79,7 +89,9 @@ namespace VALDENOR.Tests
             tabs.Size = new Size(800, 600);
             ucFlipTabPage first = new ucFlipTabPage();
             tabs.Controls.Add(first);
-            tabs.Controls.Add(new ucFlipTabPage());
+            ucFlipTabPage second = new ucFlipTabPage();
+            second.BackColor = Color.Red;
+            tabs.Controls.Add(second);
             ucButton button = new ucButton();
             button.Size = new Size(600, 200);
             button.Parent = first;
@@ -93,6 +105,9 @@ namespace VALDENOR.Tests
                 PumpUntil(() => tabs.SelectedIndex == 1);
                 Assert.Equal(1, tabs.SelectedIndex);
                 Assert.Equal(0, tapped);
+                // The next page shows on the screen where the first one was.
+                PumpUntil(() => ScreenColor(at) == Color.Red.ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), ScreenColor(at));
             }
         }
 

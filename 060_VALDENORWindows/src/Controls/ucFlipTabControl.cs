@@ -26,6 +26,9 @@ namespace VALDENOR.Windows.Controls
             FooterEnable = true;
             TransitionAreaWidth = 80;
             BackColor = ThemesManager.Theme.FullScreenBackColor;
+            // The window is made at once, as on CE, so the pages (whose windows exist from their
+            // construction) are put in it when added; Mono would later move in only the shown one.
+            CreateHandle();
         }
 
         public event OnFlipTabControlSelectIndexChangedHandler OnFlipTabControlSelectIndexChanged;
