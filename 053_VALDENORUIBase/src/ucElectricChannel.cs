@@ -29,6 +29,7 @@ namespace VALDENOR.UI.Base
             lblValue.Font = new Font("Arial", 72F, FontStyle.Bold);
             lblValue.Alignment = Alignment.MiddleRight;
             lblValue.IsForwardingClickToParent = true;
+            lblValue.Transparent = false;
             lblValue.Parent = this;
             lblUnit = new ucLabel();
             lblUnit.Location = new Point(610, 40);
@@ -36,6 +37,7 @@ namespace VALDENOR.UI.Base
             lblUnit.Font = new Font("Arial", 28F, FontStyle.Bold);
             lblUnit.Alignment = Alignment.MiddleLeft;
             lblUnit.IsForwardingClickToParent = true;
+            lblUnit.Transparent = false;
             lblUnit.Parent = this;
             ResumeLayout(false);
             Electricity.Entity.OnMeasureChannelChanged += new OnMeasureChannelChangedEventHandler(Electricity_OnMeasureChannelChanged);

@@ -48,6 +48,7 @@ namespace VALDENOR.UI.Base
             lblValue.Font = new Font("Arial", 72F, FontStyle.Bold);
             lblValue.Alignment = Alignment.MiddleRight;
             lblValue.IsForwardingClickToParent = true;
+            lblValue.Transparent = false;
             lblValue.Parent = this;
             lblUnit = new ucLabel();
             lblUnit.Location = new Point(610, 40);
@@ -55,6 +56,7 @@ namespace VALDENOR.UI.Base
             lblUnit.Font = new Font("Arial", 28F, FontStyle.Bold);
             lblUnit.Alignment = Alignment.MiddleLeft;
             lblUnit.IsForwardingClickToParent = true;
+            lblUnit.Transparent = false;
             lblUnit.Parent = this;
             Style = ucPressureChannelStyle.Main1Mode;
             ResumeLayout(false);
