@@ -81,6 +81,17 @@ namespace VALDENOR.UI.Setup.Service.Update
             this.liVersionInfo.Visible = false;
             this._progressBar.Visible = false;
             this._btnOperate.Visible = false;
+            // The cloud section needs the Wi-Fi module as the external module.
+            if (VALDENOR.Core.Settings.VALDENORHost.IsExternalModuleWLAN)
+            {
+                this.lblCloudUpdate.Visible = true;
+                this.liAutoUpdate.Visible = true;
+                this.liCheckVersion.Visible = true;
+                this.liAutoUpdate.SwitchState = UpdateProfile.AutoDownload;
+                Updater.Entity.OnRemoteUpdateStateChanged += Entity_OnRemoteUpdateStateChanged;
+                Updater.Entity.OnRemoteUpdateProcessChanged += Entity_OnRemoteUpdateProcessChanged;
+                Entity_OnRemoteUpdateStateChanged(Updater.Entity.DownloadState);
+            }
             this.ResumeLayout(false);
         }
 
@@ -314,6 +325,11 @@ namespace VALDENOR.UI.Setup.Service.Update
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && VALDENOR.Core.Settings.VALDENORHost.IsExternalModuleWLAN)
+            {
+                Updater.Entity.OnRemoteUpdateStateChanged -= Entity_OnRemoteUpdateStateChanged;
+                Updater.Entity.OnRemoteUpdateProcessChanged -= Entity_OnRemoteUpdateProcessChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
