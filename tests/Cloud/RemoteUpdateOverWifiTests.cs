@@ -18,6 +18,22 @@ namespace VALDENOR.Tests
     /// </summary>
     public class RemoteUpdateOverWifiTests
     {
+        /// <summary>Serves the package from an update server stand-in the profile points at, and joins Lab-AP.</summary>
+        internal static void OfferOverWifi(WifiModuleOnCom1 wifi, string fileName, byte[] package)
+        {
+            File.WriteAllBytes(Path.Combine(wifi.Folder, fileName), package);
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            new UpdateServerStandIn(wifi.Folder, port);
+            UpdateProfile.RemoteURL = "http://127.0.0.1";
+            UpdateProfile.RemotePort = port;
+            Assert.True(WifiModule.Entity.Open(WLANSettings.DefaultStaticIP, WLANSettings.DefaultStaticNetmask,
+                WLANSettings.DefaultStaticGateway, true, "Lab-AP", "secret1"));
+            for (int i = 0; i < 50 && !WifiModule.Entity.Connected; i++) Thread.Sleep(100);
+        }
+
         [Fact]
         public void UpdateCheckFindsTheOfferedVersionAndDownloadsItsPackage()
         {
@@ -25,17 +41,7 @@ namespace VALDENOR.Tests
             {
                 byte[] package = new byte[2500];
                 new Random(7).NextBytes(package);
-                File.WriteAllBytes(Path.Combine(wifi.Folder, "VALDENOR_99.1.0.pgcupdate"), package);
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                new UpdateServerStandIn(wifi.Folder, port);
-                UpdateProfile.RemoteURL = "http://127.0.0.1";
-                UpdateProfile.RemotePort = port;
-                Assert.True(WifiModule.Entity.Open(WLANSettings.DefaultStaticIP, WLANSettings.DefaultStaticNetmask,
-                    WLANSettings.DefaultStaticGateway, true, "Lab-AP", "secret1"));
-                for (int i = 0; i < 50 && !WifiModule.Entity.Connected; i++) Thread.Sleep(100);
+                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
 
                 UpdateInfo offer = Updater.Entity.RequestRemotePackInfo();
                 Assert.Equal("99.1.0", offer.VersionCode);
