@@ -6,7 +6,8 @@
 # the Windows path rule and the
 # native libraries (stubs/native). Data lands under the working folder as FilePath puts it.
 # The device's registry is the folder Registry in the working folder (Mono's machine store, where
-# HKEY_LOCAL_MACHINE lives), seeded from stubs/registry with the keys a CE image holds; the boot
+# HKEY_LOCAL_MACHINE lives), seeded from stubs/registry with the keys a CE image holds, and its
+# .mono/registry/CurrentUser (HKEY_CURRENT_USER); the boot
 # library is FlashDisk\VALDENOR\boot.dll (stubs/native/boot.c), as on the device.
 # Usage: bash stubs/start.sh [Program.exe [arguments]]   (run it under xvfb-run for a screen)
 OUT="$(cd "$(dirname "$0")/../out" && pwd)"
@@ -32,6 +33,9 @@ sleep 0.5
 # VALDENOR_PRESSURE_RATE, VALDENOR_HART_TAG, VALDENOR_HART_PV and VALDENOR_WIFI_NETWORKS (see stubs/StandIns/Program.cs).
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/DeviceStandIns.exe" >/dev/null &
 PIDS="$PIDS $!"
+# Mono keeps HKEY_CURRENT_USER (e.g. the backlight's brightness) under $HOME/.mono/registry: the working folder's.
+CACHE="${XDG_CACHE_HOME:-$HOME/.cache}"
+HOME="$PWD" XDG_CACHE_HOME="$CACHE" \
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so $OUT/libdeviceclock.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/$PROGRAM" "$@" &
 MONO=$!
 # A SIGTERM or Ctrl-C to this script ends the program, then the stand-ins.

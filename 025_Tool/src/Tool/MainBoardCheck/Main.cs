@@ -108,7 +108,7 @@ namespace Tool.MainBoardCheck
             
             // By default the restart target is this same exe; LoadProfile may redirect it to the
             // other slot.
-            path = string.Format(@"{0}\Tool.MBoardCheck.exe", Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase));
+            path = string.Format(@"{0}\Tool.MBoardCheck.exe", Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath));
 
             // If the profile shows the other slot active, the form at once switches the launch
             // entry and reboots into that slot.
@@ -233,7 +233,7 @@ namespace Tool.MainBoardCheck
                 reader.Dispose();
                 configroot = JsonConvert.DeserializeObject<Root>(configJson, jsettings);
 
-                string runslot = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string runslot = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
                 // The redirect happens only when exactly one of the first two slots is active and
                 // this exe runs from the other one. An index error or bad JSON ends in the catch
                 // and returns false.
