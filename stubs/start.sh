@@ -27,6 +27,9 @@ done
 # COM0: (USB serial) likewise; coredll's CreateFile opens each COMn: through VALDENOR_COMn.
 [ -e COM0: ] || { socat pty,raw,echo=0,link=COM0: pty,raw,echo=0,link=COM0.device >/dev/null 2>&1 & PIDS="$PIDS $!"; }
 for PORT in COM0: COM1: COM2 COM3 COM4; do export "VALDENOR_${PORT%:}=$PWD/$PORT"; done
+# The device's window manager, as far as it activates windows (stubs/StandIns/WindowManager.cs).
+mono "$OUT/DeviceStandIns.exe" WindowManager >/dev/null 2>&1 &
+PIDS="$PIDS $!"
 sleep 0.5
 # The devices at the device ends of the ports (DeviceStandIns.exe, stubs/StandIns), set by VALDENOR_PRESSURE_KPA,
 # VALDENOR_PRESSURE_RATE, VALDENOR_HART_TAG, VALDENOR_HART_PV and VALDENOR_WIFI_NETWORKS (see stubs/StandIns/Program.cs).

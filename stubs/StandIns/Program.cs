@@ -17,7 +17,8 @@ namespace VALDENOR.Stubs
     /// Bluetooth module behind COM4 and, when the Host profile's ExternalModule is 1 (WLAN), the Wi-Fi
     /// module behind COM1:. Their state
     /// is set by environment variables when it starts (see Main). It runs until it is ended.
-    /// "DeviceStandIns.exe UpdateServer FOLDER [PORT]" runs the update server stand-in instead.
+    /// "DeviceStandIns.exe UpdateServer FOLDER [PORT]" runs the update server stand-in instead,
+    /// "DeviceStandIns.exe WindowManager" the window activation of the device's OS (WindowManager.cs).
     /// </summary>
     public static class Program
     {
@@ -27,6 +28,11 @@ namespace VALDENOR.Stubs
             {
                 new UpdateServerStandIn(args[1], args.Length > 2 ? int.Parse(args[2]) : 80);
                 Thread.Sleep(Timeout.Infinite);
+            }
+            if (args.Length > 0 && args[0] == "WindowManager")
+            {
+                WindowManager.Run();
+                return;
             }
             List<object> devices = new List<object>();
 

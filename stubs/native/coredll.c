@@ -3,7 +3,8 @@
  * Only the entry points the program calls, answering as an idle device with no windows of its own:
  * events (named ones shared by all processes), shared memory, time and memory queries work for real;
  * text and copies between device contexts are drawn on Mono's Graphics (see "drawing" below);
- * window procedures and touch gestures are kept and sent (see their block below); other window, drawing,
+ * window procedures and touch gestures are kept and sent (see their block below); SetForegroundWindow asks
+ * the X display's window manager (at the end); other window, drawing,
  * store, power and driver calls report "nothing there".
  * COM ports open the file an environment variable names (see CreateFile below).
  * Strings arrive as UTF-16 (CharSet.Unicode). Handles are pointers to the objects below.
@@ -954,7 +955,6 @@ BOOL SipShowIM(uint32_t flags) { return 0; }
 void *FindWindow(const WCHAR *cls, const WCHAR *name) { return NULL; }
 BOOL ShowWindow(void *hwnd, int32_t cmd) { return 0; }
 BOOL EnableWindow(void *hwnd, BOOL enable) { return 0; }
-BOOL SetForegroundWindow(void *hwnd) { return 0; }
 void *GetForegroundWindow(void) { return NULL; }
 BOOL CreateCaret(void *hwnd, int32_t bitmap, int32_t w, int32_t h) { return 0; }
 BOOL SetCaretPos(int32_t x, int32_t y) { return 0; }
@@ -1481,4 +1481,39 @@ BOOL StretchBlt(void *d, int32_t x, int32_t y, int32_t w, int32_t h, void *s, in
     }
     pthread_mutex_unlock(&gdi_lock);
     return ok;
+}
+
+/* ---- SetForegroundWindow: the program's window handles are Mono's X windows; as any X program does, it asks
+   the window manager to activate the window (_NET_ACTIVE_WINDOW sent to the root window). The stand-in for
+   CE's window manager (stubs/StandIns/WindowManager.cs) grants it. libX11 is already loaded by Mono. ---- */
+
+union x_event {
+    struct { int type; unsigned long serial; int send_event; void *display; unsigned long window, message_type;
+             int format; long l[5]; } client_message;
+    long pad[24];
+};
+
+BOOL SetForegroundWindow(void *hwnd)
+{
+    static pthread_mutex_t x_lock = PTHREAD_MUTEX_INITIALIZER;
+    static void *x11, *display;
+    static unsigned long net_active_window;
+    BOOL sent = 0;
+    pthread_mutex_lock(&x_lock);
+    if (!x11 && (x11 = dlopen("libX11.so.6", RTLD_NOW))) {
+        void *(*open_display)(const char *) = dlsym(x11, "XOpenDisplay");
+        unsigned long (*intern_atom)(void *, const char *, int) = dlsym(x11, "XInternAtom");
+        if (open_display && intern_atom && (display = open_display(NULL)))
+            net_active_window = intern_atom(display, "_NET_ACTIVE_WINDOW", 0);
+    }
+    if (display && hwnd) {
+        unsigned long (*root_window)(void *) = dlsym(x11, "XDefaultRootWindow");
+        int (*send_event)(void *, unsigned long, int, long, union x_event *) = dlsym(x11, "XSendEvent");
+        int (*flush)(void *) = dlsym(x11, "XFlush");
+        union x_event ev = { .client_message = { 33, 0, 1, display, (unsigned long)hwnd, net_active_window, 32, { 1 } } };
+        sent = send_event(display, root_window(display), 0, (1L << 19) | (1L << 20), &ev) != 0;   /* ClientMessage; SubstructureNotify|Redirect */
+        flush(display);
+    }
+    pthread_mutex_unlock(&x_lock);
+    return sent;
 }
