@@ -97,3 +97,15 @@ int utimes(const char *path, const struct timeval t[2]) { char b[PATH_MAX]; REAL
 int rename(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; REAL(rename); MAP(from, b1); MAP(to, b2); return real(from_m, to_m); }
 int link(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; REAL(link); MAP(from, b1); MAP(to, b2); return real(from_m, to_m); }
 int symlink(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; REAL(symlink); MAP(from, b1); MAP(to, b2); return real(from_m, to_m); }
+/* A program started by a CE path ("\FlashDisk\...\App.exe", as SCPI PROG:RUN gives it) gets it with '/',
+ * like its arguments that are such paths, so Mono finds the program's folder from it. */
+int execve(const char *path, char *const argv[], char *const envp[])
+{
+    char b[PATH_MAX], buf[8][PATH_MAX], *args[256]; int i;
+    REAL(execve);
+    MAP(path, b);
+    for (i = 0; argv[i] && i < 255; i++)
+        args[i] = argv[i][0] == '\\' && i < 8 ? (char *)map(argv[i], buf[i]) : argv[i];
+    args[i] = NULL;
+    return real(path_m, argv[i] ? argv : args, envp);
+}
