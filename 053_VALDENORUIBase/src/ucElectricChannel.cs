@@ -23,6 +23,8 @@ namespace VALDENOR.UI.Base
         public ucElectricChannel()
         {
             SuspendLayout();
+            // The view paints the main screen's back colour, so nothing under it shows through.
+            BackColor = VALDENOR.Resources.ThemesManager.Theme.MainScreenBackColor;
             lblValue = new ucLabel();
             lblValue.Location = new Point(40, 40);
             lblValue.Size = new Size(560, 150);

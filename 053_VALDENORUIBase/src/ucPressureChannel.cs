@@ -42,6 +42,8 @@ namespace VALDENOR.UI.Base
         {
             _channel = channel;
             SuspendLayout();
+            // The view paints the main screen's back colour, so nothing under it shows through.
+            BackColor = ThemesManager.Theme.MainScreenBackColor;
             lblValue = new ucLabel();
             lblValue.Location = new Point(40, 40);
             lblValue.Size = new Size(560, 150);

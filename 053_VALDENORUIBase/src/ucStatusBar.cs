@@ -46,7 +46,7 @@ namespace VALDENOR.UI.Base
             SuspendLayout();
             Location = new Point(0, 0);
             Size = new Size(800, 40);
-            BackColor = ThemesManager.Theme.BackColor;
+            BackColor = ThemesManager.Theme.MainScreenBackColor;
             ForeColor = Color.White;
             ResumeLayout(false);
             _timer = new Timer();
@@ -58,6 +58,8 @@ namespace VALDENOR.UI.Base
         protected override void OnPaint(PaintEventArgs e)
         {
             Graphics g = e.Graphics;
+            // The bar paints its back colour first, so the time and charge of a second before are covered.
+            g.Clear(BackColor);
             using (Font font = new Font("Arial", 16F, FontStyle.Bold))
             using (Brush brush = new SolidBrush(ForeColor))
             using (StringFormat format = new StringFormat())
