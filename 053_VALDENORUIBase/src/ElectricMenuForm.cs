@@ -299,7 +299,9 @@ namespace VALDENOR.UI.Base
             AutoScaleMode = AutoScaleMode.Dpi;
             ClientSize = new Size(800, 264);
             FormBorderStyle = FormBorderStyle.None;
-            Location = new Point(0, 146);
+            // Over the pressure channel (PressureMenuForm opens over the electric one), so the
+            // channel this menu sets stays in view.
+            Location = new Point(0, 385);
             Name = "ElectricMenuForm";
             ResumeLayout(false);
         }
