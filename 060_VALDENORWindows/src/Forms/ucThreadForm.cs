@@ -23,8 +23,8 @@ namespace VALDENOR.Windows.Forms
         }
 
         /// <summary>
-        /// From a foreign thread, the dialog clears modeless forms, takes the last SDC form as its
-        /// owner, and registers itself with the SDC list while it is shown.
+        /// From a foreign thread, the dialog clears modeless forms, takes the last SDC form other
+        /// than itself as its owner, and registers itself with the SDC list while it is shown.
         /// </summary>
         public override DialogResult ShowDialog()
         {
@@ -35,7 +35,11 @@ namespace VALDENOR.Windows.Forms
             else
             {
                 ucModalessFormManager.Clear();
-                if (ucFormManager.GetSDCFormCount() > 0)
+                // SDCBaseForm registers itself before it gets here, so the last SDC form can be this
+                // one. Owning itself, it gets a new owner in ucForm.ShowDialog below, and Mono drops
+                // an old owner by unparenting the form: its window, made in the constructor, moves
+                // under the X11 driver's hidden foster window and the dialog is never seen.
+                if (ucFormManager.GetSDCFormCount() > 0 && ucFormManager.GetSDCLastForm() != this)
                     Owner = ucFormManager.GetSDCLastForm();
 
                 if (ucForm.PermitShowDialog != null)
