@@ -2,12 +2,15 @@
 // which sends the controls WM_GESTURE. Here the pointer is the X display's mouse: this message filter
 // hands Mono's mouse messages (press, move with the button down, release) to the gesture engine's
 // stand-in in libcoredll.so (stubs/native/coredll.c, TouchPanelInput), with the point on the screen and
-// the window under the pointer and its ancestors. It does so after Mono has handled each message, so
-// the controls still get the mouse as before. It joins every program through Native, which each of
-// them uses before it shows a window.
+// the window under the pointer and its ancestors. It hands on a press or a move after Mono has handled
+// it, so the controls still get the mouse as before; a release's gestures (the tap) come first and the
+// release right after, as the controls expect on the device: both are queued, so when a tap opens a
+// modal form, that form's loop hands the release to the window that was pressed, which lets the pointer
+// go. It joins every program through Native, which each of them uses before it shows a window.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -25,6 +28,7 @@ namespace SelreFen.OS
         private const int WM_LBUTTONUP = 0x0202;
         private const int WM_LBUTTONDBLCLK = 0x0203;
         private const int MK_LBUTTON = 0x0001;
+        private static readonly MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
 
         /// <summary> what: 1 press, 0 move, 2 release. </summary>
         [DllImport("coredll.dll", EntryPoint = "TouchPanelInput")]
@@ -48,7 +52,7 @@ namespace SelreFen.OS
             int lParam = (int)m.LParam.ToInt64();
             Point at = control.PointToScreen(new Point((short)lParam, (short)(lParam >> 16)));
             int ms = Environment.TickCount;
-            // Handed on after Mono has handled the message, as CE's gestures follow its mouse messages.
+            // Handed on after Mono has handled the message; a release is held back until its gestures are.
             control.BeginInvoke((MethodInvoker)delegate
             {
                 List<IntPtr> windows = new List<IntPtr>();
@@ -58,7 +62,15 @@ namespace SelreFen.OS
                 try { TouchPanelInput(what, at.X, at.Y, ms, windows.ToArray(), windows.Count); }
                 catch (Exception e) { System.Windows.Forms.Application.OnThreadException(e); }
             });
-            return false;
+            if (what != 2) return false;
+            Message up = m;
+            control.BeginInvoke((MethodInvoker)delegate
+            {
+                if (control.IsDisposed || !control.IsHandleCreated) return;
+                try { wndProc.Invoke(control, new object[] { up }); }
+                catch (TargetInvocationException e) { System.Windows.Forms.Application.OnThreadException(e.InnerException); }
+            });
+            return true;
         }
     }
 }
