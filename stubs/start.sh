@@ -36,6 +36,8 @@ sleep 0.5
 # VALDENOR_PRESSURE_RATE, VALDENOR_HART_TAG, VALDENOR_HART_PV and VALDENOR_WIFI_NETWORKS (see stubs/StandIns/Program.cs).
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/DeviceStandIns.exe" >/dev/null &
 PIDS="$PIDS $!"
+# CE's shell, which the programs start by name (stubs/shell/explorer.exe).
+export PATH="$(cd "$(dirname "$0")" && pwd)/shell:$PATH"
 # Mono keeps HKEY_CURRENT_USER (e.g. the backlight's brightness) under $HOME/.mono/registry: the working folder's.
 CACHE="${XDG_CACHE_HOME:-$HOME/.cache}"
 HOME="$PWD" XDG_CACHE_HOME="$CACHE" \

@@ -103,6 +103,7 @@ namespace App.ScreenSaver
 
 				bitmap.Dispose();
 				g.Dispose();
+				Invalidate();
 			}
 		}
 

@@ -63,6 +63,12 @@ namespace SelreFen.OS
             wSecond = (ushort)dt.Second;
             wMilliseconds = (ushort)dt.Millisecond;
         }
+
+        /// <summary> yyyy-MM-dd HH:mm:ss, the form in which a time is set. </summary>
+        public override string ToString()
+        {
+            return string.Format("{0:0000}-{1:00}-{2:00} {3:00}:{4:00}:{5:00}", wYear, wMonth, wDay, wHour, wMinute, wSecond);
+        }
     }
 
     [StructLayout(LayoutKind.Sequential)]

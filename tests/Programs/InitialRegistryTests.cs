@@ -26,6 +26,9 @@ namespace VALDENOR.Tests
             Assert.Equal(5678, pid);
             using (RegistryKey clock = Registry.LocalMachine.OpenSubKey(ClockKey))
                 Assert.Equal(0, clock.GetValue("AutoDST"));
+            // The FTP user comes after the connection credentials (ntlmssp.dll).
+            using (RegistryKey ftp = Registry.LocalMachine.OpenSubKey(@"Comm\FTPD"))
+                Assert.Equal("selveno", ftp.GetValue("UserList"));
         }
 
         [Fact]

@@ -1,7 +1,10 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using SelreFen.OS.IPC;
+using VALDENOR.Core.Platform;
 using Tools.ScreenCheck;
 using Xunit;
 
@@ -29,6 +32,42 @@ namespace VALDENOR.Tests
         {
             for (DateTime end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; System.Threading.Thread.Sleep(20))
                 Application.DoEvents();
+        }
+
+        static int ScreenColor(Point at)
+        {
+            using (Bitmap pixel = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(pixel))
+                    g.CopyFromScreen(at, Point.Empty, new Size(1, 1));
+                return pixel.GetPixel(0, 0).ToArgb();
+            }
+        }
+
+        [Fact]
+        public void ATestsVerdictBringsTheMenuBackOverIt()
+        {
+            MainForm menu = MainForm.Entity;
+            menu.Show();
+            typeof(MainForm).GetMethod("btnLight_Tapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { menu, EventArgs.Empty });
+            Pump(400);
+            Assert.Equal(Color.White.ToArgb(), ScreenColor(new Point(40, 40)));
+            LightForm.Entity.ReceiveSCPI("SUCCUSS");
+            Pump(400);
+            Assert.Equal(Color.Black.ToArgb(), ScreenColor(new Point(40, 40)));
+            LightForm.Entity.Dispose();
+            menu.Dispose();
+        }
+
+        [Fact]
+        public void LightsMinusSetsTheBacklightOneStepLower()
+        {
+            BackLight.SetBackLightPercent(50);
+            using (LightForm light = new LightForm())
+            {
+                light.ReceiveSCPI("DOWN");
+                Assert.Equal(40, BackLight.GetBackLightPercent());
+            }
         }
 
         [Fact]

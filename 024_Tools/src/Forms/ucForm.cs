@@ -184,10 +184,11 @@ namespace Tools.Forms
 
         /// <summary>
         /// Show and Hide are new virtual slots for subclasses to override. A call made through a
-        /// plain Form reference does not reach those overrides.
+        /// plain Form reference does not reach those overrides. As on CE, Show of a form already
+        /// shown brings it to the front.
         /// </summary>
         public virtual void Show()
-        { base.Show(); }
+        { base.Show(); BringToFront(); }
 
         public virtual void Hide()
         { base.Hide(); }

@@ -20,7 +20,7 @@ namespace VALDENOR.Windows.Controls
     /// <summary>
     /// Horizontal progress bar from Minimum to Maximum. With IsShowValue or DisplayFormat.Percent
     /// the percentage is written over it in TextColor. With CanProgressBarClick a touch on the bar
-    /// sets the value at that point and raises ProgressBarValueChanged.
+    /// sets the value at that point. Every change of Value raises ProgressBarValueChanged.
     /// </summary>
     public class ucProgressBar : ucBaseControl
     {
@@ -82,8 +82,10 @@ namespace VALDENOR.Windows.Controls
             {
                 if (value < _minimum) value = _minimum;
                 if (value > _maximum) value = _maximum;
+                bool changed = _value != value;
                 _value = value;
                 Invalidate();
+                if (changed && ProgressBarValueChanged != null) ProgressBarValueChanged(_value);
             }
         }
 
@@ -107,9 +109,7 @@ namespace VALDENOR.Windows.Controls
         private void SetValueAt(int x)
         {
             if (!CanProgressBarClick || !Enabled || Locked || Width <= 0) return;
-            float old = _value;
             Value = _minimum + (_maximum - _minimum) * x / Width;
-            if (_value != old && ProgressBarValueChanged != null) ProgressBarValueChanged(_value);
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -199,6 +199,7 @@ namespace Tool.MainBoardCheck
             RegistryKey key = root.OpenSubKey("init", true);
             // Clearing Launch51 stops this tool from starting again on the next boot.
             key.SetValue("Launch51", "");
+            key.Close();
 
             SaveRegistry();
 
