@@ -75,6 +75,16 @@ namespace VALDENOR.Tests {
         }
 
         [Fact]
+        public void DataLogFileIsAnsweredByItsLengthAndItsBytes() {
+            string name = Guid.NewGuid().ToString(), folder = VALDENOR.Core.FilePath.DataLogger + "\\Data";
+            byte[] csv = Encoding.UTF8.GetBytes("Date Time,(0~700) kPa\n2026-01-01 00:00:00, 001.00\n");
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(folder + "\\" + name + ".csv", csv);
+            Assert.Equal(csv.Length.ToString(), Ask("DAT:LENG? DATA,DATA," + name));
+            Assert.StartsWith(Convert.ToBase64String(csv) + ",", Ask("DAT:DAT? DATA,DATA," + name + ",0," + csv.Length));
+        }
+
+        [Fact]
         public void CommandForwardedToTheHostAddressIsAnsweredWithThatAddress() {
             Assert.Equal("005:F:OUINF:255", Ask("005:R:OUINF"));
         }

@@ -198,6 +198,30 @@ namespace VALDENOR.Tests
             }
         }
 
+        [Fact]
+        public void ArcScrollBarOfAnOverfullPanelDrawsItsThumbAndTrackOnTheScreenCircle()
+        {
+            using (Form form = new Form { FormBorderStyle = FormBorderStyle.None, StartPosition = FormStartPosition.Manual, Location = Point.Empty, ClientSize = new Size(800, 800) })
+            using (Bitmap screen = new Bitmap(120, 500))
+            {
+                form.Show();
+                // As the quick test's save form: an arc panel 500 high at (125, 150) with 640 of rows.
+                ucPanel panel = new ucPanel { IsArcScrollBar = true, Location = new Point(125, 150), Size = new Size(675, 500) };
+                for (int i = 0; i < 8; i++)
+                    new ucButton { Location = new Point(0, i * 80), Size = new Size(550, 80), Parent = panel };
+                panel.Parent = form;
+                Control bar = (Control)typeof(ucPanel).GetField("_VScrollBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+                Assert.Equal(new Rectangle(554, 0, 120, 500), bar.Bounds);
+                using (Graphics g = Graphics.FromImage(screen))
+                    bar.GetType().GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(bar, new object[] { new PaintEventArgs(g, bar.ClientRectangle) });
+                // The ring of radius 380 round the screen's centre, 7 wide, from -40° to 41°: the thumb
+                // covers its first 500/640, through 0° (screen 776, 400); the track shows at 35° (708, 616).
+                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarScrollColor.ToArgb(), screen.GetPixel(776 - 679, 400 - 150).ToArgb());
+                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarBaseColor.ToArgb(), screen.GetPixel(708 - 679, 616 - 150).ToArgb());
+            }
+        }
+
         static void Press(ucKeypad keypad, int x, int y)
         {
             Mouse(keypad, "OnMouseDown", x, y);

@@ -266,9 +266,9 @@ namespace VALDENOR.SCPI
         {
             try
             {
-                string root = Path.GetFullPath((folder ?? string.Empty) + "\\");
-                if (!root.EndsWith("\\"))
-                    root += "\\";
+                string root = Path.GetFullPath((folder ?? string.Empty) + Path.DirectorySeparatorChar);
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    root += Path.DirectorySeparatorChar;
                 return Path.GetFullPath(file).StartsWith(root, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)

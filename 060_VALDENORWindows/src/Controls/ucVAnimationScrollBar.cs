@@ -171,9 +171,9 @@ namespace VALDENOR.Windows.Controls
 
             BitmapData bitdata;
             Rectangle rect = new Rectangle(0, 0, bmpBack.Width, bmpBack.Height);
-            // AGG draws straight into the locked RGB565 pixel memory; UnlockBits must follow
+            // AGG draws straight into the locked 32 bpp pixel memory; UnlockBits must follow
             // before the bitmap is used again.
-            bitdata = bmpBack.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+            bitdata = bmpBack.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
             IntPtr srcScanPtr = bitdata.Scan0;
 
             AGGManager.DrawArcScrollBarBase(srcScanPtr, bmpBack.Width, bmpBack.Height,
@@ -234,7 +234,7 @@ namespace VALDENOR.Windows.Controls
 
                 BitmapData bitdata;
                 Rectangle rect = new Rectangle(0, 0, bmp.Width, bmp.Height);
-                bitdata = bmp.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+                bitdata = bmp.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
                 IntPtr srcScanPtr = bitdata.Scan0;
                 AGGManager.DrawArcScrollBar(srcScanPtr, bmp.Width, bmp.Height, new ArcScrollBarDescribe(new Point(Center - parentCenter.X, Center - parentCenter.Y), Radius, LineWidth, ScrollColor,
                     ScrollColor, (float)begin, (float)end, 0f, 0f));

@@ -7,9 +7,8 @@ namespace VALDENOR.Windows.Helper
 {
     /// <summary>
     /// Stand-in for the device's anti-aliasing 2D renderer (AGG). The arcs are drawn with GDI+
-    /// straight into the locked pixel memory the callers hand over (32 bpp PArgb for the arc form,
-    /// 16 bpp RGB565 for the arc scroll bar). TransparentImage is the device's blit onto the screen
-    /// DC; there is no screen DC to blit to here, so it copies nothing.
+    /// straight into the locked 32 bpp PArgb pixel memory the callers hand over. TransparentImage is
+    /// the device's blit onto the screen DC; there is no screen DC to blit to here, so it copies nothing.
     /// </summary>
     public static class AGGManager
     {
@@ -25,7 +24,7 @@ namespace VALDENOR.Windows.Helper
         }
 
         /// <summary>
-        /// Draws the track of an arc scroll bar (angles in radians) into the RGB565 pixels at scan0.
+        /// Draws the track of an arc scroll bar (angles in radians) into the 32 bpp pixels at scan0.
         /// </summary>
         public static void DrawArcScrollBarBase(IntPtr scan0, int width, int height, ArcScrollBarDescribe bar)
         {
@@ -33,12 +32,12 @@ namespace VALDENOR.Windows.Helper
         }
 
         /// <summary>
-        /// Draws the thumb of an arc scroll bar (angles in radians) into the RGB565 pixels at scan0.
+        /// Draws the thumb of an arc scroll bar (angles in radians) into the 32 bpp pixels at scan0.
         /// </summary>
         public static void DrawArcScrollBar(IntPtr scan0, int width, int height, ArcScrollBarDescribe bar)
         {
             const double toDegrees = 180.0 / Math.PI;
-            DrawArc(scan0, width, height, (width * 2 + 3) / 4 * 4, PixelFormat.Format16bppRgb565, bar.Center, bar.Radius, bar.LineWidth, bar.Color,
+            DrawArc(scan0, width, height, width * 4, PixelFormat.Format32bppPArgb, bar.Center, bar.Radius, bar.LineWidth, bar.Color,
                 (float)(bar.Angle_start * toDegrees), (float)((bar.Angle_end - bar.Angle_start) * toDegrees));
         }
 
