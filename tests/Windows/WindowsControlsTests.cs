@@ -205,11 +205,13 @@ namespace VALDENOR.Tests
             using (Bitmap screen = new Bitmap(120, 500))
             {
                 form.Show();
-                // As the quick test's save form: an arc panel 500 high at (125, 150) with 640 of rows.
-                ucPanel panel = new ucPanel { IsArcScrollBar = true, Location = new Point(125, 150), Size = new Size(675, 500) };
+                // As the quick test's save form: a panel 500 high at (125, 150) with 640 of rows, laid
+                // out, then made an arc panel.
+                ucPanel panel = new ucPanel { Location = new Point(125, 150), Size = new Size(675, 500) };
                 for (int i = 0; i < 8; i++)
                     new ucButton { Location = new Point(0, i * 80), Size = new Size(550, 80), Parent = panel };
                 panel.Parent = form;
+                panel.IsArcScrollBar = true;
                 Control bar = (Control)typeof(ucPanel).GetField("_VScrollBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
                 Assert.Equal(new Rectangle(554, 0, 120, 500), bar.Bounds);
                 using (Graphics g = Graphics.FromImage(screen))

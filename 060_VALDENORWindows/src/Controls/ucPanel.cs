@@ -341,6 +341,7 @@ namespace VALDENOR.Windows.Controls
                 {
                     _VScrollBar.beBackColor = this.BackColor;
                 }
+                InitializeScrollBar();
             }
         }
 
