@@ -414,24 +414,30 @@ namespace VALDENOR.Marketing.Authoriaztion
                 _IsAuthorized_T2 = (_IsAuthorized_T2str == "ON" || _IsAuthorized_T2str == "1" || _IsAuthorized_T2str == "TRUE") ? true : false;
                 _IsAuthorized_T3 = (_IsAuthorized_T3str == "ON" || _IsAuthorized_T3str == "1" || _IsAuthorized_T3str == "TRUE") ? true : false;
                 _IsAuthorized_T4 = (_IsAuthorized_T4str == "ON" || _IsAuthorized_T4str == "1" || _IsAuthorized_T4str == "TRUE") ? true : false;
-                // The default is the last day of DateTime.MaxValue as a date, 9999-12-31. It
-                // parses back to midnight of that day, which is earlier than DateTime.MaxValue
-                // itself. A date that was never set therefore no longer equals DateTime.MaxValue
-                // after a reload.
-                _T0 = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T0", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T0_Old = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T0_Old", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T1 = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T1", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T1_Old = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T1_Old", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T2 = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T2", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T2_Old = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T2_Old", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T3 = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T3", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T3_Old = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T3_Old", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T4 = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T4", DateTime.MaxValue.ToString("yyyy-MM-dd")));
-                _T4_Old = DateTime.Parse(Profile.GetValue(Authorization_Setting, "T4_Old", DateTime.MaxValue.ToString("yyyy-MM-dd")));
+                _T0 = GetDate("T0");
+                _T0_Old = GetDate("T0_Old");
+                _T1 = GetDate("T1");
+                _T1_Old = GetDate("T1_Old");
+                _T2 = GetDate("T2");
+                _T2_Old = GetDate("T2_Old");
+                _T3 = GetDate("T3");
+                _T3_Old = GetDate("T3_Old");
+                _T4 = GetDate("T4");
+                _T4_Old = GetDate("T4_Old");
 
             }
             catch { }
 
+        }
+
+        /// <summary>
+        /// Reads a date as it is stored, the day only. 9999-12-31, the stored form of
+        /// DateTime.MaxValue, reads back as DateTime.MaxValue: a date that was never set.
+        /// </summary>
+        private static DateTime GetDate(string key)
+        {
+            DateTime date = DateTime.Parse(Profile.GetValue(Authorization_Setting, key, DateTime.MaxValue.ToString("yyyy-MM-dd")));
+            return date.Date == DateTime.MaxValue.Date ? DateTime.MaxValue : date;
         }
         #endregion
 

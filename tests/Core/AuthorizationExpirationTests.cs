@@ -53,5 +53,23 @@ namespace VALDENOR.Tests {
             }
             Assert.Equal(t0, m.GetDateByNumber(0));
         }
+
+        [Fact]
+        public void DatesReadBackFromTheSettingsFileMoveWithTheClockAndUnsetOnesStayUnset() {
+            AuthorizationExpirationManager m = Fresh();
+            DateTime t0 = DateTime.Today.AddDays(3);
+            m.SetSingleDate(0, t0);
+            // As at a start: the dates come from the file, the unset ones written as 9999-12-31.
+            AuthorizationExpirationSettingConfig.Entity.LoadProfile();
+            Assert.Equal(DateTime.MaxValue, m.GetDateByNumber(1));
+            DateTime now = DateTimeEx.Now;
+            try {
+                Assert.True(SystemClock.SetSystemTime(new DateTimeEx(now.AddDays(1))));
+                Assert.Equal(t0.AddDays(1), m.GetDateByNumber(0));
+                Assert.Equal(DateTime.MaxValue, m.GetDateByNumber(1));
+            } finally {
+                SystemClock.SetSystemTime(new DateTimeEx(now));
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -101,6 +102,22 @@ namespace VALDENOR.Tests
             Tap(done);
             Assert.Equal(1, accepted);
             Assert.Equal(42, box.Value);
+        }
+
+        [Fact]
+        public void NumberEditorPadDrawsAndTakesAKeyPressedOnIt()
+        {
+            NumericBox box = new NumericBox();
+            box.Show();
+            ucNumericKeyPad pad = Field<ucNumericKeyPad>(box, "numericKeyPad");
+            using (Bitmap shot = new Bitmap(pad.Width, pad.Height))
+                pad.DrawToBitmap(shot, pad.ClientRectangle);
+            // "4": the digit grid's second row, first column.
+            MouseEventArgs press = new MouseEventArgs(MouseButtons.Left, 1, 240, 120, 0);
+            foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(ucNumericKeyPad).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pad, new object[] { press });
+            Tap(Field<ucButton>(box, "btnDone"));
+            Assert.Equal(4, box.Value);
         }
     }
 }

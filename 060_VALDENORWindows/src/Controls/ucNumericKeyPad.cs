@@ -196,6 +196,13 @@ namespace VALDENOR.Windows.Controls
 			this.Refresh();
 		}
 
+		protected override void OnParentChanged(EventArgs e)
+		{
+			// A pad sized before it was added to its form builds its layout and images here.
+			base.OnParentChanged(e);
+			this.InitializeComponents();
+		}
+
 		#region 初始化Component
 		private void InitializeComponents()
 		{
