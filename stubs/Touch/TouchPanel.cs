@@ -34,9 +34,16 @@ namespace SelreFen.OS
         [DllImport("coredll.dll", EntryPoint = "TouchPanelInput")]
         private static extern void TouchPanelInput(int what, int x, int y, int ms, IntPtr[] windows, int count);
 
+        /// <summary> Starts the watch of CE's power manager that marks the user inactive after this many seconds without a touch; 0 never. </summary>
+        [DllImport("coredll.dll", EntryPoint = "UserIdleTimer")]
+        private static extern void UserIdleTimer(int seconds);
+
         internal static bool Start()
         {
             System.Windows.Forms.Application.AddMessageFilter(new TouchPanel());
+            // The user-idle time that CE's power manager reads from its registry (seconds, the board is on mains power).
+            using (Microsoft.Win32.RegistryKey timeouts = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"System\CurrentControlSet\Control\Power\Timeouts"))
+                UserIdleTimer(timeouts == null ? 0 : Convert.ToInt32(timeouts.GetValue("ACUserIdle", 0)));
             return true;
         }
 

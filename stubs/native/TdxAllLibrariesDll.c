@@ -5,8 +5,8 @@
  * (zero at start, but for the charger and the smart battery of a board on mains power); the SPI
  * converter of the electric board reads its inputs as shorted; the board answers a few
  * system-information queries. The power button is held while the file PowerButton exists in the
- * working folder. The one interrupt that fires is the HART modem's (see "HART modem"
- * below); no other does.
+ * working folder; the power manager's output reads off while StartedByCharger exists there. The one
+ * interrupt that fires is the HART modem's (see "HART modem" below); no other does.
  */
 #define _GNU_SOURCE
 #include <stdint.h>
@@ -115,12 +115,17 @@ static volatile int modem_carrier;
    the working folder: `touch PowerButton` presses it, `rm PowerButton` lets it go. */
 #define POWER_BUTTON_PIN 178
 #define POWER_BUTTON_FILE "PowerButton"
+/* The power manager's on/off output (extended GPIO 77) reads off while the file StartedByCharger
+   exists in the working folder: the charger, not the power button, switched the device on. */
+#define POWER_MANAGER_ON_PIN 77
+#define CHARGER_START_FILE "StartedByCharger"
 
 int Gpio_GetLevel(void *h, uIo io)
 {
     (void)h;
     if (modem_carrier_pin(io)) return modem_carrier;
     if (io.number == POWER_BUTTON_PIN && io.type == IO_TYPE_EXT_GPIO) return access(POWER_BUTTON_FILE, F_OK) == 0;
+    if (io.number == POWER_MANAGER_ON_PIN && io.type == IO_TYPE_EXT_GPIO && access(CHARGER_START_FILE, F_OK) == 0) return 0;
     IoState *s = io_state(io);
     return s->levelSet ? s->level : s->pullup;
 }

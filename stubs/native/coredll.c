@@ -128,7 +128,7 @@ uint32_t GetLastError(void) { return last_error; }
 #define EV_HOLDERS 16
 
 struct ev_slot { char name[128]; int manual, signalled; int32_t holders[EV_HOLDERS]; };
-struct ev_table { int gen; struct ev_slot slots[EV_SLOTS]; };
+struct ev_table { int gen; struct ev_slot slots[EV_SLOTS]; uint32_t last_input; };
 
 static struct ev_table *evt = NULL;
 static int ev_fd = -1;
@@ -977,8 +977,10 @@ int32_t ScrollWindowEx(void *hwnd, int32_t dx, int32_t dy, void *scroll, void *c
    fast GID_SCROLL and GID_INERTIA with the direction and speed (pixels a second) before GID_END. A
    gesture goes to the innermost window with a procedure, and to the next one while the procedure
    leaves it to the default one. Gesture() delivers the same way; GetGestureInfo reads the info of the
-   message at hand. A press also sets PowerManager/UserActivity_Active, as CE's power manager does on
-   any user input. */
+   message at hand. A press also sets PowerManager/UserActivity_Active and resets _Inactive, as CE's
+   power manager does on any user input; UserIdleTimer(seconds), its user-idle time, starts its watch:
+   once no press came in any process for that long (counted from the press or the first watch's start), it
+   resets _Active and sets _Inactive. */
 
 #define GWL_WNDPROC (-4)
 #define WM_GESTURE 0x0119
@@ -1121,11 +1123,39 @@ static void send_gesture(uint32_t id, uint32_t flags, int x, int y, uint64_t arg
     deliver(gi, windows, n);
 }
 
+static struct obj *user_active, *user_inactive;
+static uint32_t user_idle_ms;
+
+static void *user_idle(void *unused)
+{
+    for (;; sleep(1))
+        if ((uint32_t)GetTickCount() - evt->last_input >= user_idle_ms && !*user_inactive->state) {
+            EventModify(user_active, 2);
+            EventModify(user_inactive, 3);
+        }
+    return NULL;
+}
+
+void UserIdleTimer(uint32_t seconds)
+{
+    pthread_t t;
+    if (!seconds || user_inactive) return;
+    user_idle_ms = seconds * 1000;
+    user_active = open_event("PowerManager_UserActivity_Active", 1, 0, 0);
+    user_inactive = open_event("PowerManager_UserActivity_Inactive", 1, 0, 1);
+    /* the first watch (no running process holds the event) starts the count */
+    if (last_error != ERROR_ALREADY_EXISTS) evt->last_input = (uint32_t)GetTickCount();
+    if (user_active && user_inactive && pthread_create(&t, NULL, user_idle, NULL) == 0) pthread_detach(t);
+}
+
 /* what: 1 press, 0 move, 2 release; at (x, y) on the screen, at ms (a tick count). */
 void TouchPanelInput(int32_t what, int32_t x, int32_t y, uint32_t ms, void **windows, int32_t n)
 {
     if (what == 1) {
         void *active = open_event("PowerManager_UserActivity_Active", 1, 0, 0);
+        void *inactive = open_event("PowerManager_UserActivity_Inactive", 1, 0, 0);
+        evt->last_input = (uint32_t)GetTickCount();
+        if (inactive) { EventModify(inactive, 2); CloseHandle(inactive); }
         if (active) { EventModify(active, 3); CloseHandle(active); }
         touch.down = 1; touch.panning = 0;
         touch.x0 = touch.x = touch.px = x; touch.y0 = touch.y = touch.py = y;

@@ -16,6 +16,7 @@
 #include <sys/statvfs.h>
 #include <sys/time.h>
 #include <sys/types.h>
+#include <unistd.h>
 #include <utime.h>
 
 #define REAL(name) static __typeof__(name) *real; if (!real) real = (__typeof__(name) *)dlsym(RTLD_NEXT, #name)
@@ -98,14 +99,15 @@ int rename(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; 
 int link(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; REAL(link); MAP(from, b1); MAP(to, b2); return real(from_m, to_m); }
 int symlink(const char *from, const char *to) { char b1[PATH_MAX], b2[PATH_MAX]; REAL(symlink); MAP(from, b1); MAP(to, b2); return real(from_m, to_m); }
 /* A program started by a CE path ("\FlashDisk\...\App.exe", as SCPI PROG:RUN gives it) gets it with '/',
- * like its arguments that are such paths, so Mono finds the program's folder from it. */
+ * like its arguments that are such paths (from the root, or naming a file that is there, as Mono hands
+ * on "<folder>\App.exe"), so Mono finds the program's folder from it. */
 int execve(const char *path, char *const argv[], char *const envp[])
 {
     char b[PATH_MAX], buf[8][PATH_MAX], *args[256]; int i;
     REAL(execve);
     MAP(path, b);
     for (i = 0; argv[i] && i < 255; i++)
-        args[i] = argv[i][0] == '\\' && i < 8 ? (char *)map(argv[i], buf[i]) : argv[i];
+        args[i] = i < 8 && (argv[i][0] == '\\' || access(map(argv[i], buf[i]), F_OK) == 0) ? (char *)map(argv[i], buf[i]) : argv[i];
     args[i] = NULL;
     return real(path_m, argv[i] ? argv : args, envp);
 }

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Windows.Forms;
 using SelreFen.OS;
 using VALDENOR.Core.Platform;
 using VALDENOR.Core.Power;
@@ -44,6 +46,33 @@ namespace VALDENOR.Tests {
                 PowerManager.OnPowerToSleeped -= toSleep;
                 PowerManager.OnPowerResumed -= resumed;
                 Native.CloseHandle(active);
+            }
+        }
+
+        [Fact]
+        public void AStartByTheChargerShowsTheChargeScreenUntilThePowerButtonIsPressed() {
+            // The board stand-in reads the power manager's output off while StartedByCharger exists.
+            File.WriteAllText("StartedByCharger", "");
+            Thread ui = null;
+            try {
+                Gpios.Initialize();
+                // As Program chooses the charge screen.
+                Assert.True(PowerManager.IsBatteryOnline && PowerManager.IsACOnline && !Gpios.IsPowerManagerOn);
+                ui = new Thread(delegate () {
+                    StartingUpForm.Entity.Style = StartupStyle.StandBy;
+                    StartingUpForm.Entity.ShowDialog();
+                });
+                ui.Start();
+                Assert.False(StartingUpForm.StartintUpClosedEvent.WaitOne(1500));
+                File.WriteAllText("PowerButton", "");
+                Assert.True(StartingUpForm.StartintUpClosedEvent.WaitOne(5000));
+            } finally {
+                File.Delete("PowerButton");
+                File.Delete("StartedByCharger");
+                if (ui != null) {
+                    StartingUpForm.Entity.UIThread(delegate { StartingUpForm.Entity.DialogResult = DialogResult.Cancel; });
+                    ui.Join(5000);
+                }
             }
         }
     }

@@ -26,6 +26,7 @@ namespace VALDENOR.Core.Power
         private const int WATCHER_INTERVAL = 500;
         private const int WAKE_POLL = 100;
         private const string USER_ACTIVE_EVENT = "PowerManager/UserActivity_Active";
+        private const string USER_INACTIVE_EVENT = "PowerManager/UserActivity_Inactive";
 
         /// <summary>
         /// 关机前询问；输出 false 则不关机。
@@ -49,6 +50,7 @@ namespace VALDENOR.Core.Power
         private static bool _chargingWithSDP = true;
         private static PowerWillShutdownHandler _willShutdown = null;
         private static Thread _watcher = null;
+        private static Thread _screenSaverStarter = null;
 
         /// <summary>
         /// 外接电源在线：输入为 USB 主机或适配器。
@@ -104,7 +106,7 @@ namespace VALDENOR.Core.Power
             }
         }
 
-        /// <param name="screenSaverPath">充电屏保程序。</param>
+        /// <param name="screenSaverPath">屏保程序：用户无操作时（系统置 PowerManager/UserActivity_Inactive）及充电待机时启动。</param>
         public static void Initialize(string screenSaverPath)
         {
             _screenSaverPath = screenSaverPath;
@@ -116,6 +118,12 @@ namespace VALDENOR.Core.Power
             {
                 Application.AddMessageFilter(new UserActivityFilter());
                 _idleTimer = new System.Threading.Timer(IdleTimerCallback, null, IDLE_TICK, IDLE_TICK);
+            }
+            if (_screenSaverStarter == null)
+            {
+                _screenSaverStarter = new Thread(StartScreenSaverWhenInactive);
+                _screenSaverStarter.IsBackground = true;
+                _screenSaverStarter.Start();
             }
         }
 
@@ -249,6 +257,20 @@ namespace VALDENOR.Core.Power
             VBUSStatus status = VBUSStatus.NoInput;
             if (ChargerChipManager.GetVBUSStatus(ref status) && status == VBUSStatus.USBHostSDP)
                 ChargerChipManager.EnableCharging(_chargingWithSDP);
+        }
+
+        /// <summary>
+        /// 用户无操作时启动屏保，直到再有操作（屏保自己在 PowerManager/UserActivity_Active 时退出）。
+        /// </summary>
+        private static void StartScreenSaverWhenInactive()
+        {
+            IntPtr inactive = Native.OpenEvent(Native.EVENT_ALL_ACCESS, false, USER_INACTIVE_EVENT);
+            IntPtr active = Native.OpenEvent(Native.EVENT_ALL_ACCESS, false, USER_ACTIVE_EVENT);
+            while (Native.WaitForSingleObject(inactive, -1) == Native.WAIT_OBJECT_0)
+            {
+                StartScreenSaver_Charge();
+                Native.WaitForSingleObject(active, -1);
+            }
         }
 
         private static void BatteryTimerCallback(object state)
