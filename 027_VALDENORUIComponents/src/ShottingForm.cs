@@ -45,6 +45,23 @@ namespace VALDENOR.UI.Components
 
         #endregion
 
+        private const int WM_CLOSE = 0x0010;
+
+        /// <summary>
+        /// Mono's Form ignores a close while another form is modal and active, as the screen under
+        /// the control centre is once the centre has gone; the overlay closes all the same, as on CE.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            Form active = ActiveForm;
+            if (m.Msg == WM_CLOSE && active != null && active != this && active.Modal)
+            {
+                Dispose();
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
         private ShottingForm()
         {
             InitializeComponent();

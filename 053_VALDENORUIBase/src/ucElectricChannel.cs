@@ -3,7 +3,10 @@ using System.Drawing;
 using SelreFen.OS;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Channels;
+using VALDENOR.Module.Common;
 using VALDENOR.Module.Electricity;
+using VALDENOR.Module.Electricity.Channels;
+using VALDENOR.Resources;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Helper;
 
@@ -12,6 +15,8 @@ namespace VALDENOR.UI.Base
     /// <summary>
     /// Electric channel view: the measuring channel's reading and unit, refreshed whenever the
     /// channel reports a new process value, and following Electricity to the channel it loads.
+    /// The switch channel shows its state instead (Open or Closed, with the switch image),
+    /// following its status changes.
     /// Tapping the view raises Tapped.
     /// </summary>
     public class ucElectricChannel : ucUserControl
@@ -43,6 +48,7 @@ namespace VALDENOR.UI.Base
             lblUnit.Parent = this;
             ResumeLayout(false);
             Electricity.Entity.OnMeasureChannelChanged += new OnMeasureChannelChangedEventHandler(Electricity_OnMeasureChannelChanged);
+            EMSwitchChannel.OnSwitchStatusChanged += new OnSwitchStatusChangedEventHandler(EMSwitchChannel_OnSwitchStatusChanged);
             BindChannel(Electricity.Entity.MeasurementChannel);
         }
 
@@ -70,8 +76,24 @@ namespace VALDENOR.UI.Base
             UIHelper.UIThread(this, ShowReading);
         }
 
+        private void EMSwitchChannel_OnSwitchStatusChanged(object sender, ref SwitchAction swAction)
+        {
+            if (IsDisposed || sender != _channel) return;
+            UIHelper.UIThread(this, ShowReading);
+        }
+
         private void ShowReading()
         {
+            EMSwitchChannel switchChannel = _channel as EMSwitchChannel;
+            if (switchChannel != null)
+            {
+                bool open = switchChannel.SwitchStatus == SwitchStatus.Open;
+                lblValue.Image = open ? ImagesManager.MainScreen.SwitchOpen : ImagesManager.MainScreen.SwitchClosed;
+                lblValue.Text = StringsManager.GetString(open ? "Open" : "Closed");
+                lblUnit.Text = string.Empty;
+                return;
+            }
+            lblValue.Image = null;
             lblValue.Text = _channel.PV == null ? "---" : _channel.PV.ValueText;
             lblUnit.Text = _channel.PV == null ? string.Empty : _channel.PV.UnitName;
         }
@@ -81,6 +103,7 @@ namespace VALDENOR.UI.Base
             if (disposing)
             {
                 Electricity.Entity.OnMeasureChannelChanged -= new OnMeasureChannelChangedEventHandler(Electricity_OnMeasureChannelChanged);
+                EMSwitchChannel.OnSwitchStatusChanged -= new OnSwitchStatusChangedEventHandler(EMSwitchChannel_OnSwitchStatusChanged);
                 BindChannel(null);
             }
             base.Dispose(disposing);

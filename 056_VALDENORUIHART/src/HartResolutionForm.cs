@@ -1,3 +1,4 @@
+using VALDENOR.Module.ChannelSettings;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Resources;
 using VALDENOR.UI.Components;
@@ -5,7 +6,7 @@ using VALDENOR.UI.Components;
 namespace VALDENOR.UI.HART
 {
     /// <summary>
-    /// HART 显示分辨率：设置 HART 通道的显示位数。
+    /// HART 显示分辨率：设置 HART 读数的小数位数（与电信号通道共用的 EleDecimals）。
     /// </summary>
     public class HartResolutionForm : NumericBox
     {
@@ -13,13 +14,13 @@ namespace VALDENOR.UI.HART
         {
             Title = StringsManager.GetString("HART_Display");
             Style = VALDENOR.Windows.Helper.TextStyle.Int;
-            LowLimit = 1;
-            HighLimit = 7;
-            Value = Electricity.Entity.HARTChannel.Digits;
+            LowLimit = 0;
+            HighLimit = Electricity.Entity.HARTChannel.Digits - 1;
+            Value = Electricity.Entity.HARTChannel.PvDecimals;
             ModalessFormResult = (entity, result) =>
             {
                 if (result)
-                    Electricity.Entity.HARTChannel.Digits = (int)Value;
+                    ChannelGeneralSettings.Entity.EleDecimals = Electricity.Entity.HARTChannel.PvDecimals = (int)Value;
             };
         }
     }

@@ -45,6 +45,8 @@ namespace VALDENOR.Tests
             for (int i = 0; i < 200 && service.HartPVValue != 123.5; i++) Thread.Sleep(50);
 
             Assert.Equal(123.5, service.HartPVValue);
+            // Shown with the electric decimals (4 unless set otherwise), not as "124".
+            Assert.Equal("123.5000", Electricity.Entity.HARTChannel.PVText);
             Assert.Equal(500, service.HartURV);
             Assert.Equal(1, device.LastCommand);
         }

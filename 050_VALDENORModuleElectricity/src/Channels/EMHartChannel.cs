@@ -349,6 +349,9 @@ namespace VALDENOR.Module.Electricity.Channels
 
                 TargetIsExternalResistance = IsExternalResistance;
 
+                // The reading takes the electric decimals that each load applies to a channel's PV.
+                PvDecimals = ChannelGeneralSettings.Entity.EleDecimals;
+
                 UpdateRangeByInternalItemCode(InternalElectricItemCode);
                 ElectricChannelSettings.SaveProfile(this.FunctionType, ChannelSettings);
                 return true;

@@ -33,9 +33,10 @@ namespace VALDENOR.Windows.Helper
         Next,
         Radio,
         Check,
+        // A row of head and tail texts only, which still takes taps (None takes none).
+        HeadAndTail,
         // Other names the setting screens use: plain rows, rows that open an editor, selectable rows.
         Normal = None,
-        HeadAndTail = None,
         BackAndBorderAndText = None,
         Text = None,
         Setting = Next,
