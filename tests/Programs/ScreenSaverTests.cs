@@ -103,6 +103,8 @@ namespace VALDENOR.Tests
                 Assert.True(saver.WaitForExit(20000));
                 Assert.Equal(0, saver.ExitCode);
             }
+            // The power manager's watch in this process keeps the event: the next saver starts with the user idle.
+            Native.ResetEvent(active);
             Native.CloseHandle(active);
             Directory.Delete(dir, true);
         }
