@@ -202,7 +202,12 @@ namespace VALDENOR.UI.Base
         private void btnSearch_Tapped(object sender, EventArgs e)
         {
             if (Channel is EMHartChannel)
-                new SearchingForm().Show();
+            {
+                // The device chosen in the search is read from then on, as after a poll.
+                SearchingForm form = new SearchingForm();
+                form.ModalessFormResult = delegate(object entity, bool result) { if (result) HartService.Entity.StartToReadHart(); };
+                form.Show();
+            }
         }
 
         /// <summary>

@@ -288,9 +288,11 @@ namespace VALDENOR.UI.HART
                 btnIPIR.Visible = btnEPIR.Visible = btnEPER.Visible = false;
                 btnSearch.Visible = searchAnimation.Visible = lblAddress.Visible = true;
 
-                // Earlier connections and devices are dropped before the new scan starts.
+                // Earlier connections and devices are dropped before the new scan starts, and the
+                // connection is reported as lost.
                 HartService.Entity.HART.ClearAllConnectedDevices();      
                 HartService.Entity.HART.Devices.Clear();
+                HartService.Entity.StopToReadHart();
                 // False means no scan is running, so this call starts one.
                 SearchDevice(false);
             }

@@ -46,6 +46,10 @@ namespace VALDENOR.Stubs
             HartFieldDeviceStandIn hart = new HartFieldDeviceStandIn("COM2.device");
             hart.Tag = Environment.GetEnvironmentVariable("VALDENOR_HART_TAG") ?? hart.Tag;
             hart.PV = (float)Number("VALDENOR_HART_PV", hart.PV);
+            // VALDENOR_HART_DEVICE="MMTT[/RR]" (hex): manufacturer, device type and device revision, as a description is filed (Devices/HART/0000MM/MMTT/RRxx.xml).
+            string[] identity = (Environment.GetEnvironmentVariable("VALDENOR_HART_DEVICE") ?? string.Empty).Split('/');
+            if (identity[0].Length > 0) { hart.ManufacturerId = Convert.ToByte(identity[0].Substring(0, 2), 16); hart.DeviceType = Convert.ToByte(identity[0].Substring(2), 16); }
+            if (identity.Length > 1) hart.DeviceRevision = Convert.ToByte(identity[1], 16);
             devices.Add(hart);
 
             // VALDENOR_WIFI_NETWORKS="SSID[:RSSI],...": what the Wi-Fi module's scan finds and can join.

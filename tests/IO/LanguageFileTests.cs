@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Xml;
 using SelreFen.Application.Core;
 using VALDENOR.Core.Settings;
+using VALDENOR.FieldBus.HART;
+using VALDENOR.FieldBus.HARTDD.Parser.Common;
+using VALDENOR.FieldBus.HARTDD.Parser.Xml;
 using VALDENOR.Resources;
 using Xunit;
 
@@ -40,6 +44,28 @@ namespace VALDENOR.Tests {
             Assert.Contains("Menu_EditPageNumber", names);
             Assert.Contains("DateTimeInternal_OneWeek", names);
             Assert.Empty(names.FindAll(name => string.IsNullOrEmpty(StringsManager.GetString(name))));
+        }
+
+        /// <summary>
+        /// The HART screens title each menu of a device's description, and list the service
+        /// menu's items, by "HART_" and the menu's label.
+        /// </summary>
+        [Fact]
+        public void EveryMenuOfTheDefaultHartDescriptionHasAText() {
+            StringsManager.SetCurrentLanguage("en-US");
+            XmlDocument doc = new XmlDocument();
+            doc.Load(typeof(StringsManager).Assembly.GetManifestResourceStream("VALDENOR.DD.HartDDDevcie.xml"));
+            List<Param> parameters; List<HARTCommand> commands; List<ResponseCode> codes; HartMenu root;
+            Assert.True(XmlDevice.Parse(doc, HARTRev.REV_5, out parameters, out commands, out root, out codes));
+            List<string> labels = new List<string>();
+            Action<HartMenu> walk = null;
+            walk = menu => {
+                foreach (HartMenu child in menu.ChildMenuList)
+                    if (child.MenuType == MenuType.Menu) { labels.Add(child.Label.Trim()); walk(child); }
+            };
+            walk(root);
+            Assert.Contains("Re-range", labels);
+            Assert.Empty(labels.FindAll(label => string.IsNullOrEmpty(StringsManager.GetString("HART_" + label))));
         }
     }
 }

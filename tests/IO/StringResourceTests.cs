@@ -6,7 +6,7 @@ using Xunit;
 namespace VALDENOR.Tests {
     public class StringResourceTests {
         [Fact]
-        public void CurrentLanguageGivesItsStringsAndNullForUnknownNames() {
+        public void CurrentLanguageGivesItsStringsAndNullForUnknownNamesAndOneWithoutAFileTheShippedOnes() {
             string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(root);
             File.WriteAllText(Path.Combine(root, "en-US.xml"),
@@ -17,6 +17,11 @@ namespace VALDENOR.Tests {
             Assert.Null(manager.GetString("NoSuchName"));
             Assert.Equal("en-US", manager.LoadStringResourceInfo("en-US").LangName);
             Assert.Equal("en-US", manager.CurrentStringResource.LangName);
+
+            // A language without a file (lang/de-DE.xml) gets the shipped language's strings.
+            manager = new StringResourceManager("file://" + root);
+            manager.SetCurrentLanguage("de-DE");
+            Assert.Equal("Warning!", manager.GetString("Warning"));
         }
     }
 }

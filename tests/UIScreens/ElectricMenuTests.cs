@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using SelreFen.Comm.Core;
+using SelreFen.OS;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.ChannelSettings;
@@ -154,6 +157,83 @@ namespace VALDENOR.Tests
             foreach (Form form in Application.OpenForms)
                 if (form is T) count++;
             return count;
+        }
+
+        static void PumpUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 300 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void DeviceChosenInTheSearchIsReadAsItsDescriptionsClass()
+        {
+            // A device that a shipped description covers (000026\2618, revision 4), its plug-in
+            // laid out beside the program as the build lays it out; choosing it asks nothing.
+            string from = Path.Combine(Utility.StartupPath, "..", "..", "out", "Devices", "HART", "000026");
+            string to = Path.Combine(Utility.StartupPath, "Devices", "HART", "000026");
+            Directory.CreateDirectory(Path.Combine(to, "2618"));
+            File.Copy(Path.Combine(from, "000026.dll"), Path.Combine(to, "000026.dll"), true);
+            File.Copy(Path.Combine(from, "2618", "0401.xml"), Path.Combine(to, "2618", "0401.xml"), true);
+            device.PollingAddress = 0;
+            device.DeviceType = 0x18;
+            device.DeviceRevision = 4;
+            using (ElectricMenuForm menu = new ElectricMenuForm())
+            {
+                menu.Show();
+                try
+                {
+                    Tap(Field<ucButton>(menu, "btnHart"));
+                    PumpUntil(() => HartService.Entity.IsHartConnected);
+                    Tap(Field<ucButton[]>(menu, "btnHartItems")[0]);
+                    SearchingForm search = OpenForm<SearchingForm>();
+                    search.GetType().GetMethod("btnHARTType_Tapped", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(search, new object[] { Field<ucButton>(search, "btnIPIR"), EventArgs.Empty });
+                    // The search drops the device that was connected.
+                    Assert.False(HartService.Entity.IsHartConnected);
+                    IList found = Field<IList>(search, "_items");
+                    PumpUntil(() => found.Count > 0);
+
+                    object row = typeof(LBItem).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
+                        .Invoke(new object[] { null, 0, Rectangle.Empty, found[0], null, null, null });
+                    search.GetType().GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(search, new object[] { row });
+                    PumpUntil(() => HartService.Entity.IsHartConnected);
+
+                    // Connected and read, as the HART communicator asks before it opens.
+                    Assert.True(HartService.Entity.IsHartConnected);
+                    Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_0026_2618_3And4", HartService.Entity.HART.OnlineHartDDDevice.GetType().FullName);
+                    Assert.Equal(device.Tag, HartService.Entity.Tag.Trim());
+                }
+                finally
+                {
+                    foreach (Form form in new ArrayList(Application.OpenForms))
+                        if (form != menu) form.Close();
+                    Tap(Field<ucButton>(menu, "btnVoltage"));
+                    device.DeviceType = 0x1A;
+                    device.DeviceRevision = 1;
+                }
+            }
+        }
+
+        [Fact]
+        public void OnlineDeviceInfoIsReadFromTheDevice()
+        {
+            device.PollingAddress = 0;
+            Assert.True(Electricity.Entity.LoadChannel(Electricity.Entity.HARTChannel));
+            try
+            {
+                PumpUntil(() => HartService.Entity.IsHartConnected);
+                device.Tag = "TT-204";
+                Assert.StartsWith("TT-204,PRESSURE,,2020-01-15,38,", Ask("HART:ONLDEV:INFO?"));
+                Assert.Equal("43981,-100,1000,10,kPa", Ask("HART:ONLDEV:SENS?"));
+            }
+            finally
+            {
+                Electricity.Entity.LoadChannel(Electricity.MeasurementChannelDic[ChannelFunctionType.Voltage]);
+            }
         }
     }
 }

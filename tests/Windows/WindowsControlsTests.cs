@@ -112,6 +112,28 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void DragUpOnAPanelBringsItsLastRowIntoView()
+        {
+            ucPanel panel = new ucPanel();
+            panel.Size = new Size(400, 200);
+            ucButton last = null;
+            for (int i = 0; i < 5; i++)
+            {
+                last = new ucButton();
+                last.Bounds = new Rectangle(0, i * 100, 380, 100);
+                last.Parent = panel;
+            }
+            using (Form form = Host(panel))
+            {
+                panel.InitializeScrollBar();
+                Point at = panel.PointToScreen(new Point(200, 190));
+                Xdotool(string.Format("mousemove {0} {1} mousedown 1 mousemove {0} {2} mousemove {0} {3} sleep 0.3 mouseup 1", at.X, at.Y, at.Y - 50, at.Y - 340));
+                PumpUntil(() => last.Bottom <= panel.Height);
+                Assert.Equal(panel.Height, last.Bottom);
+            }
+        }
+
+        [Fact]
         public void PageGridTurnsToTheNextPageAndNotPastTheLast()
         {
             ucPageGrid<string> grid = new ucPageGrid<string>();

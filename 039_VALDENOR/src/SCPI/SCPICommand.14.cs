@@ -190,10 +190,17 @@ namespace VALDENOR.SCPI
         {
             if (!HartOperationEnabled(commandInfo))
                 return false;
-            HartUniversalDevice device = HartService.Entity.HART.OnlineDevice;
+            HartUniversalDevice device = HartService.Entity.HART.OnlineHartDDDevice;
             UniqueIdentifier id = device.IdentifierInfo;
+            // Read from the device now (commands 12 and 13).
+            string tag, descriptor, message;
+            DateTime date;
+            device.ReadTag(true, out tag);
+            device.ReadDescriptor(false, out descriptor);
+            device.ReadMessage(true, out message);
+            device.ReadDate(false, out date);
             return WriteHartItems(commandInfo, new string[] { "Tag", "Descriptor", "Message", "Date", "Manufacture_ID", "Device_Type", "Device_Revision", "Device_ID" },
-                new object[] { device.iTag.Value, device.iDescriptor.Value, device.iMessage.Value, device.iDate.Value.ToString("yyyy-MM-dd"),
+                new object[] { tag, descriptor, message, date.ToString("yyyy-MM-dd"),
                     id.Manufacture_ID, id.Device_Type, id.Device_Revision, id.Device_ID });
         }
 
@@ -204,9 +211,16 @@ namespace VALDENOR.SCPI
         {
             if (!HartOperationEnabled(commandInfo))
                 return false;
-            HartUniversalDevice device = HartService.Entity.HART.OnlineDevice;
+            HartUniversalDevice device = HartService.Entity.HART.OnlineHartDDDevice;
+            // Read from the device now (command 14).
+            uint sn;
+            float lower, upper, minSpan;
+            device.ReadSensorSN(true, out sn);
+            device.ReadSensorLowerLimit(false, out lower);
+            device.ReadSensorUpperLimit(false, out upper);
+            device.ReadSensorMinSpan(false, out minSpan);
             return WriteHartItems(commandInfo, new string[] { "Sensor_SN", "Sensor_Lower_Limit", "Sensor_Upper_Limit", "Sensor_Min_Span", "Sensor_Unit" },
-                new object[] { device.iSensor_SN.Value, device.iSensor_Lower_Limit.Value, device.iSensor_Upper_Limit.Value, device.iSensor_Min_Span.Value,
+                new object[] { sn, lower, upper, minSpan,
                     HartService.Entity.SensorRangeUnit.Name });
         }
 
@@ -217,10 +231,13 @@ namespace VALDENOR.SCPI
         {
             if (!HartOperationEnabled(commandInfo))
                 return false;
-            HartUniversalDevice device = HartService.Entity.HART.OnlineDevice;
+            HartUniversalDevice device = HartService.Entity.HART.OnlineHartDDDevice;
+            // Read from the device now (command 15).
+            float damping;
+            device.ReadDamping(true, out damping);
             return WriteHartItems(commandInfo, new string[] { "LRV", "URV", "Unit", "Transfer_Function", "Damping" },
                 new object[] { HartService.Entity.HartLRV, HartService.Entity.HartURV, HartService.Entity.PVUnit.Name,
-                    HartService.Entity.TransferFunction, device.iDamping.Value });
+                    HartService.Entity.TransferFunction, damping });
         }
 
         /// <summary>

@@ -9,8 +9,9 @@ namespace VALDENOR.Windows.Controls
     /// <summary>
     /// Scroll position (a SCROLLINFO) of a list or panel, with flick animation: Start sets a
     /// velocity that decays on each 50 ms tick. Every move goes through the scrolling callback,
-    /// which draws the content at the new position and may refuse it; a scroll bar owner is asked
-    /// to show its bar while moving and to hide it again once the scroller rests.
+    /// which draws the content at the new position and may refuse it, or else moves the children
+    /// of the scrolled window; a scroll bar owner is asked to show its bar while moving and to
+    /// hide it again once the scroller rests.
     /// </summary>
     public class AnimationScroller : IDisposable
     {
@@ -192,7 +193,7 @@ namespace VALDENOR.Windows.Controls
             if (newPos > _ScrollInfo.nMax - _ScrollInfo.nPage) newPos = _ScrollInfo.nMax - _ScrollInfo.nPage;
             if (newPos < _ScrollInfo.nMin) newPos = _ScrollInfo.nMin;
 
-            bool accepted = _Scrolling != null ? _Scrolling(this, newPos) : true;
+            bool accepted = _Scrolling != null ? _Scrolling(this, newPos) : ScrollChildren(newPos);
             if (!accepted) return false;
             _ScrollInfo.nPos = newPos;
 
@@ -208,6 +209,25 @@ namespace VALDENOR.Windows.Controls
                 _HideTimer.Enabled = false;
                 _HideTimer.Enabled = true;
             }
+            return true;
+        }
+
+        /// <summary>
+        /// Without a scrolling callback the window it scrolls (ParentHandle) moves its children by
+        /// the change and is drawn again, as ScrollWindowEx with SW_SCROLLCHILDREN and
+        /// SW_INVALIDATE does; a scroll bar among them is put back by its owner when it is shown.
+        /// </summary>
+        bool ScrollChildren(int newPos)
+        {
+            Control parent = ParentHandle != IntPtr.Zero ? Control.FromHandle(ParentHandle) : null;
+            if (parent == null) return true;
+            int delta = _ScrollInfo.nPos - newPos;
+            foreach (Control child in parent.Controls)
+            {
+                if (IsVertical) child.Top += delta;
+                else child.Left += delta;
+            }
+            parent.Invalidate(true);
             return true;
         }
 

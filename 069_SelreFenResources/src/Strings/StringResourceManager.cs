@@ -44,14 +44,21 @@ namespace SelreFen.Resources.Strings
         }
 
         /// <summary>
-        /// Loads the language's file and makes it current. When the file is missing or cannot be
-        /// read, the current language stays.
+        /// The language whose file ships with the program.
+        /// </summary>
+        private const string ShippedLanguage = "en-US";
+
+        /// <summary>
+        /// Loads the language's file and makes it current. A language without a file gets the
+        /// shipped language's file; when a file cannot be read, the current language stays.
         /// </summary>
         public void SetCurrentLanguage(string langName)
         {
             try
             {
                 string fileName = GetFileName(langName);
+                if (!File.Exists(fileName))
+                    fileName = GetFileName(ShippedLanguage);
                 if (File.Exists(fileName))
                     _current = StringResource.Load(fileName, false);
             }
