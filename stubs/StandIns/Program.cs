@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Threading;
 using VALDENOR.Core.Settings;
 using VALDENOR.Stubs.BGM111;
+using VALDENOR.Stubs.CloudService;
 using VALDENOR.Stubs.HART;
 using VALDENOR.Stubs.Module;
 using VALDENOR.Stubs.UpdateServer;
@@ -18,7 +19,8 @@ namespace VALDENOR.Stubs
     /// module behind COM1:. Their state
     /// is set by environment variables when it starts (see Main). It runs until it is ended.
     /// "DeviceStandIns.exe UpdateServer FOLDER [PORT]" runs the update server stand-in instead,
-    /// "DeviceStandIns.exe WindowManager" the window activation of the device's OS (WindowManager.cs).
+    /// "DeviceStandIns.exe WindowManager" the window activation of the device's OS (WindowManager.cs),
+    /// "DeviceStandIns.exe CloudService [BROKER [PORT]]" the cloud service stand-in, taking commands on its input.
     /// </summary>
     public static class Program
     {
@@ -27,6 +29,12 @@ namespace VALDENOR.Stubs
             if (args.Length > 0 && args[0] == "UpdateServer")
             {
                 new UpdateServerStandIn(args[1], args.Length > 2 ? int.Parse(args[2]) : 80);
+                Thread.Sleep(Timeout.Infinite);
+            }
+            if (args.Length > 0 && args[0] == "CloudService")
+            {
+                CloudServiceStandIn cloud = new CloudServiceStandIn(args.Length > 1 ? args[1] : "127.0.0.1", args.Length > 2 ? int.Parse(args[2]) : 1883);
+                for (string line; (line = Console.ReadLine()) != null; ) cloud.Command(line);
                 Thread.Sleep(Timeout.Infinite);
             }
             if (args.Length > 0 && args[0] == "WindowManager")

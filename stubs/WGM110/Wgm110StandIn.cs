@@ -15,11 +15,13 @@ namespace VALDENOR.Stubs.WGM110
     /// an idle module does: a reset with the boot event, get MAC with its address, Wi-Fi on/off
     /// with their events, a scan with one result event per network in Networks and then the
     /// scanned event; joining one of Networks by its SSID with the connected event, the address
-    /// configuration and, when asked, its signal quality (any other SSID fails); every other command
-    /// with a plain success response. The networks are set by whoever uses it.
-    /// Its TCP calls are real sockets on this machine: a TCP server listens on 127.0.0.1 at the port
-    /// asked, each client it takes becomes an endpoint; a TCP connection is opened to the address
-    /// asked when that is a loopback one (127.x.x.x); bytes go both ways as endpoint data.
+    /// configuration and, when asked, its signal quality (any other SSID fails), reported as the
+    /// module does once the network has answered, JoinTime after the command, not with its response;
+    /// every other command with a plain success response. The networks are set by whoever uses it.
+    /// Its TCP calls are real sockets on this machine, reachable only while a network is joined: a
+    /// TCP server listens on 127.0.0.1 at the port asked, each client it takes becomes an endpoint; a
+    /// TCP connection is opened to the address asked when that is a loopback one (127.x.x.x); bytes
+    /// go both ways as endpoint data.
     /// </summary>
     public class Wgm110StandIn : IDisposable
     {
@@ -41,6 +43,10 @@ namespace VALDENOR.Stubs.WGM110
         private readonly Dictionary<byte, IDisposable> endpoints = new Dictionary<byte, IDisposable>();
         private byte nextEndpoint = 1;
         private Network joined;
+        private int attempt;                  // counts joins and disconnects: only the latest join reports
+        private bool listening;
+        private readonly List<TcpListener> servers = new List<TcpListener>();
+        private const int JoinTime = 1000;    // ms from connect_ssid to the connected (or failed) event
         private readonly List<byte> input = new List<byte>();
         private volatile bool running = true;
 
@@ -122,19 +128,28 @@ namespace VALDENOR.Stubs.WGM110
             {
                 string ssid = Encoding.UTF8.GetString(payload, 1, Math.Min(payload[0], payload.Length - 1));
                 Send(0x08, cls, cmd, new byte[] { 0, 0, 0 });
-                lock (Networks) joined = Networks.Find(n => n.Ssid == ssid);
-                if (joined == null) { Send(0x88, 3, 8, new byte[] { 1, 0, 0 }); return; }
-                List<byte> connected = new List<byte> { 0, 0 };
-                connected.AddRange(joined.Bssid);
-                Send(0x88, 3, 5, connected.ToArray());
-                Send(0x88, 4, 0, new byte[] { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1, 1 });
+                Network net;
+                int mine;
+                lock (Networks) { net = Networks.Find(n => n.Ssid == ssid); mine = ++attempt; }
+                new Thread(() => {
+                    Thread.Sleep(JoinTime);
+                    lock (Networks) { if (mine != attempt) return; joined = net; }
+                    if (net == null) { Send(0x88, 3, 8, new byte[] { 1, 0, 0 }); return; }
+                    List<byte> connected = new List<byte> { 0, 0 };
+                    connected.AddRange(net.Bssid);
+                    Send(0x88, 3, 5, connected.ToArray());
+                    Send(0x88, 4, 0, new byte[] { 127, 0, 0, 1, 255, 0, 0, 0, 127, 0, 0, 1, 1 });
+                    Listen(true);
+                }) { IsBackground = true }.Start();
                 return;
             }
             if (cls == 3 && cmd == 8)          // sme disconnect
             {
                 Send(0x08, cls, cmd, new byte[] { 0, 0, 0 });
-                if (joined != null) Send(0x88, 3, 6, new byte[] { 0, 0, 0 });
-                joined = null;
+                bool was;
+                lock (Networks) { attempt++; was = joined != null; joined = null; }
+                Listen(false);
+                if (was) Send(0x88, 3, 6, new byte[] { 0, 0, 0 });
                 return;
             }
             if (cls == 3 && cmd == 0x13)       // sme get_signal_quality: the joined network's RSSI
@@ -144,14 +159,12 @@ namespace VALDENOR.Stubs.WGM110
                 if (net != null) Send(0x88, 3, 0x16, new byte[] { (byte)(sbyte)net.Rssi, 0 });
                 return;
             }
-            if (cls == 4 && cmd == 0)          // tcpip start_tcp_server (port): a listener on 127.0.0.1
+            if (cls == 4 && cmd == 0)          // tcpip start_tcp_server (port): a listener on 127.0.0.1 while joined
             {
                 TcpListener listener = new TcpListener(IPAddress.Loopback, BitConverter.ToUInt16(payload, 0));
-                try { listener.Start(); }
-                catch (SocketException) { Send(0x08, cls, cmd, new byte[] { 1, 1, 0xFF }); return; }
-                byte server = Open(new Closer(listener.Stop));
+                byte server = Open(new Closer(() => { lock (servers) servers.Remove(listener); listener.Stop(); }));
+                lock (servers) { servers.Add(listener); if (listening) Start(listener); }
                 Send(0x08, cls, cmd, new byte[] { 0, 0, server });
-                new Thread(() => Accept(listener)) { IsBackground = true }.Start();
                 return;
             }
             if (cls == 4 && cmd == 2)          // tcpip start_udp_server: an endpoint with no socket behind it
@@ -162,7 +175,7 @@ namespace VALDENOR.Stubs.WGM110
             if (cls == 4 && cmd == 1)          // tcpip tcp_connect (address, port) on this machine only
             {
                 TcpClient client = null;
-                try { if (payload[0] == 127) client = new TcpClient(new IPAddress(new byte[] { payload[0], payload[1], payload[2], payload[3] }).ToString(), BitConverter.ToUInt16(payload, 4)); }
+                try { if (payload[0] == 127 && joined != null) client = new TcpClient(new IPAddress(new byte[] { payload[0], payload[1], payload[2], payload[3] }).ToString(), BitConverter.ToUInt16(payload, 4)); }
                 catch (SocketException) { }
                 if (client == null) { Send(0x08, cls, cmd, new byte[] { 1, 1, 0xFF }); return; }
                 byte endpoint = Open(client);
@@ -205,6 +218,25 @@ namespace VALDENOR.Stubs.WGM110
                 endpoints[nextEndpoint] = socket;
                 return nextEndpoint++;
             }
+        }
+
+        /// <summary>Opens (on a join) or closes (on a disconnect) the TCP servers to this machine.</summary>
+        private void Listen(bool on)
+        {
+            lock (servers)
+            {
+                if (listening == on) return;
+                listening = on;
+                foreach (TcpListener listener in servers)
+                    if (on) Start(listener); else listener.Stop();
+            }
+        }
+
+        private void Start(TcpListener listener)
+        {
+            try { listener.Start(); }
+            catch (SocketException e) { Console.Error.WriteLine("WGM110 stand-in: " + e.Message); return; }
+            new Thread(() => Accept(listener)) { IsBackground = true }.Start();
         }
 
         private void Accept(TcpListener listener)

@@ -850,14 +850,48 @@ BOOL GetDiskFreeSpaceEx(const WCHAR *dir, uint64_t *avail, uint64_t *total, uint
     return 1;
 }
 
-/* ---- stores: no USB disk or card plugged in ---- */
+/* ---- stores: one USB disk (store DSK1:, a block device on USB, one partition mounted as \USB HD)
+   while the folder /USB HD stands for it, where winpath puts \USB HD; no card ---- */
 
-void *FindFirstStore(void *info) { last_error = 18; return INVALID_HANDLE_VALUE; }
-BOOL FindNextStore(void *h, void *info) { return 0; }
+typedef struct { int32_t cbSize; WCHAR szDeviceName[8], szStoreName[32]; int32_t dwDeviceClass, dwDeviceType, sdi, dwDeviceFlags;
+    int64_t snNumSectors; int32_t dwBytesPerSector; int64_t snFreeSectors, snBiggestPartCreatable, ftCreated, ftLastModified;
+    int32_t dwAttributes, dwPartitionCount, dwMountCount; } STOREINFO;
+typedef struct { int32_t cbSize; WCHAR szPartitionName[32], szFileSys[32], szVolumeName[260]; int64_t snNumSectors, ftCreated, ftLastModified;
+    int32_t dwAttributes; uint8_t bPartType; } PARTINFO;
+static int usb_disk(void) { struct stat st; return stat("/USB HD", &st) == 0 && S_ISDIR(st.st_mode); }
+static void to_wide(WCHAR *w, const char *s) { while ((*w++ = (unsigned char)*s++)); }
+void *FindFirstStore(STOREINFO *info)
+{
+    if (!usb_disk()) { last_error = 18; return INVALID_HANDLE_VALUE; }
+    memset((char *)info + sizeof info->cbSize, 0, sizeof *info - sizeof info->cbSize);
+    to_wide(info->szDeviceName, "DSK1:");
+    to_wide(info->szStoreName, "USB Disk");
+    info->dwDeviceClass = 1;            /* block device */
+    info->dwDeviceType = 0x400;         /* on USB */
+    info->dwBytesPerSector = 512;
+    info->dwPartitionCount = info->dwMountCount = 1;
+    return (void *)1;
+}
+BOOL FindNextStore(void *h, void *info) { last_error = 18; return 0; }
 BOOL FindCloseStore(void *h) { return 1; }
-void *OpenStore(const WCHAR *name) { last_error = ERROR_FILE_NOT_FOUND; return INVALID_HANDLE_VALUE; }
-void *FindFirstPartition(void *store, void *info) { return INVALID_HANDLE_VALUE; }
-BOOL FindNextPartition(void *h, void *info) { return 0; }
+void *OpenStore(const WCHAR *name)
+{
+    char path[16];
+    to_path(name, path, sizeof path);
+    if (strcmp(path, "DSK1:") == 0 && usb_disk()) return (void *)2;
+    last_error = ERROR_FILE_NOT_FOUND;
+    return INVALID_HANDLE_VALUE;
+}
+void *FindFirstPartition(void *store, PARTINFO *info)
+{
+    if (store != (void *)2) return INVALID_HANDLE_VALUE;
+    memset((char *)info + sizeof info->cbSize, 0, sizeof *info - sizeof info->cbSize);
+    to_wide(info->szPartitionName, "Part00");
+    to_wide(info->szFileSys, "FATFS");
+    to_wide(info->szVolumeName, "\\USB HD");
+    return (void *)3;
+}
+BOOL FindNextPartition(void *h, void *info) { last_error = 18; return 0; }
 BOOL FindClosePartition(void *h) { return 1; }
 
 /* ---- system, power, sound, display ---- */
