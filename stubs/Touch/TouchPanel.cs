@@ -58,6 +58,9 @@ namespace SelreFen.OS
                 List<IntPtr> windows = new List<IntPtr>();
                 for (Control c = control; c != null; c = c.Parent)
                     if (!c.IsDisposed && c.IsHandleCreated) windows.Add(c.Handle);
+                // As on CE, the pressed window lets the pointer go before the tap, so a window of another
+                // thread that the tap opens takes the next press while this thread waits for it.
+                if (what == 2 && control.Capture) control.Capture = false;
                 // A window procedure's exception goes where WinForms sends those of its own.
                 try { TouchPanelInput(what, at.X, at.Y, ms, windows.ToArray(), windows.Count); }
                 catch (Exception e) { System.Windows.Forms.Application.OnThreadException(e); }

@@ -37,7 +37,7 @@ namespace VALDENOR.Windows.Forms {
 			ucModalessFormManager.Remove(this);
 
 			//注销之后重新设定顶层form
-			GraphicsHelper.Activate(ucFormManager.ForegroundForm);
+			GraphicsHelper.Activate(ucModalessFormManager.ForegroundForm);
 
 			base.Close();
 		}
