@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
@@ -175,10 +177,18 @@ namespace VALDENOR.Windows.Forms
             ucModalessFormManager.Clear();
             if (ucFormManager.GetFormCount() > 0) this.Owner = ucFormManager.GetLastForm();
             ucFormManager.Add(this);
+			// Mono ends a modal loop by dropping the loop of the last form it enables again, a form (the owner)
+			// that still runs its own; Mono then takes a menu shown from that form for a window outside its loop
+			// and hands the activation back, so the menu closes at once. On CE it stays: the loops are put back.
+			Dictionary<Form, object> loops = new Dictionary<Form, object>();
+			lock (Application.OpenForms) foreach (Form form in Application.OpenForms) loops[form] = ModalLoop.GetValue(form);
 			DialogResult result = base.ShowDialog();
+			foreach (KeyValuePair<Form, object> loop in loops)
+				if (loop.Value != null && ModalLoop.GetValue(loop.Key) == null) ModalLoop.SetValue(loop.Key, loop.Value);
 			ucFormManager.Remove(this);
 			return result;
 		}
+		private static readonly FieldInfo ModalLoop = typeof(Form).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic);
 		#endregion
 
         #region forPaint
