@@ -67,5 +67,22 @@ namespace VALDENOR.Tests {
             Assert.Equal(3, polls);
             Assert.True(reads >= 5);
         }
+
+        [Fact]
+        public void CallAddedToAPausedWorkerRuns() {
+            // The HART communicator pauses the reading, then adds its session's commands and,
+            // after it, the reading again; each must run, or HART stays silent until a restart.
+            XAsyncWorker worker = new XAsyncWorker(ThreadPriority.Normal);
+            worker.Start();
+            worker.PauseThread();
+            XAsyncCall call = new XAsyncCall(null, delegate(XAsyncCall c, out XAsyncCallResult r) {
+                r = XAsyncCallResult.Success;
+            });
+            worker.Add(call);
+            for (int i = 0; i < 200 && call.RequiredToCall; i++) Thread.Sleep(10);
+            worker.Stop();
+
+            Assert.False(call.RequiredToCall);
+        }
     }
 }

@@ -40,6 +40,7 @@ namespace SelreFen.OS.Async
             {
                 _Calls.Add(call);
             }
+            _Running.Set();
             _Wakeup.Set();
         }
 
@@ -75,7 +76,11 @@ namespace SelreFen.OS.Async
             _Thread = null;
         }
 
-        /// <summary> Holds the thread before its next call until RestartThread. </summary>
+        /// <summary>
+        /// Holds the thread before its next call until RestartThread or the next Add: the HART
+        /// communicator pauses the reading, then its session's commands and the reading it restarts
+        /// after are added.
+        /// </summary>
         public void PauseThread()
         {
             _Running.Reset();
