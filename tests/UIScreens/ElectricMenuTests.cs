@@ -139,8 +139,9 @@ namespace VALDENOR.Tests
                     NumericBox box = OpenForm<NumericBox>();
                     Field<ucTextBox>(box, "textBox", typeof(NumericBox)).Text = "100";
                     Tap(Field<ucButton>(box, "btnDone", typeof(NumericBox)));
+                    // Only command 35 sets the stand-in's range; the service's read that was under way when its
+                    // screen stopped the cyclic reads may still follow it, so the last command is not checked.
                     Assert.Equal(100f, device.LRV);
-                    Assert.Equal(35, device.LastCommand);
                 }
                 finally
                 {

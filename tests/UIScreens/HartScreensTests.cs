@@ -98,9 +98,10 @@ namespace VALDENOR.Tests
                 ucButton done = Field<ucButton>(box, "btnDone", typeof(NumericBox));
                 done.GetType().GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(done, new object[] { new GestureEventArgs(20, 20) });
 
+                // Only command 35 sets the stand-in's range; the service's read that was under way when its
+                // screen stopped the cyclic reads may still follow it, so the last command is not checked.
                 Assert.Equal(100f, device.LRV);
                 Assert.Equal(500f, device.URV);
-                Assert.Equal(35, device.LastCommand);
                 select.Close();
             }
         }

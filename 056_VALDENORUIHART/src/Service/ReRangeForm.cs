@@ -26,8 +26,11 @@ namespace VALDENOR.UI.HART.Service
             Value = Math.Round(double.Parse(target.ToString()), 7);
             ModalessFormResult = (entity, result) =>
             {
+                // A copy carries the new value, as HartService.SetHartLRV does: a cyclic read of the range
+                // can't change what is sent, and the cached parameter keeps the device's value until the
+                // reply brings the new one (a refused range leaves it).
                 if (result)
-                    WriteParam(_target, Value.ToString());
+                    WriteParam(_target.Clone(), Value.ToString());
             };
         }
 
