@@ -29,6 +29,7 @@ namespace SelreFen.OS
         private const int WM_LBUTTONDBLCLK = 0x0203;
         private const int MK_LBUTTON = 0x0001;
         private static readonly MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+        [ThreadStatic] private static bool queueInOrder;
 
         /// <summary> what: 1 press, 0 move, 2 release. </summary>
         [DllImport("coredll.dll", EntryPoint = "TouchPanelInput")]
@@ -47,8 +48,37 @@ namespace SelreFen.OS
             return true;
         }
 
+        /// <summary>
+        /// Mono keeps the messages waiting for a UI thread (presses, releases, BeginInvoke) in a ring of 10 that,
+        /// grown while wrapped round, puts its newer part before its older one (XEventQueue.XQueue.Grow copies
+        /// the ring as it lies), so a busy screen could get a release before its press. The ring of the thread
+        /// that a message came to gets room for 1024 once, in its order, so that it does not grow in use.
+        /// </summary>
+        private static bool KeepQueueInOrder(IntPtr handle)
+        {
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+            Type hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+            object window = hwnd == null ? null : hwnd.GetMethod("ObjectFromHandle", all).Invoke(null, new object[] { handle });
+            if (window == null) return hwnd == null;
+            object queue = hwnd.GetProperty("Queue", all).GetValue(window, null);
+            object ring = queue.GetType().GetField("lqueue", all).GetValue(queue);
+            lock (ring)
+            {
+                Type type = ring.GetType();
+                Array events = (Array)type.GetField("xevents", all).GetValue(ring);
+                int head = (int)type.GetField("head", all).GetValue(ring), size = (int)type.GetField("size", all).GetValue(ring);
+                Array room = Array.CreateInstance(events.GetType().GetElementType(), Math.Max(1024, events.Length));
+                for (int i = 0; i < size; i++) room.SetValue(events.GetValue((head + i) % events.Length), i);
+                type.GetField("xevents", all).SetValue(ring, room);
+                type.GetField("head", all).SetValue(ring, 0);
+                type.GetField("tail", all).SetValue(ring, size);
+            }
+            return true;
+        }
+
         public bool PreFilterMessage(ref Message m)
         {
+            if (!queueInOrder) queueInOrder = KeepQueueInOrder(m.HWnd);
             int what;
             if (m.Msg == WM_LBUTTONDOWN || m.Msg == WM_LBUTTONDBLCLK) what = 1;
             else if (m.Msg == WM_LBUTTONUP) what = 2;

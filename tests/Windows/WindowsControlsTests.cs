@@ -83,6 +83,28 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void MessagesWaitingForABusyScreenComeInTheirOrder()
+        {
+            ucButton button = new ucButton();
+            button.Size = new Size(200, 60);
+            using (Form form = Host(button))
+            {
+                // Once some have come, a busy screen's backlog (presses, releases, updates) outgrows the ring
+                // that Mono keeps them in, wrapped round.
+                List<int> expected = new List<int>(), came = new List<int>();
+                for (int i = 0; i < 500; i++)
+                {
+                    int n = i;
+                    expected.Add(n);
+                    form.BeginInvoke((MethodInvoker)delegate { came.Add(n); });
+                    if (i == 2) PumpUntil(() => came.Count == 3);
+                }
+                PumpUntil(() => came.Count == 500);
+                Assert.Equal(expected, came);
+            }
+        }
+
+        [Fact]
         public void DragFromAButtonTurnsTheFlipTabControlToTheNextPage()
         {
             ucFlipTabControl tabs = new ucFlipTabControl();
