@@ -44,9 +44,12 @@ HOME="$PWD" XDG_CACHE_HOME="$CACHE" \
 MONO_IOMAP=all LD_PRELOAD="$OUT/libwinpath.so $OUT/libptymodem.so $OUT/libdeviceclock.so" LD_LIBRARY_PATH="$OUT" mono "$OUT/$PROGRAM" "$@" &
 MONO=$!
 # A SIGTERM or Ctrl-C to this script ends the program, then the stand-ins.
-trap 'kill -TERM $MONO 2>/dev/null' TERM INT
+trap 'STOP=1; kill -TERM $MONO 2>/dev/null' TERM INT
 wait $MONO; RC=$?
 while kill -0 $MONO 2>/dev/null; do wait $MONO; RC=$?; done
+# Otherwise the device stays on while a program that the program started runs (App.Updater ends it to update it).
+started() { for P in $(pgrep -x 'mono|mono-sgen'); do case " $PIDS " in *" $P "*) ;; *) grep -qzxF "VALDENOR_CLOCK=$VALDENOR_CLOCK" /proc/$P/environ 2>/dev/null && return 0;; esac; done; return 1; }
+while [ -z "$STOP" ] && started; do sleep 1; done
 [ -n "$PIDS" ] && kill $PIDS 2>/dev/null
 # Until the socats have removed their links, a start right after this one would take them as its own ports.
 wait $PIDS 2>/dev/null

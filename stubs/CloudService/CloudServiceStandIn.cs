@@ -155,12 +155,14 @@ namespace VALDENOR.Stubs.CloudService
                     device.Followers.Add(new DeviceFollowedInfo { UserName = reply.UserAccount, Email = reply.UserAccount, Follow = true, UserID = reply.SourceID });
                     device.Organization = pairing.OrganizationName;
                     Console.WriteLine(id + ": followed by " + reply.UserAccount);
-                    Send(id, MessageType.Relation, serializer.Serialize(new RelationChangeModel { Refresh = true }));
                 }
             }
             Console.WriteLine(id + ": " + method + (done ? string.Empty : " refused"));
             if (response == null) response = new MQResponse<bool>(done, done ? ResponseCode._200 : ResponseCode.Error);
             client.Publish(string.Format("@@/{0}/{1}/200", type, id), serializer.Serialize(request[2], response), 0, false);
+            // The relation changes once the device has its answer: a refresh it asks for while it still waits would take that answer.
+            if (method == ClientWrapper.MQ_METHOD_NAME_QRCODE && done && ((QRCodeAddDeviceResponseModel)request[5]).IsAllowed)
+                Send(id, MessageType.Relation, serializer.Serialize(new RelationChangeModel { Refresh = true }));
         }
 
         private void SeeLiveData(LiveDataSeen live)

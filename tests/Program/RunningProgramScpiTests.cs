@@ -27,19 +27,28 @@ namespace VALDENOR.Tests {
             return null;
         }
 
+        static readonly string Bin = Path.GetDirectoryName(typeof(RunningProgramScpiTests).Assembly.Location);
+
+        /// <summary>
+        /// Starts the program in the working folder dir. The external module is the RS232 port
+        /// (ExternalModuleType.SerialPort); start.sh gives COM1: a pseudo-terminal whose other end is COM1.device.
+        /// </summary>
+        static Process Start(string dir) {
+            string profiles = Path.Combine(dir, "FlashDisk/VALDENOR/userdata/Profiles");
+            Directory.CreateDirectory(profiles);
+            File.WriteAllText(Path.Combine(profiles, "VALDENOR.Host"), "[Host]\r\nExternalModule=2\r\nSerialNumber=RUN01\r\n");
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Bin, "../../stubs/start.sh") + "\" VALDENOR.exe") { UseShellExecute = false, WorkingDirectory = dir };
+            psi.EnvironmentVariables.Remove("LD_PRELOAD");
+            Process program = Process.Start(psi);
+            for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "COM1.device")); i++) Thread.Sleep(100);
+            return program;
+        }
+
         [Fact]
         public void RemoteClientOnTheRs232PortIsAnsweredByTheRunningProgram() {
             string dir = Path.Combine(Path.GetTempPath(), "valdenor-run-" + Guid.NewGuid().ToString("N"));
-            string profiles = Path.Combine(dir, "FlashDisk/VALDENOR/userdata/Profiles");
-            Directory.CreateDirectory(profiles);
-            // The external module is the RS232 port (ExternalModuleType.SerialPort); start.sh gives
-            // COM1: a pseudo-terminal whose other end is COM1.device.
-            File.WriteAllText(Path.Combine(profiles, "VALDENOR.Host"), "[Host]\r\nExternalModule=2\r\nSerialNumber=RUN01\r\n");
-            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Path.GetDirectoryName(GetType().Assembly.Location), "../../stubs/start.sh") + "\" VALDENOR.exe") { UseShellExecute = false, WorkingDirectory = dir };
-            psi.EnvironmentVariables.Remove("LD_PRELOAD");
-            Process program = Process.Start(psi);
+            Process program = Start(dir);
             try {
-                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "COM1.device")); i++) Thread.Sleep(100);
                 using (SerialPort remote = new SerialPort(Path.Combine(dir, "COM1.device")) { ReadTimeout = 1000, NewLine = "\r" }) {
                     remote.Open();
                     Assert.Equal("'RUN01',VALDENOR-HOST " + typeof(VALDENOR.SCPI.SCPICommand).Assembly.GetName().Version, Ask(remote, "*IDN?", "'RUN01'"));
@@ -71,6 +80,31 @@ namespace VALDENOR.Tests {
                     Process.Start("kill", "-TERM " + program.Id).WaitForExit();
                     program.WaitForExit(20000);
                 }
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void AnUpdaterThatEndsTheProgramAppliesItsPackageBeforeTheDeviceGoesOff() {
+            string dir = Path.Combine(Path.GetTempPath(), "valdenor-run-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "pkg/Application"));
+            File.WriteAllText(Path.Combine(dir, "pkg/Application/VALDENOR.exe"), "new");
+            Process program = Start(dir);
+            try {
+                using (SerialPort remote = new SerialPort(Path.Combine(dir, "COM1.device")) { ReadTimeout = 1000, NewLine = "\r" }) {
+                    remote.Open();
+                    Assert.NotNull(Ask(remote, "*IDN?", "'"));
+                    // Started as the update screens start it, the updater ends the program, then copies
+                    // the package to the backup slot and makes it the one the device boots.
+                    remote.Write("PROG:RUN \"" + Path.GetFullPath(Path.Combine(Bin, "../../out/App.Updater.exe")) +
+                        "\",\"ServicePath=pkg;RootPath=FlashDisk/VALDENOR;ShowResult=False;NeedComfirm=False\"\r\n");
+                }
+                Assert.True(program.WaitForExit(120000));
+                Assert.Equal("new", File.ReadAllText(Path.Combine(dir, "FlashDisk/VALDENOR/boot_b/VALDENOR.exe")));
+                Assert.Contains("\"slots\":[{\"active\":\"False\"", File.ReadAllText(Path.Combine(dir, "FlashDisk/VALDENOR/boot.data")));
+            } finally {
+                if (!program.HasExited) Process.Start("kill", "-TERM " + program.Id).WaitForExit();
+                program.WaitForExit(20000);
                 Directory.Delete(dir, true);
             }
         }

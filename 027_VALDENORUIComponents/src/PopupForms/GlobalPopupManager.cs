@@ -90,7 +90,14 @@ namespace VALDENOR.UI.Components.PopupForms
             _resultTimer.Tick += new EventHandler(resultTimer_Tick);
             _resultTimer.Enabled = true;
             InitializedEvent.Set();
-            Application.Run();
+            // Mono's X11 driver adds an expose of any thread's window on whichever GUI thread reads the
+            // X events, unlocked: one read here while the window's own thread paints can throw out of the
+            // loop (Hwnd.AddInvalidArea). A popup's own exceptions never leave it, so the loop goes on.
+            while (true)
+            {
+                try { Application.Run(); break; }
+                catch (Exception) { }
+            }
             _resultTimer.Dispose();
             _invoker.Dispose();
             _invoker = null;
