@@ -24,7 +24,7 @@ namespace VALDENOR.Tests
                 xdotool.WaitForExit();
         }
 
-        static void Pump(int ms, Func<bool> done)
+        internal static void Pump(int ms, Func<bool> done)
         {
             for (int i = 0; i < ms / 20 && !done(); i++)
             {
@@ -33,7 +33,7 @@ namespace VALDENOR.Tests
             }
         }
 
-        static Process StartWindowManager()
+        internal static Process StartWindowManager()
         {
             string standIns = Path.Combine(Path.GetDirectoryName(typeof(FormActivationTests).Assembly.Location), "../../out/DeviceStandIns.exe");
             Process manager = Process.Start(new ProcessStartInfo("mono", "\"" + standIns + "\" WindowManager") { UseShellExecute = false });
@@ -145,6 +145,52 @@ namespace VALDENOR.Tests
                 }); };
                 screen.ShowDialog();
                 Assert.True(menuActive);
+            }
+            finally
+            {
+                manager.Kill();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A splash's activation with the window manager stand-in, in a process of its own: Mono keeps the
+    /// window it last took for the active one after the window manager has gone.
+    /// </summary>
+    public class SplashActivationTests
+    {
+        [Fact]
+        public void FormShownAfterASplashClosesStaysOpen()
+        {
+            // Started before any form, as the program does.
+            GlobalPopupManager.Start();
+            Assert.True(GlobalPopupManager.InitializedEvent.WaitOne(5000, false));
+            Process manager = FormActivationTests.StartWindowManager();
+            try
+            {
+                bool open = false;
+                ucForm screen = new ucForm();
+                // A full-screen sub-form (the re-range choice), then a tap on it: a splash while the device is
+                // read, closed, and the number entry shown.
+                screen.Shown += delegate { screen.BeginInvoke((MethodInvoker)delegate
+                {
+                    FormActivationTests.Pump(1000, () => false);
+                    ucModalessForm select = new ucModalessForm();
+                    select.ClientSize = new Size(800, 800);
+                    select.Show();
+                    FormActivationTests.Pump(1000, () => false);
+                    GlobalPopupManager.CloseSplashingPopup(GlobalPopupManager.ShowSplashingPopup("Reading", "HART"));
+                    ucModalessForm entry = new ucModalessForm();
+                    entry.ClientSize = new Size(800, 800);
+                    entry.Show();
+                    FormActivationTests.Pump(1500, () => false);
+                    open = !entry.IsDisposed && entry.Visible;
+                    if (open) entry.Close();
+                    select.Close();
+                    screen.DialogResult = DialogResult.Cancel;
+                }); };
+                screen.ShowDialog();
+                Assert.True(open);
             }
             finally
             {

@@ -319,13 +319,31 @@ namespace VALDENOR.UI.Components.PopupForms
         {
             if (WorkingThread == null || !WorkingThread.IsAlive)
                 return;
+            ucForm closed = null;
             Invoke(delegate
             {
                 ucForm current;
                 lock (_lock) _popups.TryGetValue(id, out current);
-                if (current != null)
-                    CloseOnWorker(id, current);
+                closed = current;
             });
+            if (closed == null)
+                return;
+            // On CE the popup's show and close hand the activation over at once, and the caller's forms have
+            // theirs before the close returns. Through the window manager (an X display's) it comes later: a
+            // form that the caller shows next would be taken for closed by the late activation of the form
+            // beneath (ucModalessForm.OnActivated). So with a window manager (a form is active), a UI thread
+            // closes an active popup, waits until another form is active and handles that activation first.
+            bool takesActivation = Thread.CurrentThread != WorkingThread && Application.MessageLoop && Form.ActiveForm != null;
+            for (int i = 0; takesActivation && i < 50 && Form.ActiveForm != closed; i++)
+                Thread.Sleep(10);
+            Invoke(delegate { CloseOnWorker(id, closed); });
+            for (int i = 0; takesActivation && i < 50 && Form.ActiveForm == null; i++)
+                Thread.Sleep(10);
+            for (int i = 0; takesActivation && i < 3; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
         }
     }
 }
