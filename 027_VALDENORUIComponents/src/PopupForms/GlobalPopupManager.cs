@@ -319,13 +319,8 @@ namespace VALDENOR.UI.Components.PopupForms
         {
             if (WorkingThread == null || !WorkingThread.IsAlive)
                 return;
-            ucForm closed = null;
-            Invoke(delegate
-            {
-                ucForm current;
-                lock (_lock) _popups.TryGetValue(id, out current);
-                closed = current;
-            });
+            ucForm closed;
+            lock (_lock) _popups.TryGetValue(id, out closed);
             if (closed == null)
                 return;
             // On CE the popup's show and close hand the activation over at once, and the caller's forms have
