@@ -33,7 +33,7 @@ namespace VALDENOR.Tests
             }
         }
 
-        internal static Process StartWindowManager()
+        static Process StartWindowManager()
         {
             string standIns = Path.Combine(Path.GetDirectoryName(typeof(FormActivationTests).Assembly.Location), "../../out/DeviceStandIns.exe");
             Process manager = Process.Start(new ProcessStartInfo("mono", "\"" + standIns + "\" WindowManager") { UseShellExecute = false });
@@ -85,31 +85,23 @@ namespace VALDENOR.Tests
             Assert.Equal(DialogResult.Yes, answer);
         }
 
-        [Fact]
-        public void MenuShownOnADialogAfterItsOwnDialogClosedStaysOpen()
+        /// <summary>
+        /// Runs body in a full-screen dialog's own loop (the dialog is handed in), with the window manager
+        /// stand-in, then closes the dialog.
+        /// </summary>
+        internal static void OnScreenWithWindowManager(Action<ucForm> body)
         {
             Process manager = StartWindowManager();
             try
             {
-                bool open = false;
-                ucForm task = new ucForm();
-                // Once the task form's own loop runs: a run's dialog, closed once shown, then the task form's menu.
-                task.Shown += delegate { task.BeginInvoke((MethodInvoker)delegate
+                ucForm screen = new ucForm();
+                screen.Shown += delegate { screen.BeginInvoke((MethodInvoker)delegate
                 {
                     Pump(1000, () => false);
-                    ucForm run = new ucForm();
-                    run.Shown += delegate { run.BeginInvoke((MethodInvoker)delegate { run.DialogResult = DialogResult.OK; }); };
-                    run.ShowDialog();
-                    ucModalessForm menu = new ucModalessForm();
-                    menu.ClientSize = new Size(350, 300);
-                    menu.Show();
-                    Pump(1500, () => false);
-                    open = !menu.IsDisposed && menu.Visible;
-                    if (open) menu.Close();
-                    task.DialogResult = DialogResult.Cancel;
+                    body(screen);
+                    screen.DialogResult = DialogResult.Cancel;
                 }); };
-                task.ShowDialog();
-                Assert.True(open);
+                screen.ShowDialog();
             }
             finally
             {
@@ -118,38 +110,46 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void MenuShownOnADialogAfterItsOwnDialogClosedStaysOpen()
+        {
+            bool open = false;
+            // Once the task form's own loop runs: a run's dialog, closed once shown, then the task form's menu.
+            OnScreenWithWindowManager(task =>
+            {
+                ucForm run = new ucForm();
+                run.Shown += delegate { run.BeginInvoke((MethodInvoker)delegate { run.DialogResult = DialogResult.OK; }); };
+                run.ShowDialog();
+                ucModalessForm menu = new ucModalessForm();
+                menu.ClientSize = new Size(350, 300);
+                menu.Show();
+                Pump(1500, () => false);
+                open = !menu.IsDisposed && menu.Visible;
+                if (open) menu.Close();
+            });
+            Assert.True(open);
+        }
+
+        [Fact]
         public void ClosedSubFormHandsActivationToTheMenuBeneath()
         {
-            Process manager = StartWindowManager();
-            try
+            bool menuActive = false;
+            // A menu over a screen, and a sub-form the menu opened.
+            OnScreenWithWindowManager(screen =>
             {
-                bool menuActive = false;
-                ucForm screen = new ucForm();
-                // A menu over a screen, and a sub-form the menu opened.
-                screen.Shown += delegate { screen.BeginInvoke((MethodInvoker)delegate
-                {
-                    Pump(1000, () => false);
-                    ucModalessForm menu = new ucModalessForm();
-                    menu.ClientSize = new Size(800, 264);
-                    menu.Show();
-                    Pump(1000, () => false);
-                    ucModalessForm unit = new ucModalessForm();
-                    unit.ClientSize = new Size(800, 400);
-                    unit.Show();
-                    Pump(1000, () => false);
-                    unit.Close();
-                    Pump(1000, () => false);
-                    menuActive = Form.ActiveForm == menu;
-                    menu.Close();
-                    screen.DialogResult = DialogResult.Cancel;
-                }); };
-                screen.ShowDialog();
-                Assert.True(menuActive);
-            }
-            finally
-            {
-                manager.Kill();
-            }
+                ucModalessForm menu = new ucModalessForm();
+                menu.ClientSize = new Size(800, 264);
+                menu.Show();
+                Pump(1000, () => false);
+                ucModalessForm unit = new ucModalessForm();
+                unit.ClientSize = new Size(800, 400);
+                unit.Show();
+                Pump(1000, () => false);
+                unit.Close();
+                Pump(1000, () => false);
+                menuActive = Form.ActiveForm == menu;
+                menu.Close();
+            });
+            Assert.True(menuActive);
         }
     }
 
@@ -165,37 +165,25 @@ namespace VALDENOR.Tests
             // Started before any form, as the program does.
             GlobalPopupManager.Start();
             Assert.True(GlobalPopupManager.InitializedEvent.WaitOne(5000, false));
-            Process manager = FormActivationTests.StartWindowManager();
-            try
+            bool open = false;
+            // A full-screen sub-form (the re-range choice), then a tap on it: a splash while the device is
+            // read, closed, and the number entry shown.
+            FormActivationTests.OnScreenWithWindowManager(screen =>
             {
-                bool open = false;
-                ucForm screen = new ucForm();
-                // A full-screen sub-form (the re-range choice), then a tap on it: a splash while the device is
-                // read, closed, and the number entry shown.
-                screen.Shown += delegate { screen.BeginInvoke((MethodInvoker)delegate
-                {
-                    FormActivationTests.Pump(1000, () => false);
-                    ucModalessForm select = new ucModalessForm();
-                    select.ClientSize = new Size(800, 800);
-                    select.Show();
-                    FormActivationTests.Pump(1000, () => false);
-                    GlobalPopupManager.CloseSplashingPopup(GlobalPopupManager.ShowSplashingPopup("Reading", "HART"));
-                    ucModalessForm entry = new ucModalessForm();
-                    entry.ClientSize = new Size(800, 800);
-                    entry.Show();
-                    FormActivationTests.Pump(1500, () => false);
-                    open = !entry.IsDisposed && entry.Visible;
-                    if (open) entry.Close();
-                    select.Close();
-                    screen.DialogResult = DialogResult.Cancel;
-                }); };
-                screen.ShowDialog();
-                Assert.True(open);
-            }
-            finally
-            {
-                manager.Kill();
-            }
+                ucModalessForm select = new ucModalessForm();
+                select.ClientSize = new Size(800, 800);
+                select.Show();
+                FormActivationTests.Pump(1000, () => false);
+                GlobalPopupManager.CloseSplashingPopup(GlobalPopupManager.ShowSplashingPopup("Reading", "HART"));
+                ucModalessForm entry = new ucModalessForm();
+                entry.ClientSize = new Size(800, 800);
+                entry.Show();
+                FormActivationTests.Pump(1500, () => false);
+                open = !entry.IsDisposed && entry.Visible;
+                if (open) entry.Close();
+                select.Close();
+            });
+            Assert.True(open);
         }
     }
 }
