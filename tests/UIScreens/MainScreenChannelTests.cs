@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -86,12 +85,10 @@ namespace VALDENOR.Tests
         [Fact]
         public void SnapshotOverlayClosesWhileAModalScreenIsActive()
         {
-            string standIns = Path.Combine(SelreFen.OS.Utility.StartupPath, "..", "..", "out", "DeviceStandIns.exe");
             bool closed = false;
-            using (Process windowManager = Process.Start(new ProcessStartInfo("mono", "\"" + standIns + "\" WindowManager") { UseShellExecute = false }))
+            using (Process windowManager = FormActivationTests.StartWindowManager())
             using (Form screen = new Form())
             {
-                Thread.Sleep(1000);
                 screen.Shown += delegate
                 {
                     ShottingForm overlay = ShottingForm.Entity;

@@ -33,7 +33,7 @@ namespace VALDENOR.Tests
             }
         }
 
-        static Process StartWindowManager()
+        internal static Process StartWindowManager()
         {
             string standIns = Path.Combine(Path.GetDirectoryName(typeof(FormActivationTests).Assembly.Location), "../../out/DeviceStandIns.exe");
             Process manager = Process.Start(new ProcessStartInfo("mono", "\"" + standIns + "\" WindowManager") { UseShellExecute = false });
