@@ -883,8 +883,11 @@ namespace VALDENOR.Module.Channels
         public override void LoadChannelSettings()
         {
             // This always reloads from storage and replaces the cached settings, then reapplies
-            // every function config.
-            _channelSettings = PressureChannelSettings.GetPressureChSettings(this, SN);
+            // every function config. The alarm config is in place before the settings are stored:
+            // another thread that finds them (the main form at start-up) reads IsAlarmEnable.
+            PressureChannelSettings settings = PressureChannelSettings.GetPressureChSettings(this, SN);
+            _CustomAlarmConfig = settings.CustomAlarmConfig;
+            _channelSettings = settings;
             _channelSettings.OnChFuncItemConfigChanged = _channelSetting_OnChFuncItemConfigChanged;
 
             if (_channelSettings != null)
