@@ -23,7 +23,7 @@ namespace VALDENOR.Tests {
         static readonly object initLock = new object();
         static bool initialized;
 
-        static string Ask(string command) {
+        internal static string Ask(string command) {
             lock (initLock) {
                 if (!initialized) { SCPICommand.InitialApplicationCommands(); initialized = true; }
             }

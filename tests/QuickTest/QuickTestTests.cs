@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using SelreFen.Application.Core;
 using SelreFen.Protocols.Ascii;
@@ -28,7 +30,7 @@ namespace VALDENOR.Tests
 {
     /// <summary>
     /// The quick test (057) under Xvfb: a pressure transmitter made on its creation form, tested
-    /// against the pressure module stand-in (input) and a current channel (output), saved and reopened.
+    /// against the pressure module stand-in (input) and a current channel (output), saved, reopened and read over SCPI.
     /// IPM is one module for the whole program, so tests that drive it share the "IPM" collection.
     /// </summary>
     [Collection("IPM")]
@@ -75,8 +77,11 @@ namespace VALDENOR.Tests
             IPM.Entity.SetProcessValues(PressureType.Gauge, value, value, 100);
         }
 
-        [Fact]
-        public void TransmitterQuickTestShowsPassFailPerPointAndIsSavedAndReopened()
+        /// <summary>
+        /// A mA transmitter quick test, made, run, stopped and saved through its forms under a new name, which
+        /// it returns; stopped sees the test form and its running info once the test is stopped, before the save.
+        /// </summary>
+        static string SaveTransmitterQuickTest(Action<QuickTestTypicalForm, TRunningInfo> stopped)
         {
             PressureModuleStandIn device = new PressureModuleStandIn();
             PressureModuleCommand own = ConnectIPM(device);
@@ -107,15 +112,7 @@ namespace VALDENOR.Tests
                         Tap(Field<ucIconButton>(test, "btnRecord"));
                     }
                     test.Stop();
-                    Assert.Equal(RunningState.Finished, info.RunningState);
-                    Assert.False(Field<bool>(test, "_isPassed"));
-
-                    ucTable table = Field<ucTable>(test, "_dataTable");
-                    Color alarm = Field<Color>(test, "_alarmColor");
-                    Assert.Equal(3, table.Rows.Count);
-                    Assert.NotEqual(alarm, table[0][2].ForeColor);
-                    Assert.NotEqual(alarm, table[1][2].ForeColor);
-                    Assert.Equal(alarm, table[2][2].ForeColor);
+                    stopped(test, info);
 
                     using (SaveInfoForm save = new SaveInfoForm(info, false))
                     {
@@ -131,6 +128,24 @@ namespace VALDENOR.Tests
             {
                 typeof(PressureModule).GetProperty("PMCommand").SetValue(IPM.Entity, own, null);
             }
+            return name;
+        }
+
+        [Fact]
+        public void TransmitterQuickTestShowsPassFailPerPointAndIsSavedAndReopened()
+        {
+            string name = SaveTransmitterQuickTest((test, info) =>
+            {
+                Assert.Equal(RunningState.Finished, info.RunningState);
+                Assert.False(Field<bool>(test, "_isPassed"));
+
+                ucTable table = Field<ucTable>(test, "_dataTable");
+                Color alarm = Field<Color>(test, "_alarmColor");
+                Assert.Equal(3, table.Rows.Count);
+                Assert.NotEqual(alarm, table[0][2].ForeColor);
+                Assert.NotEqual(alarm, table[1][2].ForeColor);
+                Assert.Equal(alarm, table[2][2].ForeColor);
+            });
 
             List<DIQuickTestResultHeader> headers = QuickTestResultTableManager.LoadResults(0, QuickTestResultTableManager.GetResultCount());
             DIQuickTestResultHeader header = headers.Find(h => h.Name == name);
@@ -143,6 +158,20 @@ namespace VALDENOR.Tests
                 Assert.Equal("20.1", reopened.PointTable[3][1].Text.Substring(0, 4));
                 Assert.Equal(ThemesManager.Theme.AlarmTextClr, reopened.PointTable[3][2].ForeColor);
             }
+        }
+
+        [Fact]
+        public void SavedTransmitterQuickTestIsAnsweredOverSCPIAsItsCsvLengthAndBytes()
+        {
+            string name = SaveTransmitterQuickTest((test, info) => { });
+            Guid id = QuickTestResultTableManager.LoadResults(0, QuickTestResultTableManager.GetResultCount()).Find(h => h.Name == name).ID;
+
+            string length = SCPICommandTests.Ask("DAT:LENG? QUICK,QUICK," + id);
+            byte[] csv = File.ReadAllBytes(VALDENOR.Core.FilePath.CsvTempDirectory + "\\" + id + ".csv");
+            Assert.Equal(csv.Length.ToString(), length);
+            Assert.StartsWith(Convert.ToBase64String(csv) + ",", SCPICommandTests.Ask("DAT:DAT? QUICK,DATA," + id + ",0," + csv.Length));
+            Assert.Contains(name, Encoding.UTF8.GetString(csv));
+            Assert.Contains(",20.1", Encoding.UTF8.GetString(csv));
         }
     }
 }

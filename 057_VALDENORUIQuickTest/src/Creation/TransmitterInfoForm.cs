@@ -161,6 +161,12 @@ namespace VALDENOR.UI.QuickTest.Creation
                 null, Guid.Empty, 0, key, _pressureType,
                 _category == TransmitterCategory.HART ? TransmitterType.HART : TransmitterType.Analog, hartType);
             RefTask = new TTask(instrument);
+            RefTask.Instrument.Settings = new InstrumentSettings();
+            RefTask.Instrument.Settings.PType = (int)_pressureType;
+            RefTask.Instrument.Settings.InputRangeText = _range.RangeText;
+            RefTask.Instrument.Settings.OutputRangeText = _outputRange.RangeText;
+            RefTask.Instrument.Settings.Function = StringsManager.GetString(XferFunType.Linear.GetEnumDescription());
+            RefTask.Instrument.Settings.Accuracy = _accuracy;
 
             _settings.InputLRV = _range.LRV;
             _settings.InputURV = _range.URV;
