@@ -27,6 +27,9 @@ namespace VALDENOR.UI.Base
 
         public ucElectricChannel()
         {
+            // SuspendLayout makes the view's window, so it is made at the size main screen 1 gives the
+            // view (as the pressure channel's view does).
+            Size = new Size(800, 230);
             SuspendLayout();
             // The view paints the main screen's back colour, so nothing under it shows through.
             BackColor = VALDENOR.Resources.ThemesManager.Theme.MainScreenBackColor;

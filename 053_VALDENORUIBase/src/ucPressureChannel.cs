@@ -41,6 +41,10 @@ namespace VALDENOR.UI.Base
         public ucPressureChannel(PressureChannel channel)
         {
             _channel = channel;
+            // SuspendLayout makes the view's window, so it is made at the view's size: under Mono a window
+            // made at the default 150x150 and resized at once can keep a 150x150 client, when another
+            // thread's message loop takes the first size's event in last.
+            Style = ucPressureChannelStyle.Main1Mode;
             SuspendLayout();
             // The view paints the main screen's back colour, so nothing under it shows through.
             BackColor = ThemesManager.Theme.MainScreenBackColor;
@@ -60,7 +64,6 @@ namespace VALDENOR.UI.Base
             lblUnit.IsForwardingClickToParent = true;
             lblUnit.Transparent = false;
             lblUnit.Parent = this;
-            Style = ucPressureChannelStyle.Main1Mode;
             ResumeLayout(false);
             ShowReading();
             _channel.OnProcessValueChanged += new OnProcessValueChangedEventHandler(channel_OnProcessValueChanged);
