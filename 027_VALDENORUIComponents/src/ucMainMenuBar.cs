@@ -34,11 +34,12 @@ namespace VALDENOR.UI.Components
         /// </summary>
         public ucMainMenuBar(int pageCount, int pageIndex, Image menuImage)
         {
-            SuspendLayout();
             bool paged = pageCount > 1;
             int height = ButtonHeight + (paged ? IndicatorHeight : 0);
             this.Location = new Point(0, 800 - height);
+            // Sized before SuspendLayout makes the window, as the channel views are.
             this.Size = new Size(800, height);
+            SuspendLayout();
             this.BackColor = ThemesManager.Theme.BackColor;
 
             pageIndicator = new ucPageIndicator();
