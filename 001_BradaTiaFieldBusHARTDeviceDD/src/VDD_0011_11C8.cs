@@ -492,12 +492,16 @@ namespace BradaTia.FieldBus.HART.Device.DD
         private HartError WriteBiasValue(float value)
         {
             // These two reads must come first: the bias field and v both feed the new bias below.
-            // The error results of both reads are not checked here.
-            this.ReadBiasValue();
+            // If either read fails, its error is returned and nothing is written.
+            HartError err = this.ReadBiasValue();
+            if (err != HartError.NoError)
+                return err;
             float v;
             // The reading is fetched live (true) so the correction is based on the present input,
             // not on a cached value.
-            this.ReadPV(true, out v);
+            err = this.ReadPV(true, out v);
+            if (err != HartError.NoError)
+                return err;
             this._iSensor_Trim_Single_Point_01.Status = HValueStatus.Reading;
             List<byte> param = new List<byte>();
             param.Add(0x05);
