@@ -792,13 +792,16 @@ namespace BradaTia.FieldBus.HART.Device.DD
         {
             set
             {
-                // Restoring sets trim mode 0 and then writes a zero single-point bias through
-                // WriteBiasValue. That call restores the mode again and converts 0 relative to the
-                // live reading, so the result is not a raw zero offset.
+                // Restoring sets trim mode 0 and then writes a raw zero single-point bias
+                // directly, without converting it relative to the live reading.
                 HartError error = SetTrimMode(1, 0);
                 ManagerPropertyHartError("SensorTrimRestore01", error, true);
 
-                SensorTrimSinglePoint01 = 0;
+                _iSensor_Trim_Single_Point_01.Status = HValueStatus.Undefined;
+                var parameters = new List<byte> { 24, 10 };
+                parameters.AddRange(Hart.FloatToBytes(0f));
+                error = SendCommand(171, parameters.ToArray());
+                ManagerPropertyHartError("SensorTrimRestore01", error, true);
             }
         }
 
@@ -809,7 +812,11 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 HartError error = SetTrimMode(2, 0);
                 ManagerPropertyHartError("SensorTrimRestore02", error, true);
 
-                SensorTrimSinglePoint02 = 0;
+                _iSensor_Trim_Single_Point_02.Status = HValueStatus.Undefined;
+                var parameters = new List<byte> { 25, 10 };
+                parameters.AddRange(Hart.FloatToBytes(0f));
+                error = SendCommand(171, parameters.ToArray());
+                ManagerPropertyHartError("SensorTrimRestore02", error, true);
             }
         }
 
