@@ -125,8 +125,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 // 设置“传感器微调”模式
                 reqMagic = new byte[1] {1};
                 err = SendCommand(N, reqMagic);
-                // Warnings count as success here; any other error returns at once and leaves the
-                // device in trim mode, since the exit command is skipped.
+                // Warnings count as success here; any other error returns at once.
                 if (!err.IsNoError && !err.IsWarning)
                 {
                     return err;
@@ -144,6 +143,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 err = SendCommand(82, bytesReq);
                 if (!err.IsNoError && !err.IsWarning)
                 {
+                    SendCommand(N, new byte[1]);
                     return err;
                 }
 
@@ -184,6 +184,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 err = SendCommand(82, bytesReq);
                 if (!err.IsNoError && !err.IsWarning)
                 {
+                    SendCommand(N, new byte[1]);
                     return err;
                 }
 
