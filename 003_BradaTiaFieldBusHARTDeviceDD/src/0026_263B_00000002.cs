@@ -745,6 +745,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
             // Response code 8 from command 48 is checked before the status bits, so it wins over
             // any trim bit. The error is tagged with command 48, the others with command 82.
+            if (!err.IsNoError && !err.IsWarning && resCode != 8)
+                return err;
             if (resCode == 8)
             {
                 err = new HartCommandError(48, 0x0A);
@@ -820,6 +822,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 }
 
                 // Response code 8 is checked before the status bits, as in the lower trim.
+                if (!err.IsNoError && !err.IsWarning && resCode != 8)
+                    return err;
                 if (resCode == 8)
                 {
                     err = new HartCommandError(48, 0x0A);
