@@ -178,9 +178,9 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 _iSensor_Value_01.Value = Hart.BytesToFloat(rcvFrame.Data, 2);
                 _iSensor_Value_01.Status = HValueStatus.Good;
 
-                // Both units come from byte 1, which is the first slot's unit code; the second
-                // slot's unit byte at offset 7 is not read.
-                _iSensor_Unit_02.Value = rcvFrame.Data[1];
+                // The first unit comes from byte 1 and the second from byte 7, the second slot's
+                // unit code.
+                _iSensor_Unit_02.Value = rcvFrame.Data[7];
                 _iSensor_Unit_02.Status = HValueStatus.Good;
 
                 _iSensor_Value_02.Value = Hart.BytesToFloat(rcvFrame.Data, 8);
@@ -1506,6 +1506,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                             err = new HartCommandError(0x30, 10);
                             err.Message = "Trim_Update_Too_Long";
                         }
+                        else if (!err.IsNoError && !err.IsWarning)
+                        {
+                            return err;
+                        }
                         else if ((trimResult & 0x08) == 0x08)
                         {
                             err = new HartCommandError(0x8f, 10);
@@ -1518,8 +1522,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         }
                         else
                         {
-                            // Any other outcome, including a non-command error from command 48
-                            // that leaves respCode at 0, is reported as success.
+                            // Any other outcome with no trim status bit set is reported as
+                            // success.
                             err = HartError.NoError;
                         }
                         return err;
@@ -1616,6 +1620,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         {
                             err = new HartCommandError(0x30, 10);
                             err.Message = "Trim_Update_Too_Long";
+                        }
+                        else if (!err.IsNoError && !err.IsWarning)
+                        {
+                            return err;
                         }
                         else if ((trimResult & 0x08) == 0x08)
                         {
