@@ -1396,6 +1396,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 {
                     cmd48_ResCode = (err as HartCommandError).ResCode;
                 }
+                else
+                {
+                    return err;
+                }
                 // Command 48 response code 0x08 is reported as Trim_Update_Too_Long. Otherwise
                 // status bit 0x08, then bit 0x10, is checked, in that priority order.
                 if (cmd48_ResCode == 0x08)
@@ -1417,7 +1421,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 else
                 {
                     // A non-error result from command 48 with neither bit set counts as success,
-                    // even if command 48 returned some other error.
+                    // even if command 48 returned some other response code.
                     err = HartError.NoError;
                 }
                 return err;
@@ -1495,6 +1499,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 else if (err is HartCommandError)
                 {
                     cmd48_ResCode = (err as HartCommandError).ResCode;
+                }
+                else
+                {
+                    return err;
                 }
                 if (cmd48_ResCode == 0x08)
                 {
