@@ -927,14 +927,13 @@ namespace BradaTia.FieldBus.HART.Device.DD
             string limitNameLower = "SensorLowerLimit01";
             HartError err = HartError.NoError;
             // Reading both limit properties sends two device reads, and their errors go through
-            // ManagerPropertyHartError. The strings are kept only in locals, so trimInfo ends up
-            // holding two empty strings, lrv and urv keep the base values, and the method returns
-            // true.
+            // ManagerPropertyHartError. trimInfo holds the upper limit, then the lower limit, as
+            // strings; lrv and urv keep the base values, and the method returns true.
             limitName = this.SensorTrimUpperLimit01.ToString().Trim();
             limitNameLower = this.SensorTrimLowerLimit01.ToString().Trim();
             string[] patchTrimInfo = new string[2];
-            patchTrimInfo[0] = SensorLowerTrimPointString;
-            patchTrimInfo[1] = SensorUpperTrimPointString;
+            patchTrimInfo[0] = limitName;
+            patchTrimInfo[1] = limitNameLower;
             trimInfo = patchTrimInfo;
 
             result = true;
