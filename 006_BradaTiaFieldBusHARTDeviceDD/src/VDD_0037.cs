@@ -61,9 +61,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 int cmdId = 172;
                 byte[] dataReq = new byte[1];
                 dataReq[0] = value;
-                // The result is discarded, so a failed transmission does not throw, unlike the
-                // trim-restore of VDD_0037.
-                SendCommand((byte)cmdId, dataReq);
+                // A failed transmission throws, as the trim-restore of VDD_0037 does.
+                HartError err = SendCommand((byte)cmdId, dataReq);
+                if (!HartError.IsNullOrNoError(err))
+                    throw new HartException(err);
             }
         }
         #endregion Command 172
@@ -139,9 +140,11 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 int cmdId = 172;
                 byte[] dataReq = new byte[1];
                 dataReq[0] = value;
-                // The result of SendCommand is discarded, so a failed trim-restore raises nothing
-                // here, unlike the low and high trim points of this class.
-                SendCommand((byte)cmdId, dataReq);
+                // A failed trim-restore throws here, as the low and high trim points of this
+                // class do.
+                HartError err = SendCommand((byte)cmdId, dataReq);
+                if (!HartError.IsNullOrNoError(err))
+                    throw new HartException(err);
             }
         }
     }
