@@ -1656,7 +1656,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
             }
             catch (Exception)
             {
-                hasGeted = true;
+                hasGeted = false;
+                trimInfo = null;
             }
             return hasGeted;
         } 
