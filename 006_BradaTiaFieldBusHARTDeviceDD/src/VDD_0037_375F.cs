@@ -1764,8 +1764,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
         /// <summary>
         /// Fills trimInfo with five strings in the order lower-min, lower-max, upper-min,
         /// upper-max, min-span, and returns true only when lower-min and upper-max are both
-        /// numbers. Anything thrown while reading returns true with trimInfo left null, so callers
-        /// must check trimInfo as well as the result.
+        /// numbers. Anything thrown while reading returns false with trimInfo left null.
         /// </summary>
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
@@ -1912,9 +1911,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
             }
             catch (Exception)
             {
-                // An exception still reports trim information as present, while trimInfo stays
-                // null.
-                hasTrimInfo = true;
+                // An exception reports no trim information, and trimInfo stays null.
+                hasTrimInfo = false;
             }
 
             return hasTrimInfo;
