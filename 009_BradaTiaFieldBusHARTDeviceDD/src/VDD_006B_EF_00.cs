@@ -67,11 +67,12 @@ namespace BradaTia.FieldBus.HART.Device.DD
             byte vType = 0xff;
             byte vWire = 0xff;
 
-            // Only one fallback applies: with the type not Good, vWire stays 0xff; with the wire
-            // not Good, vType stays 0xff. Both cached values are sent only when both are Good.
+            // Type and wire each fall back to their property when the cached value is not Good;
+            // otherwise the cached value is sent.
             if (!_iSensor_Type_01.IsGood) { vType = SensorType01; }
-            else if (!_iWire_01.IsGood) { vWire = Wires01; }
-            else { vType = _iSensor_Type_01.Value; vWire = _iWire_01.Value; }
+            else { vType = _iSensor_Type_01.Value; }
+            if (!_iWire_01.IsGood) { vWire = Wires01; }
+            else { vWire = _iWire_01.Value; }
 
             _iSensor_Type_01.Status = HValueStatus.Changed;
             _iSensor_Mode.Status = HValueStatus.Changed;
