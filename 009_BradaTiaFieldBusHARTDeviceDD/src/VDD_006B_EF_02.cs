@@ -720,6 +720,12 @@ namespace BradaTia.FieldBus.HART.Device.DD {
         protected HartError ResetTemperatureOffset()
         {
             //C132
+            if (!_iTemperature_Unit.IsGood)
+            {
+                HartError error = ReadSensorInfo();
+                if (error != HartError.NoError)
+                    return error;
+            }
             List<byte> sendData = new List<byte>();
             sendData.Add(_iTemperature_Unit.Value);
             sendData.AddRange(Hart.FloatToBytes(0F));
