@@ -946,14 +946,13 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
-            bool isSuccess = true;
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
 
             // The upper value comes first and the lower second. Callers index by that order.
             trimInfo = new string[2] { urv.ToString(), lrv.ToString() };
 
-            // Reports success even when the base call fails.
-            return isSuccess;
+            // The base call always returns false; a failed read leaves lrv or urv NaN.
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
         #endregion
 
