@@ -132,9 +132,9 @@ namespace App.InitialRegistry
 
             if (identKey != null)
             {
-                // ToString throws if BoardVersion is absent. Main's catch then drops every later
-                // step, including the save.
-                string boardVer = identKey.GetValue("BoardVersion").ToString();
+                // An absent BoardVersion reads as an empty string, so it is treated like any other
+                // board.
+                string boardVer = Convert.ToString(identKey.GetValue("BoardVersion"));
                 RegistryKey dcdKey = Registry.LocalMachine.OpenSubKey(@"Drivers\BuiltIn\USBOTG\Hcd", true);
                 if (dcdKey != null)
                 {
