@@ -116,8 +116,8 @@ namespace App.Updater
 
         /// <summary>
         /// Resends the handshake about every 10 ms while the device powers up and scans incoming
-        /// bytes for a response telegram. The outer loop ends only on the one-second timeout,
-        /// because the inner breaks leave only the byte-reading loop. Returns whether a complete
+        /// bytes for a response telegram. The outer loop ends once a telegram is framed or on the
+        /// one-second timeout. Returns whether a complete
         /// telegram was framed.
         /// </summary>
         public bool HardReset_HandShake(CSTLoaderV2Command command, CRCEntity crcEntity) {
@@ -207,7 +207,7 @@ namespace App.Updater
                 }
 
                 // The one-second limit is checked only here, after each write-and-read pass.
-                if ((DateTime.Now - timeStart).TotalSeconds > 1) {
+                if (responseData != null || (DateTime.Now - timeStart).TotalSeconds > 1) {
                     break;
                 }
             }
@@ -565,10 +565,12 @@ namespace App.Updater
         public static string GetServicePackVersion(string fileName) {
             iVersion version = new iVersion();
 
-            FileStream fs = File.Open(fileName, FileMode.Open);
-            byte[] data = new byte[fs.Length];
-            fs.Read(data, 0, data.Length);
-            fs.Close();
+            byte[] data;
+            using (FileStream fs = File.Open(fileName, FileMode.Open, FileAccess.Read)) {
+                data = new byte[fs.Length];
+                fs.Read(data, 0, data.Length);
+                fs.Close();
+            }
 
             var content = Encoding.ASCII.GetString(data, 0, data.Length);
             // Searches the whole file as ASCII for the first "DPS-EX V" followed by four two-digit
