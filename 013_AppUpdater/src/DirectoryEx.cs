@@ -21,10 +21,9 @@ namespace App.Updater
                     // entry.
                     try
                     {
-                        FileInfo file = new FileInfo(fileSystemEntry);
-                        // Clears read-only on the source file before copying it over an existing
-                        // target.
-                        if ((file.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                        FileInfo file = new FileInfo(destPath + Path.GetFileName(fileSystemEntry));
+                        // Clears read-only on an existing target file before copying over it.
+                        if (file.Exists && (file.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                             file.Attributes = file.Attributes & ~FileAttributes.ReadOnly;
                         File.Copy(fileSystemEntry, destPath + Path.GetFileName(fileSystemEntry), true);
                          
