@@ -746,6 +746,7 @@ namespace App.Updater
                 catch (Exception ex)
                 {
                     Log.WriteLine("Program", "Copy File Exception:" + ex.Message);
+                    throw;
                 }
 
                 Log.WriteLine("Program", "Copy File.");

@@ -15,14 +15,26 @@ namespace App.Updater
             UpdateEntity.UpdateDeviceId(updateInfo.Options.VID, updateInfo.Options.PID);
             UpdateEntity.CopyLogo(updateInfo.ServicePath);
             LanguageHelper.UpdateLanguage(updateInfo.Options.LanguageOption, updateInfo.AppUserDataPath);//语言处理
-            FileOptionHelper.UpdateFileOptions(updateInfo.AppUserDataPath, updateInfo.Options, updateInfo.ServicePath);
-            UpdateEntity.UpdateProfiles(updateInfo.AppUserDataPath, updateInfo.Options);
+            try
+            {
+                FileOptionHelper.UpdateFileOptions(updateInfo.AppUserDataPath, updateInfo.Options, updateInfo.ServicePath);
+            }
+            catch (System.Exception)
+            {
+                // A file of the package's file list could not be copied: nothing more is applied,
+                // and the update is reported failed.
+                updateInfo.AppUpdateResult = UpdateResult.Fail;
+            }
+            if (updateInfo.AppUpdateResult != UpdateResult.Fail)
+            {
+                UpdateEntity.UpdateProfiles(updateInfo.AppUserDataPath, updateInfo.Options);
             
                 updateInfo.AppUpdateResult = UpdateEntity.UpdateApplication(updateInfo.Options.FactoryRestore, updateInfo.AppUserDataPath, updateInfo.ApplicationStartup, updateInfo.TargetApplicationStartup,updateInfo.ServicePath);
 
                 // The CDP module update runs after the application update and gets the whole
                 // updateInfo.
                 updateInfo.CDPModuleUpdateResult = UpdateEntity.UpdateCDPModule(updateInfo);
+            }
              UpdateEntity.DeleteTempLog(updateInfo.AppUserDataPath);
             UpdateEntity.ShowResult(updateInfo);
               Log.WriteLine("Program", "======Update Completed!======");
