@@ -287,20 +287,19 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 byte sensorCmd = rcvFrame.Data[0];
                 if (sensorCmd == 3)
                 {
-                    // Command 81 overwrites the sensor limits from byte 3 and byte 15, not the
-                    // trim-limit values that ReadSensorTrimLimit marks Updating. Those trim-limit
-                    // values are never set Good here.
-                    _iSensor_Lower_Limit_01.Value = Hart.BytesToFloat(rcvFrame.Data, 3);
-                    _iSensor_Lower_Limit_01.Status = HValueStatus.Good;
-                    _iSensor_Upper_Limit_01.Value = Hart.BytesToFloat(rcvFrame.Data, 15);
-                    _iSensor_Upper_Limit_01.Status = HValueStatus.Good;
+                    // Command 81 fills the trim-limit values that ReadSensorTrimLimit marks
+                    // Updating, from byte 3 and byte 15.
+                    _iSensor_Trim_Lower_Limit_01.Value = Hart.BytesToFloat(rcvFrame.Data, 3);
+                    _iSensor_Trim_Lower_Limit_01.Status = HValueStatus.Good;
+                    _iSensor_Trim_Upper_Limit_01.Value = Hart.BytesToFloat(rcvFrame.Data, 15);
+                    _iSensor_Trim_Upper_Limit_01.Status = HValueStatus.Good;
                 }
                 else if (sensorCmd == 4)
                 {
-                    _iSensor_Lower_Limit_02.Value = Hart.BytesToFloat(rcvFrame.Data, 3);
-                    _iSensor_Lower_Limit_02.Status = HValueStatus.Good;
-                    _iSensor_Upper_Limit_02.Value = Hart.BytesToFloat(rcvFrame.Data, 15);
-                    _iSensor_Upper_Limit_02.Status = HValueStatus.Good;
+                    _iSensor_Trim_Lower_Limit_02.Value = Hart.BytesToFloat(rcvFrame.Data, 3);
+                    _iSensor_Trim_Lower_Limit_02.Status = HValueStatus.Good;
+                    _iSensor_Trim_Upper_Limit_02.Value = Hart.BytesToFloat(rcvFrame.Data, 15);
+                    _iSensor_Trim_Upper_Limit_02.Status = HValueStatus.Good;
                 }
             }
             return HartError.NoError;
@@ -1066,11 +1065,12 @@ namespace BradaTia.FieldBus.HART.Device.DD
             // The sensor-type code is split back into measure mode and config type by its high
             // nibble. Example: 0x13 becomes an RTD mode with config type 0x03. For thermocouples,
             // the mode is 0x08 or 0x09, chosen by the cached CJC flag.
+            byte cjc = sensorNo == 2 ? this._iCJC_Type_02.Value : this._iCJC_Type_01.Value;
+            byte wires = sensorNo == 2 ? this._iWire_02.Value : this._iWire_01.Value;
             if (type >= 0x00 && type <= 0x0F)
             {
-                // Both the CJC flag and the wire count are always read from the sensor 1 cache
-                // here, even when sensorNo is 2.
-                measureMode = this._iCJC_Type_01.Value == 0x00 ? (byte)0x08 : (byte)0x09;
+                // The CJC flag and the wire count are read from the cache of the sensor written.
+                measureMode = cjc == 0x00 ? (byte)0x08 : (byte)0x09;
                 configType = type;
             }
             else if (type >= 0x10 && type <= 0x1F)
@@ -1078,15 +1078,15 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 // The wire count is taken from the cached value, so a change of type keeps the
                 // current wiring. Wire index 2 selects 4-wire, 1 selects 3-wire, and any other
                 // value selects 2-wire.
-                measureMode = this._iWire_01.Value == 0x02 ? (byte)TemperatureMeasureMode.Type_RTD_4Wire : 
-                    this._iWire_01.Value == 0x01 ? (byte)TemperatureMeasureMode.Type_RTD_3Wire :
+                measureMode = wires == 0x02 ? (byte)TemperatureMeasureMode.Type_RTD_4Wire : 
+                    wires == 0x01 ? (byte)TemperatureMeasureMode.Type_RTD_3Wire :
                     (byte)TemperatureMeasureMode.Type_RTD_2Wire;
                 configType = (byte)(type - 0x10);
             }
             else if (type >= 0x20 && type <= 0x2F)
             {
-                measureMode = this._iWire_01.Value == 0x02 ? (byte)TemperatureMeasureMode.Type_4Wire_Offset_RTD :
-                   this._iWire_01.Value == 0x01 ? (byte)TemperatureMeasureMode.Type_3Wire_Offset_RTD :
+                measureMode = wires == 0x02 ? (byte)TemperatureMeasureMode.Type_4Wire_Offset_RTD :
+                   wires == 0x01 ? (byte)TemperatureMeasureMode.Type_3Wire_Offset_RTD :
                    (byte)TemperatureMeasureMode.Type_2Wire_Offset_RTD;
                 configType = (byte)(type - 0x20);
             }
@@ -1130,8 +1130,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 this._iS2MeasureMode.Status = this._iSensor_Type_02.Status = HValueStatus.Updating;
             }
 
-            // This uses the same nibble split as WriteSensorType, but configType here is the whole
-            // cached sensor-type code, not the code with its class offset removed. The mV and
+            // This uses the same nibble split as WriteSensorType. configType starts as the whole
+            // cached sensor-type code, and each branch removes its class offset. The mV and
             // Disabled range is sent as 0/0.
             if (configType >= 0x00 && configType <= 0x0F)
             {
@@ -1142,20 +1142,24 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 measureMode = wire == 0x02 ? (byte)TemperatureMeasureMode.Type_RTD_4Wire :
                     wire == 0x01 ? (byte)TemperatureMeasureMode.Type_RTD_3Wire :
                     (byte)TemperatureMeasureMode.Type_RTD_2Wire;
+                configType = (byte)(configType - 0x10);
             }
             else if (configType >= 0x20 && configType <= 0x2F)
             {
                 measureMode = wire == 0x02 ? (byte)TemperatureMeasureMode.Type_4Wire_Offset_RTD :
                 wire == 0x01 ? (byte)TemperatureMeasureMode.Type_3Wire_Offset_RTD :
                 (byte)TemperatureMeasureMode.Type_2Wire_Offset_RTD;
+                configType = (byte)(configType - 0x20);
             }
             else if (configType >= 0x30 && configType <= 0x3F)
             {
                 measureMode = (byte)TemperatureMeasureMode.Type_PoT_4Wire;
+                configType = (byte)(configType - 0x30);
             }
             else if (configType >= 0x40 && configType <= 0x4F)
             {
                 measureMode = (byte)TemperatureMeasureMode.Type_Ohms;
+                configType = (byte)(configType - 0x40);
             }
             else
             {
@@ -1189,10 +1193,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
             }
 
 
-            // The new CJC value is sent only when type is not greater than the cached sensor-type
+            // The new CJC value is sent only when the cached sensor-type code is a thermocouple
             // code. Otherwise nothing is sent and NoError is returned. An unknown CJC type
-            // therefore gives no error.
-            if (type <= configType)
+            // gives no error.
+            if (configType <= 0x0F)
             {
                 // measuremode   8--disabled (INternal CJC), 9-disabled(External CJC) 
                 measureMode = type == 0x00 ? (byte)0x08 : (byte)0x09;
@@ -1378,8 +1382,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
         }
 
         /// <summary>
-        /// The trim-limit values are marked Updating before the send. The matching parser writes
-        /// into the sensor limit fields instead.
+        /// The trim-limit values are marked Updating before the send; the command 81 parser fills
+        /// them.
         /// </summary>
         HartError ReadSensorTrimLimit(int sensorNo)
         {
