@@ -569,8 +569,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
         {
             if (supportSensors.ContainsKey(sensorType))
             {
-                // Type 12 (OHM) is checked before the ranges so that it counts as Resistance. Type
-                // 11 falls through to Error even though it is listed.
+                // Type 12 (OHM) is checked before the ranges so that it counts as Resistance.
                 if (sensorType == 12)
                 {
                     return SensorClass.Resistance;
@@ -583,7 +582,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 {
                     return SensorClass.Thermocouple;
                 }
-                else if (sensorType >=9 && sensorType <=10 || sensorType == 13)
+                else if (sensorType >=9 && sensorType <=11 || sensorType == 13)
                 {
                     return SensorClass.Thermistance;
                 }
