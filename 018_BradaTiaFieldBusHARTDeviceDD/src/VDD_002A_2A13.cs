@@ -894,7 +894,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 // wiring is written again as it is.
                 if (SensorClassType01 != SensorClass.RTD && SensorClassType01 != SensorClass.Ohms)
                 {
-                    if (_iSensor_Class_Type_02.Value > 0)  
+                    if (type > 0)  
                     {
                         Wires01 = 0x05; // diff 2wire
                     }
@@ -905,11 +905,11 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 }
                 else
                 {
-                    if (_iSensor_Class_Type_02.Value > 0)
+                    if (type > 0)
                     {
                         Wires01 = 0x05; // diff 2wire
                     }
-                    else if (_iSensor_Class_Type_02.Value == 0 && iWire_01.Value == 0x05)
+                    else if (type == 0 && iWire_01.Value == 0x05)
                     {
                         Wires01 = 0x02; //2wire
                     }
@@ -924,7 +924,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
                 // When a second sensor is in use, an external Pt100 CJC (0x02 or 0x04) is changed
                 // to Internal (0x01). This matches the reduced list in GetCJCTypeNames.
-                if (_iSensor_Class_Type_02.Value != 0 && (_iCJC_Type_01.Value == 0x02 || _iCJC_Type_01.Value == 0x04))
+                if (type != 0 && (_iCJC_Type_01.Value == 0x02 || _iCJC_Type_01.Value == 0x04))
                 {
                     CJCType01 = 0x01;
                 }
@@ -938,9 +938,17 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
                 float valueMin, valueMax;
                 //读取量程
-                ReadSensorLowerLimit(true, out valueMin);
+                err = ReadSensorLowerLimit(true, out valueMin);
+                if (!(err.IsNoError || err.IsWarning))
+                {
+                    return err;
+                }
 
-                ReadSensorUpperLimit(true, out valueMax);
+                err = ReadSensorUpperLimit(true, out valueMax);
+                if (!(err.IsNoError || err.IsWarning))
+                {
+                    return err;
+                }
 
                 //读取单位
                 byte unit = iPV_Unit_Code.Value;
@@ -1049,8 +1057,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
         }
 
         /// <summary>
-        /// Only the limit transactions 200 to 250 are requested here. For 252, 254 and any other
-        /// number nothing is sent, so those callers get the cached value with NoError.
+        /// The limit transactions 200 to 250 and the single-point offsets 252 and 254 are
+        /// requested here. For any other number nothing is sent and NoError is returned.
         /// </summary>
         private HartError ReadSensorTrimInfo(int transactionNo)
         {
@@ -1080,6 +1088,14 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 case 250:
                     _iSensor_Trim_Upper_Limit_Range.Status = HValueStatus.Pending;
                     err = SendCommand(0x9C, new byte[] { 250 });
+                    break;
+                case 252:
+                    _iSensor_Trim_Single_Point_01.Status = HValueStatus.Pending;
+                    err = SendCommand(0x9C, new byte[] { 252 });
+                    break;
+                case 254:
+                    _iSensor_Trim_Single_Point_02.Status = HValueStatus.Pending;
+                    err = SendCommand(0x9C, new byte[] { 254 });
                     break;
             }
             return err;
