@@ -172,8 +172,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
         /// <summary>
         /// Data[0] echoes the selector sent by ReadSensorTrimInfo, and the float starts at Data[2],
-        /// after one more byte that is skipped. Selectors 252 and 254 are parsed here, but
-        /// ReadSensorTrimInfo sends no request for them.
+        /// after one more byte that is skipped. Selectors 252 and 254 return the single-point
+        /// offsets.
         /// </summary>
         private HartError Command156_ParseData(HartFrame rcvFrame)
         {
@@ -1033,7 +1033,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
         }
 
         /// <summary>
-        /// Only selectors 200 to 250 send a request. Any other number returns NoError and leaves
+        /// Only selectors 200 to 254 send a request. Any other number returns NoError and leaves
         /// the cached value as it was.
         /// </summary>
         private HartError ReadSensorTrimInfo(int transactionNo)
@@ -1064,6 +1064,14 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 case 250:
                     this._iSensor_Trim_Upper_Limit_Range.Status = HValueStatus.IsWriting;
                     error = SendCommand(156, new byte[] { 250 });
+                    break;
+                case 252:
+                    this._iSensor_Trim_Single_Point_01.Status = HValueStatus.IsWriting;
+                    error = SendCommand(156, new byte[] { 252 });
+                    break;
+                case 254:
+                    this._iSensor_Trim_Single_Point_02.Status = HValueStatus.IsWriting;
+                    error = SendCommand(156, new byte[] { 254 });
                     break;
             }
             return error;
