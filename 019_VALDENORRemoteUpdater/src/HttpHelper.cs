@@ -55,9 +55,9 @@ namespace VALDENOR.RemoteUpdater
             else if (endpoint == _httpDownloadingEndpoint)
             {
                 _receiveBuffer.AddRange(data);
-                if (_receiveBuffer.Count >= 204)
+                if (_receiveBuffer.Count >= 4)
                 {
-                    for (int i = 200; i < _receiveBuffer.Count - 4; i++)
+                    for (int i = 0; i <= _receiveBuffer.Count - 4; i++)
                     {
                         if (_receiveBuffer[i] == '\r' && _receiveBuffer[i + 1] == '\n' && _receiveBuffer[i + 2] == '\r' && _receiveBuffer[i + 3] == '\n')
                         {
@@ -66,6 +66,7 @@ namespace VALDENOR.RemoteUpdater
                                 _downloadIndex = i;
                                 _responseEvent.Set();
                             }
+                            break;
                         }
                     }
                 }
