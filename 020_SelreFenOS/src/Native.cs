@@ -491,8 +491,10 @@ namespace SelreFen.OS
         }
         public static IntPtr GetCapture()
         {
-            if (UsingWinCE) return GetCaptureCE(); else return GetFocusWin();
+            if (UsingWinCE) return GetCaptureCE(); else return GetCaptureDesktop();
         }
+        [DllImport("user32.dll", EntryPoint = "GetCapture")]
+        private static extern IntPtr GetCaptureDesktop();
         public static Int32 GetWindowLong(IntPtr hWnd, GWL nItem)
         {
             if (UsingWinCE) return GetWindowLongCE(hWnd, nItem); else return GetWindowLongWin(hWnd, nItem);
@@ -664,7 +666,7 @@ namespace SelreFen.OS
         {
             // Only the upper 32 bits of the arguments are examined.
             Int32 gid_scrolv = (int)(pGi.ullArguments >> 32);
-            if (gid_scrolv == (int)(0) && ~(pGi.dwFlags & 2) != 0)
+            if (gid_scrolv == (int)(0) && (pGi.dwFlags & 2) == 0)
                 return (true);
             else
                 return (false);
