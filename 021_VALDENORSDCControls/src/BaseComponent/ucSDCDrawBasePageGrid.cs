@@ -133,15 +133,13 @@ namespace VALDENOR.SDCControls.BaseComponent
                 SDCDrawBaseDic.Remove(item.ddDrawData.SymbolID);
 
                 // now fix indexes
-                List<UInt32> indexStrings = SDCDrawBaseDic.Keys.ToList();
-                // Walks the key list from the removed position and copies each entry's Index from
-                // SDCItemList at the same position. This relies on the dictionary's key order
-                // matching list order.
-                for (int i = itemIndex; i < indexStrings.Count; i++)
+                // Walks SDCItemList from the removed position and stores each indexed entry's
+                // current list position under its SymbolID.
+                for (int i = itemIndex; i < SDCItemList.Count; i++)
                 {
-                    UInt32 index = indexStrings[i];
-                    if (SDCDrawBaseDic.ContainsKey(index))
-                        SDCDrawBaseDic[index] = (uint)SDCItemList[i].Index;
+                    SDCDrawBaseListItem listEntry = SDCItemList[i];
+                    if (listEntry.ddDrawData != null && SDCDrawBaseDic.ContainsKey(listEntry.ddDrawData.SymbolID))
+                        SDCDrawBaseDic[listEntry.ddDrawData.SymbolID] = (uint)i;
                 }
 
                 item.Dispose();
