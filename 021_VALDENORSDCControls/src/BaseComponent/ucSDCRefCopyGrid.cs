@@ -30,13 +30,14 @@ namespace VALDENOR.SDCControls.BaseComponent
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                // Runs only when components is non-null. HartChannel is used here without a null
-                // check.
-                HartChannel.OnTaredVarChanged -= HartChannel_OnTaredVarChanged;
+                // Removes the handlers from the shared channel and entity whenever disposing.
+                if (HartChannel != null)
+                    HartChannel.OnTaredVarChanged -= HartChannel_OnTaredVarChanged;
                 IPM.Entity.OnProcessValueChanged -= IBM_Entity_OnProcessValueChanged;
-                components.Dispose();
+                if (components != null)
+                    components.Dispose();
             }
             base.Dispose(disposing);
         }
