@@ -51,9 +51,9 @@ namespace VALDENOR.SDCControls.DrawBaseListItem
                 {
                     // Every image row uses Style1. Update always returns false.
                     ItemStyle = Windows.Helper.ListItemStyle.None;
-                    if (string.IsNullOrEmpty(HeadText))
+                    if (string.IsNullOrEmpty(HeadText) && tempDF.GetImageLinkItem() != null)
                     {
-                        // An image with no label takes its linked item's label. This line assumes
+                        // An image with no label takes its linked item's label, when
                         // a linked item exists.
                         HeadText = tempDF.GetImageLinkItem().GetLabel();
                     }
