@@ -131,7 +131,8 @@ namespace VALDENOR.SDCControls.Forms
             try
             {
                 ucModalessFormManager.Clear();
-                DisableSpecificForms(form);
+                if (ucFormManager._SDCFormList.IndexOf(form) >= 0)
+                    DisableSpecificForms(form);
 
                 // A form that is not in the list gives index -1, and the guard then closes
                 // nothing.
@@ -163,7 +164,8 @@ namespace VALDENOR.SDCControls.Forms
             try
             {
                 ucModalessFormManager.Clear();
-                DisableSpecificSubForms(form);
+                if (ucFormManager._SDCFormList.IndexOf(form) >= 0)
+                    DisableSpecificSubForms(form);
 
                 int index = ucFormManager._SDCFormList.IndexOf(form);
                 int count = ucFormManager._SDCFormList.Count - 1;
