@@ -203,6 +203,7 @@ namespace VALDENOR.SDCControls.Forms
             // The cancel flag is passed back by reference so the start-up thread can poll it on
             // every report.
             isUserCancel = IsUserCancel;
+            sdcModuleStartingThread = Thread.CurrentThread;
             // Called from the start-up thread; Invoke blocks it until the UI update finishes,
             // which keeps reports in order.
             this.Invoke(new MethodInvoker(delegate
