@@ -245,11 +245,13 @@ namespace VALDENOR.SDCControls.Forms
 
                         if (imageData != null)
                         {
-                            // The stream is disposed once this block ends, while the Bitmap stays
-                            // in use by the picture box.
+                            // The picture box gets a copy of the decoded Bitmap, which does not
+                            // need the stream, so the stream is disposed once this block ends.
                             using (MemoryStream mstTemp = new MemoryStream(imageData))
                             {
-                                Image image = new Bitmap(mstTemp);
+                                Image image;
+                                using (Bitmap streamImage = new Bitmap(mstTemp))
+                                    image = new Bitmap(streamImage);
                                 sdcPictureBox.Image = image;
 
                                 // Ratios above 1 mean the image is bigger than the panel on that
