@@ -60,12 +60,12 @@ namespace VALDENOR.SDCControls.Forms
             {
                 // Cuts in proportion to the width that fits, then 10 more characters for the
                 // ellipsis; e.g. 60 characters measuring 600 in a 250 width keep 25-10=15.
-                HeadText = HeadText.Substring(0, (int)System.Math.Round(HeadText.Length * widthHead / headSizes.Width) - 10) + "...";
+                HeadText = HeadText.Substring(0, System.Math.Max(0, (int)System.Math.Round(HeadText.Length * widthHead / headSizes.Width) - 10)) + "...";
             }
             if (!string.IsNullOrEmpty(TailText) && (tailSizes.Width > widthTail))
             {
-                TailText = TailText.Substring(0, (int)System.Math.Round(
-                                TailText.Length * widthTail / tailSizes.Width) - 10) +
+                TailText = TailText.Substring(0, System.Math.Max(0, (int)System.Math.Round(
+                                TailText.Length * widthTail / tailSizes.Width) - 10)) +
                             "...";
             }
             OnDrawListHead(g);
