@@ -114,12 +114,12 @@ namespace VALDENOR.SDCControls.Forms
         }
 
         /// <summary>
-        /// The text box is disposed explicitly before the base dispose runs. This happens on every
-        /// call, whichever value disposing has.
+        /// The text box is disposed explicitly before the base dispose runs. This happens only
+        /// when disposing is true.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (this.textBox != null) this.textBox.Dispose();
+            if (disposing && this.textBox != null) this.textBox.Dispose();
             base.Dispose(disposing);
         }
     }
