@@ -187,10 +187,10 @@ namespace VALDENOR.SDCControls.Forms
 								form.ShowDialog();
 								if (form.DialogResult == System.Windows.Forms.DialogResult.OK)
 								{
-									this.CurrentSelection	= (int)form.CurrentSelection;
-									// Convert.ToUInt32 throws on a negative int, so a result with
-									// the top bit set cannot be shown this way.
-									this.HeadText			= Convert.ToUInt32(this.CurrentSelection).ToString("X02");
+									this.CurrentSelection	= unchecked((int)form.CurrentSelection);
+									// The int is reinterpreted as unsigned, so a result with the
+									// top bit set is shown in hex as well.
+									this.HeadText			= unchecked((UInt32)this.CurrentSelection).ToString("X02");
 								}
 							}
 						}
