@@ -421,6 +421,7 @@ namespace VALDENOR.SDCControls.Forms
                                                 // After the menu closes, the executing splash is
                                                 // shown again while the method continues to run.
                                                 methodMenu.ShowDialog();
+                                                result = RETURNCODE.SUCCESS;
                                                 VALDENOR.UI.Components.PopupForms.GlobalPopupManager.ShowSplashingPopup(
                                                     _MethodSplashingPopupID,
                                                     SDCControlResourceManager.GetString("SDC_MethodExecuting_Message"),
@@ -439,8 +440,7 @@ namespace VALDENOR.SDCControls.Forms
                     }
                 }
             }
-            // result is never changed, so this method always returns FAIL, even after the menu has
-            // been shown.
+            // result is OK only after the menu has been shown; otherwise this method returns FAIL.
             return result;
         }
 
