@@ -717,7 +717,7 @@ namespace VALDENOR.SDCControls.Forms
             Graphics tempGraphics = Graphics.FromImage(tempImage);
             if (isTextSelected) tempGraphics.Clear(SelectedBackColor);
             else tempGraphics.Clear(this.BackColor);
-            tempGraphics.DrawString(text, fg, foreBrush, 0, textTop);
+            tempGraphics.DrawString(text, fg, foreBrush, 0, 0);
             // When the text is wider than textW, the source rectangle takes its rightmost textW
             // pixels, so a long entry shows its end.
             Rectangle rect = new Rectangle(tempImage.Width > textW ? tempImage.Width - textW : 0, 0, textW, Height);
@@ -854,7 +854,7 @@ namespace VALDENOR.SDCControls.Forms
         else
         {
           SizeF f2 = gImage.MeasureString(sub, font);
-          string multiText = GetMultiText(gImage, sub, Font, Width);
+          string multiText = GetMultiText(gImage, p.Substring(0, InputIndex + 1), Font, Width);
           string[] lines = multiText.Split('\n');
           float left2 = gImage.MeasureString(lines[lines.Length - 1], font).Width + textHead;
           float top = gImage.MeasureString(lines[0], font).Height * (lines.Length - 1) + textTop;
