@@ -408,8 +408,9 @@ namespace VALDENOR.CloudClient.LinkToServer
                         if (model.MessageType == MessageType.SCPI)
                         {
                             // The reply topic is built per message from the sender's Source.
-                            _client.topic = string.Format(DevTopics.PUBTopic_IO, DevType, model.Source, clientId);
-                            SelreFen.Protocols.SCPI.ScpiListener.Entity.WriteToCommandBuffer(model.Content, _client);
+                            LinkClient replyClient = new LinkClient(Client);
+                            replyClient.topic = string.Format(DevTopics.PUBTopic_IO, DevType, model.Source, clientId);
+                            SelreFen.Protocols.SCPI.ScpiListener.Entity.WriteToCommandBuffer(model.Content, replyClient);
                         }
                         else if (model.MessageType == MessageType.Relation)
                         {
