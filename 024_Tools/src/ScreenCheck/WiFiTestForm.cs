@@ -51,6 +51,7 @@ namespace Tools.ScreenCheck
             this.btnSucceed.TabIndex = 3;
             this.btnSucceed.Text = "Close";
             this.btnSucceed.TransParent = false;
+            this.btnSucceed.Tapped += new System.EventHandler((s, e) => MainForm.Entity.Show());
             // 
             // WiFiTestForm
             // 
