@@ -97,7 +97,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             // The sensor unit sits at byte 9 and its float at bytes 10..13, so at least 14 data
             // bytes are needed; the base parser runs first and these fields are left untouched on
             // a shorter reply.
-            if (rcvFrame.DataCount > 14)
+            if (rcvFrame.DataCount >= 14)
             {
                 _iSensor_Unit_01.Value = rcvFrame.Data[9];
                
@@ -395,9 +395,9 @@ namespace BradaTia.FieldBus.HART.Device.DD
             {
                 if (!_iSensor_Damping_01.IsGood)
                 {
-                    // Damping is filled by the command 15 and 34 parsers, but this path reads
-                    // sensor info, which marks damping neither Processing nor Good.
-                    HartError err = ReadSensorInfo();
+                    // Damping is filled by the command 15 and 34 parsers; this path reads the
+                    // output info, which marks damping Processing first.
+                    HartError err = ReadOutputInfo();
                     ManagerPropertyHartError("SensorDamping01", err, false);
                 }
                 return _iSensor_Damping_01.Value;
