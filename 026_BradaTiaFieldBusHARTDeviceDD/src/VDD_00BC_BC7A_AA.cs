@@ -613,7 +613,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                     {
                         if (!_iSensor_Damping_01.IsGood)
                         {
-                            HartError err = ReadSensorInfo();
+                            HartError err = ReadOutputInfo();
                             ManagerPropertyHartError("SensorDamping01", err, false);
                         }
                         return _iSensor_Damping_01.Value;
@@ -746,10 +746,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                     get
                     {
                         // The freshness check uses the fixed-value status, and the refresh reads
-                        // command 145. _iCJC_Unit_01 is filled only by the 0x8F/0x90 parser.
+                        // command 0x8F. _iCJC_Unit_01 is filled only by the 0x8F/0x90 parser.
                         if (!_iCJC_Fixed_Value_01.IsGood)
                         {
-                            HartError err = ReadMainConfiguration();
+                            HartError err = ReadSensorCompensationInfo();
                             ManagerPropertyHartError("CJCUnit01", err, false);
                         }
                         return _iCJC_Unit_01.Value;
