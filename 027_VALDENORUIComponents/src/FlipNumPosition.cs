@@ -247,7 +247,7 @@ namespace VALDENOR.UI.Components
                         // When moving up, NewPos subtracts, so the distance back to the lower item
                         // edge is used. At 120 with ItemHeight 50, the offset is 30 and the walk
                         // goes to 100 instead of 150.
-                        stop = ItemHeight - stop;
+                        stop = (ItemHeight - stop) % ItemHeight;
                         break;
                 }
 
