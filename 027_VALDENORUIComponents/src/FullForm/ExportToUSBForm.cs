@@ -172,12 +172,17 @@ namespace VALDENOR.UI.Components.FullForm
         private void Export()
         {
             _isCopying = true;
+            isStopExport = false;
             int tick = Environment.TickCount;
             // Polls every 500 ms for up to 10 s until the stick's drive appears; cancel or removal
             // ends the wait early.
             while (!Directory.Exists(FilePath.UDisk))
             {
-                if (isStopExport) return;
+                if (isStopExport)
+                {
+                    _isCopying = false;
+                    return;
+                }
                 if (Environment.TickCount - tick > 10000)
                 {
                     // Suppresses the result popup in OnClosing, since this path already shows its
@@ -204,6 +209,7 @@ namespace VALDENOR.UI.Components.FullForm
                 string[] volumes = SelreFen.OS.Native.GetUsbDiskVolumes();
                 if (volumes.Length == 0)
                 {
+                    isStopExport = true;
                     GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("USBNotFound"), StringsManager.GetString("ExportData"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
@@ -211,6 +217,7 @@ namespace VALDENOR.UI.Components.FullForm
                 USBPath = volumes[0];
                 if (!Directory.Exists(USBPath))
                 {
+                    isStopExport = true;
                     GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("USBNotFound"), StringsManager.GetString("ExportData"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
