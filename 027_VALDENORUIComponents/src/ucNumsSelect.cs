@@ -186,11 +186,13 @@ namespace VALDENOR.UI.Components
         {
             // Three rows fill the control, so a height of 180 gives rows of 60. Scroller and
             // OneRound must follow.
+            int shownValue = isLoad ? GetValueByPosition(Scroller.Pos) : currentValue;
             ItemHeight = this.Height / ItemsPerPage;
             Scroller.SetScrollInfo(this.ItemsPerPage * ItemHeight, int.MinValue / 2, int.MaxValue / 2);
             Scroller.ItemHeight = ItemHeight;
 
             OneRound = ItemHeight * (Max - Min + 1);
+            if (isLoad) SetSelectValue(shownValue);
         }
 
         protected override IntPtr WndProc(IntPtr hWnd, WM msg, IntPtr wParam, IntPtr lParam)
