@@ -330,6 +330,7 @@ namespace VALDENOR.UI.Components
                 btnRectangle = IndexToRectangle(index);
 
             // Mouse handlers pass null and draw straight onto the control outside of OnPaint.
+            bool ownsGraphics = g == null;
             if (g == null)
                 g = this.CreateGraphics();
 
@@ -392,6 +393,8 @@ namespace VALDENOR.UI.Components
             }
 
             btnBGBrush.Dispose();
+            if (ownsGraphics)
+                g.Dispose();
         }
 
     }
