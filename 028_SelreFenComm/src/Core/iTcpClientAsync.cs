@@ -22,26 +22,26 @@ namespace SelreFen.Comm.Core
        /// <returns>Connection 연결이 성공한 Socket </returns>
        public static Socket Connect(Socket client, IPEndPoint ipEndPoint, int timeoutMilliseconds)
        {
-            // The event, flag and exception are static, so all callers share them; two Connect
-            // calls running at once can see each other's results.
-            _Event.Reset();
-            _SocketException = null;
+            // The event, flag and exception are held per call, so Connect calls running at once
+            // do not see each other's results.
+            ConnectState state = new ConnectState();
+            state.Client = client;
             string  host   =Convert.ToString( ipEndPoint.Address );
             int     port   =ipEndPoint.Port;
-            client.BeginConnect(ipEndPoint,CallBackMethod,client);
+            client.BeginConnect(ipEndPoint,CallBackMethod,state);
             bool    isWaitOne;
             // Waits at most timeoutMilliseconds; a true result only means the callback finished,
             // not that the connection succeeded.
-            isWaitOne=_Event.WaitOne( timeoutMilliseconds ,false);
+            isWaitOne=state.Event.WaitOne( timeoutMilliseconds ,false);
             if(isWaitOne)
             {
-                if(_IsConnected )
+                if(state.IsConnected )
                 {
                     return client;
                 }
                 // Reached only when the callback ran and EndConnect threw, so this rethrows the
                 // exception it stored; the original stack trace is replaced by this throw site.
-                throw _SocketException;
+                throw state.SocketException;
             }
             else
             {
@@ -58,33 +58,38 @@ namespace SelreFen.Comm.Core
        /// <param name="asyncresult"></param>
        private static void CallBackMethod(IAsyncResult asyncresult)
        {
+            ConnectState state = asyncresult.AsyncState as ConnectState;
             try
             {
-                 _IsConnected   =false;
-                Socket client = asyncresult.AsyncState as Socket;
+                 state.IsConnected   =false;
+                Socket client = state.Client;
                 if(null!=client)
                 {
                 
                     client.EndConnect(asyncresult);
-                    _IsConnected=true; 
+                    state.IsConnected=true; 
                 }
             }
             catch (Exception e)
             {
-                 _IsConnected   =false;
-                 _SocketException = e;
+                 state.IsConnected   =false;
+                 state.SocketException = e;
             }
             finally
             {
               // Set in finally so the waiting Connect is released on success and on failure alike.
-              _Event.Set();
+              state.Event.Set();
             }
        }
        #endregion
        #region (Property/Field) Member
-       private static bool _IsConnected = false;
-       private static ManualResetEvent _Event = new ManualResetEvent(false);
-       private static System.Exception _SocketException;
+       private class ConnectState
+       {
+           public Socket Client;
+           public ManualResetEvent Event = new ManualResetEvent(false);
+           public volatile bool IsConnected;
+           public System.Exception SocketException;
+       }
        #endregion
 
     }
