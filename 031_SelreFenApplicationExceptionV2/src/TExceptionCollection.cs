@@ -37,10 +37,13 @@ namespace SelreFen.Application.ExceptionV2
             get
             {
                 var retDic = new Dictionary<ushort, TException>(CurrentExistingDics.Count);
-                foreach (var item in CurrentExistingDics)
+                lock (((ICollection)_CurrentExistingDics).SyncRoot)
                 {
-                    if (item.Value.Option.Diagnosable)
-                        retDic[item.Key] = item.Value;
+                    foreach (var item in CurrentExistingDics)
+                    {
+                        if (item.Value.Option.Diagnosable)
+                            retDic[item.Key] = item.Value;
+                    }
                 }
                 return retDic;
             }
@@ -97,9 +100,9 @@ namespace SelreFen.Application.ExceptionV2
         /// </summary>
         public void Remove(ushort errorCode)
         {
-            if (_CurrentExistingDics.ContainsKey(errorCode))
+            lock (((ICollection)_CurrentExistingDics).SyncRoot)
             {
-                lock (((ICollection)_CurrentExistingDics).SyncRoot)
+                if (_CurrentExistingDics.ContainsKey(errorCode))
                 {
                     _ToRemovingDics[errorCode] = _CurrentExistingDics[errorCode];
                     _CurrentExistingDics.Remove(errorCode);
