@@ -298,13 +298,12 @@ namespace SelreFen.Protocols.Ascii
                         else
                         {
                             AsciiResponse rsp=AsciiResponse.Parse(rspText,_ResponseDelimiter);
-                            _CommandResponses.Add(rsp);
+                            lock (_CommandResponses) _CommandResponses.Add(rsp);
                         }
                     }
 
-                    // Only one byte is skipped past the match, so with a two-byte delimiter the
-                    // second byte starts the next line.
-                    int pos=index+1;
+                    // The whole delimiter is skipped past the match, so the next line starts after it.
+                    int pos=index+_ResponseDelimiter.Length;
                     sIndex = pos;
                     rcvDataCount=pos;
                     start=pos;
@@ -377,7 +376,7 @@ namespace SelreFen.Protocols.Ascii
                     return AsciiResponse.Empty;
 
                 //Clear response buffer
-                _CommandResponses.Clear();
+                lock (_CommandResponses) _CommandResponses.Clear();
 
                 client.Write(cmd.GetBytes());//send command bytes
 
@@ -394,7 +393,7 @@ namespace SelreFen.Protocols.Ascii
                     while (cCount!=rspCount)
                     {
                         //check response
-                        rsp = FindLastResponse(cmd.Command);
+                        lock (_CommandResponses) rsp = FindLastResponse(cmd.Command);
                         if (rsp != null)//select first response 
                             return rsp;
                         rspCount = cCount;
