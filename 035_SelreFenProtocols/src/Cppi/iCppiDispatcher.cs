@@ -32,8 +32,8 @@ namespace SelreFen.Protocols.Cppi
         private IComm _Client = null;
         private IPolicy _defaultPolicy = new iCppiPolicy();
         /// <summary>
-        /// The receive buffer is an instance field. It is only safe across threads because Execute
-        /// holds client.Locker.
+        /// Execute keeps its receive buffer in a local list, so calls on different clients never
+        /// share it.
         /// </summary>
         private List<Byte> data = new List<Byte>(64);
         public iCppiDispatcher()
@@ -62,7 +62,7 @@ namespace SelreFen.Protocols.Cppi
                 // client throws at the lock.
                 if (!client.IsOpen || telegram == null || cppiPolicy == null) return new iCppiTelegram();
 
-                data.Clear();
+                List<Byte> data = new List<Byte>(64);
                 //放弃以前的接收内容
                 client.DiscardInputBuffer();
 
