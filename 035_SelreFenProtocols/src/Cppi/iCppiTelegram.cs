@@ -264,10 +264,10 @@ namespace SelreFen.Protocols.Cppi
                         {
                             // Check min telegram length
                             bool crcFlag = (bytes[index + 5] & 2) == 2;
-                            // A frame whose control bit 2 is clear is sized at 14 bytes plus data.
-                            // The trailer and CRC positions below still assume the CRC bytes are
-                            // present.
-                            int dynamicLength = MIN_LENGTH_NOCRC;
+                            // Every frame is built with its two CRC bytes, so even when control
+                            // bit 2 is clear it is sized at 16 bytes plus data, matching the
+                            // trailer and CRC positions below.
+                            int dynamicLength = MIN_LENGTH_CRC;
                             if (crcFlag)
                             {
                                 dynamicLength = MIN_LENGTH_CRC;
@@ -298,7 +298,8 @@ namespace SelreFen.Protocols.Cppi
                                 i++;
                                 break;
                             }
-                            retList.Add(new iCppiTelegram(bytes, index, totalTelegramLength, iCppiTelegramStatus.OK));
+                            retList.Add(new iCppiTelegram(bytes, index, totalTelegramLength,
+                                (bytes[index + 6] & 0x80) == 0 ? iCppiTelegramStatus.OK : iCppiTelegramStatus.CError));
                             parseStatus = ParseStatus.CheckHeader;
                             // index and i move together. After a whole frame, index is the next
                             // unconsumed position.
