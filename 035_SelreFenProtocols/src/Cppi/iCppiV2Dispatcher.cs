@@ -14,7 +14,7 @@ namespace SelreFen.Protocols.Cppi
         private IComm _Client = null;
         private IPolicy _defaultPolicy = new iCppiV2Policy();
         /// <summary>
-        /// Receive buffer reused by every call and cleared at the start of each exchange.
+        /// Not used by Execute; each exchange gathers its reply in a buffer of its own.
         /// </summary>
         List<Byte> data = new List<byte>(64);
 
@@ -61,7 +61,7 @@ namespace SelreFen.Protocols.Cppi
                 if (!client.IsOpen || cmd == null || cmdPolicy == null)
                     return new iCppiV2Telegram();
 
-                data.Clear();
+                List<Byte> data = new List<byte>(64);
 
                 // Stale input is dropped first so leftover bytes are not parsed as this reply.
                 client.DiscardInputBuffer();
