@@ -207,7 +207,7 @@ namespace SelreFen.Protocols.Cppi
 
                                     // The standard form uses CRC_III, keeps only its low byte and
                                     // compares it with the last byte.
-                                    ushort CalCRC = (ushort)new CRCEntity(CRCCoding.CRC_III).Sum(toBeChecked);
+                                    ushort CalCRC = (byte)new CRCEntity(CRCCoding.CRC_III).Sum(toBeChecked);
 
                                     if (CalCRC == Telegram[Telegram.Length - 1])
                                     {
@@ -625,9 +625,9 @@ namespace SelreFen.Protocols.Cppi
         /// <returns></returns>
         public static bool InvalidTelegram(iCppiV2Telegram gram)
         {
-            // Exactly 7 bytes also counts as invalid, so a valid standard frame with no data is
-            // rejected here.
-            if (gram == null || gram.Code == 0 || gram.Telegram == null || gram.Telegram.Length <= 7)
+            // Fewer than 7 bytes counts as invalid, so a valid standard frame with no data is
+            // accepted here.
+            if (gram == null || gram.Code == 0 || gram.Telegram == null || gram.Telegram.Length < 7)
                 return true;
 
             return false;
