@@ -404,7 +404,7 @@ namespace SelreFen.Protocols.SCPI
                     // The unit is added as regex text and is not escaped.
                     if (paramAttr.DefaultUnit != string.Empty)
                     {
-                        optionalRegParts[regCount] = @"\s*([-|+]?(\.\d|\d+\.|\d)\d*\s*(e\s*(\-\d|\+\d|\d)\d*)?|#b[0|1]+|#q[0-7]+|#h[0-9a-f]+)\s*{'" + paramAttr.DefaultUnit + @"'}";
+                        optionalRegParts[regCount] = @"\s*([-|+]?(\.\d|\d+\.|\d)\d*\s*(e\s*(\-\d|\+\d|\d)\d*)?|#b[0|1]+|#q[0-7]+|#h[0-9a-f]+)\s*(" + paramAttr.DefaultUnit + @")?";
                     }
                     else
                     {
