@@ -13,9 +13,9 @@ namespace SelreFen.Conversion {
                 if (num < 2)
                     num = 2; //至少2位小数舍去
 
-                // num grows until the nudge is at most 1e-8 of value. For a negative value the
-                // quotient is negative, so the loop never runs.
-                while (Math.Pow(10, -1 * num) / value > 0.00000001) {// 判断到小数点后8位
+                // num grows until the nudge is at most 1e-8 of the magnitude of value, for
+                // negative and positive values alike.
+                while (Math.Pow(10, -1 * num) / Math.Abs(value) > 0.00000001) {// 判断到小数点后8位
                     num++;
                 }
 
@@ -57,9 +57,11 @@ namespace SelreFen.Conversion {
             } else if (double.IsPositiveInfinity(dValue)) {
                 fValue = float.PositiveInfinity;
             } else {
-                // A finite double beyond float range parses to infinity or throws, depending on
-                // the framework. Nothing here catches the exception.
-                float fTryParseResult = float.Parse(dValue.ToString());
+                // A finite double beyond float range parses to infinity or fails, depending on
+                // the framework. A failed parse gives NaN.
+                float fTryParseResult;
+                if (!float.TryParse(dValue.ToString(), out fTryParseResult))
+                    fTryParseResult = float.NaN;
                 fValue = fTryParseResult;
             }
             return fValue;
