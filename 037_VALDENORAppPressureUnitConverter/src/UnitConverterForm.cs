@@ -152,10 +152,16 @@ namespace VALDENOR.App.PressureUnitConverter
 			{
 				if (result == true)
 				{
-					// Only this row's unit changes. The reading stays in _currentUnit, so the
+					// Only this row's unit changes. The reading keeps the same amount, so the
 					// other rows show the same amounts. Unit choices reach the settings file only
 					// in btnMenu.
-					_units[index] = (entity as ucUnitHalfForm).SelectUnit;
+					Unit selected = (entity as ucUnitHalfForm).SelectUnit;
+					if (index == UnitConverterConfig.CurrentIndex)
+					{
+						_currentValue = Unit.Convert(_currentValue, _currentUnit, selected);
+						_currentUnit = selected;
+					}
+					_units[index] = selected;
 					this.RefreshForm(_currentValue);
 				}
 			};
