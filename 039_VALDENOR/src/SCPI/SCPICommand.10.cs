@@ -375,9 +375,19 @@ namespace VALDENOR.SCPI
 
                 FileMode fm = commandInfo.ParamInfo[2].Value == "APPend" ? FileMode.Append : FileMode.Truncate;
 
+                byte[] buf;
+                try
+                {
+                    buf = Convert.FromBase64String(data);
+                }
+                catch (FormatException)
+                {
+                    AddMessageToErrorQueue(ExecutionError.Parameter_not_allowed, commandInfo);
+                    return false;
+                }
+
                 using (FileStream fs = new FileStream(file, fm, FileAccess.Write))
                 {
-                    byte[] buf = Convert.FromBase64String(data);
                     fs.Write(buf, 0, buf.Length);
                 }
                 return true;
@@ -435,7 +445,7 @@ namespace VALDENOR.SCPI
             string toDirectory = string.Empty;
             string fileType = string.Empty;
             //パラメータのダブルクォーテーション検査
-            if (commandInfo.ParamInfo[0].Value.Length <= 2 && commandInfo.ParamInfo[1].Value.Length <= 2)
+            if (commandInfo.ParamInfo[0].Value.Length <= 2 || commandInfo.ParamInfo[1].Value.Length <= 2)
             {
                 AddMessageToErrorQueue(ExecutionError.Parameter_not_allowed, commandInfo);
                 return false;
