@@ -736,6 +736,11 @@ namespace VALDENOR.SCPI
             // The enum name, such as "PV" or "SV", doubles as the parameter name looked up in the
             // online device description. Renaming an enum member changes which parameter is read.
             Param param = HartService.Entity.HART.OnlineHartDDDevice.FindParam(item.ToString());
+            if (param == null)
+            {
+                ScpiListener.Entity.WriteToOutBuffer(string.Format("{0},{1}", Electricity.Entity.HARTChannel.PVText, Electricity.Entity.HARTChannel.Unit.Name));
+                return true;
+            }
             HartError err = HartService.Entity.HART.OnlineHartDDDevice.SendCommand(param.ReadCommand, null);
             if (err.IsNoError)
             {
