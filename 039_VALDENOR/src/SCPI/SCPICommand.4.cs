@@ -918,7 +918,13 @@ namespace VALDENOR.SCPI
                     {
                         if (info.DirectoryName == path)
                         {
-                            var assembly = System.Reflection.Assembly.LoadFrom(info.FullName);
+                            try
+                            {
+                                var assembly = System.Reflection.Assembly.LoadFrom(info.FullName);
+                            }
+                            catch (BadImageFormatException)
+                            {
+                            }
                             var version = Native.GetProductVersionCe(info.FullName);
                             result += String.Format("\"{0}\",{1}\n", info.Name, version == null ? "Null" : version.ToString());
                         }
@@ -926,7 +932,13 @@ namespace VALDENOR.SCPI
                     FileInfo[] exeFiles = SearchFiles("*.exe", path);
                     foreach (FileInfo info in exeFiles)
                     {
-                        var assembly = System.Reflection.Assembly.LoadFrom(info.FullName);
+                        try
+                        {
+                            var assembly = System.Reflection.Assembly.LoadFrom(info.FullName);
+                        }
+                        catch (BadImageFormatException)
+                        {
+                        }
                         var version = Native.GetProductVersionCe(info.FullName);
                         result += String.Format("\"{0}\",{1}\n", info.Name, version == null ? "Null" : version.ToString());
                     }
