@@ -166,6 +166,11 @@ namespace VALDENOR.SCPI
                     ElectricCalibrationData data = new ElectricCalibrationData(stdPoints, refPoints, unit.Id, calibrationDate);
                     ElectricBoard.WriteMultiCalibrationData(role, measureItem, data);
                 }
+                else
+                {
+                    AddMessageToErrorQueue(CommandError.Invalid_Parameters, commandInfo);
+                    return false;
+                }
             }
             //Offset & Sensitivity calibration
             else if (byCalibrationMode == 1)
