@@ -242,7 +242,7 @@ namespace VALDENOR.UI
                         break;
 
                     case 1:
-                        ArcForm.Entity.IsScaleMode = false;
+                        ArcForm.Entity.IsScaleMode = !VALDENORHost.ElectricEnable;
                         if (VALDENORHost.ElectricEnable)
                         {
                             ucStatusBar.Entity.Location = new Point(0, 0);
@@ -274,6 +274,7 @@ namespace VALDENOR.UI
                     powerButtonPressCount = 0; //单击
                     Core.Snapshot.Entity.CopyScreen();
                 }
+                powerButtonPressCount = 0;
             }
         }
 
