@@ -300,9 +300,6 @@ namespace VALDENOR.App.LeakTest
         private void Start()
         {
             this._startTime = DateTime.Now;
-            // Setting Running starts the tick timer, and _realCount is reset only after that
-            // assignment.
-            RunningState = RunningState.Running;
 
             this._realCount = 0;
 
@@ -325,6 +322,9 @@ namespace VALDENOR.App.LeakTest
                 this._dataFilePath = String.Empty;
                 _streamWriter = null;
             }
+
+            // Setting Running starts the tick timer, after _realCount is reset and the file is ready.
+            RunningState = RunningState.Running;
         }
 
         private void tickTimer_Tick(object state)
@@ -426,11 +426,11 @@ namespace VALDENOR.App.LeakTest
                 // gives (1 + 1) * 1800 = 3600.
                 if (_runningSeconds > 1800) _loggerChart.UpdateXAxis(0, (_runningSeconds / 1800 + 1) * 1800);
 
-                // The lower bound is the lowest reading minus 1, but never below 0 for gauge
+                // The lower bound is the lowest reading minus 1, but never below 0 for absolute
                 // pressure or below -100 kPa (in the channel unit) otherwise. The upper bound adds
                 // 10% of the magnitude of the highest reading, so 200 gives 220 and -50 gives -45.
                 double dMin = _pressureDCollector.YMin - 1;
-                double dMax =( _pType == PressureType.Gauge ? 0: Unit.Convert(-100f, PressureUnit.kPa, _unit)) ;
+                double dMax =( _pType == PressureType.Absolute ? 0: Unit.Convert(-100f, PressureUnit.kPa, _unit)) ;
                 if (dMin < dMax) dMin = dMax ;
                 _loggerChart.ForceUpdateYAxisLeft(dMin, _pressureDCollector.YMax * 1 + Math.Abs(_pressureDCollector.YMax) * 0.1);
 
