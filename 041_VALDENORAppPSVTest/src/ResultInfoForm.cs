@@ -77,7 +77,8 @@ namespace VALDENOR.App.PSVTest
             lblMaxValue.Text = TextConverter.Format(_header.MaxP, _header.Decimals);
 
             pictureBox.ImageDrawingMode = ImageDrawingMode.Automatic;
-            pictureBox.Image = new Bitmap(string.Format("{0}\\{1}.png", ResultMgrForm.ImagePath, _name));
+            pictureBox.Image = new Bitmap(new MemoryStream(File.ReadAllBytes(string.Format("{0}\\{1}.png", ResultMgrForm.ImagePath, _name))));
+            this.Disposed += delegate { if (pictureBox.Image != null) pictureBox.Image.Dispose(); };
 
             this.ResumeLayout(false);
         }
