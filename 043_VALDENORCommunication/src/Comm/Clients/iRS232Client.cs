@@ -179,6 +179,8 @@ namespace VALDENOR.Communication.Comm.Clients
                 try
                 {
                     // Open failures are only logged. Callers must check IsOpen.
+                    RS232Serial.DataReceived -= iSerialClient_DataReceived;
+                    RS232Serial.DataReceived += iSerialClient_DataReceived;
                     RS232Serial.Open();
                 }
                 catch (Exception ex)
