@@ -108,6 +108,9 @@ namespace VALDENOR.Communication.Comm
                             CommClients.ProcessForwardAsciiCommandWithHexAddressCommandHandle(bufferCommand.Address, bufferCommand.Command, bufferCommand.Client);
                         }
                     }
+                    catch (System.Exception)
+                    {
+                    }
                     finally
                     {
                         lock (Commands)
