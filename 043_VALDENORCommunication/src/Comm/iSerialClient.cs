@@ -201,6 +201,8 @@ namespace VALDENOR.Communication.Comm
             }
             catch
             {
+                //重新恢复数据接收
+                DataReceived += new SerialDataReceivedEventHandler(iSerialClient_DataReceived);
                 return false;
             }
         }
@@ -233,7 +235,7 @@ namespace VALDENOR.Communication.Comm
             {
                 return;
             }
-            while (base.BytesToRead > 0)
+            while (!Blocked && base.BytesToRead > 0)
             {
                 byte ch = (byte)base.ReadByte();
 
