@@ -246,6 +246,8 @@ namespace VALDENOR.Communication.Comm
             {
                 try
                 {
+                    UsbSerial.DataReceived -= new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
+                    UsbSerial.DataReceived += new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
                     UsbSerial.Open();
                 }
                 catch (Exception ex)
@@ -260,8 +262,7 @@ namespace VALDENOR.Communication.Comm
         {
             if (null != UsbSerial)
             {
-                // Line events stop here. Open does not reattach the handler; only
-                // InitializeUSBSerial does.
+                // Line events stop here. Open reattaches the handler.
                 UsbSerial.DataReceived -= new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
                 if (UsbSerial.IsOpen)
                 {
@@ -334,9 +335,9 @@ namespace VALDENOR.Communication.Comm
             {
                 lock (this)
                 {
-                    // While Blocked is set, the receive handler returns at once, so the reply
-                    // stays in the driver buffer for ReadExisting here. The lock also keeps line
-                    // events from being raised during the exchange.
+                    // While the lock is held, the receive handler waits and does not read, so the
+                    // reply stays in the driver buffer for ReadExisting here. The lock also keeps
+                    // line events from being raised during the exchange.
                     Blocked = true;
                     try
                     {
@@ -426,6 +427,10 @@ namespace VALDENOR.Communication.Comm
             }
             catch
             {
+                if (null != UsbSerial)
+                {
+                    UsbSerial.DataReceived += new SerialDataReceivedEventHandler(iUsbClient_DataReceived);
+                }
                 return false;
             }
         }
@@ -435,7 +440,10 @@ namespace VALDENOR.Communication.Comm
         /// </summary>
         void iUsbClient_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
-            UsbEntry_DataReceived();
+            lock (this)
+            {
+                UsbEntry_DataReceived();
+            }
         }
 
         /// <summary>
