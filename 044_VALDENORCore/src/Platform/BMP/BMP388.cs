@@ -442,7 +442,8 @@ namespace VALDENOR.Core.Platform.BMP
         /// <returns></returns>
         public static bool ClearSinglePointCalibrationData()
         {
-            return ClearCalibrationData(BMP388_CAL_SINGLE_ADDRESS_DEFAULT);
+            if (!ClearCalibrationData(BMP388_CAL_SINGLE_ADDRESS_DEFAULT)) return false;
+            return ClearCalibrationData(BMP388_CAL_SINGLE_ADDRESS_USER);
         }
 
         /// <summary>
