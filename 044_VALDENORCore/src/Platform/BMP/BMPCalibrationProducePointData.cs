@@ -173,7 +173,7 @@ namespace VALDENOR.Core.Platform.BMP
         public static byte CalculateCRC8(BMPCalibrationProducePointData caliData)
         {
             if (caliData != null && caliData.Bytes != null)
-                return CRC8.Calculate(caliData.Bytes, caliData.Bytes.Length - 1);
+                return CRC8.Calculate(caliData.Bytes, BYTES_SIZE - 1);
             return 0;
         }
 
