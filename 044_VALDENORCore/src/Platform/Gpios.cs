@@ -630,6 +630,11 @@ namespace VALDENOR.Core.Platform
             if (IsGpioHandleValid)
             {
                 ret = TdxAllLibraries.gpio.Gpio_Open(_hGpio);            
+                if (!ret)
+                {
+                    TdxAllLibraries.gpio.Gpio_Deinit(_hGpio);
+                    _hGpio = IntPtr.Zero;
+                }
             }
 
             if (!IsInterruptHandleValid)
