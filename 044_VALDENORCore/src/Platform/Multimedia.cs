@@ -70,7 +70,9 @@ namespace VALDENOR.Core.Platform
         {
             ushort vol = GetWaveOutVolume();
             // For example, with VolumeMax 0xFFFF, a raw level of 0xB332 gives 50. A level below
-            // the minimum wraps in the unsigned subtraction, and the result is then capped at 100.
+            // the minimum is reported as 0, and the result is capped at 100.
+            if (vol < WAV_VOLUME_MIN)
+                return 0;
             UInt32 temp = (UInt32)Math.Round(((vol - WAV_VOLUME_MIN) * 100) / ((double)(VALDENORConfiguration.VolumeMax - WAV_VOLUME_MIN)), 0);
             return temp > 100 ? 100 : temp;
         }
