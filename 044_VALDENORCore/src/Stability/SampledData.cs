@@ -253,7 +253,7 @@ namespace VALDENOR.Core.Stability
             // never exceeds DwellSecond.
             var StabledTime = 0;
             var firstValue = GetOffsetCurrentData(0);
-            for ( var i = 0; i < DwellSecond; ++i)
+            for ( var i = 0; i < DwellSecond && i < Datas.Length; ++i)
             {
                 if ((Math.Abs(GetOffsetCurrentData(-i) - targetValue) <= targetTolerance)
                     && (Math.Abs(GetOffsetCurrentData(-i) - firstValue) <= stabilityTolerance))
