@@ -265,7 +265,7 @@ namespace VALDENOR.Diagnosis
                 }
                 // When the report does not parse as OK, none of the pressure self-test items are
                 // registered.
-                if (PressureDiagnosisItems.IsOk)
+                if (PressureDiagnosisItems != null && PressureDiagnosisItems.IsOk)
                 {
                    
 
@@ -824,16 +824,16 @@ namespace VALDENOR.Diagnosis
                 // new file.
                 if (System.IO.File.Exists(targetFile))
                     System.IO.File.Delete(targetFile);
+                string tempTargetMD5 = null;
                 try
                 {
                     FileCopy(tempFile, targetFile, fileBytes);
+                    tempTargetMD5 = GetMD5String(targetFile, fileBytes);
                 }
                 catch
                 {
                     isSDWriteOk = false;
                 }
-
-                var tempTargetMD5 = GetMD5String(targetFile, fileBytes);
 
                 if (tempFileMD5 != tempTargetMD5)
                     isSDWriteOk = false;
@@ -848,13 +848,13 @@ namespace VALDENOR.Diagnosis
                 try
                 {
                     FileCopy(targetFile, tempFile, fileBytes);
+                    tempFileMD5 = GetMD5String(tempFile, fileBytes);
                 }
                 catch
                 {
                     isSDReadOk = false;
+                    tempFileMD5 = null;
                 }
-
-                tempFileMD5 = GetMD5String(tempFile, fileBytes);
 
                 // The restored file is compared against the card copy's hash. A match here and in
                 // the write test means the data survived both directions.
