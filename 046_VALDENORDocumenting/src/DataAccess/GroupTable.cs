@@ -290,6 +290,8 @@ namespace VALDENOR.Documenting.DataAccess
 
 			// rowid desc returns the most recently inserted rows first. offset counts rows from
 			// that end.
+			if (isFirstKey)
+				strCommand.Append("1 = 1");
 			strCommand.AppendFormat(CultureInfo.InvariantCulture, string.Format(" order by rowid desc limit {0} offset {1}", count, offset));
 
 			DataSet ds = SQLiteHelper.ExecuteDataSet(TSQLiteHelper.Connection, strCommand.ToString(), null);
@@ -384,6 +386,8 @@ namespace VALDENOR.Documenting.DataAccess
 				strCommand.AppendFormat("updateTime > '{0}'", time.ToString("yyyy-MM-dd"));
 			}
 
+			if (isFirstKey)
+				strCommand.Append("1 = 1");
 			DataSet ds = SQLiteHelper.ExecuteDataSet(TSQLiteHelper.Connection, strCommand.ToString(), null);
 			return ds.Tables[0].Rows.Count;
 		}
