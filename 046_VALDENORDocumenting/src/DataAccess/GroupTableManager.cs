@@ -181,9 +181,9 @@ namespace VALDENOR.Documenting.DataAccess
                 }
                 catch
                 {
-                    // Any exception is rolled back and swallowed, so the caller sees a normal
-                    // return either way.
+                    // Any exception is rolled back and passed on to the caller.
                     trans.Rollback();
+                    throw;
                 }
 
             }
