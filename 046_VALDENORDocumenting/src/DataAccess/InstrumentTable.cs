@@ -397,6 +397,8 @@ namespace VALDENOR.Documenting.DataAccess
                 sb.AppendFormat("updateTime > '{0}'", searchTime.ToString("yyyy-MM-dd"));
             }
             #endregion
+            if (first)
+                sb.Append("1 = 1");
             // Newest rows come first, by insertion order (rowid), not by the stored times.
             sb.AppendFormat(" order by rowid desc limit {0} offset {1}", count, offset);
             DataSet ds = SQLiteHelper.ExecuteDataSet(TSQLiteHelper.Connection, sb.ToString());
@@ -509,6 +511,8 @@ namespace VALDENOR.Documenting.DataAccess
                 sb.AppendFormat("updateTime > '{0}'", searchTime.ToString("yyyy-MM-dd"));
             }
             #endregion
+            if (first)
+                sb.Append("1 = 1");
             DataSet ds = SQLiteHelper.ExecuteDataSet(TSQLiteHelper.Connection, sb.ToString());
             return ds.Tables[0].Rows.Count;
         }
