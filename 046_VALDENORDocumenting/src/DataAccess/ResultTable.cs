@@ -422,9 +422,9 @@ namespace VALDENOR.Documenting.DataAccess
             // LatestCount rows.
             if (condication.LatestCount > 0)
             {
-                // Offset is not checked against LatestCount, so pages past it can still return
-                // older rows.
-                selectSql.Append(" order by rowid desc limit '" + Math.Min(count, condication.LatestCount) + "' offset '" + offset + "'");
+                // The limit is also cut by the rows left before LatestCount, so no page goes past
+                // the latest LatestCount rows.
+                selectSql.Append(" order by rowid desc limit '" + Math.Max(0, Math.Min(count, condication.LatestCount - offset)) + "' offset '" + offset + "'");
             }
             else
             {
