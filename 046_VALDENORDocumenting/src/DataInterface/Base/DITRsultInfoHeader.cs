@@ -74,6 +74,10 @@ namespace VALDENOR.Documenting.DataInterface.Base
             set { _executeDateTime = value; }
         }
 
+        private DITRsultInfoHeader()
+        {
+        }
+
         /// <summary>
         /// The executePerson argument is stored as Operator, and executeTime as ExecuteDateTime.
         /// </summary>
