@@ -114,6 +114,8 @@ namespace VALDENOR.Documenting.DataInterface
             /// </summary>
             public static implicit operator DIUnit(Unit unit)
             {
+                if (unit == null)
+                    return null;
                 if (unit.IsCustomized && unit.Id < 0)
                 {
                     PressureUnit pu = unit as PressureUnit;
