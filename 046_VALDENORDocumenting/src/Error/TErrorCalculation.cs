@@ -46,7 +46,7 @@ namespace VALDENOR.Documenting.Error
             else
             {
                 double critical = 0;
-                if (toleranceLower > 0)
+                if (toleranceLower > 0 || toleranceUpper == 0)
                 {
                     critical = toleranceUpper - toleranceLower;
                 }
@@ -364,6 +364,7 @@ namespace VALDENOR.Documenting.Error
                 for (int i = 0; i < testPointCount; i++)
                 {
                     double xSum = 0, ySum = 0;
+                    int runCount = 0;
                     for (int j = 0; j < processCount; j++)
                     {
                         List<TResultProcessPoint> processDirectionUp = resultList[j, ProcessDirection.UP];
@@ -377,11 +378,13 @@ namespace VALDENOR.Documenting.Error
                         {
                             xSum = xSum + processDirectionUp[indexUp].InputValue + processDirectionDown[indexDown].InputValue;
                             ySum = ySum + processDirectionUp[indexUp].OutputValue + processDirectionDown[indexDown].OutputValue;
+                            runCount++;
                         }
                     }
-                    // The sums are divided by two readings per run, counted over every run.
-                    xtemp[i] = xSum / (2 * processCount);
-                    ytemp[i] = ySum / (2 * processCount);
+                    // The sums are divided by two readings per run, counted over the runs that
+                    // contributed.
+                    xtemp[i] = xSum / (2 * runCount);
+                    ytemp[i] = ySum / (2 * runCount);
                 }
                 //计算最小二乘法直线
                 double xSum1 = 0;
@@ -462,7 +465,7 @@ namespace VALDENOR.Documenting.Error
                 foreach (TResultProcessPoint processPoint in resultList[i])
                 {
                     TValue displacement = processPoint.GetTappedDisplacement();
-                    if (maxDisplacement.IsIllegalValue) maxDisplacement = displacement;
+                    if ((object)maxDisplacement == null || maxDisplacement.IsIllegalValue) maxDisplacement = displacement;
                     else
                     {
                         if (((float)maxDisplacement )< (float)displacement)
