@@ -270,12 +270,21 @@ namespace VALDENOR.Documenting.Helper
 
             int iRet = 0;
 
-            // Execution happens before the try block, so an exception here leaves without rollback
-            // or dispose and passes to the caller.
-            foreach (SQLiteCommand cmd in commands)
+            // Execution happens before the commit block, so an exception here is rolled back,
+            // disposed and passed to the caller.
+            try
             {
-                cmd.Transaction = tx;
-                iRet += cmd.ExecuteNonQuery();
+                foreach (SQLiteCommand cmd in commands)
+                {
+                    cmd.Transaction = tx;
+                    iRet += cmd.ExecuteNonQuery();
+                }
+            }
+            catch
+            {
+                tx.Rollback();
+                tx.Dispose();
+                throw;
             }
 
             try
