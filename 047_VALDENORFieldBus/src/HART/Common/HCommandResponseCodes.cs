@@ -72,8 +72,8 @@ namespace VALDENOR.FieldBus.HART.Common
         /// </summary>
         static HCommandResponseCodes()
         {
-            // The dictionary starts empty and gets its messages only when an instance is
-            // constructed, so messages looked up before that fall back to "Undefined".
+            // The dictionary starts empty and gets its messages from the instance constructor,
+            // which is run once at the end of this static constructor.
             strDefaultDict = new System.Collections.Specialized.StringDictionary();
 
             // Definition Response Code  [ref. 4.2.8.3 of HCF_SPEC-127]
@@ -245,6 +245,8 @@ namespace VALDENOR.FieldBus.HART.Common
             #endregion // HART Command Response Code Defnition
             };
 
+            // Fill the default messages
+            new HCommandResponseCodes();
         }
 
         /// <summary>
@@ -313,8 +315,13 @@ namespace VALDENOR.FieldBus.HART.Common
         /// <returns></returns>
         public static HCommandRCType GetCommandRCType(byte rc)
         {
+            // Check Success
+            if (rc == 0)
+            {
+                return HCommandRCType.Success;
+            }
             // Check Single Error range
-            if ((1 <= rc && rc <= 7) ||
+            else if ((1 <= rc && rc <= 7) ||
                 (16 <= rc && rc <= 23) ||
                 (32 <= rc && rc <= 64))
             {
@@ -347,8 +354,7 @@ namespace VALDENOR.FieldBus.HART.Common
             }
             else
             {
-                // Zero falls through to here, even though the table lists 0 as Success, so this
-                // method and the table disagree for code 0.
+                // Codes above 127 that no range covers fall through to here.
                 return HCommandRCType.Unknown;
             }
         }
