@@ -243,10 +243,14 @@ namespace VALDENOR.Fieldbus.HART.DataLink.Driver
             HartPkgBurst.OK = false;
 
             // UART Initalize
+            if (Hart.IsOpen)
+            {
+                Hart.Close();
+            }
             if (!Hart.IsOpen)
             {
-                // The interrupt and reader-thread setup below runs only when the port was closed
-                // on entry.
+                // A port left open by an earlier attempt that failed was closed above, so the
+                // interrupt and reader-thread setup below runs again.
                 Hart.PortName = COMPortName;
 
                 // 1200 baud, 8 data bits, odd parity, one stop bit.
