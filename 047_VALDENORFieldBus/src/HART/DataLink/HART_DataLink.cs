@@ -425,12 +425,16 @@ namespace VALDENOR.FieldBus.HART.DataLink
                 byte[] sndBuffer = frame.ToBuffer();
                 dLinkStub.Write(sndBuffer, 0, sndBuffer.Length);
                 // The first read follows a fixed 50 ms wait. After that the port is polled every
-                // 20 ms, and the counter resets whenever bytes arrive. Reading therefore ends
-                // after 10 empty polls in a row, about 200 ms of silence.
+                // 20 ms, and the counter resets whenever bytes arrive. Reading ends after 10
+                // empty polls in a row, about 200 ms of silence, or once 6 s have passed in total,
+                // time enough for the longest request and reply (about 290 bytes each) at 1200 baud.
                 System.Threading.Thread.Sleep(50);
                 int tryReadCnt = 0;
+                int readDeadline = Environment.TickCount + 6000;
                 while (true)
                 {
+                    if (Environment.TickCount - readDeadline >= 0)
+                        break;
                     int len = dLinkStub.BytesToRead;
                     if (len > 0)
                     {
