@@ -396,7 +396,7 @@ namespace VALDENOR.FieldBus.HART
 				try
 				{
 					byte curDevRevMinor = byte.Parse(strDevRevMinor);
-					if (curDevRevMinor > devRevMinor)
+					if (fileName.Length == 0 || curDevRevMinor > devRevMinor)
 					{
 						fileName = fi.Name;
 						devRevMinor = curDevRevMinor;
