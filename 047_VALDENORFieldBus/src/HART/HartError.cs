@@ -83,7 +83,7 @@ namespace VALDENOR.FieldBus.HART
             {
                 HartCommunicationError commErr = (HartCommunicationError)error;
                 return new KeyValuePair<string, string>(
-                    string.Format("Error_{0}", error.ErrorCode.ToString(), commErr.CommunicatoinCode),
+                    string.Format("Error_{0}_{1}", (int)error.ErrorCode, commErr.CommunicatoinCode),
                     error.Message);
             }
             else if (error is HartCommandError)
