@@ -257,9 +257,9 @@ namespace VALDENOR.FieldBus.HART
                                         {
                                             // The top two bits of Address[0] (master and burst)
                                             // are masked off before the compare. The request's
-                                            // Address[0] is compared unmasked, so a request byte
-                                            // with those bits set never matches.
-                                            if ((hartFrame.Address[0] & 0x3F) != hart_frame_send.Address[0]
+                                            // Address[0] is masked the same way, as ToBuffer
+                                            // sends it.
+                                            if ((hartFrame.Address[0] & 0x3F) != (hart_frame_send.Address[0] & 0x3F)
                                                 || hartFrame.Address[1] != hart_frame_send.Address[1]
                                                 || hartFrame.Address[2] != hart_frame_send.Address[2]
                                                 || hartFrame.Address[3] != hart_frame_send.Address[3]
@@ -491,8 +491,8 @@ namespace VALDENOR.FieldBus.HART
                 list.AddRange(Data);
 
             // XOR covers the delimiter through the last data byte and skips the preambles.
-            for (i = (byte)count; i < list.Count; i++)
-                chk ^= list[i];
+            for (int j = count; j < list.Count; j++)
+                chk ^= list[j];
             list.Add(chk);
 
             return list.ToArray();
