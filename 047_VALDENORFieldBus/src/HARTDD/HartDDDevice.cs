@@ -365,8 +365,9 @@ namespace VALDENOR.FieldBus.HARTDD
             }
             catch (Exception ex)
             {
-                // Exceptions that are not wrapped HartExceptions fall through and return 0 with
-                // nothing copied.
+                // Exceptions that are not wrapped HartExceptions also return -1 with nothing
+                // copied.
+                retValue = -1;
                 if (ex.InnerException is HartException)
                 {
                     HartException hartException = (HartException)ex.InnerException;
