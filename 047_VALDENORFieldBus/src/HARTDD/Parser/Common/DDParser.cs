@@ -315,7 +315,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 src4 = 0;
                 for (int j = 0; j < 4; j++)
                 {
-                    if (inIdx + j < act)
+                    if (inIdx + j < startIndex + act)
                         src4 |= (byte)(ascs[inIdx + j] << 2);
                     else
                         src4 |= 0x80;
@@ -417,7 +417,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 }
                 for (int j = 0; j < 4; j++, outIdx++)
                 {
-                    ascs[outIdx] = (byte)(dest4 >> ((3 - j) * 6));
+                    ascs[outIdx] = (byte)((dest4 >> ((3 - j) * 6)) & 0x3f);
                     if ((ascs[outIdx] & 0x20) == 0)
                         ascs[outIdx] += 0x40;
                     ascs[outIdx] &= 0x7f;
@@ -609,7 +609,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 return false;
 
             byte[] buf = new byte[4];
-            Array.Copy(bigEndianBytes, startIndex, buf, 0, this.Size);
+            Array.Copy(bigEndianBytes, startIndex, buf, 4 - this.Size, this.Size);
             Array.Reverse(buf);
             uint u32val = BitConverter.ToUInt32(buf, 0);
 
@@ -625,7 +625,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
 
                 for (int j = 0; j < b2.Length && j < b1.Length && j < this.Size; j++)
                 {
-                    b2[j] &= b1[j];
+                    b2[j] = b1[j];
                 }
                 Array.Reverse(b2);
 
@@ -671,7 +671,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
             }
             while (sum > 0xff)
             {
-                sum %= 0xff;
+                sum >>= 8;
                 n255++;
             }
 
