@@ -118,6 +118,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 this.name = hartCmd.Name;
                 this.number = hartCmd.Number;
                 this.operation = hartCmd.Operation;
+                this.logic = hartCmd.Logic;
                 this.reply = hartCmd.Reply;
                 this.responseCodes = hartCmd.ResponseCodes;
             }
@@ -229,7 +230,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
 
                 foreach (DataItem reply in this.reply)
                 {
-                    if (reply != null)
+                    if (reply != null && reply.DataParam != null)
                     {
                         bool value = false;
                         // Const items are not stored. They succeed only if the reply bytes match
