@@ -6,7 +6,9 @@ using VALDENOR.Module.Common;
 using VALDENOR.Module.Functions;
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using Newtonsoft.Json.Serialization;
 using SelreFen.Application.Core;
 
 namespace VALDENOR.Module.ChannelSettings
@@ -212,6 +214,7 @@ namespace VALDENOR.Module.ChannelSettings
                 // 反序列化
                 JsonSerializerSettings set = new JsonSerializerSettings();
                 set.TypeNameHandling = TypeNameHandling.All;
+                set.Binder = new ChannelSettingsBinder();
 
                 //反序列化
                 StreamReader sr = new StreamReader(file, Encoding.UTF8);
@@ -270,6 +273,40 @@ namespace VALDENOR.Module.ChannelSettings
             ElectricChannelSettings chsettings = null;
             LoadProfile(channel, out chsettings);
             return chsettings;
+        }
+
+        private sealed class ChannelSettingsBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (type == null || !IsAllowed(type))
+                    throw new JsonSerializationException("Type not allowed in channel settings: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                    return IsAllowed(type.GetElementType());
+                if (type.IsGenericType)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                        if (!IsAllowed(arg))
+                            return false;
+                    type = type.GetGenericTypeDefinition();
+                    if (type.Namespace == "System.Collections.Generic")
+                        return true;
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime))
+                    return true;
+                Assembly a = type.Assembly;
+                return a == typeof(ElectricChannelSettings).Assembly || a == typeof(ElectricChannel).Assembly
+                    || a == typeof(FilterConfig).Assembly || a == typeof(TareConfig).Assembly
+                    || a == typeof(StableConfig).Assembly || a == typeof(ScaleConfig).Assembly
+                    || a == typeof(DataStatisticsConfig).Assembly || a == typeof(TRange).Assembly
+                    || a == typeof(TextualUnit).Assembly;
+            }
         }
     }
 
