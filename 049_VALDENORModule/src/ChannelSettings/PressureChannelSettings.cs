@@ -237,9 +237,16 @@ namespace VALDENOR.Module.ChannelSettings
 
 			if (this.CustomAlarmConfig == null)
 			{
-				// Here the alarm limits come from LRVLimit/URVLimit unconverted, not from LRV/URV
-				// converted to kPa as in the constructor.
-				this.CustomAlarmConfig = new CustomAlarmConfig(false, channel.LRVLimit, channel.URVLimit);
+				// Here the alarm limits come from LRVLimit/URVLimit rather than LRV/URV, converted
+				// to kPa and shifted as in the constructor.
+				var lrvLimit = PressureUnit.ConverttoKPa(channel.LRVLimit, channel.PUnit);
+				var urvLimit = PressureUnit.ConverttoKPa(channel.URVLimit, channel.PUnit);
+				if (channel.PType != PressureType.Gauge)
+				{
+					lrvLimit += 100;
+					urvLimit += 100;
+				}
+				this.CustomAlarmConfig = new CustomAlarmConfig(false, lrvLimit, urvLimit);
 				result = false;
 			}
 
