@@ -816,7 +816,7 @@ namespace VALDENOR.Module.Channels
         /// </summary>
         public PressureChannel(Guid id, string name, ChannelType chType, ChannelFunctionType funcType, TRange range, Image normal, Image active)
         {
-            this.id = new Guid("{00000000-0064-0000-0000-000000000000}");
+            this.id = id;
             this.name = name;
 
             if (normal != null) this.image = normal;
