@@ -126,9 +126,10 @@ namespace VALDENOR.Module.Channels
                         if (PMCommand.GetFirmwareVersion(out firmwareVer))
                         {
                             SWVersion = new iVersion(firmwareVer);
-                            // IsQuartzSensor is read here before GetDigitLimits runs in step 20,
-                            // so the value comes from the state left by earlier calls.
-                            step = IsQuartzSensor ? 1 : 10;
+                            // Quartz sensors are recognised from the model and firmware major
+                            // version, the same rule GetDigitLimits applies in step 20.
+                            step = ((Model == PressureModelCategory.CDP) &&
+                                ((SWVersion.Major == 3) || (SWVersion.Major == 4) || (SWVersion.Major == 8))) ? 1 : 10;
                         }
                         break;
 
@@ -670,10 +671,7 @@ namespace VALDENOR.Module.Channels
             TVar.SetValue(SensorTrimmedVar, pressureKpa, PressureUnit.kPa);
 
             //---Update SensorOffsetValuesVar
-            if (!(InnerRange.PType == PressureType.AbsolutePressure))
-            {
-                TVar.SetValue(SensorOffsetedVar, pressureKpa, PressureUnit.kPa);
-            }
+            TVar.SetValue(SensorOffsetedVar, snsrOffset, PressureUnit.kPa);
 
 
             //---Update SensorFilterVar
