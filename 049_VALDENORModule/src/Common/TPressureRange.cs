@@ -89,7 +89,7 @@ namespace VALDENOR.Module.Common
                     if (lrvLimit < 0) lrvLimit = 0;
                     urvLimit += atm;
                 }
-                else
+                else if (range.PType == PressureType.Absolute)
                 {
                     lrv -= atm;
                     urv -= atm;
@@ -115,7 +115,7 @@ namespace VALDENOR.Module.Common
         /// </summary>
         public static void SetPUnitAndPType(TPressureRange pRange, PressureUnit pUnit, PressureType pType, TPressureRange orgRange)
         {
-            if (!TPressureRange.IsNullOrEmpty(pRange) && pRange.Unit == pUnit && pRange.PType == pType)
+            if (TPressureRange.IsNullOrEmpty(pRange) || (pRange.Unit == pUnit && pRange.PType == pType))
                 return;
 
             double lrv, urv, lrvLimit, urvLimit;
