@@ -138,7 +138,7 @@ namespace VALDENOR.Module.Common
         /// 以字符串形式返回当前数值。
         /// </summary>
         /// <returns></returns>
-        public virtual string ToString()
+        public override string ToString()
         {
             return string.Format("{0} {1}", ValueText, UnitName);
         }
