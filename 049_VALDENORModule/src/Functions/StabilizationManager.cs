@@ -111,17 +111,23 @@ namespace VALDENOR.Module.Functions
                 Thread.Sleep(500);
                 lock (_TaskList)
                 {
-                    foreach (StabilzingTask task in TaskList)
+                    foreach (StabilzingTask task in TaskList.ToArray())
                     {
                         if (task != null)
                         {
-                            bool taskReady = true;
-                            if (task.ReadyEvent != null)
+                            try
                             {
-                                taskReady = task.ReadyEvent.WaitOne(0, false);
+                                bool taskReady = true;
+                                if (task.ReadyEvent != null)
+                                {
+                                    taskReady = task.ReadyEvent.WaitOne(0, false);
+                                }
+                                if (taskReady)
+                                    task.ExecuteHandle();
                             }
-                            if (taskReady)
-                                task.ExecuteHandle();
+                            catch (System.Exception)
+                            {
+                            }
                         }
                     }
                 }
