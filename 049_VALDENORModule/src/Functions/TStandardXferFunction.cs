@@ -228,10 +228,10 @@ namespace VALDENOR.Module.Functions
                     return Math.Sqrt(Math.Abs(x));
 
                 case XferFunType.Pow3SquareRoot:
-                    return Math.Pow(x, 1.5);
+                    return Math.Pow(Math.Abs(x), 1.5);
 
                 case XferFunType.Pow5SquareRoot:
-                    return Math.Pow(x, 2.5);
+                    return Math.Pow(Math.Abs(x), 2.5);
 
                 default:
                     return x;
@@ -254,10 +254,10 @@ namespace VALDENOR.Module.Functions
 
                 case XferFunType.Pow3SquareRoot:
                     // 1.5 is a double, so 1 / 1.5 is about 0.667 rather than an integer quotient.
-                    return Math.Pow(x, 1 / 1.5);
+                    return Math.Pow(Math.Abs(x), 1 / 1.5);
 
                 case XferFunType.Pow5SquareRoot:
-                    return Math.Pow(x, 1 / 2.5);
+                    return Math.Pow(Math.Abs(x), 1 / 2.5);
 
                 default:
                     return x;
