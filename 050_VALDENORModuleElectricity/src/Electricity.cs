@@ -57,7 +57,7 @@ namespace VALDENOR.Module.Electricity
                 // When the rate changes while stability detection runs, the sample window must be
                 // resized. Otherwise the stable time in seconds would span a different number of
                 // readings.
-                if(prePollingInterval!=pollingInterval)
+                if(pollingInterval > 0 && prePollingInterval!=pollingInterval)
                 {
                     if (MeasurementChannel.IsStableRunning)
                     {
@@ -123,6 +123,7 @@ namespace VALDENOR.Module.Electricity
             StabilizationManager.Entity.Add(_EMeasureStabilizingTask);
             if (tRunning == null)
             {
+                bExitRunningThread = false;
                 tRunning = new Thread(OnRunning);
                 tRunning.Priority = ThreadPriority.AboveNormal;
                 tRunning.IsBackground = true;
@@ -370,18 +371,23 @@ namespace VALDENOR.Module.Electricity
                     if (SetIPMReadingRate != null)
                     {
                         // This overload differs from the other: it always forces 10 for a switch
-                        // channel. For any other channel it restores oldReadingRate even if no
-                        // switch channel was loaded before. The oldReadingRate default of 10
-                        // applies in that case.
+                        // channel. For any other channel it restores oldReadingRate only if a
+                        // switch channel load saved it.
                         if (channel is EMSwitchChannel)
                         {
                             (MeasurementChannel as EMSwitchChannel).ClearSwitchAction();
                             if (GetIPMReadingRate != null)
+                            {
                                 oldReadingRate = GetIPMReadingRate();
+                                fromEMSwitchChannel = true;
+                            }
                             SetIPMReadingRate(10);
                         }
-                        else
+                        else if (fromEMSwitchChannel)
+                        {
                             SetIPMReadingRate(oldReadingRate);
+                            fromEMSwitchChannel = false;
+                        }
                     }
                     return true;
                 }
