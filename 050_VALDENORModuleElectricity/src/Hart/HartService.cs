@@ -1073,9 +1073,9 @@ namespace VALDENOR.Module.Electricity.Hart
 							return false;
 						}
 						files = devTypeDirs.GetFiles(search);
-						if (files.Length > 0)
+						if (files.Length == 0)
 						{
-							return true;
+							return false;
 						}
 					}
 					else
