@@ -223,6 +223,7 @@ namespace VALDENOR.Module.Pressure
         {
             if (tRunning == null)
             {
+                bExitRunningThread = false;
                 tRunning = new Thread(new ThreadStart(OnLiveDataRunning));
                 tRunning.IsBackground = true;
                 tRunning.Priority = ThreadPriority.AboveNormal;
@@ -276,6 +277,8 @@ namespace VALDENOR.Module.Pressure
                 if (GetLiveData(out liveData))
                 {
                     failConut = 0;
+                    if (ModuleStatus == ModuleStatus.TimeOut)
+                        ModuleStatus = ModuleStatus.Normal;
                     this.Livedata = liveData;
 
                     this.SetProcessValues(PType,
