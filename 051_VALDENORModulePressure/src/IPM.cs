@@ -546,7 +546,8 @@ namespace VALDENOR.Module.Pressure
                         // offset is interpolated linearly between base and target until AdjustTime
                         // is reached; for example, with AdjustTime 1000 and interval 100 the
                         // offset reaches its target after ten loops.
-                        autoZeroAdjustTimeCnt = autoZeroAdjustTimeCnt + pollingInterval;
+                        if (autoZeroAdjustTimeCnt <= AutoZeroSettings.AdjustTime)
+                            autoZeroAdjustTimeCnt = autoZeroAdjustTimeCnt + pollingInterval;
                         if (autoZeroAdjustTimeCnt <= AutoZeroSettings.AdjustTime)
                         {
                             PressureOffsetKpa = (TotalPressureOffsetKpa - BasePressureOffsetKpa) * autoZeroAdjustTimeCnt /
@@ -923,7 +924,10 @@ namespace VALDENOR.Module.Pressure
                         Thread.Sleep(500);
                     }
                     else
+                    {
                         Retry = 0;
+                        _initialInterval = 500;
+                    }
                 }
             }
         }
