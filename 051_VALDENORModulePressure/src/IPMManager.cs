@@ -8,6 +8,7 @@ using SelreFen.Comm.Dispatcher;
 using SelreFen.Application.Core;
 
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 using VALDENOR.Core;
 using VALDENOR.Module.Base;
@@ -81,6 +82,17 @@ namespace VALDENOR.Module.Pressure
         public PModuleHistoryConfig()
         { }
 
+        private class HistoryTypeBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (type == typeof(PModuleHistoryConfig) || type == typeof(PModuleHistoryInfo) || type == typeof(List<PModuleHistoryInfo>))
+                    return type;
+                throw new JsonSerializationException("Type not allowed in history file: " + typeName);
+            }
+        }
+
         /// <summary>
         /// 从JSON文件加载设置
         /// </summary>
@@ -108,7 +120,8 @@ namespace VALDENOR.Module.Pressure
                 // type names that the reader resolves.
                 JsonSerializerSettings settings = new JsonSerializerSettings
                 {
-                    TypeNameHandling = TypeNameHandling.All
+                    TypeNameHandling = TypeNameHandling.All,
+                    SerializationBinder = new HistoryTypeBinder()
                 };
 
                 StreamReader sr = new StreamReader(filePath, System.Text.Encoding.UTF8);
