@@ -207,6 +207,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                         case DialogResult.Ignore:
                             _gaugeConfig.GaugeList.Remove(info);
                             GaugesConfig.SaveProfile(_gaugeConfig);
+                            _pnlList.TotalItemCount = _gaugeConfig.GaugeList.Count;
                             this._pnlList.UpdateFirstPage();
                             break;
                         case DialogResult.Yes:
@@ -368,10 +369,12 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                 if (DialogResult.OK == GlobalPopupManager.ShowMessagePopup(Resources.StringsManager.GetString("AskToDeleteSelectedItems"), Resources.StringsManager.GetString("PressureDialGauge"), MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
                 {
                     // All selected gauges are removed first and the profile is then saved once.
+                    DialGauge selected = _gaugeConfig.SelectedIndex >= 0 && _gaugeConfig.SelectedIndex < _gaugeConfig.GaugeList.Count ? _gaugeConfig.GaugeList[_gaugeConfig.SelectedIndex] : null;
                     foreach (DialGauge info in _selectedInfos)
                     {
                         _gaugeConfig.GaugeList.Remove(info);
                     }
+                    if (selected != null) _gaugeConfig.SelectedIndex = _gaugeConfig.GaugeList.IndexOf(selected);
                     GaugesConfig.SaveProfile(_gaugeConfig);
 
                     _pnlList.TotalItemCount = _gaugeConfig.GaugeList.Count;
