@@ -32,6 +32,8 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
                _refreshTimer = new Timer();
                _refreshTimer.Interval = 1000;
                _refreshTimer.Tick += new EventHandler(_refreshTimer_Tick);
+               // Every way the panel goes (title bar, or the modeless list clearing it) disposes it.
+               this.Disposed += delegate { _refreshTimer.Dispose(); };
  
                // The timer follows whether statistics are already running, so reopening the panel
                // resumes the one-second refresh without a tap.
