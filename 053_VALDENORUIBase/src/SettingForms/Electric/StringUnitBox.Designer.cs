@@ -253,9 +253,7 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
                 Core.Sound.Error();
                 return;
             }
-            this.Close();
-            if (this.ModalessFormResult != null)
-                this.ModalessFormResult(this, true);
+            this.FormEnterTapped();
         }
 
         /// <summary>
