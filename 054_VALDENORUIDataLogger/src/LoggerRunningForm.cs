@@ -274,6 +274,8 @@ namespace VALDENOR.UI.DataLogger
         {
             // ShowGaugeTime and StartTime are static and shared by every ucLogChart.
             ucLogChart.ShowGaugeTime = false;
+            if (_loggerChart != null)
+                _loggerChart.Dispose();
             _loggerChart = new ucLogChart();
             _loggerChart.Size = new Size(640, 360);
             _loggerChart.Location = new Point(80, 265);
@@ -618,6 +620,7 @@ namespace VALDENOR.UI.DataLogger
                     File.Delete(tempPngPath);
                 }
                 image.Save(tempPngPath, System.Drawing.Imaging.ImageFormat.Png);
+                image.Dispose();
                 _header.ActualCount = _loggedCount;
 
                 IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
