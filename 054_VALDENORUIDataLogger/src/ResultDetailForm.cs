@@ -114,8 +114,8 @@ namespace VALDENOR.UI.DataLogger
             Rectangle itemRect = listItem.ClientRectangle;
            if(hasAtm)
            {
-              // This cuts at the last comma even in tab-separated files.
-              Record2 = listItem.HeadText.Substring(0,listItem.HeadText.LastIndexOf(","));
+              // This cuts at the last field separator.
+              Record2 = listItem.HeadText.Substring(0,listItem.HeadText.LastIndexOf(_decimalSymbolIndex == iSymbolInfo.SIDot.AsciiIndex ? ',' : '\t'));
            }
             if (!String.IsNullOrEmpty(Record2))
             {
@@ -194,7 +194,7 @@ namespace VALDENOR.UI.DataLogger
         {
             if (hasAtm)
             {
-                obj = obj.Substring(0,obj.LastIndexOf(","));
+                obj = obj.Substring(0,obj.LastIndexOf(_decimalSymbolIndex == iSymbolInfo.SIDot.AsciiIndex ? ',' : '\t'));
             }
 
             // The first field is split at its first space into two half-height lines. For example,
