@@ -529,7 +529,7 @@ namespace VALDENOR.UI.Documenting.Results
                 row += title.Height;
 
                 ucErrorGraph graph = new ucErrorGraph();
-                graph.Size = new Size(730, 260);
+                graph.Size = new Size(550, 260);
                 graph.Location = new Point(0, row);
                 graph.IsForwardingClickToParent = true;
                 graph.Parent = _graphPnl;
@@ -1158,7 +1158,7 @@ namespace VALDENOR.UI.Documenting.Results
 
         #region private member
         private int _viewCount = 2;
-        private int _viewIndex = 0;
+        private int _viewIndex = -1;
         #endregion
 
         #region Component
