@@ -204,7 +204,7 @@ namespace VALDENOR.UI.Documenting
             if (DeleteMode)
             {
                 // In delete mode a tap toggles the item in the selection instead of opening it.
-                if (_selectedInfos.Exists(x => x.ItemID == info.ItemID)) _selectedInfos.Remove(info);
+                if (_selectedInfos.Exists(x => x.ItemID == info.ItemID)) _selectedInfos.RemoveAll(x => x.ItemID == info.ItemID);
                 else _selectedInfos.Add(info);
             }
             else
