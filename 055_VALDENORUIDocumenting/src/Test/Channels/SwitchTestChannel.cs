@@ -61,6 +61,7 @@ namespace VALDENOR.UI.Documenting.Test.Channels
         private void EMSwitchChannel_OnSwitchStatusChanged(object sender, ref SwitchAction swAction)
         {
             // The status passed on is taken from the action itself.
+            _switchStatus = swAction.Status;
             TriggerSwitchStatusChangedEvent(swAction.Status, swAction);
         }
     }
