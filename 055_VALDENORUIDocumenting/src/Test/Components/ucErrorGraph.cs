@@ -96,7 +96,7 @@ namespace VALDENOR.UI.Documenting.Test.Components
                 {
                     _maxError = value;
                     if (Double.IsNaN(value)) 
-                        ErrorLimit = 0.01;
+                        _errorLimit = 0.01;
                     else
                         ErrorLimit = _maxError;
                 }
@@ -689,8 +689,18 @@ namespace VALDENOR.UI.Documenting.Test.Components
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            // The buffer is sized to the control when it is created. It is rebuilt only after
-            // Refresh clears it.
+            // The buffer is sized to the control when it is created. It is rebuilt after
+            // Refresh clears it or when the control size changes.
+            if (bufferedFrame != null && bufferedFrame.Size != this.Size)
+            {
+                bufferedFrame.Dispose();
+                bufferedFrame = null;
+            }
+            if (backgroundFrame != null && backgroundFrame.Size != this.Size)
+            {
+                backgroundFrame.Dispose();
+                backgroundFrame = null;
+            }
             if (bufferedFrame == null)
                 bufferedFrame = new Bitmap(this.Width, this.Height);
             Graphics gImage = Graphics.FromImage(bufferedFrame);
