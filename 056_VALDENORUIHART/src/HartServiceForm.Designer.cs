@@ -137,8 +137,8 @@ namespace VALDENOR.UI.HART
 
         private List<HartItemInfo> pnlList_GetListPageData(int pageIndex)
         {
-            int count = this._items.Count;
-            List<HartItemInfo> range = this._items.GetRange(0, count < 0 ? 0 : count < _pageList.RowsPerPage ? count : _pageList.RowsPerPage);
+            int count = this._items.Count - pageIndex * _pageList.RowsPerPage;
+            List<HartItemInfo> range = this._items.GetRange(pageIndex * _pageList.RowsPerPage, count < 0 ? 0 : count < _pageList.RowsPerPage ? count : _pageList.RowsPerPage);
             return range;
         }
 
