@@ -436,17 +436,25 @@ namespace VALDENOR.UI.QuickTest.Results
                 {
                     // Reads every counted result from index 0, then loads each full result by ID
                     // so it can be written as CSV.
-                    List<DIQuickTestResultHeader> infos = QuickTestResultTableManager.LoadResults(0, _totalCount);
-                    VALDENOR.Documenting.QuickTest.QuickTestResult data = null;
-
-                    for (int i = 0; i < infos.Count; i++)
+                    try
                     {
-                        data = (VALDENOR.Documenting.QuickTest.QuickTestResult)QuickTestResultTableManager.Load(infos[i].ID);
+                        List<DIQuickTestResultHeader> infos = QuickTestResultTableManager.LoadResults(0, _totalCount);
+                        VALDENOR.Documenting.QuickTest.QuickTestResult data = null;
 
-                        TestExportHelper.SaveToCSVFile(data);
+                        for (int i = 0; i < infos.Count; i++)
+                        {
+                            data = (VALDENOR.Documenting.QuickTest.QuickTestResult)QuickTestResultTableManager.Load(infos[i].ID);
+
+                            TestExportHelper.SaveToCSVFile(data);
+                        }
                     }
-
-                    _exportDataEvent.Set();
+                    catch (Exception)
+                    {
+                    }
+                    finally
+                    {
+                        _exportDataEvent.Set();
+                    }
                 });
 
                 var t = new System.Threading.Thread(ts);
@@ -498,6 +506,7 @@ namespace VALDENOR.UI.QuickTest.Results
                     }
 
                     titleBar.Category = category;
+                    _selectedInfos.Clear();
                     // The count is reloaded for the new filter, and the view returns to the first
                     // page.
                     InitialPageList();
