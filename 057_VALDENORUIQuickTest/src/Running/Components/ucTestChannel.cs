@@ -57,9 +57,11 @@ namespace VALDENOR.UI.QuickTest.Running.Components
                     //先反注册旧通道的相关事件（规避出现问题）
                     if (_testCH != null)
                     {
-                        // This only stops the old channel's own source events. This control's
-                        // handlers on the old channel are removed by UnRegisterEvents, not here.
-                        _testCH.RegisterEvents(false);
+                        // Remove this control's handlers from the old channel, and stop the old
+                        // channel's own source events only when a different channel replaces it.
+                        UnRegisterEvents();
+                        if (!ReferenceEquals(_testCH, value))
+                            _testCH.RegisterEvents(false);
                     }
 
                     _testCH = value;
