@@ -554,6 +554,7 @@ namespace VALDENOR.UI.QuickTest.Running
                 _dataTable = null;
             }
 
+            _lastStatus = (UUT as PressureSwitch).SetActionType == SwitchSetActionType.Off ? SwitchStatus.Open : SwitchStatus.Close;
             _openValues.Clear();
             _closeValues.Clear();
 
