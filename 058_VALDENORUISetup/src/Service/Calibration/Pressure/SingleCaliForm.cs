@@ -99,7 +99,6 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
 
             _runningTable.SetCellText(_row[0], null, _activedFont, TableCell.ActiveForeColor, TableCell.ActiveBackColor, false);
             _runningTable.SetCellText(_row[1], null, _activedFont, TableCell.ActiveForeColor, TableCell.ActiveBackColor, false);
-            _runningTable.SetCellText(_row[2], null, _activedFont, TableCell.ActiveForeColor, TableCell.ActiveBackColor, false);
 
             IPM.Entity.OnProcessValueChanged += new OnProcessValueChangedEventHandler(Entity_OnProcessValueChanged);
 
