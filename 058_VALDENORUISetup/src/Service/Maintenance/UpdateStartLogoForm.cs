@@ -60,6 +60,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             titleBar.Title = StringsManager.GetString("Maintenance_UpdateLogo");
             titleBar.Style = TitleBarStyle.First;
             titleBar.Tapped += titleBar_Tapped;
+            this.Closed += UpdateLogoForm_Closed;
             // 菜单区域，显示返回按钮
             _menuBar = new UI.Components.ucMainMenuBar(ImagesManager.General.Back);
             _menuBar.OnbtnMenuTapped =btnMenu;
@@ -78,9 +79,9 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
                 else
                     Left = 400;
                 VALDENOR.Windows.Controls.ucRadioButton btn = new VALDENOR.Windows.Controls.ucRadioButton();
-                // Bottoms align at y = 400. With 100 px bitmaps, each button starts at y = 300 and
-                // is 120 x 160.
-                btn.Location = new System.Drawing.Point(Left, 400 - item.Value.Height);
+                // First-row bottoms align at y = 400, and each later pair moves down one button height.
+                // With 100 px bitmaps, the first row starts at y = 300 and each button is 120 x 160.
+                btn.Location = new System.Drawing.Point(Left, 400 - item.Value.Height + ((flag - 1) / 2) * (item.Value.Height + 60));
                 btn.Size = new System.Drawing.Size(item.Value.Width + 20, item.Value.Height + 60);//高度动态自适应
                 btn.Image = item.Value;
                 btn.IsImageTransparent = false;
@@ -144,9 +145,9 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             if (rbtn != null )
             {
                 string file = rbtn.Tag as string;
-                // The copy happens only when the path contains ".bmp" in that exact case, and it
+                // The copy happens only when the path contains ".bmp" in any case, and it
                 // overwrites the existing boot logo.
-                if (!string.IsNullOrEmpty(file)&&file.LastIndexOf(".bmp")!=-1)
+                if (!string.IsNullOrEmpty(file)&&file.ToLower().LastIndexOf(".bmp")!=-1)
                 {
                     File.Copy(file, @"FlashDisk\Logo.bmp",true);
                 }
