@@ -185,7 +185,7 @@ namespace VALDENOR.UI.Setup.Service.Update
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			VALDENOR.Windows.Helper.GraphicsHelper.DrawImageWithDefaultColorKey(e.Graphics, this.Image, this.ClientRectangle, this.ClientRectangle, Color.Black);
+			VALDENOR.Windows.Helper.GraphicsHelper.DrawImageWithDefaultColorKey(e.Graphics, this._background, this.ClientRectangle, this.ClientRectangle, Color.Black);
 			ArcForm.Entity.DrawAllBmp();
 		}
 	}
