@@ -269,7 +269,7 @@ namespace VALDENOR.Windows.Controls
                 Frame frame1 = GetFrame(frame.OffsetTotalItemIndex + FrameCount, isCreate);
                 if (frame1 != null)
                 {
-                    graphics.DrawImage(frame1.Buffer, 0, frameBottomCliped);
+                    graphics.DrawImage(frame1.Buffer, 0, y + frameBottomCliped);
                 }
             }
             return true;
