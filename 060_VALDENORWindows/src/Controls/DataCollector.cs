@@ -26,7 +26,7 @@ namespace VALDENOR.Windows.Controls
         }
         /// <summary>
         /// Reduces each block of four samples to its minimum and maximum in order, halving the list
-        /// while keeping peaks; only the first three of each four are compared.
+        /// while keeping peaks; all four of each block are compared.
         /// </summary>
         private void Compression()
         {
@@ -36,7 +36,7 @@ namespace VALDENOR.Windows.Controls
             {
                 int maxIndex = 0;
                 int minIndex = 0;
-                for (int j = 0; j < 3; j++)
+                for (int j = 0; j < 4; j++)
                 {
                     if (j == 0)
                         minIndex = maxIndex = i + j;
