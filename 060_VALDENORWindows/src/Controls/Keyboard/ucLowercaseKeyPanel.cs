@@ -133,10 +133,10 @@ namespace VALDENOR.Windows.Controls.Keyboard
         /// <param name="isChineseInput"></param>
         public override void RefreshPanelKey(bool isChineseInput)
         {
-            // Removes the keys SetSpecialKey added. Which count it removes follows the old
-            // IsChineseInput, so the flag must be updated only after the removal.
+            // Removes the keys SetSpecialKey added. Which count it removes follows
+            // IsSupportLanguageChange, as SetSpecialKey does.
             KeyButtons[3].RemoveAt(0);
-            if (IsChineseInput)
+            if (IsSupportLanguageChange)
             {
                 KeyButtons[4].RemoveAt(4);
                 KeyButtons[4].RemoveAt(3);
