@@ -46,11 +46,11 @@ namespace VALDENOR.Windows.Controls.Keyboard
                 new ucKeyButton(ucKeyType.SignleChar, 'L', new Rectangle(H_MARGIN[1]+120+7*(H_MARGIN[1]+BTN_WIDTH[1]),83, 120,75),true)
 
             }));
-            // Row 3 starts at y 166. The first two keys are Function keys identified by their char
+            // Row 3 starts at y 166. The first key is a Function key identified by its char
             // code, and the end keys are 156 wide.
             dic.Add(3, new List<ucKeyButton>(new ucKeyButton[]{
                 new ucKeyButton(ucKeyType.Function,(char)15,new Rectangle(0, 166, 156,75),true),
-                new ucKeyButton(ucKeyType.Function,(char)90,new Rectangle(H_MARGIN[2]+156,166, BTN_WIDTH[2],75)),
+                new ucKeyButton(ucKeyType.SignleChar,'Z',new Rectangle(H_MARGIN[2]+156,166, BTN_WIDTH[2],75)),
                 new ucKeyButton(ucKeyType.SignleChar, 'X', new Rectangle(H_MARGIN[2]+156+(BTN_WIDTH[2]+H_MARGIN[2]),166, BTN_WIDTH[2],75)),
                 new ucKeyButton(ucKeyType.SignleChar, 'C', new Rectangle(H_MARGIN[2]+156+2*(BTN_WIDTH[2]+H_MARGIN[2]),166, BTN_WIDTH[2],75)),
                 new ucKeyButton(ucKeyType.SignleChar, 'V', new Rectangle(H_MARGIN[2]+156+3*(BTN_WIDTH[2]+H_MARGIN[2]),166, BTN_WIDTH[2],75)),
