@@ -105,6 +105,7 @@ namespace VALDENOR.Windows.Controls
             _StartEvent = Native.CreateEvent(IntPtr.Zero, false, false, null);
 
             showingTimer = new Thread(TimerCallbackProc);
+            showingTimer.IsBackground = true;
             showingTimer.Start();
 
             // Yields the rest of the time slice so the new worker thread gets a chance to start
@@ -124,6 +125,7 @@ namespace VALDENOR.Windows.Controls
             _StartEvent = Native.CreateEvent(IntPtr.Zero, false, false, null);
 
             showingTimer = new Thread(TimerCallbackProc);
+            showingTimer.IsBackground = true;
             showingTimer.Start();
 
             Thread.Sleep(0);
