@@ -244,7 +244,7 @@ namespace VALDENOR.Windows.Controls
                 Gx.FillRectangle(b, new Rectangle(this.Width - btnWidth, 0, btnWidth, INPUT_HEIGHT));
                 GraphicsHelper.DrawImageWithDefaultColorKey(Gx, candidate_close, new Rectangle(this.Width - btnWidth, 0, btnWidth, INPUT_HEIGHT), Alignment.MiddleCenter);
             }
-            else if (e.X >= this.Width - btnWidth && e.X <= this.Width && e.Y - frameLocation.Y >= 0 && e.Y - frameLocation.Y <= CANDIDATE_HEIGHT && candidates.Count > 5)
+            else if (e.X >= this.Width - btnWidth && e.X <= this.Width && e.Y - frameLocation.Y >= 0 && e.Y - frameLocation.Y <= CANDIDATE_HEIGHT && candidates.Count > 0 && candidates[candidates.Count - 1].CandidateRec.Top > 0)
             {
                 _isExpandBtnDown = true;
                 Gx.FillRectangle(b, new Rectangle(this.Width - btnWidth, INPUT_HEIGHT, btnWidth, CANDIDATE_HEIGHT));
@@ -480,7 +480,7 @@ namespace VALDENOR.Windows.Controls
                 {
                     // When collapsed, only candidates 0 to 4 are drawn; the expand icon sits at
                     // the frame's top right beside them.
-                    if (candidates.Count > 5)
+                    if (candidates[candidates.Count - 1].CandidateRec.Top > 0)
                     {
                         if (_isExpand)
                         {
@@ -491,7 +491,7 @@ namespace VALDENOR.Windows.Controls
                         else
                         {
                             GraphicsHelper.DrawImageWithDefaultColorKey(FrameGx, candidate_collapse, new Rectangle(Width - btnWidth, 0, btnWidth, CANDIDATE_HEIGHT), Alignment.MiddleCenter);
-                            for (int i = 0; i < 5; i++)
+                            for (int i = 0; i < 5 && i < candidates.Count; i++)
                                 candidates[i].DrawFrame(FrameGx, candidateFont, b1);
                         }
                     }
