@@ -120,12 +120,12 @@ namespace VALDENOR.Windows.Controls
 		{
 			if(index<0||index>=tabpage.Count)return;
 
-			// Removing the selected page moves the selection back by one; at index 0 this gives
-			// -1.
-			if(index==Owner.SelectedIndex)
-				Owner.SelectedIndex-=1;
-
 			tabpage.RemoveAt(index);
+
+			// Removing the selected page or one before it moves the selection back by one, after
+			// the removal so the page shown is the one then at that index; at index 0 this gives -1.
+			if(index<=Owner.SelectedIndex)
+				Owner.SelectedIndex-=1;
 		}
 
 		public int Count
