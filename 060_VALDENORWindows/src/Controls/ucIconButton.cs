@@ -54,10 +54,10 @@ namespace VALDENOR.Windows.Controls
 
         private bool ShouldSerializeFont()
         {
-            // ShouldSerializeFont returns true only when the name differs from Lucida Sans
-            // Unicode, the size is not 15 and the style is not Bold. A font that differs from the
-            // constructor default in just one of these three is not written by the designer.
-            return !Font.Name.Equals("Lucida Sans Unicode") && Font.Size != 15 && Font.Style != System.Drawing.FontStyle.Bold;
+            // ShouldSerializeFont returns true when the name differs from Lucida Sans
+            // Unicode, the size is not 15 or the style is not Bold. A font that differs from the
+            // constructor default in any one of these three is written by the designer.
+            return !Font.Name.Equals("Lucida Sans Unicode") || Font.Size != 15 || Font.Style != System.Drawing.FontStyle.Bold;
         }
 
         /// <summary>
