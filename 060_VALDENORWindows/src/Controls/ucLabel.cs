@@ -608,7 +608,7 @@ namespace VALDENOR.Windows.Controls
                 if (TopBorder && RightBorder && LeftBorder && BottomBorder)
                 {
                     Rectangle borderRectangle = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
-                    gImage.DrawRectangle(new Pen(this.BorderColor, 1f), borderRectangle);
+                    gImage.DrawRectangle(pTempBorder, borderRectangle);
                 }
                 else
                 {
