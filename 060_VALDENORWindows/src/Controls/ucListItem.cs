@@ -771,7 +771,7 @@ namespace VALDENOR.Windows.Controls {
             else {
                 if(HeadTextAlign == VerticalAlignment.Top) y = 4;
                 else if(HeadTextAlign == VerticalAlignment.Middle) y = (Height - height) / 2;
-                else y = Height - 4;
+                else y = Height - 4 - height;
             }
 
             Rectangle rctBuffer = new Rectangle(x, y, width, height);
