@@ -604,7 +604,7 @@ namespace VALDENOR.Windows.Controls
                 else if (HeadTextAlign == VerticalAlignment.Middle)
                     startY = (Height - textHeight) / 2;
                 else
-                    startY = Height - 4;
+                    startY = Height - textHeight - 4;
             }
 
             Rectangle rect = new Rectangle(startX, startY, width, textHeight);
