@@ -157,9 +157,8 @@ namespace VALDENOR.Windows.Controls
 
 		private bool ShouldSerializeFont()
 		{
-			// All three conditions must differ from the defaults before Font is serialized, so
-			// changing only one of them is not written out.
-			return !Font.Name.Equals("Lucida Sans Unicode") && Font.Size != 16 && Font.Style != FontStyle.Bold;
+			// Font is serialized when any of name, size or style differs from the defaults.
+			return !Font.Name.Equals("Lucida Sans Unicode") || Font.Size != 16 || Font.Style != FontStyle.Bold;
 		}
 
 		private Font textFont = new Font("Lucida Sans Unicode", 15F, FontStyle.Bold);
@@ -171,7 +170,7 @@ namespace VALDENOR.Windows.Controls
 
 		private bool ShouldSerializeTextFont()
 		{
-			return !textFont.Name.Equals("Lucida Sans Unicode") && textFont.Size != 15F && textFont.Style != FontStyle.Bold;
+			return !textFont.Name.Equals("Lucida Sans Unicode") || textFont.Size != 15F || textFont.Style != FontStyle.Bold;
 		}
 
 		private Image headImage = null;
