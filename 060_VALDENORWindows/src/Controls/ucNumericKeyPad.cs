@@ -48,6 +48,7 @@ namespace VALDENOR.Windows.Controls
 				else if (value == TextStyle.IPAddress)
 				{
 					this._buttons[10].Enabled = false;
+					this._buttons[11].Enabled = true;
 					this._buttons[15].Enabled = false;
 				}
 				else
@@ -196,6 +197,13 @@ namespace VALDENOR.Windows.Controls
 			this.Refresh();
 		}
 
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			// Runs the layout once the control sits in its final parent chain.
+			this.InitializeComponents();
+		}
+
 		protected override void OnParentChanged(EventArgs e)
 		{
 			// A pad sized before it was added to its form builds its layout and images here.
@@ -268,9 +276,10 @@ namespace VALDENOR.Windows.Controls
 				this.normalImage = ImagesManager.Keyboard.NumericKeypad;
 				this.activeImage = ImagesManager.Keyboard.NumericKeypadActive;
 				this.disableImage = ImagesManager.Keyboard.NumericKeypadDisable;
-				// Setting IsScientificNum here also refreshes the control and overrides any Exp
-				// state that Style set earlier.
+				// Setting IsScientificNum here also refreshes the control; Style is then applied
+				// again so its Exp state still holds.
 				IsScientificNum = true;
+				this.Style = _PadStyle;
 
 			}
 			else
@@ -394,7 +403,7 @@ namespace VALDENOR.Windows.Controls
 			_holdingTimer.Interval = 200;
 
 			// Fires for whichever button was pressed, even if the finger has moved off it.
-			if (_activeIndex >= 0 && _buttons[_activeIndex].Enabled)
+			if (_activeIndex >= 0 && _buttons[_activeIndex].Enabled && _buttons[_activeIndex].Key != Keys.Enter)
 			{
 				OnBtnClicked(_buttons[_activeIndex]);
 			}
