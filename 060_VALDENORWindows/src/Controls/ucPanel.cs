@@ -346,11 +346,12 @@ namespace VALDENOR.Windows.Controls
         }
 
         /// <summary>
-        /// Base OnResize is not called, so Resize handlers do not fire; the scroll range is rebuilt
+        /// Base OnResize runs first, then the scroll range is rebuilt
         /// from the new height.
         /// </summary>
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             InitializeScrollBar();
         }
 
