@@ -60,9 +60,8 @@ namespace VALDENOR.Windows.Controls
         /// <returns></returns>
         private bool ShouldSerializeFont()
         {
-            // This repeats the base rule: the font is serialized only when all three of name, size
-            // and style differ from the default.
-            return !Font.Name.Equals("Lucida Sans Unicode") && Font.Size != 15 && Font.Style != System.Drawing.FontStyle.Bold;
+            // The font is serialized when any of name, size or style differs from the default.
+            return !Font.Name.Equals("Lucida Sans Unicode") || Font.Size != 15 || Font.Style != System.Drawing.FontStyle.Bold;
         }
 
         /// <summary>
@@ -208,6 +207,7 @@ namespace VALDENOR.Windows.Controls
                 if (value != switchOptions)
                 {
                     switchOptions = value;
+                    Invalidate();
                     // The event passes EventArgs.Empty, so a subscriber has to read
                     // SwitchOptionsState to learn the new value.
                     if (be != null)
@@ -413,6 +413,8 @@ namespace VALDENOR.Windows.Controls
                 // is the whole client area here, and it is capped at the width minus 10.
                 RectangleF destRect = new RectangleF(startPointX, startPointY, textDestRect.Width - 10 > size.Width ? size.Width : textDestRect.Width - 10, actualTextHeight);//設定畫的範圍大小
                 gTemp.DrawString(s, myFont, drawBrush, destRect, df);//用前面設定的筆刷、字型、向量設置，繪畫出座標為,width，height的矩形。
+                drawBrush.Dispose();
+                df.Dispose();
                 if (isDispose)
                     myFont.Dispose();
             }
