@@ -207,7 +207,7 @@ namespace VALDENOR.Windows.Controls
                 float linewidth = textSz.Width;
                 // Estimates the lines needed for text wider than the area less 4 px, e.g. width
                 // 250 in a 104 px area adds two more lines, so the height is three line heights.
-                while (linewidth > textRect.Width - 4)
+                while (textRect.Width > 4 && linewidth > textRect.Width - 4)
                 {
                     colheight += textSz.Height;
                     linewidth -= textRect.Width - 4;
