@@ -507,7 +507,7 @@ int count = 0; int length = 0;
                 GraphicsHelper.DrawImageWithDefaultColorKey(gImage, DeleteAllIconBmp, this.Width - this.Height + (this.Height - DeleteAllIconBmp.Width) / 2, (this.Height - DeleteAllIconBmp.Width) / 2);
             }
             //hint
-            if (hint != string.Empty)
+            if (hint != string.Empty && this.Text.Length == 0)
             {
                 Font hFont = new System.Drawing.Font("Arial", 20F, System.Drawing.FontStyle.Regular);
                 Brush hb = new SolidBrush(Color.Gray);
@@ -621,7 +621,7 @@ int count = 0; int length = 0;
                 {
                     if (gImage.MeasureString(tt.Substring(0, i + 1), font).Width > adjustWdith)
                     {
-                        count = i - 1;
+                        count = i > 0 ? i - 1 : 0;
                         break;
                     }
                 }
@@ -685,7 +685,7 @@ int count = 0; int length = 0;
                 {
                     var widthAll = gImage.MeasureString(afterPart, font);
 
-                    string allText = GetMultiText(gImage, afterPart, this.Font, this.Width);
+                    string allText = GetMultiText(gImage, p.Substring(0, this.InputIndex + 1), this.Font, this.Width);
 
                     string[] texts = allText.Split('\n');
                     //通过最后一个文本的长度来计算，多行需要加多个高度
