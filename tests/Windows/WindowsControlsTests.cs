@@ -257,14 +257,14 @@ namespace VALDENOR.Tests
                 panel.Parent = form;
                 panel.IsArcScrollBar = true;
                 Control bar = (Control)typeof(ucPanel).GetField("_VScrollBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
-                Assert.Equal(new Rectangle(554, 0, 120, 500), bar.Bounds);
+                Assert.Equal(new Rectangle(564, 0, 110, 500), bar.Bounds);
                 using (Graphics g = Graphics.FromImage(screen))
                     bar.GetType().GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(bar, new object[] { new PaintEventArgs(g, bar.ClientRectangle) });
-                // The ring of radius 380 round the screen's centre, 7 wide, from -40° to 41°: the thumb
+                // The ring of radius 380 round the screen's centre, 7 wide, from -40° to 39°: the thumb
                 // covers its first 500/640, through 0° (screen 776, 400); the track shows at 35° (708, 616).
-                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarScrollColor.ToArgb(), screen.GetPixel(776 - 679, 400 - 150).ToArgb());
-                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarBaseColor.ToArgb(), screen.GetPixel(708 - 679, 616 - 150).ToArgb());
+                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarScrollColor.ToArgb(), screen.GetPixel(776 - 689, 400 - 150).ToArgb());
+                Assert.Equal(ThemesManager.Theme.VAnimationScrollBarBaseColor.ToArgb(), screen.GetPixel(708 - 689, 616 - 150).ToArgb());
             }
         }
 

@@ -46,7 +46,7 @@ namespace VALDENOR.Windows.Controls
                         // top, in screen pixels. E.g. a parent top at y 100 gives 295; sqrt(380² −
                         // 295²) = 239, so w = 400 − 239 = 161.
                         double TR__YY = Center - Parent.PointToScreen(new System.Drawing.Point(0, 0)).Y - 5;
-                        w = Center - (int)Math.Sqrt(Radius * Radius - TR__YY * TR__YY);
+                        w = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
                         // Rounded up to an even width: 161 becomes 162.
                         w = w % 2 == 0 ? w : w + 1;
                         // Placed against the parent's right edge, one pixel in, at full parent
@@ -188,10 +188,15 @@ namespace VALDENOR.Windows.Controls
             if (isArcBar)
             {
                 double TR__YY = Center - Parent.PointToScreen(new System.Drawing.Point(0, 0)).Y - 5;
-                w = Center - (int)Math.Sqrt(Radius * Radius - TR__YY * TR__YY);
-                w = 120;
+                w = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
+                w = w % 2 == 0 ? w : w + 1;
                 Location = new Point(Parent.Width - 1 - w, 0);
                 Size = new Size(w, Parent.Height);
+                if (bmpBack != null)
+                {
+                    bmpBack.Dispose();
+                    bmpBack = null;
+                }
             }
             else
             {
