@@ -172,7 +172,7 @@ namespace VALDENOR.Windows.Forms
                         // Here highCircle spans from 135 to the low limit and lowCircle from the
                         // high limit, the reverse of the full-mode names.
                         CircleDescribe highCircle = new CircleDescribe(new Point(400, 400), radius, lineWidth, backColor, 135, alarm_low_AngelScale);
-                        CircleDescribe lowCircle = new CircleDescribe(new Point(400, 400), radius, lineWidth, backColor, alarm_high_AngelScale, 135);
+                        CircleDescribe lowCircle = new CircleDescribe(new Point(400, 400), radius, lineWidth, backColor, alarm_high_AngelScale, 45);
                         if (alarm_high_AngelScale > 360) lowCircle.Angle_start = alarm_high_AngelScale - 360;
                         // In both modes the value arc is cut at the limit it has passed so each
                         // span gets its own color. drawRegionState: 0 below the low limit, 1
@@ -542,12 +542,14 @@ namespace VALDENOR.Windows.Forms
             {
                 // Limits are clamped into the range and mapped for both modes. Example: 20 and 80
                 // in 0..100 give 162 and 378 in full mode, 189 and 351 in scale mode.
+                if (double.IsNaN(alarmLow)) alarmLow = rangeLower;
                 if (alarmLow < rangeLower) alarmLow = rangeLower;
                 if (alarmLow > rangeUpper) alarmLow = rangeUpper;
                 double per = (alarmLow - rangeLower) / (rangeUpper - rangeLower);
                 alarm_low_Angel = (float)(360 * per + 90);
                 alarm_low_AngelScale = (float)(270 * per + 135);
 
+                if (double.IsNaN(alarmHigh)) alarmHigh = rangeUpper;
                 if (alarmHigh < rangeLower) alarmHigh = rangeLower;
                 if (alarmHigh > rangeUpper) alarmHigh = rangeUpper;
                 double per2 = (alarmHigh - rangeLower) / (rangeUpper - rangeLower);
