@@ -153,7 +153,12 @@ namespace VALDENOR.Windows.Forms
             if (!IsDesignMode)
             {
                 Native.SendMessage(Handle, WM.SETREDRAW, new IntPtr(1), IntPtr.Zero);
-                if (performLayout) Native.SendMessage(Handle, WM.PAINT, IntPtr.Zero, IntPtr.Zero);
+                if (performLayout)
+                {
+                    // Invalidated first, as ucUserControl does, so the WM_PAINT has an area to repaint.
+                    Invalidate(ClientRectangle);
+                    Native.SendMessage(Handle, WM.PAINT, IntPtr.Zero, IntPtr.Zero);
+                }
             }
         }
 
@@ -342,7 +347,7 @@ namespace VALDENOR.Windows.Forms
         }
         private bool ShouldSerializeStatusBarVisible()
         {
-            return !_statusBarVisible;
+            return _statusBarVisible;
         }
         #endregion StatusBarVisible
         private string _title = string.Empty;
@@ -408,7 +413,7 @@ namespace VALDENOR.Windows.Forms
         }
         private bool ShouldSerializeSDCStatusBarVisible()
         {
-            return !_SDCStatusBarVisible;
+            return _SDCStatusBarVisible;
         }
         #endregion SDCStatusBarVisible
 		
