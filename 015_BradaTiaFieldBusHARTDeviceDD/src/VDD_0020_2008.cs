@@ -1135,7 +1135,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             // Disabled range is sent as 0/0.
             if (configType >= 0x00 && configType <= 0x0F)
             {
-                measureMode = this._iCJC_Type_01.Value == 0x00 ? (byte)0x08 : (byte)0x09;
+                measureMode = (sensorNo == 2 ? this._iCJC_Type_02.Value : this._iCJC_Type_01.Value) == 0x00 ? (byte)0x08 : (byte)0x09;
             }
             else if (configType >= 0x10 && configType <= 0x1F)
             {
