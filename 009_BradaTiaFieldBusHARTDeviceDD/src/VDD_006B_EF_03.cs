@@ -932,10 +932,16 @@ namespace BradaTia.FieldBus.HART.Device.DD
         }
 
         /// <summary>
-        /// Sends a trim of 0 with the cached unit. The unit is not read again first.
+        /// Sends a trim of 0 with the cached unit, read first when it is not good.
         /// </summary>
         protected HartError ResetTemperatureOffset()
         {
+            if (!this._iTemperature_Unit.IsGood)
+            {
+                HartError error = ReadSensorInfo();
+                if (error != HartError.NoError)
+                    return error;
+            }
             List<byte> sendBuffer = new List<byte>();
             sendBuffer.Add(this._iTemperature_Unit.Value);
             sendBuffer.AddRange(Hart.FloatToBytes(0));
