@@ -739,14 +739,13 @@ namespace BradaTia.FieldBus.HART.Device.DD {
 
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
-            bool result = true;            
-            
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
 
             // The trim labels hold the upper range value first, then the lower range value.
             trimInfo = new string[] { urv.ToString(), lrv.ToString() };
 
-            return result;
+            // A failed range read leaves lrv or urv NaN.
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
 
         protected virtual SensorClass GetSensorClass(byte sensorType)
