@@ -553,13 +553,12 @@ namespace BradaTia.FieldBus.HART.Device.DD
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
           
-            // Always returns true, whatever the base call reports.
-            bool bRet = true;
+            // A failed range read in the base call leaves lrv or urv NaN.
                 base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
                 // Upper value first, then lower.
                 trimInfo = new string[2] { urv.ToString(), lrv.ToString() };
 
-            return bRet;
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
         #endregion
 
