@@ -804,14 +804,13 @@ namespace BradaTia.FieldBus.HART.Device.DD
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
-            bool success = true;
 
             // The base output is used only for lrv and urv. The strings are ordered upper then
-            // lower and formatted with the current culture, and true is always returned, whatever
-            // the base call did.
+            // lower and formatted with the current culture, and true is returned when both were
+            // read (a failed read leaves NaN).
             trimInfo = new string[] { urv.ToString(), lrv.ToString() };
 
-            return success;
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
     }
 }
