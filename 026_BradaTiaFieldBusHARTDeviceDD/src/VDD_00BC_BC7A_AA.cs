@@ -1659,16 +1659,15 @@ namespace BradaTia.FieldBus.HART.Device.DD
         #region GetTrimInfo
         /// <summary>
         /// Calls the base class only to get lrv and urv. The trimInfo it returns is replaced with
-        /// the upper value first and the lower value second, and the method always reports true.
+        /// the upper value first and the lower value second; false when a read left lrv or urv NaN.
         /// </summary>
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
 
-            bool result = true;
             trimInfo = new string[2] { urv.ToString(), lrv.ToString() };
 
-            return result;
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
         #endregion
 
