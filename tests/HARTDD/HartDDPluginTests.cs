@@ -6,23 +6,26 @@ using SelreFen.OS;
 using VALDENOR.FieldBus.HART;
 using VALDENOR.FieldBus.HART.DataLink;
 using VALDENOR.FieldBus.HART.Device;
+using VALDENOR.FieldBus.HARTDD;
 using VALDENOR.Stubs.HART;
 using Xunit;
 
 namespace VALDENOR.Tests {
     public class HartDDPluginTests {
-        /// <summary>Lays the manufacturer 0x26 plug-in out beside the program, as the build does in out\.</summary>
-        static void LayOutPlugin() {
-            string from = Path.Combine(Utility.StartupPath, "..", "..", "out", "Devices", "HART", "000026");
-            string to = Path.Combine(Utility.StartupPath, "Devices", "HART", "000026");
-            Directory.CreateDirectory(Path.Combine(to, "263B"));
-            File.Copy(Path.Combine(from, "000026.dll"), Path.Combine(to, "000026.dll"), true);
-            File.Copy(Path.Combine(from, "263B", "0201.xml"), Path.Combine(to, "263B", "0201.xml"), true);
+        /// <summary>Lays a manufacturer's plug-in out beside the program, as the build does in out\.</summary>
+        static void LayOutPlugin(string manufacturer = "000026", string deviceType = "263B", string description = "0201.xml") {
+            string from = Path.Combine(Utility.StartupPath, "..", "..", "out", "Devices", "HART", manufacturer);
+            string to = Path.Combine(Utility.StartupPath, "Devices", "HART", manufacturer);
+            Directory.CreateDirectory(Path.Combine(to, deviceType));
+            File.Copy(Path.Combine(from, manufacturer + ".dll"), Path.Combine(to, manufacturer + ".dll"), true);
+            File.Copy(Path.Combine(from, deviceType, description), Path.Combine(to, deviceType, description), true);
         }
 
-        [Fact]
-        public void IdentifiedDeviceGetsItsClassWhoseTrimRestoreSendsCommand83() {
-            LayOutPlugin();
+        /// <summary>
+        /// Connects to the field device stand-in at polling address 1 over a pseudo-terminal pair, with the
+        /// identity that setUp gives it, and hands the connected device description object to test.
+        /// </summary>
+        static void WithConnectedDevice(Action<HartFieldDeviceStandIn> setUp, Action<HartFieldDeviceStandIn, HartDDDevice> test) {
             string dir = Path.Combine(Path.GetTempPath(), "hartdd-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string modemEnd = Path.Combine(dir, "modem"), deviceEnd = Path.Combine(dir, "device");
@@ -33,26 +36,88 @@ namespace VALDENOR.Tests {
                 using (HartFieldDeviceStandIn standIn = new HartFieldDeviceStandIn(deviceEnd))
                 using (Hart hart = new Hart(new SerialPDUDataLink(modemEnd))) {
                     standIn.PollingAddress = 1;
-                    standIn.DeviceType = 0x3B;
-                    standIn.DeviceRevision = 2;
+                    setUp(standIn);
                     Assert.True(hart.Initialize());
                     HartUniversalDevice device = hart.StartPolling(1);
                     Assert.NotNull(device);
 
                     Assert.True(hart.ConnectToDevice(device));
-                    Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_0026_263B_02", hart.OnlineHartDDDevice.GetType().FullName);
-
-                    // The stand-in answers "not implemented", so the class reports the error.
-                    HartTemperatureTransmitterDevice tt = (HartTemperatureTransmitterDevice)hart.OnlineHartDDDevice;
-                    Assert.ThrowsAny<Exception>(() => tt.SensorTrimRestore01 = 1);
-                    Assert.Equal(83, standIn.LastCommand);
-                    Assert.Equal(new byte[] { 0x02 }, standIn.LastData);
+                    test(standIn, hart.OnlineHartDDDevice);
                 }
             } finally {
                 socat.Kill();
                 socat.WaitForExit();
                 Directory.Delete(dir, true);
             }
+        }
+
+        [Fact]
+        public void IdentifiedDeviceGetsItsClassWhoseTrimRestoreSendsCommand83() {
+            LayOutPlugin();
+            WithConnectedDevice(standIn => {
+                standIn.DeviceType = 0x3B;
+                standIn.DeviceRevision = 2;
+            }, (standIn, dd) => {
+                Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_0026_263B_02", dd.GetType().FullName);
+
+                // The stand-in answers "not implemented", so the class reports the error.
+                HartTemperatureTransmitterDevice tt = (HartTemperatureTransmitterDevice)dd;
+                Assert.ThrowsAny<Exception>(() => tt.SensorTrimRestore01 = 1);
+                Assert.Equal(83, standIn.LastCommand);
+                Assert.Equal(new byte[] { 0x02 }, standIn.LastData);
+            });
+        }
+
+        [Fact]
+        public void TrimRangeShowsTheSensorLimitsUpperFirst() {
+            LayOutPlugin("000026", "2618", "0401.xml");
+            WithConnectedDevice(standIn => {
+                standIn.DeviceType = 0x18;
+                standIn.DeviceRevision = 4;
+            }, (standIn, dd) => {
+                Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_0026_2618_3And4", dd.GetType().FullName);
+                string[] trimInfo;
+                float lrv, urv;
+                Assert.True(((HartTemperatureTransmitterDevice)dd).GetTrimInfo(1, out trimInfo, out lrv, out urv));
+                // The trim screen shows "(trimInfo[1] ~ trimInfo[0])".
+                Assert.Equal(new[] { "1000", "-100" }, trimInfo);
+            });
+        }
+
+        [Fact]
+        public void TrimRangeIsReportedOnlyWhileTheDeviceAnswers() {
+            LayOutPlugin("00006B", "6BEF", "0301.xml");
+            WithConnectedDevice(standIn => {
+                standIn.ManufacturerId = 0x6B;
+                standIn.DeviceType = 0xEF;
+                standIn.DeviceRevision = 3;
+            }, (standIn, dd) => {
+                Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_006B_EF_03", dd.GetType().FullName);
+                HartTemperatureTransmitterDevice tt = (HartTemperatureTransmitterDevice)dd;
+                string[] trimInfo;
+                float lrv, urv;
+                Assert.True(tt.GetTrimInfo(1, out trimInfo, out lrv, out urv));
+                Assert.Equal(new[] { "500", "0" }, trimInfo);
+
+                standIn.Silent = true;
+                Assert.False(tt.GetTrimInfo(1, out trimInfo, out lrv, out urv));
+            });
+        }
+
+        [Fact]
+        public void TrimRestoreDoesNotSendATemperatureUnitThatWasNotRead() {
+            LayOutPlugin("00006B", "6BEF", "0201.xml");
+            WithConnectedDevice(standIn => {
+                standIn.ManufacturerId = 0x6B;
+                standIn.DeviceType = 0xEF;
+                standIn.DeviceRevision = 2;
+            }, (standIn, dd) => {
+                Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_006B_EF_02", dd.GetType().FullName);
+                // The unit read (command 130) is answered "not implemented": the restore (command 132,
+                // which also writes the unit) is not sent.
+                Assert.ThrowsAny<Exception>(() => ((HartTemperatureTransmitterDevice)dd).SensorTrimRestore01 = 1);
+                Assert.Equal(130, standIn.LastCommand);
+            });
         }
     }
 }
