@@ -656,6 +656,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         err = new HartCommandError(0x30, 0x0A);//48
                         err.Message = "Trim_Update_Too_Long";
                     }
+                    else if (!err.IsNoError && !err.IsWarning)
+                    {
+                        return err;
+                    }
                     else if ((trimResult & 0x08) == 0x08)
                     {
                         err = new HartCommandError(0xBF, 0x0A);//191
@@ -752,6 +756,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                     {
                         err = new HartCommandError(0x30, 0x0A);//48
                         err.Message = "Trim_Update_Too_Long";
+                    }
+                    else if (!err.IsNoError && !err.IsWarning)
+                    {
+                        return err;
                     }
                     else if ((trimResult & 0x08) == 0x08)
                     {
