@@ -1706,8 +1706,6 @@ namespace BradaTia.FieldBus.HART.Device.DD
             // Only lrv and urv from the base call are used. Its trimInfo is replaced.
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
 
-            bool result = true;
-          
             trimInfo = null;
             string[] temp = new string[2];
             
@@ -1717,8 +1715,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
             temp[1] =lrv.ToString();
             trimInfo = temp;
            
-            // This always reports success.
-            return result;
+            // A failed range read leaves lrv or urv NaN.
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
         #endregion
     }
