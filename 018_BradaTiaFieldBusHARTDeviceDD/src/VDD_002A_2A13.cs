@@ -1515,7 +1515,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 // 等待发送  readSensorReading 命令后（设备已经寻找tag完成）
                 System.Threading.Thread.Sleep(200);
 
-                // Any exception below still returns true, with trimInfo left null.
+                // Any exception below returns false, with trimInfo left null.
                 if (!(_iSensor_Class_Type_01.IsGood && _iSensor_Class_Type_02.IsGood && _iCJC_Type_01.IsGood))
                 {
                     this.ReadSensorStaticConfig();
@@ -1617,7 +1617,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             }
             catch (Exception)
             {
-                isSupportLowerAndUpper = true;
+                isSupportLowerAndUpper = false;
             }
 
              
