@@ -1386,7 +1386,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
         /// Derives four trim bounds for one sensor from a range (LRVrange, URVrange): each bound
         /// sits 5% of the range's span inside or outside an end. Example: range -200..850 gives
         /// span 52.5, so trimInfo holds -252.5, -147.5, 797.5, 902.5. Returns false for sensor 2
-        /// when its class is Unknown; an exception still returns true with trimInfo left null.
+        /// when its class is Unknown; an exception returns false with trimInfo left null.
         /// </summary>
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
@@ -1496,9 +1496,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
             }
             catch (Exception)
             {
-                // This path reports true while trimInfo stays null, so callers must check trimInfo
-                // as well as the return value.
-                hasTrimInfo = true;
+                // This path reports false, and trimInfo stays null.
+                hasTrimInfo = false;
             }
             return hasTrimInfo;
         }
