@@ -1280,13 +1280,13 @@ namespace BradaTia.FieldBus.HART.Device.DD
         /// <returns></returns>
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
-            bool ret = true;
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
             trimInfo = null;
             // Trim info lists the upper value first and the lower second, matching the documented
             // array order. The base call supplies lrv and urv, and its trimInfo is replaced.
             trimInfo = (new List<string>() { urv.ToString(), lrv.ToString() }).ToArray();
-            return ret;
+            // A failed range read leaves lrv or urv NaN.
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
 
         /// <summary>
