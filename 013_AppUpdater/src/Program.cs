@@ -735,8 +735,8 @@ namespace App.Updater
                         //如果目标文件所在的目录不存在，则创建目录；
                         Directory.CreateDirectory(fi.DirectoryName);
                     }
-                    FileInfo fi1 = new FileInfo(soureFileName);
-                    if ((fi1.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                    FileInfo fi1 = new FileInfo(targetFileName);
+                    if (fi1.Exists && (fi1.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     {
                         fi1.Attributes = fi1.Attributes & ~FileAttributes.ReadOnly;
                     }
