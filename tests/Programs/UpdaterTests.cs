@@ -42,6 +42,38 @@ namespace VALDENOR.Tests
             Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void AFileOfThePackagesListThatCannotBeCopiedFailsTheUpdate()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "updater-" + Guid.NewGuid().ToString("N"));
+            string root = Path.Combine(dir, "FlashDisk", "VALDENOR");
+            Directory.CreateDirectory(Path.Combine(root, "boot_a"));
+            Directory.CreateDirectory(Path.Combine(dir, "pkg", "Application"));
+            // The folder of the file list's target is taken by a file, so its copy fails.
+            Directory.CreateDirectory(Path.Combine(root, "userdata"));
+            File.WriteAllText(Path.Combine(root, "userdata", "extra"), "");
+            File.WriteAllText(Path.Combine(root, "boot.dll"), "");
+            File.WriteAllText(Path.Combine(root, "boot.data"), "{\"slotprefix\":\"boot_\",\"slots\":[{\"active\":\"True\"},{\"active\":\"False\"}]}");
+            File.WriteAllText(Path.Combine(dir, "pkg", "Application", "VALDENOR.exe"), "new");
+            File.WriteAllText(Path.Combine(dir, "pkg", "extra.txt"), "extra");
+            File.WriteAllText(Path.Combine(dir, "pkg", "Update.ini"), "{\"FileOptions\":[{\"Path\":\"pkg\\\\extra.txt;FlashDisk\\\\VALDENOR\\\\userdata\\\\extra\\\\extra.txt\",\"Mode\":1}]}");
+
+            ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"ServicePath=pkg;RootPath=FlashDisk\\VALDENOR;ShowResult=False;NeedComfirm=False\"",
+                typeof(global::App.Updater.UpdateEntity).Assembly.Location));
+            psi.WorkingDirectory = dir;
+            psi.UseShellExecute = false;
+            using (Process updater = Process.Start(psi))
+            {
+                Assert.True(updater.WaitForExit(60000));
+                Assert.Equal(0, updater.ExitCode);
+            }
+            // Not reported done: the device boots on from the slot it has.
+            JArray slots = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(root, "boot.data")))["slots"];
+            Assert.Equal("True", (string)slots[0]["active"]);
+            Assert.Equal("False", (string)slots[1]["active"]);
+            Directory.Delete(dir, true);
+        }
+
         static T OpenForm<T>() where T : Form
         {
             for (int i = 0; i < 500; i++)
