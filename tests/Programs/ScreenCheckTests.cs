@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using SelreFen.OS.IPC;
 using VALDENOR.Core.Platform;
 using Tools.ScreenCheck;
+using VALDENOR.Windows.Controls;
+using VALDENOR.Windows.Helper;
 using Xunit;
 
 namespace VALDENOR.Tests
@@ -56,6 +58,26 @@ namespace VALDENOR.Tests
             Pump(400);
             Assert.Equal(Color.Black.ToArgb(), ScreenColor(new Point(40, 40)));
             LightForm.Entity.Dispose();
+            menu.Dispose();
+        }
+
+        [Fact]
+        public void TheWiFiChecksCloseBringsTheMenuBackOverIt()
+        {
+            MainForm menu = MainForm.Entity;
+            menu.Show();
+            Pump(400);
+            // On the border of the menu's DeadPixels button, which the check's form covers.
+            Point onButton = new Point(206, 150);
+            int menuColor = ScreenColor(onButton);
+            typeof(MainForm).GetMethod("btnWiFi_Tapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { menu, EventArgs.Empty });
+            Pump(400);
+            Assert.NotEqual(menuColor, ScreenColor(onButton));
+            object close = typeof(WiFiTestForm).GetField("btnSucceed", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(WiFiTestForm.Entity);
+            typeof(ucIconButton).GetMethod("OnTap", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(close, new object[] { new GestureEventArgs(20, 20) });
+            Pump(400);
+            Assert.Equal(menuColor, ScreenColor(onButton));
+            WiFiTestForm.Entity.Dispose();
             menu.Dispose();
         }
 
