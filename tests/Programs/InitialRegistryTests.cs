@@ -32,6 +32,27 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void ABoardWithoutABoardVersionStillGetsItsSettings()
+        {
+            using (RegistryKey ident = Registry.LocalMachine.OpenSubKey("Ident", true))
+            {
+                object boardVersion = ident.GetValue("BoardVersion");
+                ident.DeleteValue("BoardVersion");
+                try
+                {
+                    RunInitialRegistry("InitialRegistry=TRUE");
+                    // The time zone step comes after the board's USB host step.
+                    using (RegistryKey clock = Registry.LocalMachine.OpenSubKey(ClockKey))
+                        Assert.Equal(0, clock == null ? null : clock.GetValue("AutoDST"));
+                }
+                finally
+                {
+                    ident.SetValue("BoardVersion", boardVersion);
+                }
+            }
+        }
+
+        [Fact]
         public void AnEmptyArgumentWritesNothing()
         {
             RunInitialRegistry("");
