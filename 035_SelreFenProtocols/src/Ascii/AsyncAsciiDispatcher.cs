@@ -186,7 +186,7 @@ namespace SelreFen.Protocols.Ascii
         public void ClearReceived()
         {
             // These three lists are cleared without taking _syncBurstDataListObj.
-            _CommandResponses.Clear();
+            lock (_CommandResponses) _CommandResponses.Clear();
             _BurstDataList.Clear();
             _RcvList.Clear();
         }
