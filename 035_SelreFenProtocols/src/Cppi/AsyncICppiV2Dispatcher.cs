@@ -63,8 +63,8 @@ namespace SelreFen.Protocols.Cppi
         {
             _Client = client;
             _continousCode = continousCode;
-            // Incoming bytes are framed on the event thread. _RcvList and _CommandResponses are
-            // not locked against Execute.
+            // Incoming bytes are framed on the event thread. _RcvList is not locked against
+            // Execute; _CommandResponses is locked on itself.
             _Client.OnDataReceived += new SelreFen.Comm.Core.DataReceivedEventHandler(_Client_OnDataReceived);
         }
 
@@ -181,7 +181,7 @@ namespace SelreFen.Protocols.Cppi
                             if (code == ContinousCode)
                                 AddBurstData(tel);
                             else
-                                _CommandResponses.Add(tel);
+                                lock (_CommandResponses) _CommandResponses.Add(tel);
 
                             bHeaderMatchOK = false;
                             iOK = false;
@@ -256,9 +256,8 @@ namespace SelreFen.Protocols.Cppi
 
         public void ClearReceived()
         {
-            // Only the burst list clear is locked elsewhere. These clears race with the receive
-            // handler.
-            _CommandResponses.Clear();
+            // The burst and receive list clears race with the receive handler.
+            lock (_CommandResponses) _CommandResponses.Clear();
             _BurstDataList.Clear();
             _RcvList.Clear();
         }
@@ -296,7 +295,7 @@ namespace SelreFen.Protocols.Cppi
 
                 // Clears earlier replies so that a late answer to an earlier command is not
                 // returned.
-                _CommandResponses.Clear();
+                lock (_CommandResponses) _CommandResponses.Clear();
                 //发送命令报文
                 client.Write(telegram.Telegram);
 
@@ -313,7 +312,8 @@ namespace SelreFen.Protocols.Cppi
                     int currentCount = _CommandResponses.Count;
                     if (currentCount != originCount)
                     {
-                        iCppiV2Telegram found = FindLastResponse(telegram.Code);
+                        iCppiV2Telegram found;
+                        lock (_CommandResponses) found = FindLastResponse(telegram.Code);
                         if (found != null)
                         {
                             result = found;
