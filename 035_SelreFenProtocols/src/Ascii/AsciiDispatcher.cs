@@ -50,8 +50,7 @@ namespace SelreFen.Protocols.Ascii
         #endregion
         #region SyncMethod
         /// <summary>
-        /// Receive buffer shared by all calls; it is reused under client.Locker and cleared at the
-        /// start of each Execute.
+        /// Not used by Execute; each exchange gathers its reply in a buffer of its own.
         /// </summary>
         List<byte> data =new List<byte>(64);
         public IResponse Execute(ICommand command)
@@ -80,7 +79,7 @@ namespace SelreFen.Protocols.Ascii
                 if (client == null || !client.IsOpen || cmd == null || p== null)
                     return AsciiResponse.Empty;
 
-                data.Clear();
+                List<byte> data = new List<byte>(64);
 
                 // Unread input is discarded before writing, so the reply parsed is the one that
                 // follows this command.
