@@ -28,8 +28,7 @@ namespace SelreFen.Protocols.Ascii
         private byte _ProxyAddress;
         private ushort _ProxyFunCode;
         /// <summary>
-        /// This receive buffer is shared by every call on this instance. It is reused under
-        /// client.Locker.
+        /// Not used by Execute; each exchange gathers its reply in a buffer of its own.
         /// </summary>
         private List<byte> data = new List<byte>(64);
 
@@ -44,7 +43,7 @@ namespace SelreFen.Protocols.Ascii
                 if (!client.IsOpen || cmmd == null || policy2 == null) return AsciiResponse.Empty;
 
                 iCppiTelegram telegram = new iCppiTelegram(_ProxyAddress, _ProxyFunCode, cmmd.GetBytes());
-                data.Clear();
+                List<byte> data = new List<byte>(64);
                 // Stale input is dropped before the write, so the header search only sees bytes
                 // that came after this request.
                 client.DiscardInputBuffer();
@@ -64,8 +63,8 @@ namespace SelreFen.Protocols.Ascii
                         #region Analyse...
                         while (client.Available > 0)
                         {
-                            this.data.Add(client.ReadByte());
-                            dataLength = this.data.Count;
+                            data.Add(client.ReadByte());
+                            dataLength = data.Count;
                             // The header is checked once, when exactly 4 bytes have arrived. If
                             // that check fails, hasfound stays false and the loop runs until the
                             // timeout.
@@ -74,7 +73,7 @@ namespace SelreFen.Protocols.Ascii
                                 int i = 0;
                                 for (i = 0; i < dataLength; i++)
                                 {//检查数据头
-                                    if (this.data[i] != iCppiTelegram.HEADER[i])
+                                    if (data[i] != iCppiTelegram.HEADER[i])
                                         break;
                                 }
                                 if (dataLength == i)
@@ -82,7 +81,7 @@ namespace SelreFen.Protocols.Ascii
                             }
                             // The frame is complete when the count equals 16 plus the big-endian
                             // length at bytes 8 and 9.
-                            if (hasfound && dataLength >= 10 && dataLength == (ushort)(this.data[8] << 8 | this.data[9]) + iCppiTelegram.MIN_LENGTH_CRC)
+                            if (hasfound && dataLength >= 10 && dataLength == (ushort)(data[8] << 8 | data[9]) + iCppiTelegram.MIN_LENGTH_CRC)
                             {
                                 finished = true;
                                 break;
@@ -107,7 +106,7 @@ namespace SelreFen.Protocols.Ascii
 
                 // The expected code is checked, so a reply to another command is not reported as
                 // OK.
-                iCppiTelegram gram = new iCppiTelegram(this.data, telegram.Code);
+                iCppiTelegram gram = new iCppiTelegram(data, telegram.Code);
                 if (gram.Status == iCppiTelegramStatus.OK)
                 {
                     string content = Encoding.ASCII.GetString(gram.Block, 0, (int)gram.Length);
