@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using VALDENOR.App.Base;
+using SelreFen.Application.Core;
 using VALDENOR.App.PressureUnitConverter;
 using VALDENOR.Core;
 using VALDENOR.UI.Components;
@@ -100,6 +101,29 @@ namespace VALDENOR.Tests
                 Assert.Equal(29.00754754, Row(form, 1), 6);
                 Assert.Equal(200, Row(form, 2), 6);
                 Assert.Equal(2, UnitConverterConfig.CurrentValue);
+            }
+        }
+
+        [Fact]
+        public void ReadingKeptAfterTheReferenceRowsUnitChangesAndTheConverterIsLeft()
+        {
+            using (UnitConverterForm form = OpenConverter())
+            {
+                Tap(Field<ucButton>(form, "btnUnit1"));
+                ucUnitHalfForm units = null;
+                foreach (Form open in Application.OpenForms)
+                    if (open is ucUnitHalfForm) units = (ucUnitHalfForm)open;
+                Assert.NotNull(units);
+                Field<ucUnit>(units, "Unit").SelectedUnit = Units.GetUnitById(1139);
+                units.GetType().GetMethod("Unit_Tapped", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(units, new object[] { units, EventArgs.Empty });
+                form.GetType().GetMethod("btnMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+            }
+            // The next start shows the same reading: 1 bar as 100 kPa in the changed row.
+            using (UnitConverterForm form = new UnitConverterForm())
+            {
+                Assert.Equal(100, Row(form, 0), 6);
+                Assert.Equal(14.50377377, Row(form, 1), 6);
             }
         }
     }
