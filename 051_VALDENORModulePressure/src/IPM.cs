@@ -386,6 +386,7 @@ namespace VALDENOR.Module.Pressure
             //start live data running
             if (tRunning == null)
             {
+                bExitRunningThread = false;
                 tRunning = new Thread(OnLiveDataRunning);
                 tRunning.IsBackground = true;
                 tRunning.Priority = ThreadPriority.AboveNormal;
@@ -393,6 +394,7 @@ namespace VALDENOR.Module.Pressure
             }
             if (tUpdating == null)
             {
+                bExitUpdatingThread = false;
                 tUpdating = new Thread(OnDoUpdating);
                 tUpdating.IsBackground = true;
                 tUpdating.Start();
