@@ -75,6 +75,27 @@ namespace VALDENOR.Tests {
         }
 
         [Fact]
+        public void VersionListGoesOnPastANativeLibraryInTheProgramFolder() {
+            string native = Path.Combine(SelreFen.OS.Utility.StartupPath, "NativeStandIn.dll");
+            File.WriteAllBytes(native, new byte[] { 0x4D, 0x5A, 0, 0 });
+            try {
+                Assert.Contains("\"NativeStandIn.dll\",", Ask("DIAG:VERS? ALL"));
+            } finally { File.Delete(native); }
+        }
+
+        [Fact]
+        public void FileDataThatIsNoBase64LeavesTheFileAsItWas() {
+            string file = Path.GetFullPath(Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "kept");
+            try {
+                Ask("SYST:ERR?");
+                ScpiListener.Entity.WriteToCommandBuffer(Encoding.UTF8.GetBytes("MMEM:DATA \"" + file + "\",not-base64,TRUN\n"), new ReplyClient());
+                Ask("SYST:ERR?");
+                Assert.Equal("kept", File.ReadAllText(file));
+            } finally { File.Delete(file); }
+        }
+
+        [Fact]
         public void DataLogFileIsAnsweredByItsLengthAndItsBytes() {
             string name = Guid.NewGuid().ToString(), folder = VALDENOR.Core.FilePath.DataLogger + "\\Data";
             byte[] csv = Encoding.UTF8.GetBytes("Date Time,(0~700) kPa\n2026-01-01 00:00:00, 001.00\n");
