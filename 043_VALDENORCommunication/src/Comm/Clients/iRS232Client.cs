@@ -314,7 +314,7 @@ namespace VALDENOR.Communication.Comm.Clients
         {
             if (Blocked) return;
 
-            while (RS232Serial.BytesToRead > 0)
+            while (!Blocked && RS232Serial.BytesToRead > 0)
             {
                 byte tmpByte = (byte)RS232Serial.ReadByte();
                 switch (tmpByte)
