@@ -91,6 +91,17 @@ namespace VALDENOR.Tests {
         }
 
         [Fact]
+        public void MaxTappingDisplacementIsTheLargestTappedMinusUntappedOutput() {
+            // Two tapping points as the tapping test records them: the untapped output, then the tapped one.
+            TResultProcessPointList points = new TResultProcessPointList();
+            points.Add(new List<TResultProcessPoint> {
+                new TResultProcessPoint((TValue)4d, 0, ProcessDirection.UP, 0, 1, new TValue(4, 2), new TValue(4.01, 2), new TValue(4.03, 2)),
+                new TResultProcessPoint((TValue)12d, 0, ProcessDirection.UP, 1, 1, new TValue(12, 2), new TValue(12.02, 2), new TValue(12.07, 2))
+            });
+            Assert.Equal(0.05, (double)TErrorCalculation.GetMaxTappingDisplacement(NewGauge("Gauge D", "3"), points), 6);
+        }
+
+        [Fact]
         public void MovingThroughTheTestPointsReportsNextAndPrevious() {
             TRunningPointList points = new TRunningPointList(new List<TPoint> { new TPoint(0, 1), new TPoint(50, 1) }, Stroke.NUp, 1, 0, 1, 0, 0, 100);
             List<RunningPointActionType> seen = new List<RunningPointActionType>();
