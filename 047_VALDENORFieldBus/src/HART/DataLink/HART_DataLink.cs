@@ -489,8 +489,11 @@ namespace VALDENOR.FieldBus.HART.DataLink
                 dLinkStub.Write(sndBuffer, 0, sndBuffer.Length);
                 System.Threading.Thread.Sleep(50);
                 int tryReadCnt = 0;
+                int readDeadline = Environment.TickCount + 6000;
                 while (true)
                 {
+                    if (Environment.TickCount - readDeadline >= 0)
+                        break;
                     int len = dLinkStub.BytesToRead;
                     if (len > 0)
                     {
