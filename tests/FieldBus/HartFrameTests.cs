@@ -47,5 +47,16 @@ namespace VALDENOR.Tests {
             reply[reply.Length - 1] = (byte)(Xor(reply, 2, reply.Length - 1) ^ 0x01);
             Assert.Null(HartFrame.Parse(reply, 0, reply.Length, poll));
         }
+
+        [Fact]
+        public void FrameOfMoreThan255BytesIsBuilt() {
+            byte[] address = { 0x26, 0x1A, 0x01, 0x02, 0x03 };
+            HartFrame request = new HartFrame(20, address, 17, new byte[240]);
+            var build = System.Threading.Tasks.Task.Run(() => request.ToBuffer());
+            Assert.True(build.Wait(5000));
+            byte[] buffer = build.Result;
+            Assert.Equal(269, buffer.Length);
+            Assert.Equal(Xor(buffer, 20, 268), buffer[268]);
+        }
     }
 }
