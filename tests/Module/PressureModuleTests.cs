@@ -113,5 +113,14 @@ namespace VALDENOR.Tests
             Poll(pm, device, -15);
             Assert.True(pm.IsOverAlarmRange);
         }
+
+        [Fact]
+        public void QuartzModuleIsAskedForItsWorkModeOnItsFirstStart()
+        {
+            PressureModuleStandIn device = new PressureModuleStandIn { Firmware = "CDP V03.01", SerialNumber = "PM-QUARTZ" };
+            PressureModule pm = new PressureModule("P", new AsciiDispatcher(device), ChannelType.Pressure, ChannelFunctionType.Pressure_IPM, 1, null, null);
+            pm.Initialize();
+            Assert.Contains(device.Received, c => c.StartsWith("R:BMPAG"));
+        }
     }
 }
