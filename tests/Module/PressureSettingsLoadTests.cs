@@ -2,6 +2,8 @@ using SelreFen.Protocols.Ascii;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Channels;
 using VALDENOR.Stubs.Module;
+using System.IO;
+using VALDENOR.Core;
 using Xunit;
 
 namespace VALDENOR.Tests
@@ -23,6 +25,24 @@ namespace VALDENOR.Tests
 
             Assert.True(pm.Initialize());
             Assert.True(reads > 0);
+        }
+
+        /// <summary>
+        /// A settings file from before the alarm settings: the alarm limits come from the range
+        /// limits, in kPa as the alarm settings keep them.
+        /// </summary>
+        [Fact]
+        public void OlderSettingsWithoutAlarmLimitsTakeTheRangeLimitsInKPa()
+        {
+            string file = string.Format("{0}\\ChannelSettings\\Internal\\PM-OLD.config", FilePath.Profiles_Config);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{ \"Digits\": 5, \"PType\": 0 }");
+            PressureModuleStandIn device = new PressureModuleStandIn { SerialNumber = "PM-OLD", Range = "-1.000bar:7.000bar:G:2" };
+            PressureModule pm = new PressureModule("P", new AsciiDispatcher(device), ChannelType.Pressure, ChannelFunctionType.Pressure_IPM, 1, null, null);
+
+            Assert.True(pm.Initialize());
+            Assert.Equal(-105, pm.ChannelSettings.CustomAlarmConfig.AlarmLow_kPa_Abs, 3);
+            Assert.Equal(735, pm.ChannelSettings.CustomAlarmConfig.AlarmHigh_kPa_Abs, 3);
         }
     }
 }
