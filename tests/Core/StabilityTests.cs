@@ -1,4 +1,7 @@
 using VALDENOR.Core.Stability;
+using System;
+using System.Threading;
+using VALDENOR.Module.Functions;
 using Xunit;
 
 namespace VALDENOR.Tests {
@@ -44,6 +47,21 @@ namespace VALDENOR.Tests {
             Assert.True(data.Statistics.StatisticInfo.IsStabled());
             data.Add(11f);
             Assert.False(data.Statistics.StatisticInfo.IsStabled());
+        }
+
+        [Fact]
+        public void StabilizingTaskThatThrowsLeavesTheOthersRunning() {
+            ManualResetEvent ran = new ManualResetEvent(false);
+            StabilzingTask failing = new StabilzingTask(null, () => { throw new InvalidOperationException(); });
+            StabilzingTask other = new StabilzingTask(null, () => ran.Set());
+            StabilizationManager.Entity.Add(failing);
+            StabilizationManager.Entity.Add(other);
+            try {
+                Assert.True(ran.WaitOne(3000));
+            } finally {
+                StabilizationManager.Entity.Remove(failing);
+                StabilizationManager.Entity.Remove(other);
+            }
         }
     }
 }
