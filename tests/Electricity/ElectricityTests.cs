@@ -80,5 +80,17 @@ namespace VALDENOR.Tests
             Assert.Equal(SwitchStatus.Close, channel.GetSwitchActionFirst().Status);
             Assert.Equal(SwitchStatus.Open, channel.GetSwitchActionSecond().Status);
         }
+
+        [Fact]
+        public void CurrentBelowTheSpanIsScaledOnAPowerCurve()
+        {
+            EMCurrentChannel channel = new EMCurrentChannel();
+            channel.ChannelSettings.ScaleConfig = new ScaleConfig(true, XferFunType.Pow3SquareRoot,
+                new TRange(6, 4, 20, ElectricUnit.mA), new TRange(6, 0, 100, new TextualUnit("%")));
+
+            channel.SetProcessValues(0, 0, 0, 0);
+
+            Assert.Equal(-12.5, channel.ScaledVar.Value, 6);
+        }
     }
 }
