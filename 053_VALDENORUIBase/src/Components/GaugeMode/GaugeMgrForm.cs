@@ -205,7 +205,9 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
                             this._pnlList.UpdateCurrentPage();
                             break;
                         case DialogResult.Ignore:
+                            DialGauge selected = _gaugeConfig.SelectedIndex >= 0 && _gaugeConfig.SelectedIndex < _gaugeConfig.GaugeList.Count ? _gaugeConfig.GaugeList[_gaugeConfig.SelectedIndex] : null;
                             _gaugeConfig.GaugeList.Remove(info);
+                            if (selected != null) _gaugeConfig.SelectedIndex = _gaugeConfig.GaugeList.IndexOf(selected);
                             GaugesConfig.SaveProfile(_gaugeConfig);
                             _pnlList.TotalItemCount = _gaugeConfig.GaugeList.Count;
                             this._pnlList.UpdateFirstPage();
