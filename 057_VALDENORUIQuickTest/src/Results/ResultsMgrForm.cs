@@ -263,7 +263,7 @@ namespace VALDENOR.UI.QuickTest.Results
             // In delete mode a tap toggles selection by ID. Otherwise it opens the details form.
             if (DeleteMode)
             {
-                if (_selectedInfos.Exists(x => x.ID == info.ID)) _selectedInfos.Remove(info);
+                if (_selectedInfos.Exists(x => x.ID == info.ID)) _selectedInfos.RemoveAll(x => x.ID == info.ID);
                 else _selectedInfos.Add(info);
             }
             else
