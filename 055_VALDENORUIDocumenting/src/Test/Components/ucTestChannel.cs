@@ -33,7 +33,8 @@ namespace VALDENOR.UI.Documenting.Test.Components
                 if (value != null)
                 {
                     //断开原测试项通道测量值变更事件的关联
-                    if (_testCH != null) _testCH.RegisterEvents(false);
+                    // This control's handlers leave the old channel, whose own events stop only when another replaces it.
+                    if (_testCH != null) { UnRegisterEvents(); if (!ReferenceEquals(_testCH, value)) _testCH.RegisterEvents(false); }
                     _testCH = value;
                     if (_testCH is PressureTestChannel)
                     {
