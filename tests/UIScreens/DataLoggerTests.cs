@@ -41,11 +41,12 @@ namespace VALDENOR.Tests
         }
 
         /// <summary>Runs a log of the given samples, saves it and returns its header.</summary>
-        static LoggerHeader Record(int samples)
+        static LoggerHeader Record(int samples, bool atm = false)
         {
             LoggerConfig config = new LoggerConfig();
             config.IntervalMilliSeconds = 100;
             config.Samples = samples;
+            config.NeedRecordAtm = atm;
             using (LoggerRunningForm form = new LoggerRunningForm("Log", "Tester", config))
             {
                 form.RunningState = RunningState.Running;
@@ -123,6 +124,38 @@ namespace VALDENOR.Tests
                         list.OnDrawItem(g, row, new Rectangle(0, 0, 550, 50), detail.Font, detail.Font, Brushes.White);
                         Assert.Equal(pressure.Replace('.', ','), row.Split('\t')[1]);
                     }
+                }
+            }
+            finally
+            {
+                new DataLoggerDataMgr().DeleteResult(header.Guid.ToString());
+                profile.SetValue("CSV", "DecimalSymbol", (int)'.');
+                CsvFormatEx.Initialize(profile, false);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void LogWithTheAtmosphereAndADecimalCommaDrawsItsTitleAndRows()
+        {
+            string file = Path.GetTempFileName();
+            iProfile profile = new iProfile(file);
+            profile.SetValue("CSV", "DecimalSymbol", (int)',');
+            CsvFormatEx.Initialize(profile, false);
+            LoggerHeader header = Record(1, true);
+            try
+            {
+                using (ResultDetailForm detail = Reopen(header))
+                using (Bitmap bitmap = new Bitmap(550, 60))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    // The tab-separated title ends in ATM and holds no comma.
+                    ucListItem title = Field<ucListItem>(detail, "liTitle");
+                    Assert.EndsWith("\tATM", title.HeadText);
+                    title.OnDrawItem(title, g);
+                    ucPageList<string> list = Field<ucPageList<string>>(detail, "_pageList");
+                    foreach (string row in list.GetPageData(0))
+                        list.OnDrawItem(g, row, new Rectangle(0, 0, 550, 50), detail.Font, detail.Font, Brushes.White);
                 }
             }
             finally
