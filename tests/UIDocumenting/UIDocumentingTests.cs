@@ -21,6 +21,7 @@ using VALDENOR.Module.Pressure;
 using VALDENOR.Stubs.Module;
 using VALDENOR.UI.Components.PopupForms;
 using VALDENOR.UI.Documenting.Creation;
+using VALDENOR.UI.Documenting.Results;
 using VALDENOR.UI.Documenting.Search;
 using VALDENOR.UI.Documenting.Test;
 using VALDENOR.Windows.Controls;
@@ -151,6 +152,13 @@ namespace VALDENOR.Tests
             TResultInfo result = ResultTableManager.Load(saved[0].ID);
             Assert.True(result.IsPassed);
             Assert.Equal(3, result.ResultData.ProcessPointList[0].Count);
+            // The result screen opens on its readings; the graphs, in the same place, stay hidden.
+            using (ResultInfoForm view = new ResultInfoForm(gauge, result))
+            {
+                view.Show();
+                Assert.True(Field<Control>(view, "_dataPnl").Visible);
+                Assert.False(Field<Control>(view, "_graphPnl").Visible);
+            }
 
             // The search screen finds the task by its serial number with the saved search settings.
             TaskSearchSettings.SearchSettings.SearchKey = sn;
