@@ -11,11 +11,13 @@ using SelreFen.OS;
 using SelreFen.Protocols.SCPI;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.ChannelSettings;
+using VALDENOR.Module.Functions;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Electricity.Hart;
 using VALDENOR.SCPI;
 using VALDENOR.Stubs.HART;
 using VALDENOR.UI.Base;
+using VALDENOR.UI.Base.SettingForms.Electric;
 using VALDENOR.UI.Components;
 using VALDENOR.UI.HART;
 using VALDENOR.UI.HART.Service;
@@ -103,6 +105,32 @@ namespace VALDENOR.Tests
                 Assert.Equal((int)ChannelFunctionType.Voltage, SavedFunction());
                 Assert.True(Field<ucButton[]>(menu, "btnMeasureItems")[0].Visible);
                 Assert.False(Field<ucButton[]>(menu, "btnHartItems")[0].Visible);
+            }
+        }
+
+        [Fact]
+        public void PeakPanelClosedFromItsTitleBarStopsItsRefresh()
+        {
+            DataStatisticsConfig saved = Electricity.Entity.MeasurementChannel.ChannelSettings.DataStatisticsConfig;
+            using (ElectricMenuForm menu = new ElectricMenuForm())
+            {
+                menu.Show();
+                Tap(Field<ucButton[]>(menu, "btnMeasureItems")[3]);
+                EPeakFuncForm peak = OpenForm<EPeakFuncForm>();
+                Assert.NotNull(peak);
+                try
+                {
+                    // Statistics on: the panel refreshes its readings once a second.
+                    Tap(Field<ucSwitchButton>(peak, "btnEnable"));
+                    System.Windows.Forms.Timer refresh = Field<System.Windows.Forms.Timer>(peak, "_refreshTimer");
+                    Assert.True(refresh.Enabled);
+                    peak.GetType().GetMethod("titleBar_Tapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(peak, new object[] { null, EventArgs.Empty });
+                    Assert.False(refresh.Enabled);
+                }
+                finally
+                {
+                    Electricity.Entity.MeasurementChannel.ChannelSettings.DataStatisticsConfig = saved;
+                }
             }
         }
 
