@@ -207,9 +207,26 @@ namespace VALDENOR.Tests
                 form.Controls.Add(textBox);
                 Press(keypad, 50, 30);    // Q (the keypad opens on the upper-case panel)
                 Press(keypad, 140, 30);   // W
+                Press(keypad, 200, 200);  // Z
                 Press(keypad, 80, 200);   // shift: the lower-case panel
                 Press(keypad, 140, 30);   // w
-                Assert.Equal("QWw", textBox.Text);
+                Assert.Equal("QWZw", textBox.Text);
+            }
+        }
+
+        [Fact]
+        public void NumericPadEnterHeldPastTheRepeatDelayIsHandledOnce()
+        {
+            ucNumericKeyPad pad = new ucNumericKeyPad();
+            int entered = 0;
+            pad.OnPadEnter += (sender, e) => entered++;
+            using (Form form = Host(pad))
+            {
+                Mouse(pad, "OnMouseDown", 700, 200);   // Enter, the tall key on the right
+                Stopwatch held = Stopwatch.StartNew();
+                PumpUntil(() => held.ElapsedMilliseconds > 800);
+                Mouse(pad, "OnMouseUp", 700, 200);
+                Assert.Equal(1, entered);
             }
         }
 
