@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using System.IO;
 using SelreFen.Application.Core;
 using VALDENOR.Module.Common;
+using VALDENOR.Module.ChannelSettings;
 
 namespace VALDENOR.UI.DataLogger
 {
@@ -173,6 +174,8 @@ namespace VALDENOR.UI.DataLogger
                 }
                 JsonSerializerSettings settings = new JsonSerializerSettings();
                 settings.TypeNameHandling = TypeNameHandling.All;
+                // The file's $type names may only name the program's own types, as for the channel settings.
+                settings.SerializationBinder = new ElectricChannelSettings.ChannelSettingsBinder();
                 StreamReader sr = new StreamReader(filePath, System.Text.Encoding.UTF8);
                 string json = sr.ReadToEnd();
                 sr.Close();

@@ -275,7 +275,7 @@ namespace VALDENOR.Module.ChannelSettings
             return chsettings;
         }
 
-        private sealed class ChannelSettingsBinder : DefaultSerializationBinder
+        internal sealed class ChannelSettingsBinder : DefaultSerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
