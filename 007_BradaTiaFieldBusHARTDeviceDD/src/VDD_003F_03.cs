@@ -1077,17 +1077,16 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
         /// <summary>
         /// The base call supplies lrv and urv, but its trim labels are replaced. Index 0 holds the
-        /// upper value and index 1 the lower, e.g. lrv 0 and urv 100 give {"100", "0"}. This always
-        /// returns true.
+        /// upper value and index 1 the lower, e.g. lrv 0 and urv 100 give {"100", "0"}. A failed
+        /// range read leaves lrv or urv NaN and returns false.
         /// </summary>
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
-            bool result = true;
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
             trimInfo = new string[2];
             trimInfo[0] = urv.ToString();
             trimInfo[1] = lrv.ToString();
-            return result;
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
     }
 }

@@ -653,11 +653,11 @@ namespace BradaTia.FieldBus.HART.Device.DD
         #endregion
         public override bool GetTrimInfo(int sensorNo, out string[] trimInfo, out float lrv, out float urv)
         {
-            bool ret = true;
             base.GetTrimInfo(sensorNo, out trimInfo, out lrv, out urv);
             // The trim info lists the upper range value first and the lower range value second.
             trimInfo = new string[] { urv.ToString(), lrv.ToString() };
-            return ret;
+            // A failed range read leaves lrv or urv NaN.
+            return !float.IsNaN(lrv) && !float.IsNaN(urv);
         }
         public override TemperatureSensor GetTransferSensor(string sensorType)
         {
