@@ -154,7 +154,7 @@ namespace VALDENOR.Windows.Controls
                 {
                     // Only the part of the next frame that fits below the current one,
                     // ListBox.Height - clipedBottom pixels, is drawn.
-                    graphics.DrawImage(drawFrame.Buffer, 0, clipedBottom, new Rectangle(0, 0, ListBox.FrameSize.Width, ListBox.Height - clipedBottom), GraphicsUnit.Pixel);
+                    graphics.DrawImage(drawFrame.Buffer, 0, y + clipedBottom, new Rectangle(0, 0, ListBox.FrameSize.Width, ListBox.Height - clipedBottom), GraphicsUnit.Pixel);
                 }
                 else if (isAsyncLoading)
                 {
