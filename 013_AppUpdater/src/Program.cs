@@ -289,6 +289,7 @@ namespace App.Updater
                 SelreFen.OS.Native.SendMessage(Handle, SelreFen.OS.WM.WM_SETREDRAW, new IntPtr(1), IntPtr.Zero);
                 if (performLayout)
                 {
+                    Invalidate(ClientRectangle);
                     SelreFen.OS.Native.SendMessage(Handle, SelreFen.OS.WM.WM_PAINT, IntPtr.Zero, IntPtr.Zero);
                 }
             }

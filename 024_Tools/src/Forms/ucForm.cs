@@ -89,6 +89,7 @@ namespace Tools.Forms
                 // Here performLayout only decides whether a WM_PAINT is sent. No layout pass runs.
                 if (performLayout)
                 {
+                    Invalidate(ClientRectangle);
                     Native.SendMessage(Handle, WM.PAINT, (IntPtr)0, (IntPtr)0);
                 }
             }

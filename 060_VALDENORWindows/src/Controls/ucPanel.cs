@@ -198,14 +198,15 @@ namespace VALDENOR.Windows.Controls
         }
 
         /// <summary>
-        /// Redraw is turned back on with WM_SETREDRAW 1, and a WM_PAINT is then sent at once rather
-        /// than any layout pass.
+        /// Redraw is turned back on with WM_SETREDRAW 1, and the panel is invalidated and a WM_PAINT
+        /// sent at once rather than any layout pass.
         /// </summary>
         public new void ResumeLayout(bool performLayout)
         {
             Native.SendMessage(this.Handle, WM.SETREDRAW, new IntPtr(1), IntPtr.Zero);
             if (performLayout)
             {
+                Invalidate(ClientRectangle);
                 Native.SendMessage(this.Handle, WM.PAINT, IntPtr.Zero, IntPtr.Zero);
             }
         }
