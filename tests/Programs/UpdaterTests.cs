@@ -15,17 +15,22 @@ namespace VALDENOR.Tests
 {
     public class UpdaterTests
     {
-        [Fact]
-        public void AppliesAPackageToTheBackupSlotAndBootsFromIt()
+        /// <summary>A working folder whose slot A is active, with a package (folder pkg) whose application is "new".</summary>
+        static string LayOutPackage(out string root)
         {
             string dir = Path.Combine(Path.GetTempPath(), "updater-" + Guid.NewGuid().ToString("N"));
-            string root = Path.Combine(dir, "FlashDisk", "VALDENOR");
+            root = Path.Combine(dir, "FlashDisk", "VALDENOR");
             Directory.CreateDirectory(Path.Combine(root, "boot_a"));
             Directory.CreateDirectory(Path.Combine(dir, "pkg", "Application"));
             File.WriteAllText(Path.Combine(root, "boot.dll"), "");
             File.WriteAllText(Path.Combine(root, "boot.data"), "{\"slotprefix\":\"boot_\",\"slots\":[{\"active\":\"True\"},{\"active\":\"False\"}]}");
             File.WriteAllText(Path.Combine(dir, "pkg", "Application", "VALDENOR.exe"), "new");
+            return dir;
+        }
 
+        /// <summary>Runs the updater on the package in dir as the program starts it, and waits for it to end well.</summary>
+        static void RunUpdater(string dir)
+        {
             ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"ServicePath=pkg;RootPath=FlashDisk\\VALDENOR;ShowResult=False;NeedComfirm=False\"",
                 typeof(global::App.Updater.UpdateEntity).Assembly.Location));
             psi.WorkingDirectory = dir;
@@ -35,6 +40,14 @@ namespace VALDENOR.Tests
                 Assert.True(updater.WaitForExit(60000));
                 Assert.Equal(0, updater.ExitCode);
             }
+        }
+
+        [Fact]
+        public void AppliesAPackageToTheBackupSlotAndBootsFromIt()
+        {
+            string root;
+            string dir = LayOutPackage(out root);
+            RunUpdater(dir);
             Assert.Equal("new", File.ReadAllText(Path.Combine(root, "boot_b", "VALDENOR.exe")));
             JArray slots = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(root, "boot.data")))["slots"];
             Assert.Equal("False", (string)slots[0]["active"]);
@@ -45,28 +58,14 @@ namespace VALDENOR.Tests
         [Fact]
         public void AFileOfThePackagesListThatCannotBeCopiedFailsTheUpdate()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "updater-" + Guid.NewGuid().ToString("N"));
-            string root = Path.Combine(dir, "FlashDisk", "VALDENOR");
-            Directory.CreateDirectory(Path.Combine(root, "boot_a"));
-            Directory.CreateDirectory(Path.Combine(dir, "pkg", "Application"));
+            string root;
+            string dir = LayOutPackage(out root);
             // The folder of the file list's target is taken by a file, so its copy fails.
             Directory.CreateDirectory(Path.Combine(root, "userdata"));
             File.WriteAllText(Path.Combine(root, "userdata", "extra"), "");
-            File.WriteAllText(Path.Combine(root, "boot.dll"), "");
-            File.WriteAllText(Path.Combine(root, "boot.data"), "{\"slotprefix\":\"boot_\",\"slots\":[{\"active\":\"True\"},{\"active\":\"False\"}]}");
-            File.WriteAllText(Path.Combine(dir, "pkg", "Application", "VALDENOR.exe"), "new");
             File.WriteAllText(Path.Combine(dir, "pkg", "extra.txt"), "extra");
             File.WriteAllText(Path.Combine(dir, "pkg", "Update.ini"), "{\"FileOptions\":[{\"Path\":\"pkg\\\\extra.txt;FlashDisk\\\\VALDENOR\\\\userdata\\\\extra\\\\extra.txt\",\"Mode\":1}]}");
-
-            ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" \"ServicePath=pkg;RootPath=FlashDisk\\VALDENOR;ShowResult=False;NeedComfirm=False\"",
-                typeof(global::App.Updater.UpdateEntity).Assembly.Location));
-            psi.WorkingDirectory = dir;
-            psi.UseShellExecute = false;
-            using (Process updater = Process.Start(psi))
-            {
-                Assert.True(updater.WaitForExit(60000));
-                Assert.Equal(0, updater.ExitCode);
-            }
+            RunUpdater(dir);
             // Not reported done: the device boots on from the slot it has.
             JArray slots = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(root, "boot.data")))["slots"];
             Assert.Equal("True", (string)slots[0]["active"]);
