@@ -50,7 +50,7 @@ namespace VALDENOR.Windows.Forms {
 			int formCouts = ucModalessFormManager.GetFormCount();
 			//激活时遍历排序列表，把本窗体序号对应的列表之后的全部移除
 			if(existedFormIndex >= 0 && existedFormIndex < formCouts - 1) {
-				for(int i = existedFormIndex + 1; i < formCouts; i++) {
+				for(int i = formCouts - 1; i > existedFormIndex; i--) {
 					ucModalessFormManager.RemoveAt(i);
 				}
 			}
