@@ -153,7 +153,7 @@ namespace VALDENOR.Windows.Helper
             int count = pp.Stride * bmp.Height;
             byte[] rgbData = new byte[count];
             Marshal.Copy(scan0, rgbData, 0, count);
-            for (int i = 0; i < rgbData.Length; i += 3) rgbData[i] = 255;
+            for (int y = 0; y < pp.Height; y++) for (int x = 0; x < pp.Width; x++) rgbData[y * pp.Stride + x * 3] = 255;
             Marshal.Copy(rgbData, 0, scan0, count);
             bmp.UnlockBits(pp);
         }
