@@ -40,7 +40,7 @@ namespace VALDENOR.Windows.Helper
 				case TextImageRelationStyle.TextAboveImage://图片位于Text下方
 					textRectangle = new Rectangle(clientRectangle.Left, clientRectangle.Top, clientRectangle.Width, clientRectangle.Height / 2);
 					return new Rectangle(clientRectangle.Left + (clientRectangle.Width - image.Width) / 2,
-						clientRectangle.Top + (clientRectangle.Height / 2 - image.Height) / 2,
+						clientRectangle.Top + clientRectangle.Height / 2 + (clientRectangle.Height - clientRectangle.Height / 2 - image.Height) / 2,
 							image.Width, image.Height);
 				case TextImageRelationStyle.ImageAboveText://图片位于Text上方
 					// The image gets the top three fifths and the text the bottom two fifths;
