@@ -779,7 +779,7 @@ namespace VALDENOR.Wlan.WGM110
             {
                 int byteWritten = 0;
                 if (offset == 0)
-                    WriteFile(hComm, WriteBytes, length, ref byteWritten, 0);
+                    WriteFile(hComm, WriteBytes, length < WriteBytes.Length ? length : WriteBytes.Length, ref byteWritten, 0);
                 else
                 {
                     // Clamped to the bytes left after offset. For example, Length 10, offset 4 and
