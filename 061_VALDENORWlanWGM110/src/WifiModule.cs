@@ -490,6 +490,10 @@ namespace VALDENOR.Wlan.WGM110
         /// </summary>
         public void UnInitialize()
         {
+            // 停止重连和信号质量线程
+            this.IsRetryOn = false;
+            StopSignalQualityThread();
+            Connected = false;
             //去除电源
             Gpios.EnableExModulePower(false);
             //关闭串口
@@ -1538,7 +1542,7 @@ namespace VALDENOR.Wlan.WGM110
             lock (_sendCMDLocker)
             {
                 bool ret = false;
-                byte[] ssidbytes = System.Text.Encoding.ASCII.GetBytes(ssid);
+                byte[] ssidbytes = System.Text.Encoding.UTF8.GetBytes(ssid);
                 //包头
                 UInt32 cmd_id = (UInt32)((0x08 | ((1 + ssidbytes.Length) >> 8)) | (((1 + ssidbytes.Length) & 0xFF) << 8) | (0x3 << 16) | (0x7 << 24));
                 List<byte> msg = new List<byte>();
