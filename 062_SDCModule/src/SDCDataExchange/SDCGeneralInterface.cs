@@ -101,15 +101,15 @@ namespace SDCModule.SDCDataExchange
                 ptrList = new List<IntPtr>();
                 RETURNCODE ret = RETURNCODE.SUCCESS;
 
-                // Each entry is read as a 32-bit int and widened to IntPtr, so this holds only for
-                // arrays of 32-bit pointers.
-                int[] tempPtr = new int[arraySize];
+                // Each entry is read as a native-sized pointer, so this holds for both
+                // 32-bit and 64-bit processes.
+                IntPtr[] tempPtr = new IntPtr[arraySize];
                 try
                 {
                     Marshal.Copy(arrayDataPtr, tempPtr, 0, arraySize);
-                    foreach (int pt in tempPtr)
+                    foreach (IntPtr pt in tempPtr)
                     {
-                        ptrList.Add((IntPtr)pt);
+                        ptrList.Add(pt);
                     }
                 }
                 catch
