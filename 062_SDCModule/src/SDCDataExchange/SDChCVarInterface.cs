@@ -263,8 +263,10 @@ namespace SDCModule.SDCDataExchange
                 holdString = SDChCVarInterface.hCVarGetValidDisplayValueString(hCVarPtr);
             }
 
-            // This type query still runs when the handle is null; only the display-string fetch is
-            // guarded.
+            // A null handle returns empty text before any type query runs.
+            if (hCVarPtr == IntPtr.Zero)
+                return holdString;
+
             variableType varType = SDChCVarInterface.SDChCVarVariableType(hCVarPtr);
             if (varType == variableType.vT_PackedAscii || varType == variableType.vT_Ascii)
             {
