@@ -660,7 +660,7 @@ namespace SDCModule.SDCDrawClass
                     x = 0;
                     ++x;
                     cw = off.xPoint - 1;
-                    while (x <= pItem.ObjectLocation.DrawSize.xPoint)
+                    while (x <= offset.DrawSize.xPoint)
                     {
                         maxRow[cw] = height;
                         ++x;
