@@ -102,6 +102,7 @@ namespace SDCModule.SDCDrawClass
                     // Children get -1 so that none of them fail their own symbol check.
                     drawElement.Update(updateType, -1);
                 }
+                isSucceedOrFailed = true;
             }
 
             return isSucceedOrFailed;
