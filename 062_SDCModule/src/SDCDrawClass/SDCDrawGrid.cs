@@ -35,7 +35,7 @@ namespace SDCModule.SDCDrawClass
         }
 
         /// <summary>
-        /// Not set by InitialGridData, so it stays 0 unless a derived class sets it.
+        /// Largest number of columns over all vectors, set by InitialGridData.
         /// </summary>
         public int ColumnSize
         {
@@ -88,10 +88,8 @@ namespace SDCModule.SDCDrawClass
             SDCDrawDialog returnDialog = null;
             SDCDrawBase cellBase = null;
             UInt64 gridHandling = (UInt64)gridHandlingBitValues.DISPLAY;
-            // The column check uses "> ColumnSize" while the row check uses ">=", and ColumnSize
-            // is never assigned in this class, so the actual bound comes from the row's Count
-            // check.
-            if (row < 0 || row >= this.RowSize || row >= this.GridCellList.Count || column < 0 || column > this.ColumnSize 
+            // ColumnSize is the widest row; the row's own Count check bounds shorter rows.
+            if (row < 0 || row >= this.RowSize || row >= this.GridCellList.Count || column < 0 || column >= this.ColumnSize 
                 || this.GridCellList[row].Count <= column)
             {
                 return returnDialog;
@@ -218,7 +216,7 @@ namespace SDCModule.SDCDrawClass
                     tempvector = SDChCgridInterface.SDChCgridGetGridVectorListElement(hCvectorPtrArray, i);
                     tempColumnList = SDChCgridInterface.SDChCgridGetGridColumnList(tempvector);
                     colListSize = SDChCgridInterface.SDChCgridGetGridColumnListSize(tempColumnList);
-                    // maxColumnCount is tracked but not stored anywhere.
+                    // maxColumnCount is stored as ColumnSize after all vectors are read.
                     if (colListSize > maxColumnCount)
                     {
                         maxColumnCount = colListSize;
@@ -330,7 +328,7 @@ namespace SDCModule.SDCDrawClass
                                                 cellDrawBase = this.NewDraw(menuItemDrawingStyles.mds_var);
                                             }
                                             // Plain variables get a neutral mds_do_not_use
-                                            // history, while bit-enum and index cells below get an
+                                            // history, while enumerated, bit-enum and index cells below get an
                                             // mds_grid parent history.
                                             cellDrawBase.FillSelf(varSymbolNumber, new menuHist(menuItemDrawingStyles.mds_do_not_use), IntPtr.Zero);
                                             currentGridColumn.CellBaseData = cellDrawBase;
@@ -360,13 +358,15 @@ namespace SDCModule.SDCDrawClass
                                             currentGridColumn.CellEditType = -1;
                                             gridColumnList.Add(currentGridColumn);
                                             break;
-                                        // An enumerated cell gets a draw object but is not filled
-                                        // or added, so it does not appear in the row.
                                         case variableType.vT_Enumerated:
                                             if (cellDrawBase == null)
                                             {
                                                 cellDrawBase = this.NewDraw(menuItemDrawingStyles.mds_enum);    
                                             }
+                                            cellDrawBase.FillSelf(varSymbolNumber, new menuHist(menuItemDrawingStyles.mds_grid), IntPtr.Zero);
+                                            currentGridColumn.CellBaseData = cellDrawBase;
+                                            currentGridColumn.CellText = string.Empty;
+                                            gridColumnList.Add(currentGridColumn);
                                             break;
                                         case variableType.vT_Index:
                                             if (cellDrawBase == null)
@@ -463,6 +463,7 @@ namespace SDCModule.SDCDrawClass
                     // Rows are added in vector order, so the row index matches the header index.
                     this.GridCellList.Add(gridColumnList);
                 }
+                this.ColumnSize = maxColumnCount;
             }
             return rc;
         }
