@@ -56,8 +56,8 @@ namespace SDCModule.SDCDrawClass
             if (DDItemIndex < 0)
                 FillSelf(SymbolID, new menuHist(menuItemDrawingStyles.mds_do_not_use), IntPtr.Zero);
 
-            // Index zero loads no frame, even though FillSelf counts zero as valid.
-            if (DDItemIndex > 0)
+            // Any non-negative index loads a frame, matching what FillSelf counts as valid.
+            if (DDItemIndex >= 0)
             {
                 SDCDLL currentSDCDLL = SDCModule.SDCInstance.CurrentSDCDLL;
                 // The frame is fetched for the module's current language; ImageInfo changes only
