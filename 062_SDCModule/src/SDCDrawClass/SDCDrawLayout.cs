@@ -713,7 +713,7 @@ namespace SDCModule.SDCDrawClass
 
                 // The return value of acquiring the tree is what reports a change; the tree built
                 // above is already freed by this point.
-                if (SDChCmenuInterface.SDChCmenuAquireTree(itemDataPtr, itemDataPtr, ref parentHistory, 0) == true)
+                if (SDChCmenuInterface.SDChCmenuAquireTree(itemDataPtr, suspectMenuPtr, ref parentHistory, 0) == true)
                 {
                     changesHappen = true;
                 }
@@ -923,7 +923,7 @@ namespace SDCModule.SDCDrawClass
                 return;
             }
 
-            foreach (SDCDrawBase childDraw in DrawList)
+            foreach (SDCDrawBase childDraw in DrawList.ToList())
             {
                 childDraw.DeleteElement(symbolID);
 
