@@ -248,6 +248,7 @@ namespace SDCModule.SDCDrawClass
             Destroy(1018);//about
             Destroy(1019);//help content
             Destroy(1020);
+            Destroy(1026);
             Destroy(0x3F1);//view Menu
         }
 
@@ -328,7 +329,7 @@ namespace SDCModule.SDCDrawClass
                 bset = false;
             }
 
-            return false;
+            return rst;
         }        
 
      
