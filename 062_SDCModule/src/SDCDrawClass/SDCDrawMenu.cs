@@ -152,8 +152,12 @@ namespace SDCModule.SDCDrawClass
                     }
 
                 }
-                // This path returns without destroying a tree that was built above unless the
-                // empty-container check released it.
+                // This path destroys a tree that was built above before returning.
+                if (needToDeleteMenuItem == true)
+                {
+                    SDChCmenuInterface.SDCMenuTreeDesctruct(holdMenuTree);
+                    holdMenuTree = IntPtr.Zero;
+                }
                 return 0;
             }
 
