@@ -141,7 +141,7 @@ namespace SDCModule.SDCDrawClass
                         }
                         else
                         {
-                            retValue = retValue || currentPage.Rebuild(symbolID);
+                            retValue = currentPage.Rebuild(symbolID) || retValue;
                         }
                     }
                 }
