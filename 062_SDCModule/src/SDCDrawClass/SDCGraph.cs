@@ -70,6 +70,7 @@ namespace SDCModule.SDCDrawClass
             //initialize the graph cycle time property
             if (hCgraphPtr != IntPtr.Zero)
             {
+                result = RETURNCODE.SUCCESS;
                 // CycleTime stays 0 if the graph pointer is zero or the read fails.
                 if (SDChCgraphInterface.SDChCgraphGetCycleTime(hCgraphPtr, out graphCycleTime) == RETURNCODE.SUCCESS)
                 {
@@ -125,6 +126,7 @@ namespace SDCModule.SDCDrawClass
             //refresh each waveform
             if (this.WaveformList != null && this.WaveformList.Count > 0)
             {
+                result = RETURNCODE.SUCCESS;
                 foreach (SDCWaveform waveform in WaveformList)
                 {
                     if (SDChCitemBaseInterface.SDChCitemBaseIsValid(waveform.hCwaveformPtr))
