@@ -43,7 +43,7 @@ namespace SDCModule.SDCDrawClass
             {
                 this.LanguageCode = SDChCimageItemInterface.GethCframeLangueCode(this.hCframePtr);
                 this.ImageSize = SDChCimageItemInterface.SDChCframeGetSize(this.hCframePtr);
-                SDChCimageItemInterface.GetImageData(this.hCframePtr);
+                this.ImageData = SDChCimageItemInterface.GetImageData(this.hCframePtr);
             }
         }
     }
