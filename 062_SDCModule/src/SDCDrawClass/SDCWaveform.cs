@@ -351,10 +351,12 @@ namespace SDCModule.SDCDrawClass
             if (this.XReferenceList != IntPtr.Zero)
             {
                 SDChCreferenceInterface.SDChCreferenceListDestruct(this.XReferenceList);
+                this.XReferenceList = IntPtr.Zero;
             }
             if (this.YReferenceList != IntPtr.Zero)
             {
                 SDChCreferenceInterface.SDChCreferenceListDestruct(this.YReferenceList);
+                this.YReferenceList = IntPtr.Zero;
             }
 
             if (this.hCwaveformPtr != IntPtr.Zero && device != IntPtr.Zero)
