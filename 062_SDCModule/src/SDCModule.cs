@@ -646,6 +646,7 @@ namespace SDCModule
 
             // Only the singleton is checked. A module that is Online or Started is closed on a
             // separate thread, so Dispose does not block on the close waits.
+            System.Threading.Thread closeSDCModuleThread = null;
             if (sdcInstance != null)
             {
                 // check the status of SDCModule
@@ -653,7 +654,7 @@ namespace SDCModule
                     || sdcInstance.SDCModuleState == SDCModuleOperatingState.Started)
                 {
                     //If not closed, starts a thread to close sdcmodule
-                    sdcInstance.RunCloseSDCModuleThread();
+                    closeSDCModuleThread = sdcInstance.RunCloseSDCModuleThread();
 
                     // Clearing the static reference makes the next SDCInstance call construct a
                     // new module.
@@ -666,8 +667,8 @@ namespace SDCModule
                 }
             }
 
-            //release event used for sync
-            if (SDCModuleOperatingEvent != IntPtr.Zero)
+            //release event used for sync; a running close thread still sets it, so it stays open then
+            if (SDCModuleOperatingEvent != IntPtr.Zero && closeSDCModuleThread == null)
             {
                 SelreFen.OS.Native.CloseHandle(SDCModuleOperatingEvent);
             }
@@ -755,6 +756,10 @@ namespace SDCModule
                     isModuleSupportRegisterSucc = false;
                 }
                 IsModuleSupport = isModuleSupportRegisterSucc;
+                if (!isModuleSupportRegisterSucc)
+                {
+                    retValue |= 0x8000;
+                }
 
                 // Communication support is tried only after module support registered and only
                 // when a CommunicationSupport object was supplied. Otherwise
@@ -1017,6 +1022,7 @@ namespace SDCModule
                 // The native library is closed before the callbacks are deregistered, so it can
                 // still call back into the host while it shuts down.
                 CloseSDCDLL();
+                CurrentSDCDLL = new SDCDLL();
                 // Cleared before deregistering, so the next start registers every module again.
                 moduleRegistered = false;
                 if (IsLogSupport)
@@ -1067,7 +1073,7 @@ namespace SDCModule
             if (MethodSupport != null)
             {
                 isMethodReadyToClose = IsMethodReadyToClose();
-                readyToReturn = readyToReturn && !isMethodReadyToClose;
+                readyToReturn = readyToReturn && isMethodReadyToClose;
             }
             return readyToReturn;
         }
@@ -1260,8 +1266,8 @@ namespace SDCModule
                 delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
                 result = result & RegisterNotifyCommErrorResponseCodeSyncEventHandler(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
-                result = result & RegisterNotifyErrorResponseCodeSyncEventHandler(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent);
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                result = result & RegisterNotifyErrorResponseCodeSyncEventHandler(CommunicationSupport.NotifyErrorResponseCodeSyncEvent);
 
                 delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyHostNoResponseSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
                 result = result & RegisterNotifyHostNoResponseSyncEventHandler(CommunicationSupport.NotifyHostNoResponseSyncEvent);
@@ -1452,7 +1458,7 @@ namespace SDCModule
         protected static extern bool RegisterNotifyCommErrorResponseCodeSyncEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]SDCSupportModule.NotifyCommErrorResponseCodeSyncEventHandler notifyCommErrorResponseCodeSyncEvent);
 
         [System.Runtime.InteropServices.DllImport("SDCDll.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, EntryPoint = "RegisterNotifyErrorResponseCodeSyncEventHandler", SetLastError = false, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, ExactSpelling = true)]
-        protected static extern bool RegisterNotifyErrorResponseCodeSyncEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]SDCSupportModule.NotifyCommErrorResponseCodeSyncEventHandler notifyCommErrorResponseCodeSyncEvent);
+        protected static extern bool RegisterNotifyErrorResponseCodeSyncEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]SDCSupportModule.NotifyErrorResponseCodeSyncEventHandler notifyErrorResponseCodeSyncEvent);
 
         [System.Runtime.InteropServices.DllImport("SDCDll.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, EntryPoint = "RegisterNotifyHostNoResponseSyncEventHandler", SetLastError = false, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall, ExactSpelling = true)]
         protected static extern bool RegisterNotifyHostNoResponseSyncEventHandler([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.FunctionPtr)]SDCSupportModule.NotifyHostNoResponseSyncEventHandler notifyHostNoResponseSyncEvent);
