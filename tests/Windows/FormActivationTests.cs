@@ -151,6 +151,39 @@ namespace VALDENOR.Tests
             });
             Assert.True(menuActive);
         }
+
+        [Fact]
+        public void FormActivatedAgainClosesTheTwoFormsOpenedAfterIt()
+        {
+            Exception error = null;
+            ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+            Application.ThreadException += onError;
+            bool closed = false;
+            // Three full-screen sub-forms, then the first one taken back to the front.
+            try
+            {
+                OnScreenWithWindowManager(screen =>
+                {
+                    ucModalessForm[] forms = new ucModalessForm[3];
+                    for (int i = 0; i < forms.Length; i++)
+                    {
+                        forms[i] = new ucModalessForm();
+                        forms[i].Show();
+                        Pump(1000, () => false);
+                    }
+                    forms[0].Activate();
+                    Pump(1500, () => false);
+                    closed = forms[1].IsDisposed && forms[2].IsDisposed && ucModalessFormManager.GetFormCount() == 1;
+                    if (!forms[0].IsDisposed) forms[0].Close();
+                });
+            }
+            finally
+            {
+                Application.ThreadException -= onError;
+            }
+            Assert.Null(error);
+            Assert.True(closed);
+        }
     }
 
     /// <summary>
