@@ -36,5 +36,21 @@ namespace VALDENOR.Tests
                 }
             }
         }
+
+        [Fact]
+        public void JoinAfterTheModuleIsTurnedOffAndOnEndsConnected()
+        {
+            // WLAN off and on again (CommClients.InitialWGM110) while joined to a network whose name
+            // is not plain ASCII: each join ends connected.
+            Wgm110StandIn.Network network = new Wgm110StandIn.Network { Ssid = "Caf\u00e9-Lab" };
+            for (int round = 0; round < 2; round++)
+                using (new WifiModuleOnCom1(network))
+                {
+                    Assert.True(WifiModule.Entity.Open(WLANSettings.DefaultStaticIP, WLANSettings.DefaultStaticNetmask,
+                        WLANSettings.DefaultStaticGateway, true, network.Ssid, "secret1"));
+                    for (int tick = 0; tick < 11 && WifiModule.Entity.ModuleState != WifiModuleState.Connected; tick++) Thread.Sleep(500);
+                    Assert.Equal(WifiModuleState.Connected, WifiModule.Entity.ModuleState);
+                }
+        }
     }
 }
