@@ -47,6 +47,20 @@ namespace VALDENOR.Tests {
             }
             Assert.Equal(SDCModuleOperatingState.Closed, module.SDCModuleState);
             Assert.False(module.IsAutoCommunicationEnable);
+            Assert.Equal(-1, module.GetStandardCommStatus());
+        }
+
+        // A start whose module support does not register (no sleep handler) fails and says why.
+        [Fact]
+        public void StartWithoutModuleSupportFailsWithTheModuleBit() {
+            SDCModule.SDCModule.SDCInstance.Dispose();
+            SDCModule.SDCModule module = SDCModule.SDCModule.SDCInstance;
+            uint reported = 0;
+            module.SDCModuleOperatingInfo = delegate(uint error, uint warning, uint progress, ref bool cancel, SDCModuleOperatingState state) { reported = error; };
+            module.StartSDCModule();
+            module.SDCModuleOperatingInfo = null;
+            Assert.Equal(SDCModuleOperatingState.Started, module.SDCModuleState);
+            Assert.Equal(0x8000u, reported);
         }
 
         [Fact]
