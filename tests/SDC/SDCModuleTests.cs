@@ -63,6 +63,37 @@ namespace VALDENOR.Tests {
             Assert.Equal(0x8000u, reported);
         }
 
+        // An entry wider than the five layout columns is laid out across the five.
+        [Fact]
+        public void EntryWiderThanFiveColumnsTakesTheFive() {
+            SDCDrawMenu menu = new SDCDrawMenu(null);
+            SDCDrawImage wide = new SDCDrawImage(menu);
+            LeafData location = wide.ObjectLocation;
+            location.DrawSize.xPoint = 6;
+            location.DrawSize.yPoint = 2;
+            wide.ObjectLocation = location;
+            menu.DrawList.Add(wide);
+
+            menu.MenuSize();
+            Assert.Equal(5, wide.ObjectLocation.DrawSize.xPoint);
+            Assert.Equal(5, menu.ObjectLocation.DrawSize.xPoint);
+            Assert.Equal(2, menu.ObjectLocation.DrawSize.yPoint);
+        }
+
+        // A deleted entry leaves its menu; the entries after it stay.
+        [Fact]
+        public void DeletedEntryLeavesItsMenu() {
+            SDCDrawMenu menu = new SDCDrawMenu(null);
+            SDCDrawGrid deleted = new SDCDrawGrid(menu), kept = new SDCDrawGrid(menu);
+            deleted.FillSelf(17, new menuHist(menuItemDrawingStyles.mds_grid), IntPtr.Zero);
+            kept.FillSelf(18, new menuHist(menuItemDrawingStyles.mds_grid), IntPtr.Zero);
+            menu.DrawList.Add(deleted);
+            menu.DrawList.Add(kept);
+
+            menu.DeleteElement(17);
+            Assert.Equal(new SDCDrawBase[] { kept }, menu.DrawList);
+        }
+
         [Fact]
         public void NestedCommunicationDisablesAreUndoneInOrder() {
             SDCModule.SDCModule module = Start();
