@@ -899,11 +899,6 @@ namespace SDCModule
                         retValue |= 0x20;
                     }
 
-                    if (!isModuleSupportRegisterSucc)
-                    {
-                        retValue |= 0x8000;
-                    }
-
                     // moduleRegistered is set only when every bit is clear. Any failed support
                     // module therefore makes the next start run the full registration again.
                     if (retValue == 0)
