@@ -6,7 +6,7 @@ using Xunit;
 namespace VALDENOR.Tests
 {
     /// <summary>
-    /// Main screen 1's channel views make their window at their size (issue 57). Under Mono a window
+    /// Main screen 1's channel views make their window at their size. Under Mono a window
     /// made at the default 150x150 and resized at once could keep a 150x150 client (reading out of
     /// sight, taps lost) when another thread's message loop took the first size's event in last.
     /// </summary>
