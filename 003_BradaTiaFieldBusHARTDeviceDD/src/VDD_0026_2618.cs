@@ -435,7 +435,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             if (rcvFrame.DataCount > 0)
             {
                 _iDeviceOptions.Status = HValueStatus.Good;
-                _iDeviceOptions.Value = (byte)rcvFrame.Data[0];
+                _iDeviceOptions.Value = rcvFrame.Data[0];
             }
             return HartError.NoError;
             

@@ -79,7 +79,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 this._iSensor_Type_02.Status = HValueStatus.Good;
                 this._iSensor_Mode.Value = (byte)(rcvFrame.Data[1] & 0x0F);
                 this._iSensor_Mode.Status = HValueStatus.Good;
-                this._iWire_01.Value = (byte)rcvFrame.Data[2];
+                this._iWire_01.Value = rcvFrame.Data[2];
                 this._iWire_01.Status = HValueStatus.Good;
                 this._iTemperature_Unit.Value = rcvFrame.Data[3];
                 this._iTemperature_Unit.Status = HValueStatus.Good;
@@ -113,7 +113,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 this._iSensor_Type_02.Status = HValueStatus.Good;
                 this._iSensor_Mode.Value = (byte)(rcvFrame.Data[1] & 0x0F);
                 this._iSensor_Mode.Status = HValueStatus.Good;
-                this._iWire_01.Value = (byte)rcvFrame.Data[2];
+                this._iWire_01.Value = rcvFrame.Data[2];
                 this._iWire_01.Status = HValueStatus.Good;
                 this._iPtx_Value.Value = BitConverter.ToUInt16(new byte[] { rcvFrame.Data[4], rcvFrame.Data[3] }, 0);
                 this._iPtx_Value.Status = HValueStatus.Good;

@@ -335,7 +335,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         // so 0x08 gives 0 (Disabled) and 0x09 gives 1 (Enabled).
                         case 0x08:
                         case 0x09:
-                            _iSensor_Type_01.Value = (byte)rcvFrame.Data[2];
+                            _iSensor_Type_01.Value = rcvFrame.Data[2];
                             this._iWire_01.Value = 0;
                             // The CJC value is written only in the thermocouple branch. Its Status
                             // is still set to Good below for every mode, so after an RTD read the
@@ -392,7 +392,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                     {
                         case 0x08:
                         case 0x09:
-                            _iSensor_Type_02.Value = (byte)rcvFrame.Data[2];
+                            _iSensor_Type_02.Value = rcvFrame.Data[2];
                             this._iWire_02.Value = 0;
                             this._iCJC_Type_02.Value = (byte)(rcvFrame.Data[1] - 8);
                             break;

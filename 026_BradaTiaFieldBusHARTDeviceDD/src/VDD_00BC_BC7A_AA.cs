@@ -327,7 +327,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                             if (type == 0 || type == 1)
                                 _iSensor_Type_01.Value = (byte)(type + 32);
                             else
-                                _iSensor_Type_01.Value = (byte)type;
+                                _iSensor_Type_01.Value = type;
                             break;
                         //TC -100~1000 mV
                         case 1:

@@ -30,7 +30,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 // Payload is 5 bytes: byte 0 is the primary value unit code, bytes 1..4 the trim
                 // value as a 4-byte float, so the point is read in the device's current PV unit.
                 byte[] data = new byte[5];
-                data[0] = (byte)base.iPV_Unit_Code.Value;
+                data[0] = base.iPV_Unit_Code.Value;
                 System.Array.Copy(Hart.FloatToBytes(value), 0, data, 1, 4);
                 // Low trim uses command 132 on this model; the high trim uses 131, so the numbers
                 // are not in ascending low/high order.
@@ -46,7 +46,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             set
             {
                 byte[] data = new byte[5];
-                data[0] = (byte)base.iPV_Unit_Code.Value;
+                data[0] = base.iPV_Unit_Code.Value;
                 System.Array.Copy(Hart.FloatToBytes(value), 0, data, 1, 4);
                 HartError rslt = base.SendCommand(131, data);
                 if(!HartError.IsNullOrNoError(rslt)) throw new VALDENOR.FieldBus.HART.HartException(rslt);
@@ -87,7 +87,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             set
             {
                 byte[] data = new byte[5];
-                data[0] = (byte)base.iPV_Unit_Code.Value;
+                data[0] = base.iPV_Unit_Code.Value;
                 System.Array.Copy(Hart.FloatToBytes(value), 0, data, 1, 4);
                 // This model uses 160 for the low point and 161 for the high point, unlike the
                 // 131/132 pair of VDD_007F.
@@ -101,7 +101,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             set
             {
                 byte[] data = new byte[5];
-                data[0] = (byte)base.iPV_Unit_Code.Value;
+                data[0] = base.iPV_Unit_Code.Value;
                 System.Array.Copy(Hart.FloatToBytes(value), 0, data, 1, 4);
                 HartError rslt = base.SendCommand(161, data);
                 if(!HartError.IsNullOrNoError(rslt)) throw new VALDENOR.FieldBus.HART.HartException(rslt);
