@@ -113,10 +113,10 @@ namespace VALDENOR.FieldBus.HART
 
 			// With no link supplied, T is created through its public parameterless constructor. A
 			// type without one makes Activator throw.
-			if (datalink == null) _Entity.DataLink = (HartDataLink)Activator.CreateInstance<T>();
+			if (datalink == null) _Entity.DataLink = Activator.CreateInstance<T>();
 			else
 			{
-				_Entity.DataLink = (HartDataLink)datalink;
+				_Entity.DataLink = datalink;
 			}
 
 			return _Entity;

@@ -53,13 +53,13 @@ namespace VALDENOR.FieldBus.HARTDD
             // Bit 7 of the first status byte flags a communication error. The low seven bits carry
             // its code, e.g. 0x82 gives code 0x02.
             if (rcvFrame.IsCommStatus)
-                dataHartError = new HartCommunicationError(rcvFrame.Command, (byte)((byte)rcvFrame.Status[0] & (byte)0x7f));
+                dataHartError = new HartCommunicationError(rcvFrame.Command, (byte)(rcvFrame.Status[0] & (byte)0x7f));
             else
             {
-                byte errorStatus = (byte)((byte)rcvFrame.Status[0] & (byte)0x7F);
+                byte errorStatus = (byte)(rcvFrame.Status[0] & (byte)0x7F);
                 // A nonzero response code that counts as a warning still lets the reply data be
                 // parsed. Only real command errors skip parsing.
-                if ((errorStatus != 0) && (!((HartCommandError)(new HartCommandError(rcvFrame.Command, errorStatus))).IsWarning))
+                if ((errorStatus != 0) && (!(new HartCommandError(rcvFrame.Command, errorStatus)).IsWarning))
                 {
                     dataHartError = new HartCommandError(rcvFrame.Command, errorStatus);
                 }

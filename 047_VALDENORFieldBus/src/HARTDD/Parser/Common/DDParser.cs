@@ -225,7 +225,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 byte[] buf = new byte[8];
                 Array.Copy(bigEndianBytes, startIndex, buf, 0, buf.Length);
                 Array.Reverse(buf);
-                value = (double)BitConverter.ToDouble(buf, 0);
+                value = BitConverter.ToDouble(buf, 0);
                 return 1;
             }
         }
@@ -593,7 +593,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
             // be at most 4.
             byte[] bufx = BitConverter.GetBytes(u32val);
             byte[] buf = new byte[this.Size];
-            Array.Copy((Array)bufx, 0, (Array)buf, 0, buf.Length);
+            Array.Copy(bufx, 0, buf, 0, buf.Length);
             Array.Reverse(buf);
             return buf;
         }

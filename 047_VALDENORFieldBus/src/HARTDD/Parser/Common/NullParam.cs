@@ -17,7 +17,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
             : base(name, label, 1, storeage)
         {
             // set the init value of i to "0".
-            this.i = (int)0;
+            this.i = 0;
         }
 
         #endregion // Constructor
@@ -48,7 +48,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
         {
             // Reports one byte as consumed no matter what input it gets, without reading the input
             // or checking it.
-            return (int)1;
+            return 1;
         }
 
         /// <summary>
