@@ -2654,9 +2654,9 @@ namespace VALDENOR.FieldBus.HART.Device
                     if (got != null)
                     {
                         IEnumerable iEnum = (IEnumerable)field.GetValue(srcDevice);
-                        Type got2 = GetInterface(field.FieldType, typeof(IList));
-                        Type got3 = GetInterface(field.FieldType, typeof(IDictionary));
-                        if (got2 != null)
+                        Type listInterface = GetInterface(field.FieldType, typeof(IList));
+                        Type dictionaryInterface = GetInterface(field.FieldType, typeof(IDictionary));
+                        if (listInterface != null)
                         {
                             // Writes by index into this object's list, so that list must have at
                             // least as many items as the source.
@@ -2665,8 +2665,8 @@ namespace VALDENOR.FieldBus.HART.Device
                             foreach (object item in iEnum)
                             {
                                 //如果集合中是可备份对象，那么备份后添加到新集合中否则原样添加
-                                Type got3_ = GetInterface(item.GetType(), typeof(ICloneable));
-                                if (got3_ != null)
+                                Type itemCloneable = GetInterface(item.GetType(), typeof(ICloneable));
+                                if (itemCloneable != null)
                                 {
                                     ICloneable clone = (ICloneable)item;
                                     if (clone != null)
@@ -2676,7 +2676,7 @@ namespace VALDENOR.FieldBus.HART.Device
                                 i++;
                             }
                         }
-                        else if (got3 != null)
+                        else if (dictionaryInterface != null)
                         {
                             // Writes by key into this object's dictionary, cloning each source
                             // value that implements ICloneable.
@@ -2685,8 +2685,8 @@ namespace VALDENOR.FieldBus.HART.Device
                             foreach (DictionaryEntry item in iEnum)
                             {
                                 //如果集合中是可备份对象，那么备份后添加到新集合中否则原样添加
-                                Type got3_ = GetInterface(item.Value.GetType(), typeof(ICloneable));
-                                if (got3_ != null)
+                                Type itemCloneable = GetInterface(item.Value.GetType(), typeof(ICloneable));
+                                if (itemCloneable != null)
                                 {
                                     ICloneable clone = (ICloneable)item.Value;
                                     if (clone != null)
