@@ -58,7 +58,7 @@ namespace VALDENOR.UI.HART
         /// Scan range. A start of 0 selects the address-0-first sequence in SearchDevice.
         /// </summary>
         byte startAddress = 0;
-        byte endAddress = 15;
+        byte endAddress = Hart.POLLING_ADDRESS_MAX;
 
         bool isSerarchStarted = false;
 

@@ -130,7 +130,7 @@ namespace VALDENOR.UI.HART
         /// <summary>
         /// The last polled address. Completing its poll ends the scan.
         /// </summary>
-        private byte endAddress = 15;
+        private byte endAddress = Hart.POLLING_ADDRESS_MAX;
 
         /// <summary>
         /// True while a scan runs. Worker callbacks check it before retrying, updating the UI or

@@ -248,7 +248,7 @@ namespace VALDENOR.FieldBus.HART
                                     }
                                     else
                                     {// 响应帧，带地址 Slave Station
-                                        if ((hartFrame.Address[0] & 0x40) == 0x40)//从机突发地址
+                                        if ((hartFrame.Address[0] & ADDR_BURST_BIT) == 0x40)//从机突发地址
                                             frame = Frame.IS_RESM_B;
                                         else//响应来自非突发地址
                                             frame = Frame.IS_RESM;
