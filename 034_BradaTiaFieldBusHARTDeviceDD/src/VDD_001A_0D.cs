@@ -512,8 +512,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
             {
                 flag = 250;
             }
-            HartError err = SendCommand(195, flag, type, wire);
-            return err;
+            return SendCommand(195, flag, type, wire);
         }
         private HartError ReadSensor2WireOffset(int sensorNo)
         {
