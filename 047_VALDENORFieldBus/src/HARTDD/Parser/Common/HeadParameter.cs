@@ -144,8 +144,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
         {
 
             // The year byte only covers 1900 to 2155.
-            byte[] buff = new byte[3] { (byte)this.Date.Day, (byte)this.Date.Month, (byte)(this.Date.Year - 1900) };
-            return buff;
+            return new byte[3] { (byte)this.Date.Day, (byte)this.Date.Month, (byte)(this.Date.Year - 1900) };
         }
 
         public override byte[] ToBigEndianBytes(object valObj)
@@ -155,8 +154,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                 if (valObj is DateTime)
                 {
                     DateTime date = (DateTime)valObj;
-                    byte[] buff = new byte[3] { (byte)date.Day, (byte)date.Month, (byte)(date.Year - 1900) };
-                    return buff;
+                    return new byte[3] { (byte)date.Day, (byte)date.Month, (byte)(date.Year - 1900) };
                 }
                 else if (valObj is string)
                 {
@@ -164,8 +162,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Common
                     // Parsing follows the current culture. Bad text, null and any other value type
                     // give null.
                     DateTime date = DateTime.Parse(valstr);
-                    byte[] buff = new byte[3] { (byte)date.Day, (byte)date.Month, (byte)(date.Year - 1900) };
-                    return buff;
+                    return new byte[3] { (byte)date.Day, (byte)date.Month, (byte)(date.Year - 1900) };
                 }
             }
             catch

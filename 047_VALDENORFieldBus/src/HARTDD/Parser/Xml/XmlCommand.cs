@@ -126,8 +126,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Xml
                     return null;
 
                 string txt = reqNode.InnerText;
-                string[] ret = txt.Split(new char[1] { ',' });
-                return ret;
+                return txt.Split(new char[1] { ',' });
             }
         }
 
@@ -143,8 +142,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Xml
                     return null;
 
                 string txt = repNode.InnerText;
-                string[] ret = txt.Split(new char[1] { ',' });
-                return ret;
+                return txt.Split(new char[1] { ',' });
             }
         }
 

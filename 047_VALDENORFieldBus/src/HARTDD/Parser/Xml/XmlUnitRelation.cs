@@ -70,8 +70,7 @@ namespace VALDENOR.FieldBus.HARTDD.Parser.Xml
             if (Node == null) return null;
 
             string unitName = UnitName;
-            Param param = Param.Find(paramList, unitName);
-            return param;
+            return Param.Find(paramList, unitName);
         }
 
         public List<Param> ParseRelatedParams(List<Param> paramList)
