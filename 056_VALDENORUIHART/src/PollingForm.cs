@@ -266,8 +266,7 @@ namespace VALDENOR.UI.HART
 
             List<PollingItem> list = _items.GetRange(index, Length);
 
-            List<object> tempList = list.ConvertAll<object>(delegate(PollingItem x) { return x; });
-            return tempList;
+            return list.ConvertAll<object>(delegate(PollingItem x) { return x; });
         }
         void OnItemClicked(LBItem item)
         {
