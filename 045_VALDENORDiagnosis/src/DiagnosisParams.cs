@@ -62,17 +62,17 @@ namespace VALDENOR.Diagnosis
             
             // Each pair is low then high. For the negative pairs, low is the more negative value:
             // -2 to 2 for Off, and -3 to -2 for N2_55V.
-            MB24VOnLowLimit = ((float)22);
-            MB24VOnHighLimit = ((float)26);
-            MB24VOffLowLimit = ((float)(-2));
-            MB24VOffHighLimit = ((float)2);
-            MB2_55VLowLimit = ((float)2);
-            MB2_55VHighLimit = ((float)3);
-            MBN2_55VLowLimit = ((float)(-3));
-            MBN2_55VHighLimit = ((float)(-2));
-            MBUSBVLowLimit = ((float)3.3f);
-            MBUSBVHighLimit = ((float)4.5f);
-            BMP_Original_HighLimit = ((float)(125));
+            MB24VOnLowLimit = 22;
+            MB24VOnHighLimit = 26;
+            MB24VOffLowLimit = -2;
+            MB24VOffHighLimit = 2;
+            MB2_55VLowLimit = 2;
+            MB2_55VHighLimit = 3;
+            MBN2_55VLowLimit = -3;
+            MBN2_55VHighLimit = -2;
+            MBUSBVLowLimit = 3.3f;
+            MBUSBVHighLimit = 4.5f;
+            BMP_Original_HighLimit = 125;
             // A missing or unparsable saved index leaves 0. The exception is swallowed so the type
             // initializer does not fail.
             try

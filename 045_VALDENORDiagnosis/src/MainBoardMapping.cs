@@ -237,7 +237,7 @@ namespace VALDENOR.Diagnosis
             {
                 // When code 108 is faked or the sensor is offline, a fixed 126 kPa converted into
                 // the current unit is returned instead of the live value.
-                return RunningDiagnosisManager.IsFake((ushort)108) || !VALDENOR.Module.Pressure.BPM.Entity.IsOnline
+                return RunningDiagnosisManager.IsFake(108) || !VALDENOR.Module.Pressure.BPM.Entity.IsOnline
                     ? (float)PressureUnit.ConvertFromKPa(126f, VALDENOR.Module.Pressure.BPM.Entity.PUnit)
                     : (float)VALDENOR.Module.Pressure.BPM.Entity.PV.Value;
             }

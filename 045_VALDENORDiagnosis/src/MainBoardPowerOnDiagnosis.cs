@@ -620,27 +620,27 @@ namespace VALDENOR.Diagnosis
 
             // Each reading can be forced to its failing value when RunningDiagnosisManager.IsFake
             // is set for the given number. An empty version string fails the non-empty test.
-            _liveData.WifiSDK = RunningDiagnosisManager.IsFake((ushort)101) ? "" : WifiModule.Entity.SWVersion;
-            _liveData.BleVersion = RunningDiagnosisManager.IsFake((ushort)102) ? "" : BLEService.Instance.FirmwareVersion;
-            _liveData.SdCardExist = RunningDiagnosisManager.IsFake((ushort)103) ? false : Directory.Exists(FilePath.SDCard);
+            _liveData.WifiSDK = RunningDiagnosisManager.IsFake(101) ? "" : WifiModule.Entity.SWVersion;
+            _liveData.BleVersion = RunningDiagnosisManager.IsFake(102) ? "" : BLEService.Instance.FirmwareVersion;
+            _liveData.SdCardExist = RunningDiagnosisManager.IsFake(103) ? false : Directory.Exists(FilePath.SDCard);
 
             // SdCardNormal is refreshed only when the card exists. Otherwise it keeps its previous
             // value, which the card item never reads in that case. Skipping the test also avoids
             // writing to a missing card.
             if (_liveData.SdCardExist)
-                _liveData.SdCardNormal = RunningDiagnosisManager.IsFake((ushort)104) ? false : IsSDCardNormal();
+                _liveData.SdCardNormal = RunningDiagnosisManager.IsFake(104) ? false : IsSDCardNormal();
 
-            _liveData.Bmp388Exist = RunningDiagnosisManager.IsFake((ushort)105) ? false : BMP388.IsOnline;
-            _liveData.Bmp388CaliExist = RunningDiagnosisManager.IsFake((ushort)106) ? false : BMP388.CaliDataExist;
-            _liveData.Bmp388CaliNormal = RunningDiagnosisManager.IsFake((ushort)107) ? false : BMP388.CaliDataNormal;
+            _liveData.Bmp388Exist = RunningDiagnosisManager.IsFake(105) ? false : BMP388.IsOnline;
+            _liveData.Bmp388CaliExist = RunningDiagnosisManager.IsFake(106) ? false : BMP388.CaliDataExist;
+            _liveData.Bmp388CaliNormal = RunningDiagnosisManager.IsFake(107) ? false : BMP388.CaliDataNormal;
 
-            _liveData.PmOnline = RunningDiagnosisManager.IsFake((ushort)109) ? false : VALDENOR.Module.Pressure.IPM.Entity.IsOnline;
+            _liveData.PmOnline = RunningDiagnosisManager.IsFake(109) ? false : VALDENOR.Module.Pressure.IPM.Entity.IsOnline;
 
-            _liveData.ElectricCaliMemoryNormal = RunningDiagnosisManager.IsFake((ushort)111) ? false : ElectricBoard.IsMemoryNormal;
+            _liveData.ElectricCaliMemoryNormal = RunningDiagnosisManager.IsFake(111) ? false : ElectricBoard.IsMemoryNormal;
 
             // The AD chip counts as initialised only when bit 2 (value 4) of ChipId is set. For
             // example, 0x06 passes and 0x03 fails.
-            _liveData.AdInitalNormal = RunningDiagnosisManager.IsFake((ushort)112) ? false : (AD719X.Entity.ChipId & 4) == 4;
+            _liveData.AdInitalNormal = RunningDiagnosisManager.IsFake(112) ? false : (AD719X.Entity.ChipId & 4) == 4;
 
 
             float voltage, sysVolt, voltage2, voltage3;
@@ -652,13 +652,13 @@ namespace VALDENOR.Diagnosis
 
             // A forced value is set one unit above the high limit, so it always falls outside the
             // inclusive range.
-            _liveData.Voltage_2_55V = RunningDiagnosisManager.IsFake((ushort)114) ? DiagnosisParams.MB2_55VHighLimit + 1 : voltage;
-            _liveData.Voltage_USBPower = RunningDiagnosisManager.IsFake((ushort)117) ? DiagnosisParams.MBUSBVHighLimit + 1 : sysVolt;
-            _liveData.Voltage_N2_55V = RunningDiagnosisManager.IsFake((ushort)118) ? DiagnosisParams.MBN2_55VHighLimit + 1 : voltage3;
+            _liveData.Voltage_2_55V = RunningDiagnosisManager.IsFake(114) ? DiagnosisParams.MB2_55VHighLimit + 1 : voltage;
+            _liveData.Voltage_USBPower = RunningDiagnosisManager.IsFake(117) ? DiagnosisParams.MBUSBVHighLimit + 1 : sysVolt;
+            _liveData.Voltage_N2_55V = RunningDiagnosisManager.IsFake(118) ? DiagnosisParams.MBN2_55VHighLimit + 1 : voltage3;
 
-            _liveData.Is5VNormal = RunningDiagnosisManager.IsFake((ushort)119) ? false : Gpios.Is5VGood;
-            _liveData.Is3_3VNormal = RunningDiagnosisManager.IsFake((ushort)120) ? false : Gpios.Is3P3VGood;
-            _liveData.Is1_2VNormal = RunningDiagnosisManager.IsFake((ushort)121) ? false : Gpios.Is1P2VGood;
+            _liveData.Is5VNormal = RunningDiagnosisManager.IsFake(119) ? false : Gpios.Is5VGood;
+            _liveData.Is3_3VNormal = RunningDiagnosisManager.IsFake(120) ? false : Gpios.Is3P3VGood;
+            _liveData.Is1_2VNormal = RunningDiagnosisManager.IsFake(121) ? false : Gpios.Is1P2VGood;
         }
 
 

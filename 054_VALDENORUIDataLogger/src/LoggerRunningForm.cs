@@ -243,7 +243,7 @@ namespace VALDENOR.UI.DataLogger
                 // Past 30 minutes the X axis grows in 1800 s pages. Example: 2000 s gives (1 + 1)
                 // × 1800 = 3600.
                 if (nTickcount > 1800)
-                    _loggerChart.UpdateXAxis(0, ((int)(nTickcount / 1800) + 1) * 1800);
+                    _loggerChart.UpdateXAxis(0, ((nTickcount / 1800) + 1) * 1800);
                 // The top of the axis is padded by 10 % of |YMax|, so a negative maximum is padded
                 // upward too. Example: 50 becomes 55, and -20 becomes -18.
                 _loggerChart.UpdateYAxisLeft(_pressureDCollector.YMin, _pressureDCollector.YMax + Math.Abs(_pressureDCollector.YMax) * 0.1);
@@ -285,7 +285,7 @@ namespace VALDENOR.UI.DataLogger
             Font font = new Font("Lucida Sans Unicode", 12, FontStyle.Bold);
             // The left margin fits Digits + 2 zeros in the axis font. Example: with 3 digits,
             // "00000" is measured.
-            string str = new string('0', ((TRange)IPM.Entity.PRange).Digits + 2);
+            string str = new string('0', IPM.Entity.PRange.Digits + 2);
             Size size = this.CreateGraphics().MeasureString(str, font).ToSize();
             font.Dispose();
             if (_electricityEnable)
@@ -543,7 +543,7 @@ namespace VALDENOR.UI.DataLogger
                 int start = Native.GetTickCount();
                 // X is derived from the row count, not the wall clock. With interval 250 ms and 3
                 // rows logged, x = 0.75 s.
-                double x = (double)(_loggedCount * _config.IntervalMilliSeconds) / 1000.0d;
+                double x = (_loggedCount * _config.IntervalMilliSeconds) / 1000.0d;
                 _pressureDCollector.AddDataPoint(new DPoint(x, IPM.Entity.PV.Value));
                 if (_electricityEnable)
                     _electricDCollector.AddDataPoint(new DPoint(x, Electricity.Entity.MeasurementChannel.PV.Value));

@@ -262,10 +262,10 @@ namespace VALDENOR.UI.DataLogger
         {
             NumericBox numericBox = new NumericBox();
             numericBox.Title = StringsManager.GetString("PageNumber");
-            numericBox.LowLimit =(double)1;
+            numericBox.LowLimit =1;
             // The user enters a 1-based page number from 1 to TotalPageCount. It is turned back
             // into a 0-based index below.
-            numericBox.HighLimit =(double)_pageList.TotalPageCount;
+            numericBox.HighLimit =_pageList.TotalPageCount;
             numericBox.Style = TextStyle.HalfSizeText;
             numericBox.Message = String.Format("({0}~{1})", (int)numericBox.LowLimit, (int)numericBox.HighLimit);
             numericBox.Value = (double)_pageList.CurrentPageIndex + 1;

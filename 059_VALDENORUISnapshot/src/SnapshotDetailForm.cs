@@ -221,12 +221,12 @@ namespace VALDENOR.UI.Snapshot
                         // release is still delivered.
                         if (!(this._mouseDownIndex > 0))
                         {
-                            point = this.PointToClient(new System.Drawing.Point((int)gi.ptsLocation.X, (int)gi.ptsLocation.Y));
+                            point = this.PointToClient(new System.Drawing.Point(gi.ptsLocation.X, gi.ptsLocation.Y));
                             this.OnMouseDown(point);
                         }
                         if (this._mouseDownIndex > 0)
                         {
-                            point = this.PointToClient(new System.Drawing.Point((int)gi.ptsLocation.X, (int)gi.ptsLocation.Y));
+                            point = this.PointToClient(new System.Drawing.Point(gi.ptsLocation.X, gi.ptsLocation.Y));
                             this.OnMouseUp(point);
                         }
                     }

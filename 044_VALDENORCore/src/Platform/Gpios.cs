@@ -601,7 +601,7 @@ namespace VALDENOR.Core.Platform
             get
             {
                 return GpioHandle != IntPtr.Zero && 
-                    GpioHandle != (IntPtr)SelreFen.OS.Native.INVALID_HANDLE_VALUE;
+                    GpioHandle != SelreFen.OS.Native.INVALID_HANDLE_VALUE;
             }
         }
 
@@ -615,7 +615,7 @@ namespace VALDENOR.Core.Platform
             get
             {
                 return _hInterrupt != IntPtr.Zero &&
-                    _hInterrupt != (IntPtr)SelreFen.OS.Native.INVALID_HANDLE_VALUE;
+                    _hInterrupt != SelreFen.OS.Native.INVALID_HANDLE_VALUE;
             }
         }
 

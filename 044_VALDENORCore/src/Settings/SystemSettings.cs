@@ -115,7 +115,7 @@ namespace VALDENOR.Core.Settings
 				}
 			}
 		}
-		private static int _tempUnitID = ((Unit)TemperatureUnit.C).Id;
+		private static int _tempUnitID = TemperatureUnit.C.Id;
 		public static int TempUnitID
 		{
 			get

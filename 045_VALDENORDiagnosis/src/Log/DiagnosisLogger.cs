@@ -67,7 +67,7 @@ namespace VALDENOR.Diagnosis.Log
             {
                 FileInfo fInfo = new FileInfo(fileName);
                 // Read-only is cleared first so that opening the file for append does not throw.
-                if ((((FileAttributes)fInfo.Attributes) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                if ((fInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     fInfo.Attributes = fInfo.Attributes & ~FileAttributes.ReadOnly;
                 }
@@ -101,7 +101,7 @@ namespace VALDENOR.Diagnosis.Log
             if (File.Exists(fileName))
             {
                 FileInfo fInfo = new FileInfo(fileName);
-                if ((((FileAttributes)fInfo.Attributes) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
+                if ((fInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     fInfo.Attributes = fInfo.Attributes & ~FileAttributes.ReadOnly;
                 }

@@ -417,7 +417,7 @@ namespace VALDENOR.Module.Channels
                     long ticks = StabledTicks;
                     string str_maxTime = "+";
                     // Converts to whole seconds. From here on, ticks holds seconds, not ticks.
-                    ticks = (int)(ticks / (long)TimeSpan.TicksPerSecond);
+                    ticks = (int)(ticks / TimeSpan.TicksPerSecond);
 
 
                     int hours = (int)ticks / 3600;

@@ -300,16 +300,14 @@ namespace VALDENOR.Module.Electricity.Channels
 		public bool Load(EInternalChannelCode itemCode)
 		{
 			//- 设置通道
-			var loadValue = (EInternalChannelCode)itemCode;
-
-			var value = ElectricBoard.SetChannel(loadValue);
+			var value = ElectricBoard.SetChannel(itemCode);
 			if (value)
 			{
 				//- 保存到ChannelSetting
 				ChannelSettings.InternalCode = (int)itemCode;
 
 				//- 更新InternalChannelCode
-				InternalElectricItemCode = (EInternalChannelCode)itemCode;
+				InternalElectricItemCode = itemCode;
 
 				//- Update Range
 				UpdateRangeByInternalItemCode(InternalElectricItemCode);

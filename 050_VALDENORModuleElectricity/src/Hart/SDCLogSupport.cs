@@ -37,9 +37,9 @@ namespace VALDENOR.Module.Electricity.Hart
         {
             // Bit 256 writes an info entry and bit 512 an error entry; both bits log the message
             // twice, neither drops it.
-            if (logString.Length > 0 && ((long)channel & 256L) != 0L)
+            if (logString.Length > 0 && (channel & 256L) != 0L)
                 LogHelper.WriteInfo(typeof(SDCModule.SDCModule), logString);
-            if (logString.Length <= 0 || ((long)channel & 512L) == 0L)
+            if (logString.Length <= 0 || (channel & 512L) == 0L)
                 return;
             LogHelper.WriteError(typeof(SDCModule.SDCModule), logString);
         }

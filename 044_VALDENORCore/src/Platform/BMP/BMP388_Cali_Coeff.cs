@@ -116,26 +116,26 @@ namespace VALDENOR.Core.Platform.BMP
 
             // Quadratic in the offset from PAR_T1; var3 is the compensated temperature and feeds
             // every pressure term below.
-            var1 = (Double)temperatureAD - (Double)PAR_T1;
-            var2 = (Double)(var1 * PAR_T2);
+            var1 = (Double)temperatureAD - PAR_T1;
+            var2 = var1 * PAR_T2;
             var3 = var2 + var1 * var1 * PAR_T3;
             celsius = (float)var3;
 
             // val is a cubic offset in temperature, independent of the raw pressure.
-            var1 = (Double)PAR_P6 * var3;
-            var2 = (Double)PAR_P7 * (var3 * var3);
-            xx = (Double)PAR_P8 * (var3 * var3 * var3);
-            val = (Double)PAR_P5 + var1 + var2 + xx;
+            var1 = PAR_P6 * var3;
+            var2 = PAR_P7 * (var3 * var3);
+            xx = PAR_P8 * (var3 * var3 * var3);
+            val = PAR_P5 + var1 + var2 + xx;
 
-            var1 = (Double)PAR_P2 * var3;
-            var2 = (Double)PAR_P3 * (var3 * var3);
-            xx = (Double)PAR_P4 * (var3 * var3 * var3);
+            var1 = PAR_P2 * var3;
+            var2 = PAR_P3 * (var3 * var3);
+            xx = PAR_P4 * (var3 * var3 * var3);
             // sens is the raw pressure times a cubic sensitivity in temperature.
-            sens = pressureAD * ((Double)PAR_P1 + var1 + var2 + xx);
+            sens = pressureAD * (PAR_P1 + var1 + var2 + xx);
             var2 = (Double)pressureAD * (Double)pressureAD;
             // var3 is reused here and no longer holds the temperature, so any new
             // temperature-dependent term must come before this line.
-            var3 = ((Double)PAR_P9) + ((Double)PAR_P10) * var3;
+            var3 = PAR_P9 + PAR_P10 * var3;
             xx = var2 * var3;
             // Second- and third-order terms in the raw pressure.
             res = xx + (Double)pressureAD * (Double)pressureAD * pressureAD * PAR_P11;

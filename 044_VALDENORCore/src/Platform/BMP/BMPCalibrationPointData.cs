@@ -101,7 +101,7 @@ namespace VALDENOR.Core.Platform.BMP
             Array.Clear(Bytes, 0, Bytes.Length);
             Bytes[0] = Flag;
             Bytes[1] = _dataFlag = isUser ? (byte)2 : (byte)1;
-            Bytes[2] = count = (byte)2;
+            Bytes[2] = count = 2;
             Bytes[3] = reserve;
             byte[] refBytes = SingleArrayToBytes(RefValues);
             // At most 12 bytes (3 floats) fit in each value block; the parsers read only the first
@@ -136,7 +136,7 @@ namespace VALDENOR.Core.Platform.BMP
             Bytes[1] = _dataFlag = isUser ? (byte)2 : (byte)1;
             // The single-point record also stores a count of 2. The count is never checked when
             // the record is read back.
-            Bytes[2] = count = (byte)2;
+            Bytes[2] = count = 2;
             Bytes[3] = reserve;
             byte[] refBytes = SingleArrayToBytes(RefValues);
             Buffer.BlockCopy(refBytes, 0, Bytes, 4, Math.Min(refBytes.Length, 12));
