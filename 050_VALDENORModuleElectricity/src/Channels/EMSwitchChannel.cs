@@ -244,8 +244,8 @@ namespace VALDENOR.Module.Electricity.Channels
 			// Set Channel Code
 			var loadValue = (EInternalChannelCode)ChannelSettings.InternalCode;
 
-			var itemCode = ElectricBoard.SetChannel(loadValue);
-			if (itemCode)
+			var isChannelSet = ElectricBoard.SetChannel(loadValue);
+			if (isChannelSet)
 			{
 				// Get pre-status for switch channel
 				PreSwitchStatus = SwitchStatus;
@@ -270,8 +270,8 @@ namespace VALDENOR.Module.Electricity.Channels
 		public override bool Load(TRange range)
 		{
 			var loadValue = GetInternalCodeByRange(range);
-			var itemCode = ElectricBoard.SetChannel(loadValue);
-			if (itemCode)
+			var isChannelSet = ElectricBoard.SetChannel(loadValue);
+			if (isChannelSet)
 			{
 				// Get pre-status for switch channel
 				PreSwitchStatus = SwitchStatus;
