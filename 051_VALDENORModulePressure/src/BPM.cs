@@ -312,10 +312,10 @@ namespace VALDENOR.Module.Pressure
             // On failure the out value is a default, all-zero reading.
             liveData = new BPMLiveData();
 
-            float fp, ft, fot, fm, ff, t;
-            if (BMP388.ReadValue(out fp, out ft, out fot, out fm, out ff, out t))
+            float raw, produce, multi, offset, atm, temperature;
+            if (BMP388.ReadValue(out raw, out produce, out multi, out offset, out atm, out temperature))
             {
-                liveData = new BPMLiveData(fp, ft, fot, fm, ff, t);
+                liveData = new BPMLiveData(raw, produce, multi, offset, atm, temperature);
                 return true;
             }
             else
