@@ -26,8 +26,8 @@ namespace VALDENOR.Diagnosis.Item
         public PressureSelfDiagnosis MemInEEPROM;
         public PressureSelfDiagnosis MemExEEPROM;
 
-        bool bo;
-        public bool IsOk { get => bo; private set => bo = value; }
+        bool _isOk;
+        public bool IsOk { get => _isOk; private set => _isOk = value; }
 
         public PressureDiagnosisItems(string response)
         {
@@ -38,26 +38,26 @@ namespace VALDENOR.Diagnosis.Item
             }
             else
             {
-                string[] semiColon = response.Split(',');
+                string[] fields = response.Split(',');
                 // The field index fixes which item each part becomes, so the reply order must
                 // match the order below. A reply with 13 or 15 fields fills nothing.
-                if (14 == semiColon.Length)
+                if (14 == fields.Length)
                 {
-                    Voltage = new PressureSelfDiagnosis(semiColon[0].Trim().Split(' '), ElectricUnit.V);
-                    STM32VCCVolt = new PressureSelfDiagnosis(semiColon[1].Trim().Split(' '), ElectricUnit.V);
-                    STM32MCUTemp = new PressureSelfDiagnosis(semiColon[2].Trim().Split(' '), TemperatureUnit.C);
+                    Voltage = new PressureSelfDiagnosis(fields[0].Trim().Split(' '), ElectricUnit.V);
+                    STM32VCCVolt = new PressureSelfDiagnosis(fields[1].Trim().Split(' '), ElectricUnit.V);
+                    STM32MCUTemp = new PressureSelfDiagnosis(fields[2].Trim().Split(' '), TemperatureUnit.C);
                     // Items given a null unit have no unit, and their Unit stays null.
-                    AD7124CRC = new PressureSelfDiagnosis(semiColon[3].Trim().Split(' '), null);
-                    AD7124ALDO = new PressureSelfDiagnosis(semiColon[4].Trim().Split(' '), null);                    
-                    AD7124DLDO = new PressureSelfDiagnosis(semiColon[5].Trim().Split(' '), null);
-                    AD7124Temp = new PressureSelfDiagnosis(semiColon[6].Trim().Split(' '), TemperatureUnit.C);
-                    AD7124REF = new PressureSelfDiagnosis(semiColon[7].Trim().Split(' '), ElectricUnit.V);
-                    TMP117Temp = new PressureSelfDiagnosis(semiColon[8].Trim().Split(' '), TemperatureUnit.C);
-                    PSensorImpedance = new PressureSelfDiagnosis(semiColon[9].Trim().Split(' '), ElectricUnit.ohm);
-                    PSensorConstantE = new PressureSelfDiagnosis(semiColon[10].Trim().Split(' '), ElectricUnit.mA);
-                    PSensorConstVolt = new PressureSelfDiagnosis(semiColon[11].Trim().Split(' '), ElectricUnit.V);
-                    MemInEEPROM = new PressureSelfDiagnosis(semiColon[12].Trim().Split(' '), null);
-                    MemExEEPROM = new PressureSelfDiagnosis(semiColon[13].Trim().Split(' '), null);
+                    AD7124CRC = new PressureSelfDiagnosis(fields[3].Trim().Split(' '), null);
+                    AD7124ALDO = new PressureSelfDiagnosis(fields[4].Trim().Split(' '), null);                    
+                    AD7124DLDO = new PressureSelfDiagnosis(fields[5].Trim().Split(' '), null);
+                    AD7124Temp = new PressureSelfDiagnosis(fields[6].Trim().Split(' '), TemperatureUnit.C);
+                    AD7124REF = new PressureSelfDiagnosis(fields[7].Trim().Split(' '), ElectricUnit.V);
+                    TMP117Temp = new PressureSelfDiagnosis(fields[8].Trim().Split(' '), TemperatureUnit.C);
+                    PSensorImpedance = new PressureSelfDiagnosis(fields[9].Trim().Split(' '), ElectricUnit.ohm);
+                    PSensorConstantE = new PressureSelfDiagnosis(fields[10].Trim().Split(' '), ElectricUnit.mA);
+                    PSensorConstVolt = new PressureSelfDiagnosis(fields[11].Trim().Split(' '), ElectricUnit.V);
+                    MemInEEPROM = new PressureSelfDiagnosis(fields[12].Trim().Split(' '), null);
+                    MemExEEPROM = new PressureSelfDiagnosis(fields[13].Trim().Split(' '), null);
                     IsOk = true;
                 }
             }
