@@ -700,7 +700,7 @@ namespace SDCModule
                             if (SDCModuleOperatingInfo != null)
                             {
                                 bool isModuleCanBeClosed = false;
-                                SDCModuleOperatingInfo(0x2000, 0, 0, ref isModuleCanBeClosed, SDCModuleState);
+                                SDCModuleOperatingInfo(SDCMacro.SDCMODULE_NOT_GET_THREADEVENT, 0, 0, ref isModuleCanBeClosed, SDCModuleState);
                             }
                             break;
                         }
@@ -710,7 +710,7 @@ namespace SDCModule
                             if (SDCModuleOperatingInfo != null)
                             {
                                 bool isModuleCanBeClosed = false;
-                                SDCModuleOperatingInfo(0x4000, 0, 0, ref isModuleCanBeClosed, SDCModuleState);
+                                SDCModuleOperatingInfo(SDCMacro.SDCMODULE_THREADEVENT_INVALID, 0, 0, ref isModuleCanBeClosed, SDCModuleState);
                             }
                             break;
                         }
@@ -758,7 +758,7 @@ namespace SDCModule
                 IsModuleSupport = isModuleSupportRegisterSucc;
                 if (!isModuleSupportRegisterSucc)
                 {
-                    retValue |= 0x8000;
+                    retValue |= SDCMacro.SDCMODULE_REGISTER_SDCMODULE_SUPPORT_ERROR;
                 }
 
                 // Communication support is tried only after module support registered and only
@@ -876,27 +876,27 @@ namespace SDCModule
                     // registration give 0x12.
                     if (!isThreadSupportRegisterSucc)
                     {
-                        retValue |= 0x4;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_THREAD_SUPPORT_ERROR;
                     }
 
                     if (!isCommunicationSupportRegistSucc)
                     {
-                        retValue |= 0x8;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_COMMUNICATION_SUPPORT_ERROR;
                     }
 
                     if (!isLogSupportRegisterSucc)
                     {
-                        retValue |= 0x2;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_LOG_SUPPORT_ERROR;
                     }
 
                     if (!isMethodSupportRegisterSucc)
                     {
-                        retValue |= 0x10;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_METHOD_SUPPORT_ERROR;
                     }
 
                     if (!isFileSupportRegisterSucc)
                     {
-                        retValue |= 0x20;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_FILE_SUPPORT_ERROR;
                     }
 
                     // moduleRegistered is set only when every bit is clear. Any failed support
@@ -920,7 +920,7 @@ namespace SDCModule
                     if (!RegisterOnceFunction())
                     {
                         SelreFen.IO.Log.LogHelper.WriteError(GetType(), "ReRegisterOnceFunction failed");
-                        retValue |= 0x8;
+                        retValue |= SDCMacro.SDCMODULE_REGISTER_COMMUNICATION_SUPPORT_ERROR;
                     }
                 }
                 catch (Exception ex)
@@ -948,7 +948,7 @@ namespace SDCModule
                     SelreFen.IO.Log.LogHelper.WriteFatal(GetType(), string.Format("StartSDCDLL got exception {0}", ex.ToString()));
                     // 0x40000000 marks an exception from StartSDCDLL. Otherwise the bits come from
                     // the native return value and are ORed into the start result.
-                    startSDCDLLRetValue |= 0x40000000;
+                    startSDCDLLRetValue |= SDCMacro.UNKNOWN_ERROR;
                 }
                 // The new structure is assigned only after StartSDCDLL returns, even when it
                 // threw, so CurrentDevice switches in one assignment.
