@@ -3,6 +3,7 @@ namespace VALDENOR.SDCControls
     using System;
     using VALDENOR.Resources;
     using System.Drawing;
+    using SDCModule;
 
     /// <summary>
     /// Shared colours, tolerance limits and lookups of localized messages for the device module.
@@ -56,80 +57,80 @@ namespace VALDENOR.SDCControls
         {
             string error = String.Empty;
 
-            if (Convert.ToBoolean(errorCode & 0x80000000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.USER_CANCEL))
             {
                 error += GetString("SDC_User_Cancel") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000001u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_EXSITING_ERROR))
             {
                 error += GetString("SDC_Start_Failed_SDCDLL_Existing_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00008000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_SDCMODULE_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_ModuleFunce_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000002u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_LOG_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_LogFunc_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000004u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_THREAD_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_ThreadFunc_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000008u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_COMMUNICATION_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_CommFunc_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000010u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_METHOD_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_MethodFunc_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000020u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_REGISTER_FILE_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_Register_FileFunc_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000040u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_LANGUAGECODE_ERROR))
             {
                 error += GetString("SDC_Start_Failed_LanguageCode_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00001000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.START_SDCDLL_ERROR))
             {
                 error += GetString("SDC_Start_Failed_SDCDLL_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000100u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCDLL_GENERATE_COMMUNICATION_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_CommSupport_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000200u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCDLL_GENERATE_METHOD_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_MethodSupport_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000400u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCDLL_GENERATE_FILE_SUPPORT_ERROR))
             {
                 error += GetString("SDC_Start_Failed_FileSupport_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00000800u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCDLL_GENERATE_DEVICE_ERROR))
             {
                 error += GetString("SDC_Start_Failed_GenerateDevice_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00002000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_NOT_GET_THREADEVENT))
             {
                 error += GetString("SDC_Start_Failed_ThreadAcquire_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00004000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.SDCMODULE_THREADEVENT_INVALID))
             {
                 error += GetString("SDC_Start_Failed_ThreadInvalid_Error") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00010000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.DDFILE_NO_STANDARD_FILE))
             {
                 error += GetString("SDC_NO_Standard_DDFile") + Environment.NewLine;
             }
-            if (Convert.ToBoolean(errorCode & 0x00020000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.DDFILE_NO_USABLE_FILE))
             {
                 error += GetString("SDC_NO_Usable_DDFile") + Environment.NewLine;
             }
             // 未定义异常
-            if (Convert.ToBoolean(errorCode & 0x40000000u))
+            if (Convert.ToBoolean(errorCode & SDCMacro.UNKNOWN_ERROR))
             {
                 error += GetString("SDC_UNKNOWN_ERROR") + Environment.NewLine;
             }
@@ -139,7 +140,7 @@ namespace VALDENOR.SDCControls
         {
             string warning = String.Empty;
 
-            if (Convert.ToBoolean(warningCode & 0x00000001u))
+            if (Convert.ToBoolean(warningCode & SDCMacro.DDFILE_NO_SPECIFIC_USE_DEFAULT))
             {
                 warning += GetString("SDC_NO_Required_DDFile") + Environment.NewLine;
             }
@@ -156,13 +157,13 @@ namespace VALDENOR.SDCControls
             string appError = String.Empty;
             switch (appErrorCode)
             {
-                case 7032:
+                case SDCMacro.APP_STRING_NOT_ASCII:
                     appError = GetString("SDC_Variable_Input_Not_ASCII_String");
                     break;
-                case 7026:
+                case SDCMacro.APP_OUT_OF_RANGE_ERR:
                     appError = GetString("SDC_Variable_Input_Out_Of_Range");
                     break;
-                case 7033:
+                case SDCMacro.APP_PARSE_FAILURE:
                     appError = GetString("SDC_Variable_Input_Parse_Failure");
                     break;
                 default:
