@@ -687,12 +687,12 @@ namespace SDCModule
                 {
                     // 0x0 is WAIT_OBJECT_0 (acquired), 0x102 is WAIT_TIMEOUT, and 0xFFFFFFFF is
                     // WAIT_FAILED. Any other result is ignored.
-                    case 0x0:
+                    case SelreFen.OS.Native.WAIT_OBJECT_0:
                         {
                             StartSDCModule();
                             break;
                         }
-                    case 0x102:
+                    case SelreFen.OS.Native.WAIT_TIMEOUT:
                         {
                             SelreFen.IO.Log.LogHelper.WriteError(GetType(), "StartSDCModuleAcquireThread get thread right timeout");
                             // isModuleCanBeClosed is passed by ref, but its value after the call
