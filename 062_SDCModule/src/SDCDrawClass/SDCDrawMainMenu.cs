@@ -62,13 +62,13 @@ namespace SDCModule.SDCDrawClass
             menuHist MainMenuRootHistory = new menuHist(menuItemDrawingStyles.mds_menu);
 
             MainMenuRootHistory.inPopMenu = true;
-            FillSelf(1000, MainMenuRootHistory, IntPtr.Zero);
-            FillSelf(1002, MainMenuRootHistory, IntPtr.Zero);
-            FillSelf(1018, MainMenuRootHistory, IntPtr.Zero);//about
-            FillSelf(1019, MainMenuRootHistory, IntPtr.Zero);//help content
-            FillSelf(1020, MainMenuRootHistory, IntPtr.Zero);
-            FillSelf(1026, MainMenuRootHistory, IntPtr.Zero);
-            FillSelf(1009, MainMenuRootHistory, IntPtr.Zero);
+            FillSelf(SDCMacro.ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);
+            FillSelf(SDCMacro.OFFLINE_ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);
+            FillSelf(SDCMacro.DIAGNOSTIC_ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);//about
+            FillSelf(SDCMacro.PROCESS_VARIABLES_ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);//help content
+            FillSelf(SDCMacro.DEVICE_ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);
+            FillSelf(SDCMacro.MAINTENANCE_ROOT_MENU, MainMenuRootHistory, IntPtr.Zero);
+            FillSelf(SDCMacro.VIEW_MENU, MainMenuRootHistory, IntPtr.Zero);
         }
        
         /// <summary>
@@ -143,7 +143,7 @@ namespace SDCModule.SDCDrawClass
 
             // 1009 is 0x3F1, the ID that Destroy and DeleteAllMenus treat as the view menu. Its
             // children are added straight into this DrawList instead of under one root child.
-            if (pCBaseID == 1009)  //for view menu diff
+            if (pCBaseID == SDCMacro.VIEW_MENU)  //for view menu diff
             {
                 menuItemDrawingStyles realDrawStyle;
                 realDrawStyle = pCBaseDrawStyle;
@@ -243,13 +243,13 @@ namespace SDCModule.SDCDrawClass
        /// </summary>
         public void DeleteAllMenus()
         {
-            Destroy(1000);
-            Destroy(1002);
-            Destroy(1018);//about
-            Destroy(1019);//help content
-            Destroy(1020);
-            Destroy(1026);
-            Destroy(0x3F1);//view Menu
+            Destroy(SDCMacro.ROOT_MENU);
+            Destroy(SDCMacro.OFFLINE_ROOT_MENU);
+            Destroy(SDCMacro.DIAGNOSTIC_ROOT_MENU);//about
+            Destroy(SDCMacro.PROCESS_VARIABLES_ROOT_MENU);//help content
+            Destroy(SDCMacro.DEVICE_ROOT_MENU);
+            Destroy(SDCMacro.MAINTENANCE_ROOT_MENU);
+            Destroy(SDCMacro.VIEW_MENU);//view Menu
         }
 
     
@@ -258,7 +258,7 @@ namespace SDCModule.SDCDrawClass
             int i = 0;
 
             // Children are destroyed first, then base.Destroy removes the view menu entry.
-            if (symbolID == 0x3F1)//View Menu
+            if (symbolID == SDCMacro.VIEW_MENU)//View Menu
             {
                 for (i = 0; i < this.ViewMenuSymbolList.Count; i++)
                 {

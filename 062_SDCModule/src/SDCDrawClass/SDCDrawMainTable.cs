@@ -17,12 +17,12 @@ namespace SDCModule.SDCDrawClass
         /// </summary>
         public void GenerateRootTables()
         {
-            AddSubMainTable(1000);//root menu
-            AddSubMainTable(1019);//online variable list
-            AddSubMainTable(1020);//parameter list
-            AddSubMainTable(1026);//collection list
-            AddSubMainTable(1018);//menu list
-            AddSubMainTable(1009);//method list
+            AddSubMainTable(SDCMacro.ROOT_MENU);//root menu
+            AddSubMainTable(SDCMacro.PROCESS_VARIABLES_ROOT_MENU);//online variable list
+            AddSubMainTable(SDCMacro.DEVICE_ROOT_MENU);//parameter list
+            AddSubMainTable(SDCMacro.MAINTENANCE_ROOT_MENU);//collection list
+            AddSubMainTable(SDCMacro.DIAGNOSTIC_ROOT_MENU);//menu list
+            AddSubMainTable(SDCMacro.VIEW_MENU);//method list
         }
 
         /// <summary>
@@ -81,12 +81,12 @@ namespace SDCModule.SDCDrawClass
 
         public void DestroyAllTables()
         {
-            Destroy(1000); //root menu
-            Destroy(1019); //online variable list
-            Destroy(1020); //parameter list
-            Destroy(1026); //collection list
-            Destroy(1018); //menu list
-            Destroy(1009); //method list
+            Destroy(SDCMacro.ROOT_MENU); //root menu
+            Destroy(SDCMacro.PROCESS_VARIABLES_ROOT_MENU); //online variable list
+            Destroy(SDCMacro.DEVICE_ROOT_MENU); //parameter list
+            Destroy(SDCMacro.MAINTENANCE_ROOT_MENU); //collection list
+            Destroy(SDCMacro.DIAGNOSTIC_ROOT_MENU); //menu list
+            Destroy(SDCMacro.VIEW_MENU); //method list
         }
 
         /// <summary>
