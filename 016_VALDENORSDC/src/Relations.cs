@@ -36,7 +36,7 @@ namespace VALDENOR.SDC {
         public GeneralLogEventHandler GeneralLogEvent { get; set; }
 
         public void LogSetup() {
-            PermitLog(4096u);
+            PermitLog(SDCMacro.LOGP_SDCDLL);
         }
 
         public void LogExit() {
@@ -74,19 +74,19 @@ namespace VALDENOR.SDC {
         /// </summary>
         public void GeneralLog(int channel, string logString) {
             if (logString.Length > 0 &&
-                 (channel & 256) != 0) {
+                 (channel & SDCMacro.CONST_LOG_INFO) != 0) {
                 System.Diagnostics.Debug.WriteLine(logString);
             }
 
             if (logString.Length > 0 &&
-                 (channel & 32) != 0) {
+                 (channel & SDCMacro.USRACK_LOG) != 0) {
                 MessageBox.Show(logString, "SDCModule ERROR");
             }
 
             // Unlike the other routes, this one also passes empty text through. Invoke blocks the
             // caller until the UI thread has run the handler. Without a status bar or a handler,
             // the text is dropped.
-            if ((channel & 16) != 0) {
+            if ((channel & SDCMacro.STAT_LOG) != 0) {
                 if (ChangeStatusEvent != null) {
                     if (SDCStatus != null) {
                         SDCStatus.Invoke(ChangeStatusEvent, new object[]{logString});
