@@ -146,7 +146,7 @@ namespace VALDENOR.SDCControls.Forms
                 checkItem.Help = bitData.HelpString;
                 // Tag keeps the value read at creation, so Bit_Click can tell whether the user has
                 // changed the bit since then.
-                checkItem.Tag = (object)bitValue;
+                checkItem.Tag = bitValue;
                 AddItem(checkItem);
             }
             return checkItem;
@@ -238,7 +238,7 @@ namespace VALDENOR.SDCControls.Forms
                 {
                     // Checked items OR in their EnumValue. Example: the first and third items
                     // checked with values 0x01, 0x02, 0x04 give 0x05.
-                    checkItemValue |= (uint)(item.Checked ? CheckItemList[checkItemIndex].EnumValue : 0);
+                    checkItemValue |= (item.Checked ? CheckItemList[checkItemIndex].EnumValue : 0);
                     ++checkItemIndex;
                 }
             }

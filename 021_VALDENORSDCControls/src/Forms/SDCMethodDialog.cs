@@ -547,7 +547,7 @@ namespace VALDENOR.SDCControls.Forms
                         // Disposal is marshalled to the item's own thread through Invoke.
                         tmp.Invoke(new MethodInvoker(delegate()
                         {
-                            (tmp as SDCMethodListItem).Dispose();
+                            tmp.Dispose();
                         }));
                         methodItem = null;
                         lblInformation.Text = string.Empty;
@@ -561,7 +561,7 @@ namespace VALDENOR.SDCControls.Forms
 
                         tmp.Invoke(new MethodInvoker(delegate()
                         {
-                            (tmp as SDCMethodListItem).Dispose();
+                            tmp.Dispose();
                         }));
                         methodItem = null;
                         lblInformation.Text = string.Empty;

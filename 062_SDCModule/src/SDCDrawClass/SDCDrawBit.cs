@@ -158,7 +158,7 @@ namespace SDCModule.SDCDrawClass
         {
             bool isSucceedOrFailed = false;
             // A symbolID of -1 matches every entry. Any other value must equal this bit's symbol.
-            if ((symbolID != (long)this.SymbolID) && (symbolID != -1))
+            if ((symbolID != this.SymbolID) && (symbolID != -1))
             {
                 return false;
             }

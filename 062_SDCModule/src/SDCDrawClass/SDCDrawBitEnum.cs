@@ -64,7 +64,7 @@ namespace SDCModule.SDCDrawClass
         {
             // A symbolID of -1 matches every entry. Any other value must equal this entry's own
             // symbol.
-            if ((symbolID != (long)this.SymbolID) && (symbolID != -1))
+            if ((symbolID != this.SymbolID) && (symbolID != -1))
             {
                 return false;
             }

@@ -113,7 +113,7 @@ namespace SDCModule.SDCDrawClass
                 needToDeleteMenuItem = true;
 
                 SDChCmenuInterface.SDChCmenuItemSetDrawAs(holdMenuTree, this.DisplayType);
-                SDChCmenuInterface.SDChCmenuAquireTree(currentPtr, holdMenuTree, ref tempHist, (uint)0);
+                SDChCmenuInterface.SDChCmenuAquireTree(currentPtr, holdMenuTree, ref tempHist, 0);
                 LeafData currentLocation = ObjectLocation;
                 SDChCmenuInterface.SDCCopyMenuTreeToLeafData(out currentLocation, holdMenuTree);
                 ObjectLocation = currentLocation;
