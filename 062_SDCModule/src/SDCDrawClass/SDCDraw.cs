@@ -1330,9 +1330,9 @@ namespace SDCModule.SDCDrawClass
                     relItemReadOnly = SDChCitemBaseInterface.SDChCitemBaseIsReadOnly(relateBaseData.GetItem());
                 }
 
-                UInt64 myBitString = (UInt64)(relItemReadOnly || isParentReadOnly ? 1 : 0) |
-                    (UInt64)(relateBaseData.IsDisplayValue ? 2 : 0) |
-                    (UInt64)(relateBaseData.IsReview ? 4 : 0);
+                UInt64 myBitString = (UInt64)(relItemReadOnly || isParentReadOnly ? SDCMacro.READ_ONLY_ITEM : 0) |
+                    (UInt64)(relateBaseData.IsDisplayValue ? SDCMacro.DISPLAY_VALUE_ITEM : 0) |
+                    (UInt64)(relateBaseData.IsReview ? SDCMacro.REVIEW_ITEM : 0);
 
                 SDChCPrimativeInterface.SDChCbitStringSetBitString(markString, myBitString);
                 SDChCmenuInterface.SDChCmenuItemSetQualifier(hmyCmenuItem, markString);
