@@ -274,11 +274,10 @@ namespace VALDENOR.SDC {
         /// </param>
         /// <param name="changedItem"></param>
         protected void NotifyUIUpdateAsyncHelper(uint messageID, uint changedItem) {
-            UIThreadDelegate showEventDelegate = null;
             // Updates that arrive before the main form runs or after it stops are dropped.
             if (sdcMainForm != null && sdcMainForm.IsRunning) {
                 if (!sdcMainForm.IsDisposed) {
-                    sdcMainForm.BeginInvoke(showEventDelegate = new UIThreadDelegate(
+                    sdcMainForm.BeginInvoke(new UIThreadDelegate(
                         delegate {
                             sdcMainForm.NotifyUIUpdate(messageID, changedItem);
                         }

@@ -36,24 +36,19 @@ namespace VALDENOR.SDCControls.Forms
         /// </summary>
         protected bool SDCUpdateHelper(SDCModule.UpdateType updateType, Int32 symbolID)
         {
-            MethodInvoker methodDelagate = null;
-            MethodInvoker methodDelagate1 = null;
-
             if (this.InvokeRequired)
             {
-                if (methodDelagate == null) methodDelagate = delegate()
+                BeginInvoke(new MethodInvoker(delegate()
                 {
                     this.Update(updateType, symbolID);
-                };
-                BeginInvoke(methodDelagate);
+                }));
             }
             else
             {
-                if (methodDelagate1 == null) methodDelagate1 = delegate()
+                Invoke(new MethodInvoker(delegate()
                 {
                     this.Update(updateType, symbolID);
-                };
-                Invoke(methodDelagate1);
+                }));
             }
 
             return false;

@@ -324,8 +324,6 @@ namespace SDCModule.SDCDrawClass
                 SDCModule m = SDCModule.SDCInstance;
                 if (m == null) { return IntPtr.Zero; }
 
-                IntPtr currentDevice = m.CurrentSDCDLL.CurrentDevice;
-
                 rc = SDCDeviceInterface.SDChCddbDeviceGetItemBySymbolNumber(m.CurrentSDCDLL.CurrentDevice, SymbolID, ref hItem);
 
                 if (rc == RETURNCODE.SUCCESS && hItem != IntPtr.Zero)

@@ -189,7 +189,6 @@ namespace SDCModule.SDCDrawClass
             IntPtr headerStrPtr = IntPtr.Zero;
             string headerString = string.Empty;
             IntPtr tempvector = IntPtr.Zero, tempColumnList = IntPtr.Zero, tempColumn = IntPtr.Zero;
-            int valueSize = 0;
             uint varSymbolNumber = 0;
             IntPtr datValueReference = IntPtr.Zero;
             ValueVarientType valueType = ValueVarientType.invalid;
