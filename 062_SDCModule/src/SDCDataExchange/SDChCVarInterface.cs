@@ -333,7 +333,7 @@ namespace SDCModule.SDCDataExchange
                 {
                     // '\b' is backspace, and it is let through in every numeric and date or time
                     // format so the user can still delete.
-                    if (((charInNumber >= '0') && (charInNumber <= '9')) || (charInNumber == (int)'\b'))
+                    if (((charInNumber >= '0') && (charInNumber <= '9')) || (charInNumber == '\b'))
                     {
                         isAllowed = true;
                     }
@@ -341,7 +341,7 @@ namespace SDCModule.SDCDataExchange
                 else if (formatType == SDCTextType.PES_NUM_INT)
                 {
                     if (((charInNumber >= '0') && (charInNumber <= '9'))
-                        || (charInNumber == (int)'\b') || (charInNumber == '-'))
+                        || (charInNumber == '\b') || (charInNumber == '-'))
                     {
                         isAllowed = true;
                     }
@@ -349,7 +349,7 @@ namespace SDCModule.SDCDataExchange
                 else if (formatType == SDCTextType.PES_NUM_HEX)
                 {
                     if (((charInNumber >= '0') && (charInNumber <= '9'))
-                        || (charInNumber == (int)'\b')
+                        || (charInNumber == '\b')
                         || ((charInNumber >= 'A') && (charInNumber <= 'F'))
                         || ((charInNumber >= 'a') && (charInNumber <= 'f'))
                         || (charInNumber == 'X') || (charInNumber == 'x'))
@@ -378,14 +378,14 @@ namespace SDCModule.SDCDataExchange
                     if (((charInNumber >= '0') && (charInNumber <= '9')) || (charInNumber == ':') || (charInNumber == 'A')
                         || (charInNumber == 'P') || (charInNumber == 'M') || (charInNumber == '\b')
                         || (charInNumber == 'a') || (charInNumber == 'p') || (charInNumber == 'm')
-                        || (charInNumber == (int)' '))
+                        || (charInNumber == ' '))
                     {
                         isAllowed = true;
                     }
                 }
                 else if (formatType == SDCTextType.PES_24TIME_FMT)
                 {
-                    if (((charInNumber >= '0') && (charInNumber <= '9')) || (charInNumber == (int)':') || (charInNumber == '\b'))
+                    if (((charInNumber >= '0') && (charInNumber <= '9')) || (charInNumber == ':') || (charInNumber == '\b'))
                     {
                         isAllowed = true;
                     }
