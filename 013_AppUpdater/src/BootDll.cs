@@ -66,9 +66,9 @@ namespace  App.Updater
             int res = _LoadBootData(FilePathHelper.Boot_Data);
             // The same value serves as buffer capacity and as the length passed to native code. A
             // slot name can therefore be no longer than what fits in 16 characters.
-            int num = 16;
-            StringBuilder sb = new StringBuilder(num);
-            int res2 = _GetSlotName(index, sb, num);
+            int slotNameLength = 16;
+            StringBuilder sb = new StringBuilder(slotNameLength);
+            int res2 = _GetSlotName(index, sb, slotNameLength);
             return sb.ToString();
         }
         public static uint GetCurrentSlotIndex()

@@ -80,22 +80,22 @@ namespace App.Updater
                     languages.RemoveAll(lan => !Regex.IsMatch(lan, @"\w+-\w+"));
                     if (languages.Count > 0)
                     {
-                        List<string> languages2 = new List<string>();
+                        List<string> uniqueLanguages = new List<string>();
                         for (int index = 0; index < languages.Count; index++)
                         {
                             // Duplicates are removed case insensitively, and the first spelling
                             // seen wins, so old entries keep their place ahead of new ones.
-                            if (!languages2.Exists(x => x.Equals(languages[index], StringComparison.OrdinalIgnoreCase)))//Remove duplicated;
-                                languages2.Add(languages[index]);
+                            if (!uniqueLanguages.Exists(x => x.Equals(languages[index], StringComparison.OrdinalIgnoreCase)))//Remove duplicated;
+                                uniqueLanguages.Add(languages[index]);
                         }
-                        if (!string.IsNullOrEmpty(languageOption.LanguageOrder) && languages2.Count > 1)
+                        if (!string.IsNullOrEmpty(languageOption.LanguageOrder) && uniqueLanguages.Count > 1)
                         {
                             List<string> languageOrder = languageOption.LanguageOrder.Split(',').Select(x => x.Trim()).ToList();//List contains specifid element(s);
 
                             // Languages named in LanguageOrder come first in that order; the rest
                             // go to the end at int.MaxValue, keeping their relative order because
                             // OrderBy is stable.
-                            languages2 = languages2.OrderBy(lan =>
+                            uniqueLanguages = uniqueLanguages.OrderBy(lan =>
                             {
                                 int index = languageOrder.FindIndex(x => x.Equals(lan, StringComparison.OrdinalIgnoreCase));
                                 return index < 0 ? int.MaxValue : index;
@@ -103,7 +103,7 @@ namespace App.Updater
                             Log.WriteLine("Program", "Set Languages In Order !");
                         }
                         //set new languages
-                        profile.SetValue("General", "Language", (string.Join(",", languages2.ToArray())));
+                        profile.SetValue("General", "Language", (string.Join(",", uniqueLanguages.ToArray())));
                     }
 
                     Log.WriteLine("Program", "Append Languages Complete !");
