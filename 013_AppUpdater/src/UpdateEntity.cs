@@ -201,7 +201,7 @@ namespace App.Updater
                 //WM_COPYDATA.dwData标识数据包人一个32位值，供收发双方识别数据之用
                 data.dwData = IntPtr.Zero;
                 data.cbData = len;
-                data.lpData = (IntPtr)ptrSend;
+                data.lpData = ptrSend;
                 //使用COPYDATASTRUCT类发送消息时,需要使用SendMessage函数发送消息
                 Native.SendMessage(hWnd, WM.WM_COPYDATA, IntPtr.Zero, ref data);
                 Marshal.FreeHGlobal(ptrSend);
@@ -286,8 +286,8 @@ namespace App.Updater
                 USBFn.GetVIDPID(out oldVID, out oldPID);
                 if (oldVID != 11801 || oldPID != 673)
                 {
-                    Log.WriteLine("Program", "Uppdate  Vid:" + ((ushort)11801).ToString() + " Pid:" + ((ushort)673).ToString());
-                    USBFn.SetVIDPID((ushort)11801, (ushort)673);
+                    Log.WriteLine("Program", "Uppdate  Vid:" + 11801.ToString() + " Pid:" + 673.ToString());
+                    USBFn.SetVIDPID(11801, 673);
                 }
             }
             else
