@@ -167,8 +167,7 @@ namespace App.ScreenSaver
 			if (Image != null)
 			{
 				ImageAttributes ImgAtt = new ImageAttributes();
-				Color temp = ForeColor;
-				ImgAtt.SetColorKey(temp, temp);
+				ImgAtt.SetColorKey(ForeColor, ForeColor);
 
 				GraphicsHelper.DrawImageWithDefaultColorKey(g, Image, ClientRectangle, new Rectangle(0, 0, image.Width, image.Height), VALDENOR.Windows.Helper.Alignment.MiddleRight);
 			}
