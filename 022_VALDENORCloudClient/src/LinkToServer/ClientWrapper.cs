@@ -190,7 +190,7 @@ namespace VALDENOR.CloudClient.LinkToServer
                 try
                 {
                     byte returnValue = Client.Connect();
-                    if (returnValue == 0)//连接被接受
+                    if (returnValue == MqttMsgConnack.CONN_ACCEPTED)//连接被接受
                     {
                         failCount = 0;
                         _client = new LinkClient(Client);

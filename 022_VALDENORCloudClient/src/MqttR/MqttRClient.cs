@@ -103,7 +103,7 @@ namespace VALDENOR.CloudClient.MqttR
             }
             if (AutoReconnect)
             {
-                while (Connect() != 0)
+                while (Connect() != MqttMsgConnack.CONN_ACCEPTED)
                 {
                     Thread.Sleep(AutoReconnectPeriod);
                 }
