@@ -154,14 +154,14 @@ namespace VALDENOR.CloudClient.MqttR
                     // Polls about every 500 ms, after a first 200 ms wait. It gives up after
                     // roughly 5 s and sends CONNECT regardless. Subtracting TickCount values stays
                     // correct across its wraparound.
-                    int t1 = Environment.TickCount;
+                    int startTicks = Environment.TickCount;
                     Thread.Sleep(200);
                     while (!Wlan.WGM110.WifiModule.Entity.IsConnect(channel.Endpoint))
                     {
-                        int t2 = Environment.TickCount - t1;
-                        if (t2 > 5000) break;
+                        int elapsed = Environment.TickCount - startTicks;
+                        if (elapsed > 5000) break;
                         if (Wlan.WGM110.WifiModule.LogEnable)
-                            SelreFen.IO.Log.LogHelper.WriteInfo(typeof(MqttRClient), string.Format("IsConnect: {0}, {1}ms", channel.Endpoint, t2));
+                            SelreFen.IO.Log.LogHelper.WriteInfo(typeof(MqttRClient), string.Format("IsConnect: {0}, {1}ms", channel.Endpoint, elapsed));
                         Thread.Sleep(500);
                     }
                 }
@@ -175,7 +175,7 @@ namespace VALDENOR.CloudClient.MqttR
                 }
                 return ret;
             }
-            catch (Exception sex)
+            catch (Exception ex)
             {
                 if (channel != null)
                 {
@@ -183,7 +183,7 @@ namespace VALDENOR.CloudClient.MqttR
                     channel.Close();
                 }
                 Wlan.WGM110.WifiModule.Entity.OnWGM_WifiModuleDataReceived -= new OnWGM_WifiModuleDataReceivedEventHandler(Entity_OnWGM_WifiModuleDataReceived);
-                throw sex;
+                throw ex;
             }
         }
 
