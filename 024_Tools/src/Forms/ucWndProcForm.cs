@@ -90,9 +90,9 @@ namespace Tools.Forms
                     // text EXIT_ATC_EXE_NOTIFY exits, and a nonzero dwData asks the exit to save
                     // settings.
                     COPYDATASTRUCT cds = (COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
-                    byte[] Tcbb = new byte[cds.cbData];
-                    Marshal.Copy(cds.lpData, Tcbb, 0, Tcbb.Length);
-                    string str = Encoding.Default.GetString(Tcbb, 0, Tcbb.Length);
+                    byte[] data = new byte[cds.cbData];
+                    Marshal.Copy(cds.lpData, data, 0, data.Length);
+                    string str = Encoding.Default.GetString(data, 0, data.Length);
                     bool isSaveSetting = cds.dwData == (IntPtr)0 ? false : true;
                     if (!String.IsNullOrEmpty(str) && "EXIT_ATC_EXE_NOTIFY".Equals(str)) VALDENOR.Core.ApplicationEx.Exit(isSaveSetting); //退出自己
                     return IntPtr.Zero;

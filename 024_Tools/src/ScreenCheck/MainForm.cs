@@ -136,9 +136,9 @@ namespace Tools.ScreenCheck
             if (msg == WM.COPYDATA)
             {
                 COPYDATASTRUCT cds = (COPYDATASTRUCT)Marshal.PtrToStructure(lParam, typeof(COPYDATASTRUCT));
-                byte[] Tcbb = new byte[cds.cbData];
-                Marshal.Copy(cds.lpData, Tcbb, 0, Tcbb.Length);
-                string str = Encoding.Default.GetString(Tcbb, 0, Tcbb.Length);
+                byte[] data = new byte[cds.cbData];
+                Marshal.Copy(cds.lpData, data, 0, data.Length);
+                string str = Encoding.Default.GetString(data, 0, data.Length);
 
                 // MainForm hides the key test and the current test form, then shows the menu.
                 if (!String.IsNullOrEmpty(str) && "MainForm".Equals(str))
