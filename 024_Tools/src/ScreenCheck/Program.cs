@@ -50,7 +50,7 @@ namespace Tools.ScreenCheck
 
             #region
             //set process affinity
-            IntPtr ip = Native.OpenProcess(0x1F0FFF, false, System.Diagnostics.Process.GetCurrentProcess().Id);
+            IntPtr ip = Native.OpenProcess(PROCESS.PROCESS_ALL_ACCESS, false, System.Diagnostics.Process.GetCurrentProcess().Id);
             // Affinity mask 0x1 pins the process to the first processor.
             Native.CeSetProcessAffinity(ip, 0x1);
             #endregion
