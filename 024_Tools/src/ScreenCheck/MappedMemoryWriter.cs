@@ -10,7 +10,7 @@ namespace Tools.ScreenCheck
     {
         static string ScreenAudioCheckMemoryMappedFileName = @"APC_Screen_Audio_Check_Memory";
         static MemoryMappedFile memFile = new MemoryMappedFile(ScreenAudioCheckMemoryMappedFileName, 9);
-        static MemoryMappedWriter stateValueWriter = new MemoryMappedWriter(memFile, 0, (int)9);
+        static MemoryMappedWriter stateValueWriter = new MemoryMappedWriter(memFile, 0, 9);
 
         public static void Write(byte[] state)
         {
