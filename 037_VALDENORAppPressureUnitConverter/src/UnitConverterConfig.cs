@@ -28,7 +28,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			get { return UnitConverterConfig._currentIndex; }
 			set { 
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "CurrentIndex", 
-					(object)(UnitConverterConfig._currentIndex = value)); }
+					(UnitConverterConfig._currentIndex = value)); }
 		}
 		private static double _currentValue = 1;
 		public static double CurrentValue
@@ -37,7 +37,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			set
 			{
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "CurrentValue", 
-				(object)(UnitConverterConfig._currentValue = value));
+				(UnitConverterConfig._currentValue = value));
 			}
 		}
 		/// <summary>
@@ -51,7 +51,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			set
 			{
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "UnitID1",
-				(object)(UnitConverterConfig._unitID1 = value));
+				(UnitConverterConfig._unitID1 = value));
 			}
 		}
 		private static int _unitID2 = 1132;
@@ -61,7 +61,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			set
 			{
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "UnitID2",
-				(object)(UnitConverterConfig._unitID2 = value));
+				(UnitConverterConfig._unitID2 = value));
 			}
 		}
 		private static int _unitID3 = 1137;
@@ -71,7 +71,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			set
 			{
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "UnitID3",
-				(object)(UnitConverterConfig._unitID3 = value));
+				(UnitConverterConfig._unitID3 = value));
 			}
 		}
 		private static int _unitID4 = 1141;
@@ -81,7 +81,7 @@ namespace VALDENOR.App.PressureUnitConverter
 			set
 			{
 				UnitConverterConfig.Profile.SetValue(UnitConverterConfig.GeneralSection, "UnitID4",
-				(object)(UnitConverterConfig._unitID4 = value));
+				(UnitConverterConfig._unitID4 = value));
 			}
 		}
 
