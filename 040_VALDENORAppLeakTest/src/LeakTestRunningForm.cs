@@ -282,7 +282,7 @@ namespace VALDENOR.App.LeakTest
             var totalDisplayTimeSeconds = (_waitTimeSeconds + _testTimeSeconds);
             // The initial x axis spans wait plus test time, capped at 1800 s. Longer runs are
             // widened in tickTimer_Tick.
-            _loggerChart.XAxis = new DAxis("", _loggerChart.GridArea.Width, 5, 0, (double)(totalDisplayTimeSeconds > 1800 ? 1800 : totalDisplayTimeSeconds), 1);
+            _loggerChart.XAxis = new DAxis("", _loggerChart.GridArea.Width, 5, 0, totalDisplayTimeSeconds > 1800 ? 1800 : totalDisplayTimeSeconds, 1);
 
             _loggerChart.LeftAxisYForeColor = P_COLOR;
 
