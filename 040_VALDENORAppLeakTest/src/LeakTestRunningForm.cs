@@ -430,8 +430,8 @@ namespace VALDENOR.App.LeakTest
                 // pressure or below -100 kPa (in the channel unit) otherwise. The upper bound adds
                 // 10% of the magnitude of the highest reading, so 200 gives 220 and -50 gives -45.
                 double dMin = _pressureDCollector.YMin - 1;
-                double dMax =( _pType == PressureType.Absolute ? 0: Unit.Convert(-100f, PressureUnit.kPa, _unit)) ;
-                if (dMin < dMax) dMin = dMax ;
+                double dFloor =( _pType == PressureType.Absolute ? 0: Unit.Convert(-100f, PressureUnit.kPa, _unit)) ;
+                if (dMin < dFloor) dMin = dFloor ;
                 _loggerChart.ForceUpdateYAxisLeft(dMin, _pressureDCollector.YMax * 1 + Math.Abs(_pressureDCollector.YMax) * 0.1);
 
                 _loggerChart.AddOrUpdateLine("P", P_COLOR, 2, true, _pressureDCollector.GetDisplayPoints());
