@@ -108,9 +108,9 @@ namespace VALDENOR.App.LeakTest
                 
                 // The temperature unit is optional. A missing id or a unit that is not a
                 // TemperatureUnit leaves the unit name empty.
-                SelreFen.Application.Core.TemperatureUnit tmp = SelreFen.Application.Core.Units.GetUnitById(_header.TUnitId) as SelreFen.Application.Core.TemperatureUnit;
+                SelreFen.Application.Core.TemperatureUnit temperatureUnit = SelreFen.Application.Core.Units.GetUnitById(_header.TUnitId) as SelreFen.Application.Core.TemperatureUnit;
                 
-                string tUnitName = (tmp != null ? tmp.Name : string.Empty);
+                string tUnitName = (temperatureUnit != null ? temperatureUnit.Name : string.Empty);
 
                 // Each reading row has four cells: label, pressure, temperature with unit, and
                 // time of the reading.
