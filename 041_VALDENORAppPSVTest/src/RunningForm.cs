@@ -284,7 +284,7 @@ namespace VALDENOR.App.PSVTest {
 
                         btnBack.Image = ImagesManager.General.Back;
                         btnMenu.Image = ImagesManager.General.Start;
-                        lblTime.Text = Helper.GetTimeStr(Convert.ToInt32(_remainTestTime));
+                        lblTime.Text = Helper.GetTimeStr(_remainTestTime);
                         break;
                     case RunningState.Running:
                         IPM.Entity.RunMode = 1;
@@ -331,7 +331,7 @@ namespace VALDENOR.App.PSVTest {
             //ChartControls
             _loggerChart = new ucLogChart();
             _loggerChart.Size = new Size(640, 360);
-            _loggerChart.Location = new Point(Convert.ToInt32(80), 265);
+            _loggerChart.Location = new Point(80, 265);
             _loggerChart.SplitEnable = false;
             _loggerChart.Parent = this;
 
@@ -351,8 +351,8 @@ namespace VALDENOR.App.PSVTest {
             _loggerChart.YAxisRightVisiable = false;
 
             //改变testValue位置,与testUnit位置
-            lblPValue.Location = new Point(Convert.ToInt32(80 + size.Width), 185);
-            lblPUnit.Location = new Point(Convert.ToInt32(80 + size.Width), 148);
+            lblPValue.Location = new Point(80 + size.Width, 185);
+            lblPUnit.Location = new Point(80 + size.Width, 148);
         }
 
         private void Start() {
@@ -630,7 +630,7 @@ namespace VALDENOR.App.PSVTest {
                         ah.Operator = _operator;
                         // This is elapsed seconds: the start value minus what is left. A full run
                         // ends with the countdown at -1, so a 60 s test stores 61.
-                        ah.TestTimeSeconds = Convert.ToInt32(_testTimeSeconds - _remainTestTime);//倒计时剩余秒数
+                        ah.TestTimeSeconds = _testTimeSeconds - _remainTestTime;//倒计时剩余秒数
                         ah.UnitID = _unit.Id;
                         ah.PType = (int)_pType;
                         ah.Decimals = _decimals;
