@@ -623,36 +623,36 @@ namespace VALDENOR.App.PSVTest {
                         if (_streamWriter != null)
                             _streamWriter.Close();
                         //启动最终文件的编写
-                        var ah = new PSVTestHeader();
+                        var header = new PSVTestHeader();
                         //头信息
-                        ah.Guid = _headerID;
-                        ah.Name = _name;
-                        ah.Operator = _operator;
+                        header.Guid = _headerID;
+                        header.Name = _name;
+                        header.Operator = _operator;
                         // This is elapsed seconds: the start value minus what is left. A full run
                         // ends with the countdown at -1, so a 60 s test stores 61.
-                        ah.TestTimeSeconds = _testTimeSeconds - _remainTestTime;//倒计时剩余秒数
-                        ah.UnitID = _unit.Id;
-                        ah.PType = (int)_pType;
-                        ah.Decimals = _decimals;
-                        ah.ActualCount = _actualCount;
-                        ah.StartPTime = _startTime;
-                        ah.MaxP = _maxP;
-                        ah.MaxPTime = _maxPTime;
+                        header.TestTimeSeconds = _testTimeSeconds - _remainTestTime;//倒计时剩余秒数
+                        header.UnitID = _unit.Id;
+                        header.PType = (int)_pType;
+                        header.Decimals = _decimals;
+                        header.ActualCount = _actualCount;
+                        header.StartPTime = _startTime;
+                        header.MaxP = _maxP;
+                        header.MaxPTime = _maxPTime;
                         //打包当时的格式
-                        ah.DecimalSymbolIndex = CsvFormatEx.DecimalSymbol.AsciiIndex;
-                        ah.DateFormat = DateTimeEx.FinalDateFormat;
-                        ah.TimeFormat = DateTimeEx.FinalLongTimeFormat;  //存储的是更精确的时间格式
+                        header.DecimalSymbolIndex = CsvFormatEx.DecimalSymbol.AsciiIndex;
+                        header.DateFormat = DateTimeEx.FinalDateFormat;
+                        header.TimeFormat = DateTimeEx.FinalLongTimeFormat;  //存储的是更精确的时间格式
 
 
                         IsoDateTimeConverter isoDateTimeConverter=new IsoDateTimeConverter();
                         // Header times are written to whole seconds, with no time zone.
                         isoDateTimeConverter.DateTimeFormat="yyyy'-'MM'-'dd'T'HH':'mm':'ss";
-                        string sOut = JsonConvert.SerializeObject(ah,isoDateTimeConverter);
+                        string content = JsonConvert.SerializeObject(header,isoDateTimeConverter);
 
-                        StreamWriter swPT1 = new StreamWriter(String.Format("{0}\\{1}.header", ResultMgrForm.HeaderPath, _headerID));
-                        swPT1.Write(sOut);
-                        swPT1.Flush();
-                        swPT1.Close();
+                        StreamWriter sw = new StreamWriter(String.Format("{0}\\{1}.header", ResultMgrForm.HeaderPath, _headerID));
+                        sw.Write(content);
+                        sw.Flush();
+                        sw.Close();
 
                         //截图生成图片
                         string imageName = String.Format("{0}.png", _headerID);
