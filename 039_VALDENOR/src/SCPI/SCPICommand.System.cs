@@ -44,11 +44,11 @@ namespace VALDENOR.SCPI
             for (int i = 0; i < SystemSettings.AutoSleepOptions.Length; i++)
             {
                 int value = -1;
-                TimeOutUnit unit = (TimeOutUnit)0;
+                TimeOutUnit unit = TimeOutUnit.Never;
                 SystemSettings.ParseTimeout(SystemSettings.AutoSleepOptions[i], out value, out unit);
                 // Unit 0 marks the "Never" entry, which has no number to show. Every other entry
                 // is shown as "<value> <localized unit name>".
-                if ((int)unit == 0)
+                if (unit == TimeOutUnit.Never)
                     strOptions[i] = StringsManager.GetString("Never");
                 else
                     strOptions[i] = string.Format("{0} {1}", value, StringsManager.GetString(unit.ToString()));
@@ -75,9 +75,9 @@ namespace VALDENOR.SCPI
             for (int i = 0; i < SystemSettings.AutoSleepOptions.Length; i++)
             {
                 int value = -1;
-                TimeOutUnit unit = (TimeOutUnit)0;
+                TimeOutUnit unit = TimeOutUnit.Never;
                 SystemSettings.ParseTimeout(SystemSettings.AutoSleepOptions[i], out value, out unit);
-                if ((int)unit == 0)
+                if (unit == TimeOutUnit.Never)
                     strOptions[i] = StringsManager.GetString("Never");
                 else
                     strOptions[i] = string.Format("{0} {1}", value, StringsManager.GetString(unit.ToString()));
@@ -140,9 +140,9 @@ namespace VALDENOR.SCPI
             for (int i = 0; i < SystemSettings.PowerOffTimeoutOptions.Length; i++)
             {
                 int value = -1;
-                TimeOutUnit unit = (TimeOutUnit)0;
+                TimeOutUnit unit = TimeOutUnit.Never;
                 SystemSettings.ParseTimeout(SystemSettings.PowerOffTimeoutOptions[i], out value, out unit);
-                if ((int)unit == 0)
+                if (unit == TimeOutUnit.Never)
                     strOptions[i] = StringsManager.GetString("Never");
                 else
                     strOptions[i] = string.Format("{0} {1}", value, StringsManager.GetString(unit.ToString()));
@@ -168,9 +168,9 @@ namespace VALDENOR.SCPI
             for (int i = 0; i < SystemSettings.PowerOffTimeoutOptions.Length; i++)
             {
                 int value = -1;
-                TimeOutUnit unit = (TimeOutUnit)0;
+                TimeOutUnit unit = TimeOutUnit.Never;
                 SystemSettings.ParseTimeout(SystemSettings.PowerOffTimeoutOptions[i], out value, out unit);
-                if ((int)unit == 0)
+                if (unit == TimeOutUnit.Never)
                     strOptions[i] = StringsManager.GetString("Never");
                 else
                     strOptions[i] = string.Format("{0} {1}", value, StringsManager.GetString(unit.ToString()));
