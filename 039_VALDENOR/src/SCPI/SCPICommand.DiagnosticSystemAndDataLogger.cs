@@ -149,7 +149,7 @@ namespace VALDENOR.SCPI
                 byte[] paradata = Convert.FromBase64String(paras);
                 LoggerConfigPB LoggerconfigCMD = new ProtobufSerializer().Deserialize<LoggerConfigPB>(paradata);
 
-                ConfigDataLogger(LoggerconfigCMD as LoggerConfigPB);
+                ConfigDataLogger(LoggerconfigCMD);
                 UIHelper.UIThread(ucStatusBar.Entity.MainForm, () => ((ucForm)LoggerRunningForm.Entity).ShowDialog());
                 SetResultPass(GuidString);
                 return true;
@@ -785,7 +785,7 @@ namespace VALDENOR.SCPI
                             {
                                 case "R:MRMD":
                                     //Read BPM raw Command Read Measured Data
-                                    ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:MRMD:{1}:KPA", address.ToString("D3"), Units.Convert(((VALDENOR.Module.Channels.PressureChannel)BPM.Entity).PV.Value, ((VALDENOR.Module.Channels.PressureChannel)BPM.Entity).PUnit, PressureUnit.kPa)));
+                                    ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:MRMD:{1}:KPA", address.ToString("D3"), Units.Convert(BPM.Entity.PV.Value, BPM.Entity.PUnit, PressureUnit.kPa)));
                                     break;
                                 case "R:OVER":
                                     ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:OVER:BMP388", address.ToString("D3")));
@@ -794,7 +794,7 @@ namespace VALDENOR.SCPI
                                     ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:ORAN:60KPA:110KPA:A:0.05", address.ToString("D3")));
                                     break;
                                 case "R:OTYPE":
-                                    ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:OTYPE:{1}", address.ToString("D3"), ((VALDENOR.Module.Channels.PressureModule)BPM.Entity).SN));
+                                    ScpiListener.Entity.WriteToOutBuffer(string.Format("{0}:F:OTYPE:{1}", address.ToString("D3"), BPM.Entity.SN));
                                     break;
                                 case "W:OTYPE":  //Set serial number
                                     {

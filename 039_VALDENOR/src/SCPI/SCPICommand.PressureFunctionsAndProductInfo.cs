@@ -87,7 +87,7 @@ namespace VALDENOR.SCPI
                 else if (iMode == 1 && iFrequency !=0)
                 {
                     IPM.Entity.RunMode = 1;
-                    (IPM.Entity as PressureModule).PMCommand.SetMeasurementSpeed(IPMReadingRate.Faster, 1, iFrequency);
+                    IPM.Entity.PMCommand.SetMeasurementSpeed(IPMReadingRate.Faster, 1, iFrequency);
                     var period = 1000 / eFrequency;
                     if (AutoUpdataTh == null)
                     {
@@ -139,23 +139,23 @@ namespace VALDENOR.SCPI
         private static bool QueryModuleFilterConfig(CommandInfo commandInfo)
         {
 
-            if (IPM.Entity != null && ((PressureChannel)IPM.Entity).IsOnline && ((PressureChannel)IPM.Entity).FilterSupport)
+            if (IPM.Entity != null && IPM.Entity.IsOnline && IPM.Entity.FilterSupport)
             {
                 var queryResult = new System.Text.StringBuilder();
                 var parameter = commandInfo.ParamInfo[0].Value.ToLower();
                 switch (parameter.ToString())
                 {
                     case "0"://Query Desired Level Filter Config
-                        queryResult.AppendFormat("0,{0}", TextConverter.Format(((PressureChannel)IPM.Entity).Filter.Config.FirstOrderFilterFactor, 2, false));
+                        queryResult.AppendFormat("0,{0}", TextConverter.Format(IPM.Entity.Filter.Config.FirstOrderFilterFactor, 2, false));
                         break;
                     case "1"://Query Level Filter Config
-                        queryResult.AppendFormat("1,{0},{1}", ((PressureChannel)IPM.Entity).Filter.Config.ExtremumNumber.ToString(), ((PressureChannel)IPM.Entity).Filter.Config.FilterWindow.ToString());
+                        queryResult.AppendFormat("1,{0},{1}", IPM.Entity.Filter.Config.ExtremumNumber.ToString(), IPM.Entity.Filter.Config.FilterWindow.ToString());
                         break;
                     default://Query Current Module Filter Config
-                        if (((PressureChannel)IPM.Entity).ChannelSettings.FilterConfig.FilterMode == FilterType.FirstOrderFilter)
-                            queryResult.AppendFormat("0,{0}", TextConverter.Format(((PressureChannel)IPM.Entity).Filter.Config.FirstOrderFilterFactor, 2, false));
+                        if (IPM.Entity.ChannelSettings.FilterConfig.FilterMode == FilterType.FirstOrderFilter)
+                            queryResult.AppendFormat("0,{0}", TextConverter.Format(IPM.Entity.Filter.Config.FirstOrderFilterFactor, 2, false));
                         else
-                            queryResult.AppendFormat("1,{0},{1}", ((PressureChannel)IPM.Entity).Filter.Config.ExtremumNumber.ToString(), ((PressureChannel)IPM.Entity).Filter.Config.FilterWindow.ToString());
+                            queryResult.AppendFormat("1,{0},{1}", IPM.Entity.Filter.Config.ExtremumNumber.ToString(), IPM.Entity.Filter.Config.FilterWindow.ToString());
                         break;
                 }
                 ScpiListener.Entity.WriteToOutBuffer(queryResult.ToString());
@@ -234,9 +234,9 @@ namespace VALDENOR.SCPI
                 return false;
             }
 
-            if (((PressureChannel)IPM.Entity).IsOnline && ((PressureChannel)IPM.Entity).FilterSupport)
+            if (IPM.Entity.IsOnline && IPM.Entity.FilterSupport)
             {
-                FilterConfig filterConfig = new FilterConfig(((PressureChannel)IPM.Entity).Filter.Config);
+                FilterConfig filterConfig = new FilterConfig(IPM.Entity.Filter.Config);
 
                 if (iFilterType == 0)
                 {
@@ -251,7 +251,7 @@ namespace VALDENOR.SCPI
                     filterConfig.ExtremumNumber = extremumNumber;
                 }
 
-                ((PressureChannel)IPM.Entity).ChannelSettings.FilterConfig = new FilterConfig(filterConfig);
+                IPM.Entity.ChannelSettings.FilterConfig = new FilterConfig(filterConfig);
                 return true;
             }
             else
@@ -272,14 +272,14 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModuleStable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             else
             {
-                ScpiListener.Entity.WriteToOutBuffer( ((PressureChannel)IPM.Entity).Stabled ? "1" : "0");
+                ScpiListener.Entity.WriteToOutBuffer( IPM.Entity.Stabled ? "1" : "0");
 
                 return true;
             }
@@ -293,14 +293,14 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModuleStableEnable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             else
             {
-                ScpiListener.Entity.WriteToOutBuffer(((PressureChannel)IPM.Entity).IsStableRunning ? "1" : "0");
+                ScpiListener.Entity.WriteToOutBuffer(IPM.Entity.IsStableRunning ? "1" : "0");
                 return true;
             }
         }
@@ -326,11 +326,11 @@ namespace VALDENOR.SCPI
                 int start = int.Parse(commandInfo.ParamInfo[0].Value);
                 if (start == 0 || start == 1)
                 {
-                    if (((PressureChannel)IPM.Entity).IsOnline && ((PressureChannel)IPM.Entity).StableSupport)
+                    if (IPM.Entity.IsOnline && IPM.Entity.StableSupport)
                     {
-                        StableConfig stableConfig = new StableConfig(((PressureChannel)IPM.Entity).ChannelSettings.StableConfig);
+                        StableConfig stableConfig = new StableConfig(IPM.Entity.ChannelSettings.StableConfig);
                         stableConfig.Enable = (start == 1);
-                        ((PressureChannel)IPM.Entity).ChannelSettings.StableConfig = new StableConfig(stableConfig);
+                        IPM.Entity.ChannelSettings.StableConfig = new StableConfig(stableConfig);
                         return true;
                     }
                     AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
@@ -353,7 +353,7 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModuleStableConfig(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline || !((PressureChannel)IPM.Entity).StableSupport)
+            if (!IPM.Entity.IsOnline || !IPM.Entity.StableSupport)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
@@ -361,8 +361,8 @@ namespace VALDENOR.SCPI
             else
             {
                 string configStr = String.Format("{0},{1}",
-                    ((PressureChannel)IPM.Entity).ChannelSettings.StableConfig.StableTolerance,
-                    ((PressureChannel)IPM.Entity).ChannelSettings.StableConfig.StableTimeSeconds);
+                    IPM.Entity.ChannelSettings.StableConfig.StableTolerance,
+                    IPM.Entity.ChannelSettings.StableConfig.StableTimeSeconds);
 
                 ScpiListener.Entity.WriteToOutBuffer(configStr);
 
@@ -382,7 +382,7 @@ namespace VALDENOR.SCPI
                 AddMessageToErrorQueue(ExecutionError.InvalidFormat, commandInfo);
                 return false;
             }
-            if (!((PressureChannel)IPM.Entity).IsOnline || !((PressureChannel)IPM.Entity).StableSupport)
+            if (!IPM.Entity.IsOnline || !IPM.Entity.StableSupport)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
@@ -410,10 +410,10 @@ namespace VALDENOR.SCPI
             }
 
             StableConfig stableConfig =
-                new StableConfig(((PressureChannel)IPM.Entity).ChannelSettings.StableConfig);
+                new StableConfig(IPM.Entity.ChannelSettings.StableConfig);
             stableConfig.StableTimeSeconds = timeSeconds;
             stableConfig.StableTolerance = tolerance;
-            ((PressureChannel)IPM.Entity).ChannelSettings.StableConfig =
+            IPM.Entity.ChannelSettings.StableConfig =
                 new StableConfig(stableConfig);
 
             return true;
@@ -429,14 +429,14 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModulePeakEnable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             else
             {
-                ScpiListener.Entity.WriteToOutBuffer(((PressureChannel)IPM.Entity).DataStatisticFunc.IsRunning ? "1" : "0");
+                ScpiListener.Entity.WriteToOutBuffer(IPM.Entity.DataStatisticFunc.IsRunning ? "1" : "0");
 
                 return true;
             }
@@ -451,7 +451,7 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool SetModulePeakEnable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
@@ -461,7 +461,7 @@ namespace VALDENOR.SCPI
                 int start = int.Parse(commandInfo.ParamInfo[0].Value);
                 if (start == 0 || start == 1)
                 {
-                    ((PressureChannel)IPM.Entity).ChannelSettings.DataStatisticsConfig = new DataStatisticsConfig(start == 1);
+                    IPM.Entity.ChannelSettings.DataStatisticsConfig = new DataStatisticsConfig(start == 1);
                     return true;
                 }
                 AddMessageToErrorQueue(ExecutionError.InvalidFormat, commandInfo);
@@ -483,14 +483,14 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModuleTareEnable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             else
             {
-                ScpiListener.Entity.WriteToOutBuffer(((PressureChannel)IPM.Entity).TareFunc.IsRunning ? "1" : "0");
+                ScpiListener.Entity.WriteToOutBuffer(IPM.Entity.TareFunc.IsRunning ? "1" : "0");
 
                 return true;
             }
@@ -505,7 +505,7 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool SetModuleTareEnable(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
@@ -515,9 +515,9 @@ namespace VALDENOR.SCPI
                 int start = int.Parse(commandInfo.ParamInfo[0].Value);
                 if (start == 0 || start == 1)
                 {
-                    TareConfig tareConfig = new TareConfig(((PressureChannel)IPM.Entity).ChannelSettings.TareConfig);
+                    TareConfig tareConfig = new TareConfig(IPM.Entity.ChannelSettings.TareConfig);
                     tareConfig.Enable = (start == 1);
-                    ((PressureChannel)IPM.Entity).ChannelSettings.TareConfig = new TareConfig(tareConfig);
+                    IPM.Entity.ChannelSettings.TareConfig = new TareConfig(tareConfig);
                     return true;
                 }
 
@@ -540,14 +540,14 @@ namespace VALDENOR.SCPI
         /// <returns></returns>
         private static bool QueryModuleTareConfig(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             else
             {
-                ScpiListener.Entity.WriteToOutBuffer(((PressureChannel)IPM.Entity).TareFunc.TareConfig.TareValue.ToString());
+                ScpiListener.Entity.WriteToOutBuffer(IPM.Entity.TareFunc.TareConfig.TareValue.ToString());
 
                 return true;
             }
@@ -561,7 +561,7 @@ namespace VALDENOR.SCPI
         private static bool SetModuleTareConfig(CommandInfo commandInfo)
         {
             ScpiListener.Entity.WriteToOutBuffer("OK");
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
@@ -569,9 +569,9 @@ namespace VALDENOR.SCPI
             try
             {
                 float tare = float.Parse(commandInfo.ParamInfo[0].Value);
-                TareConfig tareConfig = new TareConfig(((PressureChannel)IPM.Entity).ChannelSettings.TareConfig);
+                TareConfig tareConfig = new TareConfig(IPM.Entity.ChannelSettings.TareConfig);
                 tareConfig.TareValue = tare;
-                ((PressureChannel)IPM.Entity).ChannelSettings.TareConfig = new TareConfig(tareConfig);
+                IPM.Entity.ChannelSettings.TareConfig = new TareConfig(tareConfig);
                 return true;
             }
             catch
@@ -591,14 +591,14 @@ namespace VALDENOR.SCPI
         private static bool QueryModuleOverPressure(CommandInfo commandInfo)
         {
             List<OverPItem> overPItems = null;
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             try
             {
-                (IPM.Entity as PressureModule).PMCommand.GetOverPItems(out overPItems);
+                IPM.Entity.PMCommand.GetOverPItems(out overPItems);
 
                 System.Text.StringBuilder receipt = new System.Text.StringBuilder();
 
@@ -624,14 +624,14 @@ namespace VALDENOR.SCPI
         #region 清除超压查询
         private static bool ClearModuleOverPressure(CommandInfo commandInfo)
         {
-            if (!((PressureChannel)IPM.Entity).IsOnline)
+            if (!IPM.Entity.IsOnline)
             {
                 AddMessageToErrorQueue(ExecutionError.HardwareInvalid, commandInfo);
                 return false;
             }
             try
             {
-                (IPM.Entity as PressureModule).PMCommand.ClearOverPItems();
+                IPM.Entity.PMCommand.ClearOverPItems();
                 return true;
             }
             catch

@@ -241,7 +241,7 @@ namespace VALDENOR.SCPI
                         string base64Str = Convert.ToBase64String(buffer);
 
                         SelreFen.CRC.CRCEntity crc16 = new SelreFen.CRC.CRCEntity(SelreFen.CRC.CRCCoding.CRC16_X25);
-                        ushort crc = (ushort)crc16.Sum(buffer);
+                        ushort crc = crc16.Sum(buffer);
                         ScpiListener.Entity.WriteToOutBuffer(string.Format("{0},{1}", base64Str, crc));
                         binaryReader.Close();
                         fileStream.Close();

@@ -91,7 +91,7 @@ namespace VALDENOR.SCPI
                 byte[] updateFileData = Convert.FromBase64String(values[dataIndex]);
                 ushort userCRC = ushort.Parse((values[dataIndex + 1]));
                 CRCEntity crcMgr = new CRCEntity(CRCCoding.ByteOrder);
-                ushort CRCValue = (ushort)crcMgr.Sum(updateFileData);
+                ushort CRCValue = crcMgr.Sum(updateFileData);
                 if (userCRC != CRCValue)
                 {
                     AddMessageToErrorQueue(CustomError.Data_CRC_Error, commandInfo);
