@@ -100,7 +100,7 @@ namespace SelreFen.Protocols.UWP
 
                 // Only the upper bound can fail, because a byte is never negative. Values 32 to
                 // 255 would spill into the frame-type bits, so they are rejected.
-                if (version < 0 || version > 31)
+                if (version < PackageConstant.VersionMinValue || version > PackageConstant.VersionMaxValue)
                 {
                     throw new PackageException(SelreFen.Protocols.UWP.PackageState.VersionCodeOutOfRange);
                 }
@@ -148,9 +148,8 @@ namespace SelreFen.Protocols.UWP
             byte[] buffer = package == null ? new byte[0] : package;
             try
             { 
-                // 12 equals PackageConstant.HeadLength, so a header-only packet with an empty body
-                // passes this check.
-                if (buffer.Length >= 12)
+                // A header-only packet with an empty body passes this check.
+                if (buffer.Length >= PackageConstant.HeadLength)
                 {
                     if (buffer[0] == PackageConstant.MagicNumHigh && buffer[1] == PackageConstant.MagicNumLow)
                     {

@@ -19,7 +19,7 @@ namespace SelreFen.Protocols.UWP
             {
                 // ReserveMark is 12 bits: all of Header[3] shifted up by 4 plus the high nibble of
                 // Header[4]; Header[3]=0x12, Header[4]=0x34 gives 0x123.
-                return (ushort)((this.Header[3] << 4) + (this.Header[4] >> 4));
+                return (ushort)((this.Header[PackageIndex.ReserveIndex] << 4) + (this.Header[PackageIndex.SerializeTypeIndex] >> 4));
             }
         }
 
@@ -30,7 +30,7 @@ namespace SelreFen.Protocols.UWP
         {
             get
             {
-                return (SerializeType)(this.Header[4] & 0x0F);
+                return (SerializeType)(this.Header[PackageIndex.SerializeTypeIndex] & 0x0F);
             }
         }
 
@@ -41,7 +41,7 @@ namespace SelreFen.Protocols.UWP
         {
             get
             {
-                return (MessageType)this.Header[5];
+                return (MessageType)this.Header[PackageIndex.MessageTypeIndex];
             }
         }
 
@@ -52,7 +52,7 @@ namespace SelreFen.Protocols.UWP
         {
             get
             {
-                return (ushort)((this.Header[6] << 8) + this.Header[7]);
+                return (ushort)((this.Header[PackageIndex.MessageIdIndexHigh] << 8) + this.Header[PackageIndex.MessageIdIndexLow]);
             }
         }
 
@@ -69,11 +69,11 @@ namespace SelreFen.Protocols.UWP
             // Packs the reserve mark and the serialize type into bytes 3 and 4; mark 0x123 with
             // type 2 gives 0x12, 0x32. Bits above 12 in the mark are lost in the byte cast.
             byte[] rhl = { (byte)(reserveMark >> 4), (byte)(((reserveMark << 4) & 0xF0) + ((byte)serializeType & 0x0F)) };
-            rhl.CopyTo(this.Header, 3);
+            rhl.CopyTo(this.Header, PackageIndex.ReserveIndex);
             byte[] rhm = { (byte)messageType };
-            rhm.CopyTo(this.Header, 5);
+            rhm.CopyTo(this.Header, PackageIndex.MessageTypeIndex);
             byte[] rht = { (byte)(messageId >> 8), (byte)(messageId) };
-            rht.CopyTo(this.Header, 6);
+            rht.CopyTo(this.Header, PackageIndex.MessageIdIndexHigh);
         }
 
         /// <summary>

@@ -37,12 +37,12 @@ namespace SelreFen.Protocols.UWP
                 {
                     // The top three bits of the byte at offset 2 give the frame type, and the low
                     // four bits of the byte at offset 4 give the serialization type.
-                    FrameType type = (FrameType)(pkg[2] >> 5);
+                    FrameType type = (FrameType)(pkg[PackageIndex.FrameTypeAndVersionIndex] >> 5);
 
                     switch (type)
                     {
                         case FrameType.Message:
-                                return BuildMessagePackage(pkg, (SerializeType)(pkg[4] & 0x0f));
+                                return BuildMessagePackage(pkg, (SerializeType)(pkg[PackageIndex.SerializeTypeIndex] & 0x0f));
                         case FrameType.CPPI:
                             return new UWPCPPIPackage(pkg);
                         default:
@@ -108,7 +108,7 @@ namespace SelreFen.Protocols.UWP
             // stays in range.
             for (i = offset; i < offset + length - 1; i++)
             {
-                if (buffer[i] == 0xaa && buffer[i + 1] == 0xba)
+                if (buffer[i] == PackageConstant.MagicNumHigh && buffer[i + 1] == PackageConstant.MagicNumLow)
                 {
                     finded = true;
                     break;
@@ -118,7 +118,7 @@ namespace SelreFen.Protocols.UWP
             if(!finded)//如果数据里没有aa尾部
             {
                 // rest 为上一帧结束符
-                if (buffer[offset + length - 1] == 0xaa)
+                if (buffer[offset + length - 1] == PackageConstant.MagicNumHigh)
                     rest = offset + length - 1;
                 else
                 {
@@ -129,7 +129,7 @@ namespace SelreFen.Protocols.UWP
 
             // The 12-byte header holds the data length and CRC, so a shorter tail cannot be
             // measured yet and is kept from the marker.
-            if (length - (i - offset) < 12)//整个UWPBase头部未完整到达时
+            if (length - (i - offset) < PackageConstant.HeadLength)//整个UWPBase头部未完整到达时
             {
                 rest = i;
                 return null;
@@ -138,8 +138,8 @@ namespace SelreFen.Protocols.UWP
             {
                 // Big-endian data length at header bytes 8 and 9; for example 0x01 0x02 gives 258
                 // data bytes and a 270-byte frame.
-                int len = ((buffer[i + 8] << 8) + buffer[i + 9]);//解析后data长
-                int fLen=len + 12;
+                int len = ((buffer[i + PackageIndex.BodyLengthIndexHigh] << 8) + buffer[i + PackageIndex.BodyLengthIndexLow]);//解析后data长
+                int fLen=len + PackageConstant.HeadLength;
                 //整帧到达
                 if (length - (i - offset) >= fLen)
                 {
@@ -170,11 +170,11 @@ namespace SelreFen.Protocols.UWP
         /// </summary>
         private static bool CheckCRC(byte[] package)
         {
-            byte[] data = new byte[package.Length - 12];
-            Array.Copy(package, 12, data, 0, data.Length);
-            UInt16 crc = (UInt16)((package[10] << 8) + package[11]);
+            byte[] data = new byte[package.Length - PackageConstant.HeadLength];
+            Array.Copy(package, PackageIndex.DataIndex, data, 0, data.Length);
+            UInt16 crc = (UInt16)((package[PackageIndex.ChecksumIndexHigh] << 8) + package[PackageIndex.ChecksumIndexLow]);
             // A stored CRC of zero is accepted without checking the data.
-            return (crc == 0x00 || crc == new CRCEntity(CRCCoding.CRC16).Sum(data));
+            return (crc == PackageConstant.CRCDefault || crc == new CRCEntity(CRCCoding.CRC16).Sum(data));
         }
 
         /// <summary>
