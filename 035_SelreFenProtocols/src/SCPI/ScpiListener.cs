@@ -243,7 +243,7 @@ namespace SelreFen.Protocols.SCPI
         #region ErrorQueue
         string FormatErrorMessage(CommandInfo info)
         {
-            string s1 = ((CommandError)info.ErrorMessage).ToString().Replace("_", " ");
+            string s1 = info.ErrorMessage.ToString().Replace("_", " ");
             string header = String.Format("{0} {1}", info.HeaderPart, info.ParamPart);
             string s2 = String.Format("{0},\"{1};{2}\"", (int)info.ErrorMessage, s1, header.Trim());
             return s2;
@@ -538,10 +538,10 @@ namespace SelreFen.Protocols.SCPI
                     catch
                     {
                         info.Success = false;
-                        string s1 = ((ExecutionError)ExecutionError.Execution_error).ToString().Replace("_", " ");
+                        string s1 = ExecutionError.Execution_error.ToString().Replace("_", " ");
                         string header = String.Format("{0} {1}", info.HeaderPart, info.ParamPart);
                         // -200 is the numeric code written with the execution error text.
-                        string s2 = String.Format("{0},\"{1};{2}\"", (int)-200, s1, header.Trim());
+                        string s2 = String.Format("{0},\"{1};{2}\"", (int)ExecutionError.Execution_error, s1, header.Trim());
 
                         res = false;
                         AddItemToErrorQueue(s2, ErrorType.ExecutionError);
