@@ -138,16 +138,16 @@ namespace SelreFen.Protocols.SCPI
             // ErrorQueue with ErrorQueue enabled gives ErrorQueue | RequestService.
             set 
             {
-                StatusByteRegister temp = value;
-                temp &= (~StatusByteRegister.RequestService);
-                StatusByteEnableRegister b = statusByteEnable & (~StatusByteEnableRegister.RequestService);
-                if ((((Int32)temp & (Int32)b)) != 0)
+                StatusByteRegister statusBits = value;
+                statusBits &= (~StatusByteRegister.RequestService);
+                StatusByteEnableRegister enabledBits = statusByteEnable & (~StatusByteEnableRegister.RequestService);
+                if ((((Int32)statusBits & (Int32)enabledBits)) != 0)
                 {
-                    statusByte = temp | StatusByteRegister.RequestService;
+                    statusByte = statusBits | StatusByteRegister.RequestService;
                 }
                 else
                 {
-                    statusByte = temp;
+                    statusByte = statusBits;
                 }
             }
         }
@@ -243,10 +243,10 @@ namespace SelreFen.Protocols.SCPI
         #region ErrorQueue
         string FormatErrorMessage(CommandInfo info)
         {
-            string s1 = info.ErrorMessage.ToString().Replace("_", " ");
+            string errorText = info.ErrorMessage.ToString().Replace("_", " ");
             string header = String.Format("{0} {1}", info.HeaderPart, info.ParamPart);
-            string s2 = String.Format("{0},\"{1};{2}\"", (int)info.ErrorMessage, s1, header.Trim());
-            return s2;
+            string errorEntry = String.Format("{0},\"{1};{2}\"", (int)info.ErrorMessage, errorText, header.Trim());
+            return errorEntry;
         }
 
         public void AddItemToErrorQueue(string errorMessage, ErrorType errorType)
@@ -538,13 +538,13 @@ namespace SelreFen.Protocols.SCPI
                     catch
                     {
                         info.Success = false;
-                        string s1 = ExecutionError.Execution_error.ToString().Replace("_", " ");
+                        string errorText = ExecutionError.Execution_error.ToString().Replace("_", " ");
                         string header = String.Format("{0} {1}", info.HeaderPart, info.ParamPart);
                         // -200 is the numeric code written with the execution error text.
-                        string s2 = String.Format("{0},\"{1};{2}\"", (int)ExecutionError.Execution_error, s1, header.Trim());
+                        string errorEntry = String.Format("{0},\"{1};{2}\"", (int)ExecutionError.Execution_error, errorText, header.Trim());
 
                         res = false;
-                        AddItemToErrorQueue(s2, ErrorType.ExecutionError);
+                        AddItemToErrorQueue(errorEntry, ErrorType.ExecutionError);
                         AppendErrorToOutput(info, output);
                         break;
                     }
