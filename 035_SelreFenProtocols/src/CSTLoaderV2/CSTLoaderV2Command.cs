@@ -72,7 +72,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
             CRC.CRCEntity crc = new CRC.CRCEntity(CRC.CRCCoding.CRC_XModem);
             // The header CRC runs over every byte from the telegram's start up to the data length,
             // including the header bytes.
-            ushort CmdCRCChecksum = (ushort)crc.Sum(_telegram,0, _telegram.Count);
+            ushort CmdCRCChecksum = crc.Sum(_telegram,0, _telegram.Count);
 
             //Write command CRC
             _telegram.Add((byte)(CmdCRCChecksum >> 8));
@@ -84,7 +84,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
             {
                 _telegram.AddRange(data);//Data or Command information.  [Data]
 
-                ushort DataCRCChecksum = (ushort)crc.Sum(data, 0, DataLength);
+                ushort DataCRCChecksum = crc.Sum(data, 0, DataLength);
                 _telegram.Add((byte)(DataCRCChecksum >> 8));    //Data CRC (H)
                 _telegram.Add((byte)DataCRCChecksum);     //Data CRC (L)
             }

@@ -127,7 +127,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
                                 UInt16 headerCRC = (UInt16)((data[start + 8] << 8) | data[start + 9]);
                                 // A header CRC mismatch means a false header, so the scan starts
                                 // again one byte later.
-                                if (headerCRC != (UInt16)entity.Sum(data, start, CSTLoaderV2Response.RESPONSE_HEADER_LENGTH - 2))
+                                if (headerCRC != entity.Sum(data, start, CSTLoaderV2Response.RESPONSE_HEADER_LENGTH - 2))
                                 {
                                     flag1 = false;
                                     start++;

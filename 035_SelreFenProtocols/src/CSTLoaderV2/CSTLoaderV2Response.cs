@@ -80,7 +80,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
 				// header, header CRC, status, then the data CRC.
 				if((Telegram.Length < RESPONSE_HEADER_LENGTH) || (!ArrayCompare(Telegram, 0, CSTLoaderV2Telegram.HEADER, 0, CSTLoaderV2Telegram.HEADER.Length)))
 					return CSTLoaderV2ResponseStatus.InvalidTelegram;
-				if(HeaderCRC != (ushort)entity.Sum(Telegram, 0, RESPONSE_HEADER_LENGTH - 2))
+				if(HeaderCRC != entity.Sum(Telegram, 0, RESPONSE_HEADER_LENGTH - 2))
 					return CSTLoaderV2ResponseStatus.InvalidTelegram;
 				if(StatusCode != 0x00)
 					return CSTLoaderV2ResponseStatus.ErrorCode;
@@ -96,7 +96,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
 							return CSTLoaderV2ResponseStatus.CRCError;
 						else
 						{
-							if(DataCRC != (ushort)entity.Sum(Telegram, RESPONSE_HEADER_LENGTH, Length))
+							if(DataCRC != entity.Sum(Telegram, RESPONSE_HEADER_LENGTH, Length))
 								return CSTLoaderV2ResponseStatus.CRCError;
 							else
 								return CSTLoaderV2ResponseStatus.OK;

@@ -236,7 +236,7 @@ namespace SelreFen.Protocols.Cppi
                                     byte[] toBeChecked = new byte[Telegram.Length - 4];
                                     Array.Copy(Telegram, 2, toBeChecked, 0, toBeChecked.Length);
 
-                                    ushort CalCRC = (ushort)new CRCEntity(CRCCoding.CRC_XModem).Sum(toBeChecked);
+                                    ushort CalCRC = new CRCEntity(CRCCoding.CRC_XModem).Sum(toBeChecked);
 
                                     if (CalCRC == ((Telegram[Telegram.Length - 2] << 8) | Telegram[Telegram.Length - 1]))
                                     {
@@ -350,7 +350,7 @@ namespace SelreFen.Protocols.Cppi
                 Array.Copy(_telegram.ToArray(), 2, tobeChecked, 0, tobeChecked.Length);
 
                 var crc = new CRCEntity(CRCCoding.CRC_XModem);
-                ushort CRCChecksum = (ushort)crc.Sum(tobeChecked);
+                ushort CRCChecksum = crc.Sum(tobeChecked);
 
                 //Write CRC
                 _telegram.Add((byte)(CRCChecksum >> 8));
