@@ -30,7 +30,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
             {
                 byte[] data = new byte[Length];
 
-                Array.Copy(Telegram, 9, data, 0, data.Length);
+                Array.Copy(Telegram, COMMAND_HEADER_LENGTH, data, 0, data.Length);
 
                 return data;
             }
@@ -45,7 +45,7 @@ namespace SelreFen.Protocols.CSTLoaderV2
             {
                 // This reads past the end of the buffer when there is no data, because no data CRC
                 // is written then.
-                return (ushort)((Telegram[9 + Length] << 8) | (Telegram[9 + Length + 1]));
+                return (ushort)((Telegram[COMMAND_HEADER_LENGTH + Length] << 8) | (Telegram[COMMAND_HEADER_LENGTH + Length + 1]));
             }
         }
 
