@@ -105,7 +105,7 @@ namespace SelreFen.Protocols.Cppi
                                 if (iIndex == i) bHeaderMatchOK = true;
                             }
                             //响应报文头格式匹配成功，至少收到10个字节后，才开始匹配报文长度，如果匹配成功则退出匹配循环
-                            if (bHeaderMatchOK && iIndex >= 10 && iIndex == (ushort)((data[8] << 8) | data[9]) + 16)
+                            if (bHeaderMatchOK && iIndex >= 10 && iIndex == (ushort)((data[8] << 8) | data[9]) + iCppiTelegram.MIN_LENGTH_CRC)
                             {
                                 iOK = true;
                                 break;
