@@ -575,7 +575,7 @@ namespace VALDENOR.SCPI
                 return false;
             }
 
-            if ((ulong)FM24CL64.Write(startByte, dataByteArray) == (ulong)dataByteArray.Length)
+            if (FM24CL64.Write(startByte, dataByteArray) == (ulong)dataByteArray.Length)
                 return true;
             else
             {
