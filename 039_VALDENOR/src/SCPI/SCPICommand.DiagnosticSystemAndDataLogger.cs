@@ -138,8 +138,8 @@ namespace VALDENOR.SCPI
                     return true;
                 }
                 IntPtr target = Native.FindWindow(null, "VALDENOR");
-                IntPtr tmpHWND = Native.GetForegroundWindow();
-                if (tmpHWND != IntPtr.Zero && tmpHWND != target)
+                IntPtr foregroundHWND = Native.GetForegroundWindow();
+                if (foregroundHWND != IntPtr.Zero && foregroundHWND != target)
                 {
                     AddMessageToErrorQueue(ExecutionError.Cannot_execute_command, commandInfo);
                     ScpiListener.Entity.WriteToOutBuffer("Please go to mainform to start");
