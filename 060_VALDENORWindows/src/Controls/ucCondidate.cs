@@ -474,7 +474,7 @@ namespace VALDENOR.Windows.Controls
             if (Frame != null)
             {
                 Graphics FrameGx = Graphics.FromImage(Frame);
-                SolidBrush b1 = new SolidBrush(inputClr);
+                SolidBrush inputBrush = new SolidBrush(inputClr);
                 FrameGx.Clear(this.BackColor);
                 if (candidates.Count > 0)
                 {
@@ -486,22 +486,22 @@ namespace VALDENOR.Windows.Controls
                         {
                             GraphicsHelper.DrawImageWithDefaultColorKey(FrameGx, candidate_expand, new Rectangle(Width - btnWidth, 0, btnWidth, CANDIDATE_HEIGHT), Alignment.MiddleCenter);
                             for (int i = 0; i < candidates.Count; i++)
-                                candidates[i].DrawFrame(FrameGx, candidateFont, b1);
+                                candidates[i].DrawFrame(FrameGx, candidateFont, inputBrush);
                         }
                         else
                         {
                             GraphicsHelper.DrawImageWithDefaultColorKey(FrameGx, candidate_collapse, new Rectangle(Width - btnWidth, 0, btnWidth, CANDIDATE_HEIGHT), Alignment.MiddleCenter);
                             for (int i = 0; i < 5 && i < candidates.Count; i++)
-                                candidates[i].DrawFrame(FrameGx, candidateFont, b1);
+                                candidates[i].DrawFrame(FrameGx, candidateFont, inputBrush);
                         }
                     }
                     else
                     {
                         for (int i = 0; i < candidates.Count; i++)
-                            candidates[i].DrawFrame(FrameGx, candidateFont, b1);
+                            candidates[i].DrawFrame(FrameGx, candidateFont, inputBrush);
                     }
                 }
-                b1.Dispose();
+                inputBrush.Dispose();
                 FrameGx.Dispose();
             }
         }
@@ -520,7 +520,7 @@ namespace VALDENOR.Windows.Controls
 
             if (Visible && !Utility.IsDesignTime)
             {
-                SolidBrush b1 = new SolidBrush(inputClr);
+                SolidBrush inputBrush = new SolidBrush(inputClr);
                 Pen pen = new Pen(borderClr);
 
                 OnDrawFrame();
@@ -530,7 +530,7 @@ namespace VALDENOR.Windows.Controls
                 FloatGX.DrawLine(pen, 0, INPUT_HEIGHT, Width, INPUT_HEIGHT);
 
                 if (!string.IsNullOrEmpty(this.InputText))
-                    FloatGX.DrawString(this.InputText, inputFont, b1, new Rectangle(margin, margin, Width - margin - btnWidth, Height));
+                    FloatGX.DrawString(this.InputText, inputFont, inputBrush, new Rectangle(margin, margin, Width - margin - btnWidth, Height));
 
                 GraphicsHelper.DrawImageWithDefaultColorKey(FloatGX, candidate_close, new Rectangle(Width - btnWidth, 0, btnWidth, INPUT_HEIGHT), Alignment.MiddleCenter);
             }
