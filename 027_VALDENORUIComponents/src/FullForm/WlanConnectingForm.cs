@@ -16,7 +16,7 @@ namespace VALDENOR.UI.Components.FullForm
     {
         private ucTitleBar titleBar;
         private ucLabel lblMSG;
-        private Timer timer1;
+        private Timer pollTimer;
         private Image _background = ImagesManager.MainScreen.BackGround;
         /// <summary>
         /// Counts timer ticks. At the 500 ms interval, a value above 10 gives up on the 11th tick,
@@ -40,7 +40,7 @@ namespace VALDENOR.UI.Components.FullForm
             lblMSG.Text = StringsManager.GetString("WLAN_Msg_Connecting");
             // Polling starts as soon as the form is constructed, not when it is shown, so the
             // timeout runs from construction.
-            timer1.Enabled = true;
+            pollTimer.Enabled = true;
 
             this.ResumeLayout(false);
         }
@@ -51,7 +51,7 @@ namespace VALDENOR.UI.Components.FullForm
             VALDENOR.Windows.Forms.ArcForm.Entity.DrawAllBmp();
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void pollTimer_Tick(object sender, EventArgs e)
         {
             timeout += 1;
             UIHelper.UIThreadSafe(this, delegate()
@@ -63,8 +63,8 @@ namespace VALDENOR.UI.Components.FullForm
                         this.DialogResult = DialogResult.Yes;
                         // The timer is stopped and disposed before Close so that no later tick can
                         // overwrite DialogResult or close the form twice.
-                        timer1.Enabled = false;
-                        timer1.Dispose();
+                        pollTimer.Enabled = false;
+                        pollTimer.Dispose();
                         this.Close();
                     }
                     else if (WifiModule.Entity.ModuleState == WifiModuleState.ConnectFailed
@@ -73,8 +73,8 @@ namespace VALDENOR.UI.Components.FullForm
                         // Retry covers both a failed connection and the timeout; callers cannot tell
                         // the two apart from the result.
                         this.DialogResult = DialogResult.Retry;
-                        timer1.Enabled = false;
-                        timer1.Dispose();
+                        pollTimer.Enabled = false;
+                        pollTimer.Dispose();
                         this.Close();
                     }
                 });
@@ -100,7 +100,7 @@ namespace VALDENOR.UI.Components.FullForm
         {
             this.titleBar = new ucTitleBar();
             this.lblMSG = new VALDENOR.Windows.Controls.ucLabel();
-            this.timer1 = new System.Windows.Forms.Timer();
+            this.pollTimer = new System.Windows.Forms.Timer();
             this.SuspendLayout();
             // 
             // titleBar
@@ -120,10 +120,10 @@ namespace VALDENOR.UI.Components.FullForm
             this.lblMSG.TextImageRelationStyle = VALDENOR.Windows.Helper.TextImageRelationStyle.ImageAtLeftTextAtRight;
             this.lblMSG.Transparent = false;
             // 
-            // timer1
+            // pollTimer
             // 
-            this.timer1.Interval = 500;
-            this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            this.pollTimer.Interval = 500;
+            this.pollTimer.Tick += new System.EventHandler(this.pollTimer_Tick);
             // 
             // WlanConnectingForm
             // 
