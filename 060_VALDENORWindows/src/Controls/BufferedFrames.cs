@@ -266,10 +266,10 @@ namespace VALDENOR.Windows.Controls
             if (frame.EndTotalPos < ListBox.FramesEndPos && frameBottomCliped < ListBox.Height)
             {
                 // The next frame's key is the current frame's first index plus FrameCount.
-                Frame frame1 = GetFrame(frame.OffsetTotalItemIndex + FrameCount, isCreate);
-                if (frame1 != null)
+                Frame nextFrame = GetFrame(frame.OffsetTotalItemIndex + FrameCount, isCreate);
+                if (nextFrame != null)
                 {
-                    graphics.DrawImage(frame1.Buffer, 0, y + frameBottomCliped);
+                    graphics.DrawImage(nextFrame.Buffer, 0, y + frameBottomCliped);
                 }
             }
             return true;
