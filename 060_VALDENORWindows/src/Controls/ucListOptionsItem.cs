@@ -588,24 +588,24 @@ namespace VALDENOR.Windows.Controls
 			Graphics Graph = Graphics.FromImage(image);
             Graph.Clear(this.BackColor);
 						
-			Image image1 = null;
+			Image segmentImage = null;
 			if (OptionCount == 2)
 			{
 				if (SelectedIndex != i)
-					image1 = i < 2 ? TwoOptionImages[i] : null;
+					segmentImage = i < 2 ? TwoOptionImages[i] : null;
 				else
-					image1 = i < 2 ? TwoOptionActiveImages[i] : null;
+					segmentImage = i < 2 ? TwoOptionActiveImages[i] : null;
 			}
 			else
 			{
 				if (SelectedIndex != i)
-					image1 = i < 3 ? ThreeOptionImages[i] : null;
+					segmentImage = i < 3 ? ThreeOptionImages[i] : null;
 				else
-					image1 = i < 3 ? ThreeOptionActiveImages[i] : null;
+					segmentImage = i < 3 ? ThreeOptionActiveImages[i] : null;
 			}
 
-			if (image1 != null)
-				GraphicsHelper.DrawImage(Graph, image1, new Rectangle(0, 0, _DestRects[i].Width, _DestRects[i].Height), Alignment.MiddleCenter);
+			if (segmentImage != null)
+				GraphicsHelper.DrawImage(Graph, segmentImage, new Rectangle(0, 0, _DestRects[i].Width, _DestRects[i].Height), Alignment.MiddleCenter);
 
 
 			if (ItemStyle == ListOptionsItemStyle.ImageEdit)
