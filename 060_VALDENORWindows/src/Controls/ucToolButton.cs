@@ -168,10 +168,10 @@ namespace VALDENOR.Windows.Controls
                 {
                     // The gray copy is a new image owned here and disposed once drawn; the layout
                     // is still worked out from the original Image.
-                    Image bmp1 = ImageConverter.ConvertToGrayWithoutDefaultKeyColor(this.Image);
+                    Image grayImage = ImageConverter.ConvertToGrayWithoutDefaultKeyColor(this.Image);
                     Rectangle rectText = TextImageRelation.CalculateTextImageRelationRectangle(TextImageRelationStyle, this.ClientRectangle, this.Image, out imageRect);
-                    GraphicsHelper.DrawImageWithDefaultColorKey(g, bmp1, rectText, this.Alignment);
-                    bmp1.Dispose();
+                    GraphicsHelper.DrawImageWithDefaultColorKey(g, grayImage, rectText, this.Alignment);
+                    grayImage.Dispose();
                 }
             }
 
