@@ -77,11 +77,11 @@ namespace VALDENOR.UI.Components
 
             currentValue = value;
 
-            int value1 = currentValue - Min;
+            int valueIndex = currentValue - Min;
 
             // Scrolls so the position becomes (value - Min) * ItemHeight. With Min 1, value 5,
             // height 60 and position 0, delta is 240.
-            int delta = value1 * ItemHeight - Scroller.Pos;
+            int delta = valueIndex * ItemHeight - Scroller.Pos;
 
             Scroller.Scroll(delta, false);
 
@@ -100,8 +100,8 @@ namespace VALDENOR.UI.Components
         private int GetValueByPosition(int position)
         {
             // For example, position 125 at height 60 gives index 2, which is value Min + 2.
-            int index1 = position / (ItemHeight);
-            int p = index1 % (Max - Min + 1);
+            int itemIndex = position / (ItemHeight);
+            int p = itemIndex % (Max - Min + 1);
             p = p + (Max - Min + 1);
             p = p % (Max - Min + 1) + Min;
             return p;
@@ -389,7 +389,7 @@ namespace VALDENOR.UI.Components
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;
             format.LineAlignment = StringAlignment.Center;
-            Pen borderPen2 = new Pen(this.BorderColor, BorderWidth);
+            Pen rowLinePen = new Pen(this.BorderColor, BorderWidth);
             int sTop = 0;
             int sBottom = ItemHeight;
             int delta = (BorderWidth + 1) / 2;
@@ -403,22 +403,22 @@ namespace VALDENOR.UI.Components
 
                 lstItemString[i] = GetItemContentByIndex(idx);
 
-                Rectangle rental = new Rectangle(0, i * ItemHeight, ItemWidth, ItemHeight);
+                Rectangle itemRect = new Rectangle(0, i * ItemHeight, ItemWidth, ItemHeight);
 
                 if (sTop <= middleLineY && sBottom >= middleLineY)
                 {
-                    gBmp.DrawString(GetItemContentByIndex(idx), this.Font, textBrushMiddle, rental, format);
+                    gBmp.DrawString(GetItemContentByIndex(idx), this.Font, textBrushMiddle, itemRect, format);
                 }
                 else
-                    gBmp.DrawString(GetItemContentByIndex(idx), this.Font, textBrush, rental, format);
+                    gBmp.DrawString(GetItemContentByIndex(idx), this.Font, textBrush, itemRect, format);
 
-                gBmp.DrawLine(borderPen2, 0, sBottom - delta, ItemWidth, sBottom - delta);
+                gBmp.DrawLine(rowLinePen, 0, sBottom - delta, ItemWidth, sBottom - delta);
                 sBottom += ItemHeight;
                 sTop += ItemHeight;
             }
             textBrush.Dispose();
             textBrushMiddle.Dispose();
-            borderPen2.Dispose();
+            rowLinePen.Dispose();
             format.Dispose();
 
             g.DrawImage(bitmap, 0, -pos);
