@@ -413,7 +413,7 @@ namespace VALDENOR.Windows.Controls
                 Font font = Font;
                 // The text is measured on the screen graphics, but it is drawn on the buffer.
                 SizeF size = e.Graphics.MeasureString(text, font);
-                Size size2;
+                Size nativeSize;
                 if (AutoAdjustmentFont)
                 {
                     // The font drops one point at a time until the text fits 95% of the width.
@@ -425,8 +425,8 @@ namespace VALDENOR.Windows.Controls
                         // the final size instead.
                         if (font.Size < 10)
                         {
-                            size2 = Native.MeasureString(Handle, text, new Rectangle(rect.Left, rect.Top, (int)(rect.Width * 0.95f), rect.Height), font);
-                            size = new SizeF(size2.Width, size2.Height);
+                            nativeSize = Native.MeasureString(Handle, text, new Rectangle(rect.Left, rect.Top, (int)(rect.Width * 0.95f), rect.Height), font);
+                            size = new SizeF(nativeSize.Width, nativeSize.Height);
                             break;
                         }
                         font = new Font(font.Name, font.Size - 1, font.Style);
