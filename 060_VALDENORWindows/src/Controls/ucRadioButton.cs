@@ -431,8 +431,7 @@ namespace VALDENOR.Windows.Controls
             }
 
             //文字输出矩形
-            Rectangle drawTextRectangle1 = new Rectangle(ClientRectangle.Left + PaddingLeft, ClientRectangle.Top, ClientRectangle.Width - PaddingLeft - PaddingRight, ClientRectangle.Height);
-            Rectangle drawTextRectangle = drawTextRectangle1;
+            Rectangle drawTextRectangle = new Rectangle(ClientRectangle.Left + PaddingLeft, ClientRectangle.Top, ClientRectangle.Width - PaddingLeft - PaddingRight, ClientRectangle.Height);
             Image img = null;
 
             if (image != null)
