@@ -571,10 +571,10 @@ int count = 0; int length = 0;
                     Graphics gb = Graphics.FromImage(b);
                     if (isTextSelected) gb.Clear(SelectedBackColor); else gb.Clear(BackColor);
                     //把中间的几个密码点移过来
-                    int adjustWidth1 = (textWidth - (PassWordIconWidth + 15) * Text.Length) / 2;
+                    int pointsLeft = (textWidth - (PassWordIconWidth + 15) * Text.Length) / 2;
                     for (int i = 0; i < Text.Length; i++)
                     {
-                        gb.DrawImage(ImagesManager.Keyboard.NumPassword_Point, adjustWidth1 + i * (PassWordIconWidth + PassWordIconWidth), 0);
+                        gb.DrawImage(ImagesManager.Keyboard.NumPassword_Point, pointsLeft + i * (PassWordIconWidth + PassWordIconWidth), 0);
                     }
 
                     Rectangle dest = new Rectangle(0, 0, textWidth, this.Height);
