@@ -545,16 +545,16 @@ namespace VALDENOR.Windows.Forms
                 if (double.IsNaN(alarmLow)) alarmLow = rangeLower;
                 if (alarmLow < rangeLower) alarmLow = rangeLower;
                 if (alarmLow > rangeUpper) alarmLow = rangeUpper;
-                double per = (alarmLow - rangeLower) / (rangeUpper - rangeLower);
-                alarm_low_Angel = (float)(360 * per + 90);
-                alarm_low_AngelScale = (float)(270 * per + 135);
+                double lowPer = (alarmLow - rangeLower) / (rangeUpper - rangeLower);
+                alarm_low_Angel = (float)(360 * lowPer + 90);
+                alarm_low_AngelScale = (float)(270 * lowPer + 135);
 
                 if (double.IsNaN(alarmHigh)) alarmHigh = rangeUpper;
                 if (alarmHigh < rangeLower) alarmHigh = rangeLower;
                 if (alarmHigh > rangeUpper) alarmHigh = rangeUpper;
-                double per2 = (alarmHigh - rangeLower) / (rangeUpper - rangeLower);
-                alarm_high_Angel = (float)(360 * per2 + 90);
-                alarm_high_AngelScale = (float)(270 * per2 + 135);
+                double highPer = (alarmHigh - rangeLower) / (rangeUpper - rangeLower);
+                alarm_high_Angel = (float)(360 * highPer + 90);
+                alarm_high_AngelScale = (float)(270 * highPer + 135);
                 // Distinct limits narrow the track to the span between them; equal limits keep the
                 // full track and skip the limit spans.
                 if (alarm_low_Angel != alarm_high_Angel)
