@@ -136,7 +136,7 @@ namespace VALDENOR.UI.Base.SettingForms.Diagnosis
             // 100-pixel box, and the next two thirds show the message on one line without
             // wrapping.
             int h = rect.Height / 3;
-            Brush brrrr = new SolidBrush( VALDENOR.Resources.ThemesManager.Theme.AlarmTextClr );
+            Brush alarmBrush = new SolidBrush( VALDENOR.Resources.ThemesManager.Theme.AlarmTextClr );
             g.DrawString( exce.ErrorCode.ToString( ), fon, new SolidBrush( VALDENOR.Resources.ThemesManager.Theme.Main3PointerClr ), new Rectangle( rect.Left + 4, rect.Top, 100, h ), ucGenericPageList<ucListItem, ucListItem>.MiddleLeftFormat );
             StringFormat sf = new StringFormat( );
             sf.Alignment = StringAlignment.Near;
@@ -145,7 +145,7 @@ namespace VALDENOR.UI.Base.SettingForms.Diagnosis
             g.DrawString( exce.Message, fon, brush, new Rectangle( rect.Left + 4, rect.Top + h, rect.Width, h * 2 ), sf );
             brush.Dispose( );
             fon.Dispose( );
-            brrrr.Dispose( );
+            alarmBrush.Dispose( );
         }
 
         private void btnViewLog_Tapped( object sender, EventArgs e )
