@@ -240,9 +240,9 @@ namespace VALDENOR.Windows.Controls.Keyboard
                     // machine order. On little-endian Windows, a Type of 1 with KeyChar '1' gives
                     // bytes 00 01 00 31, read as 0x31000100. A key whose type value and KeyChar
                     // are both 0 would also give 0.
-                    byte[] temp = BitConverter.GetBytes((short)ActiveKeyButton.Type);
+                    byte[] type = BitConverter.GetBytes((short)ActiveKeyButton.Type);
                     byte[] kc = BitConverter.GetBytes(ActiveKeyButton.KeyChar);
-                    keycode = BitConverter.ToInt32(new byte[] { temp[1], temp[0], kc[1], kc[0] }, 0);
+                    keycode = BitConverter.ToInt32(new byte[] { type[1], type[0], kc[1], kc[0] }, 0);
                 }
 
                 //设置按钮默认状态的背景图像
