@@ -33,39 +33,39 @@ namespace VALDENOR.Windows.Controls.Keyboard
 
         protected override void InitialPanelKeys()
         {
-            Dictionary<int, List<ucKeyButton>> temp = new Dictionary<int, List<ucKeyButton>>();
+            Dictionary<int, List<ucKeyButton>> buttons = new Dictionary<int, List<ucKeyButton>>();
             //第一行
-            temp.Add(1, new List<ucKeyButton>());
-            temp[1].Add(new ucKeyButton(ucKeyType.Function, '\u0012', new Rectangle(0, 0, NUM_BTN_WIDTH[0], NUM_BTN_HEIGHT), true));
-            temp[1].Add(new ucKeyButton(ucKeyType.SignleChar, '1', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
-            temp[1].Add(new ucKeyButton(ucKeyType.SignleChar, '2', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
-            temp[1].Add(new ucKeyButton(ucKeyType.SignleChar, '3', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
-            temp[1].Add(new ucKeyButton(ucKeyType.Function, '\x0008', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[4], NUM_BTN_HEIGHT), true));
+            buttons.Add(1, new List<ucKeyButton>());
+            buttons[1].Add(new ucKeyButton(ucKeyType.Function, '\u0012', new Rectangle(0, 0, NUM_BTN_WIDTH[0], NUM_BTN_HEIGHT), true));
+            buttons[1].Add(new ucKeyButton(ucKeyType.SignleChar, '1', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
+            buttons[1].Add(new ucKeyButton(ucKeyType.SignleChar, '2', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
+            buttons[1].Add(new ucKeyButton(ucKeyType.SignleChar, '3', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
+            buttons[1].Add(new ucKeyButton(ucKeyType.Function, '\x0008', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, 0, NUM_BTN_WIDTH[4], NUM_BTN_HEIGHT), true));
 
             //第二行
-            temp.Add(2, new List<ucKeyButton>());
+            buttons.Add(2, new List<ucKeyButton>());
             // Tall key covering column 0 of rows 2 to 4. Rows 3 and 4 therefore have no entry for
             // column 0, so list positions there do not match screen columns.
-            temp[2].Add(new ucKeyButton(ucKeyType.Function, '\x0014', new Rectangle(0, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[0], NUM_BIGBTN_HEIGHT), true));
-            temp[2].Add(new ucKeyButton(ucKeyType.SignleChar, '4', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
-            temp[2].Add(new ucKeyButton(ucKeyType.SignleChar, '5', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
-            temp[2].Add(new ucKeyButton(ucKeyType.SignleChar, '6', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
+            buttons[2].Add(new ucKeyButton(ucKeyType.Function, '\x0014', new Rectangle(0, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[0], NUM_BIGBTN_HEIGHT), true));
+            buttons[2].Add(new ucKeyButton(ucKeyType.SignleChar, '4', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
+            buttons[2].Add(new ucKeyButton(ucKeyType.SignleChar, '5', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
+            buttons[2].Add(new ucKeyButton(ucKeyType.SignleChar, '6', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
             // Tall key covering column 4 of rows 2 to 4. It is found only as entry [2][4].
-            temp[2].Add(new ucKeyButton(ucKeyType.Function, '\x000D', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[4], NUM_BIGBTN_HEIGHT), true));
+            buttons[2].Add(new ucKeyButton(ucKeyType.Function, '\x000D', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT + BTN_HEIGHT_GAP, NUM_BTN_WIDTH[4], NUM_BIGBTN_HEIGHT), true));
 
             //第三行
-            temp.Add(3, new List<ucKeyButton>());
-            temp[3].Add(new ucKeyButton(ucKeyType.SignleChar, '7', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
-            temp[3].Add(new ucKeyButton(ucKeyType.SignleChar, '8', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
-            temp[3].Add(new ucKeyButton(ucKeyType.SignleChar, '9', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
+            buttons.Add(3, new List<ucKeyButton>());
+            buttons[3].Add(new ucKeyButton(ucKeyType.SignleChar, '7', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT)));
+            buttons[3].Add(new ucKeyButton(ucKeyType.SignleChar, '8', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[2], NUM_BTN_HEIGHT)));
+            buttons[3].Add(new ucKeyButton(ucKeyType.SignleChar, '9', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[2] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 2 + BTN_HEIGHT_GAP * 2, NUM_BTN_WIDTH[3], NUM_BTN_HEIGHT)));
 
             //第四行
-            temp.Add(4, new List<ucKeyButton>());
-            temp[4].Add(new ucKeyButton(ucKeyType.SignleChar, '0', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 3 + BTN_HEIGHT_GAP * 3, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT_BIG)));
+            buttons.Add(4, new List<ucKeyButton>());
+            buttons[4].Add(new ucKeyButton(ucKeyType.SignleChar, '0', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 3 + BTN_HEIGHT_GAP * 3, NUM_BTN_WIDTH[1], NUM_BTN_HEIGHT_BIG)));
             // Spans columns 2 and 3: 144 + 145 + 8 = 297 wide.
-            temp[4].Add(new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 3 + BTN_HEIGHT_GAP * 3, NUM_BTN_WIDTH[2] + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT_BIG)));
+            buttons[4].Add(new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(NUM_BTN_WIDTH[0] + BTN_WIDTH_GAP + NUM_BTN_WIDTH[1] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT * 3 + BTN_HEIGHT_GAP * 3, NUM_BTN_WIDTH[2] + NUM_BTN_WIDTH[3] + BTN_WIDTH_GAP, NUM_BTN_HEIGHT_BIG)));
 
-            KeyButtons = temp;
+            KeyButtons = buttons;
         }
         /// <summary>
         /// Only the flag changes. The numeric layout is the same for every input language.
