@@ -26,7 +26,7 @@ namespace VALDENOR.Windows.Controls
         /// <summary>
         /// Width of the arc bar, set when Parent is assigned.
         /// </summary>
-        private int w = 0;
+        private int arcBarWidth = 0;
         public bool IsArcBar
         {
             get { return isArcBar; }
@@ -44,15 +44,15 @@ namespace VALDENOR.Windows.Controls
                     {
                         // Vertical distance from the circle centre to 5 pixels below the parent's
                         // top, in screen pixels. E.g. a parent top at y 100 gives 295; sqrt(380² −
-                        // 295²) = 239, so w = 400 − 239 = 161.
+                        // 295²) = 239, so arcBarWidth = 400 − 239 = 161.
                         double TR__YY = Center - Parent.PointToScreen(new System.Drawing.Point(0, 0)).Y - 5;
-                        w = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
+                        arcBarWidth = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
                         // Rounded up to an even width: 161 becomes 162.
-                        w = w % 2 == 0 ? w : w + 1;
+                        arcBarWidth = arcBarWidth % 2 == 0 ? arcBarWidth : arcBarWidth + 1;
                         // Placed against the parent's right edge, one pixel in, at full parent
                         // height.
-                        Location = new Point(Parent.Width - 1 - w, 0);
-                        Size = new Size(w, Parent.Height);
+                        Location = new Point(Parent.Width - 1 - arcBarWidth, 0);
+                        Size = new Size(arcBarWidth, Parent.Height);
                     }
                     else
                     {
@@ -152,7 +152,7 @@ namespace VALDENOR.Windows.Controls
             // Disc centred on screen point (Center, Center) with radius Center − 11 = 389.
             g.FillEllipse(brush, new Rectangle(11 - parentCenter.X, 11 - parentCenter.Y, (Center - 11) * 2, (Center - 11) * 2));
 
-            Angle_start = (Center - parentCenter.Y - 3d) / (Center - w + 10d);
+            Angle_start = (Center - parentCenter.Y - 3d) / (Center - arcBarWidth + 10d);
             Angle_start = Math.Atan(Angle_start);//开始边线角度
 
             float TR__XX = Center - parentCenter.X;
@@ -160,7 +160,7 @@ namespace VALDENOR.Windows.Controls
             // Whether the point at the control's bottom edge and horizontal offset TR__XX lies
             // inside the circle decides which ratio gives the end angle.
             Boolean Angle2_end = (TR__XX * TR__XX + (this.Height - TR__YY) * (this.Height - TR__YY) <= Radius * Radius);
-            Angle_end = Angle2_end ? (parentCenter.Y + this.Height - Center) / Math.Sqrt(Radius * Radius - (this.Height - TR__YY) * (this.Height - TR__YY)) : Math.Sqrt(Radius * Radius - TR__XX * TR__XX) / (Center - w + 10d);
+            Angle_end = Angle2_end ? (parentCenter.Y + this.Height - Center) / Math.Sqrt(Radius * Radius - (this.Height - TR__YY) * (this.Height - TR__YY)) : Math.Sqrt(Radius * Radius - TR__XX * TR__XX) / (Center - arcBarWidth + 10d);
             // The end angle is trimmed by 0.01 radians.
             Angle_end = Math.Atan(Angle_end) - 0.01;
 
@@ -188,10 +188,10 @@ namespace VALDENOR.Windows.Controls
             if (isArcBar)
             {
                 double TR__YY = Center - Parent.PointToScreen(new System.Drawing.Point(0, 0)).Y - 5;
-                w = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
-                w = w % 2 == 0 ? w : w + 1;
-                Location = new Point(Parent.Width - 1 - w, 0);
-                Size = new Size(w, Parent.Height);
+                arcBarWidth = Center - (int)Math.Sqrt(Math.Max(0, Radius * Radius - TR__YY * TR__YY));
+                arcBarWidth = arcBarWidth % 2 == 0 ? arcBarWidth : arcBarWidth + 1;
+                Location = new Point(Parent.Width - 1 - arcBarWidth, 0);
+                Size = new Size(arcBarWidth, Parent.Height);
                 if (bmpBack != null)
                 {
                     bmpBack.Dispose();
@@ -273,7 +273,7 @@ namespace VALDENOR.Windows.Controls
                     if (isArcBar)
                     {
                         // The position is reset each time the bar is shown.
-                        Location = new Point(Parent.Width - 1 - w, 0);
+                        Location = new Point(Parent.Width - 1 - arcBarWidth, 0);
                     }
                     else
                         Location = new Point(Parent.Width - 2 - Scroller.SBWidth, 2);
