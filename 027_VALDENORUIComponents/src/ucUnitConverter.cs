@@ -151,7 +151,7 @@ namespace VALDENOR.UI.Components
                 float x = btnRectangle.Left + 10;
                 // Centres the name in the top half: a height of 100 and a text height of 20 give
                 // top + (50 - 20) / 2 = top + 15.
-                float y = btnRectangle.Top + ((float)(((int)btnRectangle.Height / 2) - size.Height) / 2);
+                float y = btnRectangle.Top + (((btnRectangle.Height / 2) - size.Height) / 2);
                 g.DrawString(message, Font, new SolidBrush(colorMessage), x, y);
             }
 
@@ -165,7 +165,7 @@ namespace VALDENOR.UI.Components
                 float x = btnRectangle.Left + 10;
                 // Centres the value in the bottom half, measured with Font but drawn with
                 // textFactorFont.
-                float y = btnRectangle.Top + ((float)btnRectangle.Height / 2) + ((float)(((int)btnRectangle.Height / 2) - size.Height) / 2);
+                float y = btnRectangle.Top + ((float)btnRectangle.Height / 2) + (((btnRectangle.Height / 2) - size.Height) / 2);
                 g.DrawString(message, textFactorFont, new SolidBrush(colorMessageValue), x, y);
             }
         }
