@@ -357,7 +357,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
 			numBox.Style = VALDENOR.Windows.Helper.TextStyle.Number;    
 			// The box opens at the current working value. The cast back to int on confirm drops
 			// any fraction, and the box limits entry to 2 to 10.
-			numBox.Value = (double)_BigStepNum;
+			numBox.Value = _BigStepNum;
 			numBox.LowLimit=2;
 			numBox.HighLimit=10;
 			numBox.Message="(2~10)";
@@ -382,7 +382,7 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
 		{
 			NumericBox numBox = new NumericBox();
 			numBox.Style = VALDENOR.Windows.Helper.TextStyle.Number;    
-			numBox.Value = (double)_SmallStepNum;
+			numBox.Value = _SmallStepNum;
 			numBox.LowLimit=2;
 			numBox.HighLimit=10;
 			numBox.Message="(2~10)";

@@ -348,10 +348,10 @@ namespace VALDENOR.UI.Base.Components.GaugeMode
             numericBox.LowLimit = 1;
             // The box works in 1-based page numbers from 1 to TotalPageCount. SetCurrentPage takes
             // a 0-based index, so entering 3 moves to index 2.
-            numericBox.HighLimit = (double)_pnlList.TotalPageCount;
+            numericBox.HighLimit = _pnlList.TotalPageCount;
             numericBox.Style = TextStyle.Integer;
             numericBox.Message = string.Format("({0}~{1})", (int)numericBox.LowLimit, (int)numericBox.HighLimit);
-            numericBox.Value = (double)(_pnlList.CurrentPageIndex + 1);
+            numericBox.Value = _pnlList.CurrentPageIndex + 1;
             numericBox.ModalessFormResult = (box, result1) =>
             {
                 if (result1)

@@ -228,7 +228,7 @@ namespace VALDENOR.UI.Base.SettingForms.Pressure
             box.LowLimit = 0;
             box.HighLimit = 10;
             box.Style = TextStyle.Integer;
-            box.Value = (double)_config.ExtremumNumber;
+            box.Value = _config.ExtremumNumber;
             box.ModalessFormResult += delegate(object entity, bool result)
             {
                 if (result)
@@ -260,7 +260,7 @@ namespace VALDENOR.UI.Base.SettingForms.Pressure
                 box.LowLimit = 1;
                 box.HighLimit = 100;
                 box.Style = TextStyle.Integer;
-                box.Value = (double)_config.FilterWindow;
+                box.Value = _config.FilterWindow;
                 box.ModalessFormResult += delegate(object entity, bool result)
                 {
                     if (result)
