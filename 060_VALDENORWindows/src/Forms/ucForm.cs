@@ -211,12 +211,12 @@ namespace VALDENOR.Windows.Forms
 			if (IsDesignMode)
 			{
 				Pen p = new Pen(Color.Gray);
-                var bitmap = new Bitmap(800, 800);
+                var bitmap = new Bitmap(DISIGN_WIDTH, DISIGN_WIDTH);
                 Graphics g = Graphics.FromImage(bitmap);
-                g.DrawEllipse(p, new Rectangle(0, 0, 800, 800));
-                g.DrawLine(p, 0, 150, 800, 150);
-                g.DrawLine(p, 0, 400, 800, 400);
-                g.DrawLine(p, 0, 650, 800, 650);
+                g.DrawEllipse(p, new Rectangle(0, 0, DISIGN_WIDTH, DISIGN_WIDTH));
+                g.DrawLine(p, 0, 150, DISIGN_WIDTH, 150);
+                g.DrawLine(p, 0, 400, DISIGN_WIDTH, 400);
+                g.DrawLine(p, 0, 650, DISIGN_WIDTH, 650);
                 e.Graphics.DrawImage(bitmap, 0, 0);
                 g.Dispose();
                 bitmap.Dispose();
