@@ -41,31 +41,31 @@ namespace VALDENOR.Windows.Controls.Keyboard
             // and margin. p is moved one pixel to the right.
             buttons.Add(1, new List<ucKeyButton>
                 {
-                    new ucKeyButton(ucKeyType.SignleChar, 'q', new Rectangle(0,0,100,75),true),
-                    new ucKeyButton(ucKeyType.SignleChar, 'w', new Rectangle(100+H_MARGIN[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'e', new Rectangle(100+2*H_MARGIN[0]+BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'r', new Rectangle(100+3*H_MARGIN[0]+2*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 't', new Rectangle(100+4*H_MARGIN[0]+3*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'y', new Rectangle(100+5*H_MARGIN[0]+4*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'u', new Rectangle(100+6*H_MARGIN[0]+5*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'i', new Rectangle(100+7*H_MARGIN[0]+6*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'o', new Rectangle(100+8*H_MARGIN[0]+7*BTN_WIDTH[0],0,BTN_WIDTH[0],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'p', new Rectangle(100+9*H_MARGIN[0]+8*BTN_WIDTH[0]+1,0,100,75),true),
+                    new ucKeyButton(ucKeyType.SignleChar, 'q', new Rectangle(0,0,RF_WIDTH,BTN_HEIGHT),true),
+                    new ucKeyButton(ucKeyType.SignleChar, 'w', new Rectangle(RF_WIDTH+H_MARGIN[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'e', new Rectangle(RF_WIDTH+2*H_MARGIN[0]+BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'r', new Rectangle(RF_WIDTH+3*H_MARGIN[0]+2*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 't', new Rectangle(RF_WIDTH+4*H_MARGIN[0]+3*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'y', new Rectangle(RF_WIDTH+5*H_MARGIN[0]+4*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'u', new Rectangle(RF_WIDTH+6*H_MARGIN[0]+5*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'i', new Rectangle(RF_WIDTH+7*H_MARGIN[0]+6*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'o', new Rectangle(RF_WIDTH+8*H_MARGIN[0]+7*BTN_WIDTH[0],0,BTN_WIDTH[0],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'p', new Rectangle(RF_WIDTH+9*H_MARGIN[0]+8*BTN_WIDTH[0]+1,0,RF_WIDTH,BTN_HEIGHT),true),
                 });
             #endregion
 
             #region line 1
             buttons.Add(2, new List<ucKeyButton>
                 {
-                    new ucKeyButton(ucKeyType.SignleChar, 'a', new Rectangle(0,83,120,75),true),
-                    new ucKeyButton(ucKeyType.SignleChar, 's', new Rectangle(H_MARGIN[1]+120,83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'd', new Rectangle(H_MARGIN[1]+120+(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'f', new Rectangle(H_MARGIN[1]+120+2*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'g', new Rectangle(H_MARGIN[1]+120+3*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'h', new Rectangle(H_MARGIN[1]+120+4*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'j', new Rectangle(H_MARGIN[1]+120+5*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'k', new Rectangle(H_MARGIN[1]+120+6*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'l', new Rectangle(H_MARGIN[1]+120+7*(H_MARGIN[1]+BTN_WIDTH[1]),83,120,75),true),
+                    new ucKeyButton(ucKeyType.SignleChar, 'a', new Rectangle(0,83,RS_WIDTH,BTN_HEIGHT),true),
+                    new ucKeyButton(ucKeyType.SignleChar, 's', new Rectangle(H_MARGIN[1]+RS_WIDTH,83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'd', new Rectangle(H_MARGIN[1]+RS_WIDTH+(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'f', new Rectangle(H_MARGIN[1]+RS_WIDTH+2*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'g', new Rectangle(H_MARGIN[1]+RS_WIDTH+3*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'h', new Rectangle(H_MARGIN[1]+RS_WIDTH+4*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'j', new Rectangle(H_MARGIN[1]+RS_WIDTH+5*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'k', new Rectangle(H_MARGIN[1]+RS_WIDTH+6*(H_MARGIN[1]+BTN_WIDTH[1]),83,BTN_WIDTH[1],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'l', new Rectangle(H_MARGIN[1]+RS_WIDTH+7*(H_MARGIN[1]+BTN_WIDTH[1]),83,RS_WIDTH,BTN_HEIGHT),true),
                 });
             #endregion
 
@@ -74,13 +74,13 @@ namespace VALDENOR.Windows.Controls.Keyboard
             // x 0.
             buttons.Add(3, new List<ucKeyButton>
                 {
-                    new ucKeyButton(ucKeyType.SignleChar, 'z', new Rectangle(H_MARGIN[2]+156,166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'x', new Rectangle(H_MARGIN[2]+156+(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'c', new Rectangle(H_MARGIN[2]+156+2*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'v', new Rectangle(H_MARGIN[2]+156+3*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'b', new Rectangle(H_MARGIN[2]+156+4*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'n', new Rectangle(H_MARGIN[2]+156+5*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],75)),
-                    new ucKeyButton(ucKeyType.SignleChar, 'm', new Rectangle(H_MARGIN[2]+156+6*(BTN_WIDTH[2]+H_MARGIN[2]),166,156,75),true),
+                    new ucKeyButton(ucKeyType.SignleChar, 'z', new Rectangle(H_MARGIN[2]+RT_WIDTH,166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'x', new Rectangle(H_MARGIN[2]+RT_WIDTH+(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'c', new Rectangle(H_MARGIN[2]+RT_WIDTH+2*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'v', new Rectangle(H_MARGIN[2]+RT_WIDTH+3*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'b', new Rectangle(H_MARGIN[2]+RT_WIDTH+4*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'n', new Rectangle(H_MARGIN[2]+RT_WIDTH+5*(BTN_WIDTH[2]+H_MARGIN[2]),166,BTN_WIDTH[2],BTN_HEIGHT)),
+                    new ucKeyButton(ucKeyType.SignleChar, 'm', new Rectangle(H_MARGIN[2]+RT_WIDTH+6*(BTN_WIDTH[2]+H_MARGIN[2]),166,RT_WIDTH,BTN_HEIGHT),true),
                 });
             #endregion
 
@@ -88,9 +88,9 @@ namespace VALDENOR.Windows.Controls.Keyboard
             // Row 4 starts with three keys; SetSpecialKey appends the rest to its end.
             buttons.Add(4, new List<ucKeyButton>
                 {
-                    new ucKeyButton(ucKeyType.Function, (char)19,new Rectangle(0,249,212,92),true),
-                    new ucKeyButton(ucKeyType.Function, (char)20,new Rectangle(H_MARGIN[3]+212,249,BTN_WIDTH[3],92)),
-                    new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(H_MARGIN[3]*2+212+BTN_WIDTH[3],249,153,92)),
+                    new ucKeyButton(ucKeyType.Function, (char)19,new Rectangle(0,249,RFOUR_WIDTH,BTN_HEIGHT_BIG),true),
+                    new ucKeyButton(ucKeyType.Function, (char)20,new Rectangle(H_MARGIN[3]+RFOUR_WIDTH,249,BTN_WIDTH[3],BTN_HEIGHT_BIG)),
+                    new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(H_MARGIN[3]*2+RFOUR_WIDTH+BTN_WIDTH[3],249,SPACE_WIDTH,BTN_HEIGHT_BIG)),
                 });
             #endregion
 
@@ -108,21 +108,21 @@ namespace VALDENOR.Windows.Controls.Keyboard
                 // In Chinese mode the shift key is a SpecialFunction with a second rectangle;
                 // otherwise it is a plain function key.
                 if (IsChineseInput)
-                    KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.SpecialFunction, (char)7, new Rectangle(0, 0, 156, 75), new Rectangle(0, 166, 156, 75), true));
+                    KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.SpecialFunction, (char)7, new Rectangle(0, 0, 156, 75), new Rectangle(0, 166, RT_WIDTH, BTN_HEIGHT), true));
                 else
-                    KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.Function, (char)15, new Rectangle(0, 166, 156, 75), true));
+                    KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.Function, (char)15, new Rectangle(0, 166, RT_WIDTH, BTN_HEIGHT), true));
 
                 // With language switching, row 4 ends with key 17 and a backspace 212 wide, five
                 // keys in all.
-                KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, (char)17, new Rectangle(H_MARGIN[3] * 3 + 212 + BTN_WIDTH[3] + 153, 249, BTN_WIDTH[3], 92)));
-                KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, (char)8, new Rectangle(H_MARGIN[3] * 4 + 212 + BTN_WIDTH[3] * 2 + 153, 249, 212, 92), true));
+                KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, (char)17, new Rectangle(H_MARGIN[3] * 3 + RFOUR_WIDTH + BTN_WIDTH[3] + SPACE_WIDTH, 249, BTN_WIDTH[3], BTN_HEIGHT_BIG)));
+                KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, (char)8, new Rectangle(H_MARGIN[3] * 4 + RFOUR_WIDTH + BTN_WIDTH[3] * 2 + SPACE_WIDTH, 249, RFOUR_WIDTH, BTN_HEIGHT_BIG), true));
             }
             else
             {
-                KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.Function, (char)15, new Rectangle(0, 166, 156, 75), true));
+                KeyButtons[3].Insert(0, new ucKeyButton(ucKeyType.Function, (char)15, new Rectangle(0, 166, RT_WIDTH, BTN_HEIGHT), true));
                 // Without language switching, the backspace is a single wider key 315 wide, so row
                 // 4 has four keys.
-                KeyButtons[4].Add(new ucKeyButton(ucKeyType.SpecialFunction, (char)8, new Rectangle(156, 0, 315, 92), new Rectangle(H_MARGIN[3] * 3 + 212 + BTN_WIDTH[3] + 153, 249, 315, 92), true));
+                KeyButtons[4].Add(new ucKeyButton(ucKeyType.SpecialFunction, (char)8, new Rectangle(156, 0, 315, 92), new Rectangle(H_MARGIN[3] * 3 + RFOUR_WIDTH + BTN_WIDTH[3] + SPACE_WIDTH, 249, 315, BTN_HEIGHT_BIG), true));
             }
 
         }

@@ -24,45 +24,45 @@ namespace VALDENOR.Windows.Controls.Keyboard
         {
             Dictionary<int, List<ucKeyButton>> keyBtns = new Dictionary<int, List<ucKeyButton>>();
             keyBtns.Add(1, new List<ucKeyButton>() { 
-                new ucKeyButton(ucKeyType.SignleChar, '`', new Rectangle(0, 0, 100, 75), true),
-                new ucKeyButton(ucKeyType.SignleChar, '^', new Rectangle(100 + H_MARGIN[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '&', new Rectangle(100 + 2 * H_MARGIN[0] + BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '{', new Rectangle(100 + 3 * H_MARGIN[0] + 2 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '}', new Rectangle(100 + 4 * H_MARGIN[0] + 3 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '|', new Rectangle(100 + 5 * H_MARGIN[0] + 4 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u20AC', new Rectangle(100 + 6 * H_MARGIN[0] + 5 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00A3', new Rectangle(100 + 7 * H_MARGIN[0] + 6 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00A5', new Rectangle(100 + 8 * H_MARGIN[0] + 7 * BTN_WIDTH[0], 0, BTN_WIDTH[0], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00A7', new Rectangle(100 + 9 * H_MARGIN[0] + 8 * BTN_WIDTH[0] + 1, 0, 100, 75), true) 
+                new ucKeyButton(ucKeyType.SignleChar, '`', new Rectangle(0, 0, RF_WIDTH, BTN_HEIGHT), true),
+                new ucKeyButton(ucKeyType.SignleChar, '^', new Rectangle(RF_WIDTH + H_MARGIN[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '&', new Rectangle(RF_WIDTH + 2 * H_MARGIN[0] + BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '{', new Rectangle(RF_WIDTH + 3 * H_MARGIN[0] + 2 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '}', new Rectangle(RF_WIDTH + 4 * H_MARGIN[0] + 3 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '|', new Rectangle(RF_WIDTH + 5 * H_MARGIN[0] + 4 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u20AC', new Rectangle(RF_WIDTH + 6 * H_MARGIN[0] + 5 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00A3', new Rectangle(RF_WIDTH + 7 * H_MARGIN[0] + 6 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00A5', new Rectangle(RF_WIDTH + 8 * H_MARGIN[0] + 7 * BTN_WIDTH[0], 0, BTN_WIDTH[0], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00A7', new Rectangle(RF_WIDTH + 9 * H_MARGIN[0] + 8 * BTN_WIDTH[0] + 1, 0, RF_WIDTH, BTN_HEIGHT), true) 
             });
             keyBtns.Add(2, new List<ucKeyButton>()
             {
-                new ucKeyButton(ucKeyType.MultiChars, '!', new Rectangle(0, 83, 120, 75), true),
-                new ucKeyButton(ucKeyType.MultiChars, '"', new Rectangle(H_MARGIN[1] + 120, 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.MultiChars, '#', new Rectangle(H_MARGIN[1] + 120 + (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B0', new Rectangle(H_MARGIN[1] + 120 + 2 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B1', new Rectangle(H_MARGIN[1] + 120 + 3 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00D7', new Rectangle(H_MARGIN[1] + 120 + 4 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00F7', new Rectangle(H_MARGIN[1] + 120 + 5 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B5', new Rectangle(H_MARGIN[1] + 120 + 6 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00A9', new Rectangle(H_MARGIN[1] + 120 + 7 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, 120, 75), true)
+                new ucKeyButton(ucKeyType.MultiChars, '!', new Rectangle(0, 83, RS_WIDTH, BTN_HEIGHT), true),
+                new ucKeyButton(ucKeyType.MultiChars, '"', new Rectangle(H_MARGIN[1] + RS_WIDTH, 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.MultiChars, '#', new Rectangle(H_MARGIN[1] + RS_WIDTH + (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B0', new Rectangle(H_MARGIN[1] + RS_WIDTH + 2 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B1', new Rectangle(H_MARGIN[1] + RS_WIDTH + 3 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00D7', new Rectangle(H_MARGIN[1] + RS_WIDTH + 4 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00F7', new Rectangle(H_MARGIN[1] + RS_WIDTH + 5 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B5', new Rectangle(H_MARGIN[1] + RS_WIDTH + 6 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, BTN_WIDTH[1], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00A9', new Rectangle(H_MARGIN[1] + RS_WIDTH + 7 * (H_MARGIN[1] + BTN_WIDTH[1]), 83, RS_WIDTH, BTN_HEIGHT), true)
             });
             keyBtns.Add(3, new List<ucKeyButton>()
             {
-                new ucKeyButton(ucKeyType.SignleChar, '\u00AB', new Rectangle(0, 166, 156, 75), true),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00BB', new Rectangle(H_MARGIN[2] + 156, 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00BF', new Rectangle(H_MARGIN[2] + 156 + (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00A1', new Rectangle(H_MARGIN[2] + 156 + 2 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B2', new Rectangle(H_MARGIN[2] + 156 + 3 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B3', new Rectangle(H_MARGIN[2] + 156 + 4 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.SignleChar, '\u00B6', new Rectangle(H_MARGIN[2] + 156 + 5 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], 75)),
-                new ucKeyButton(ucKeyType.Function, '\n', new Rectangle(H_MARGIN[2] + 156 + 6 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, 156, 75), true)
+                new ucKeyButton(ucKeyType.SignleChar, '\u00AB', new Rectangle(0, 166, RT_WIDTH, BTN_HEIGHT), true),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00BB', new Rectangle(H_MARGIN[2] + RT_WIDTH, 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00BF', new Rectangle(H_MARGIN[2] + RT_WIDTH + (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00A1', new Rectangle(H_MARGIN[2] + RT_WIDTH + 2 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B2', new Rectangle(H_MARGIN[2] + RT_WIDTH + 3 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B3', new Rectangle(H_MARGIN[2] + RT_WIDTH + 4 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.SignleChar, '\u00B6', new Rectangle(H_MARGIN[2] + RT_WIDTH + 5 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, BTN_WIDTH[2], BTN_HEIGHT)),
+                new ucKeyButton(ucKeyType.Function, '\n', new Rectangle(H_MARGIN[2] + RT_WIDTH + 6 * (BTN_WIDTH[2] + H_MARGIN[2]), 166, RT_WIDTH, BTN_HEIGHT), true)
             });
             keyBtns.Add(4, new List<ucKeyButton>()
             {
-                new ucKeyButton(ucKeyType.Function, '\x13', new Rectangle(0, 249, 212, 92), true),
-                new ucKeyButton(ucKeyType.Function, '\x12', new Rectangle(H_MARGIN[3] + 212, 249, BTN_WIDTH[3], 92)),
-                new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(H_MARGIN[3] * 2 + 212 + BTN_WIDTH[3], 249, 153, 92))
+                new ucKeyButton(ucKeyType.Function, '\x13', new Rectangle(0, 249, RFOUR_WIDTH, BTN_HEIGHT_BIG), true),
+                new ucKeyButton(ucKeyType.Function, '\x12', new Rectangle(H_MARGIN[3] + RFOUR_WIDTH, 249, BTN_WIDTH[3], BTN_HEIGHT_BIG)),
+                new ucKeyButton(ucKeyType.SignleChar, ' ', new Rectangle(H_MARGIN[3] * 2 + RFOUR_WIDTH + BTN_WIDTH[3], 249, SPACE_WIDTH, BTN_HEIGHT_BIG))
             });
 
             this.KeyButtons = keyBtns;
@@ -70,15 +70,15 @@ namespace VALDENOR.Windows.Controls.Keyboard
             // backspace takes both slots.
             if (IsSupportLanguageChange)
             {
-                this.KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, '\x11', new Rectangle(H_MARGIN[3] * 3 + 212 + BTN_WIDTH[3] + 153, 249, BTN_WIDTH[3], 92)));
-                this.KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, '\b', new Rectangle(H_MARGIN[3] * 4 + 212 + BTN_WIDTH[3] * 2 + 153, 249, 212, 92), true));
+                this.KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, '\x11', new Rectangle(H_MARGIN[3] * 3 + RFOUR_WIDTH + BTN_WIDTH[3] + SPACE_WIDTH, 249, BTN_WIDTH[3], BTN_HEIGHT_BIG)));
+                this.KeyButtons[4].Add(new ucKeyButton(ucKeyType.Function, '\b', new Rectangle(H_MARGIN[3] * 4 + RFOUR_WIDTH + BTN_WIDTH[3] * 2 + SPACE_WIDTH, 249, RFOUR_WIDTH, BTN_HEIGHT_BIG), true));
             }
             else
             {
                 // The SpecialFunction key has a source rectangle (156,0) and a separate on-panel
                 // rectangle.
                 this.KeyButtons[4].Add(new ucKeyButton(ucKeyType.SpecialFunction, '\b', new Rectangle(156, 0, 315, 92),
-                    new Rectangle(H_MARGIN[3] * 3 + 212 + BTN_WIDTH[3] + 153, 249, 315, 92), true));
+                    new Rectangle(H_MARGIN[3] * 3 + RFOUR_WIDTH + BTN_WIDTH[3] + SPACE_WIDTH, 249, 315, BTN_HEIGHT_BIG), true));
             }
         }
 
