@@ -610,36 +610,36 @@ int count = 0; int length = 0;
             string controlFinalText = txtValue;
 
             int adjustWdith = (int)width - 12 * 1;//加常量是为了去掉出现半个文字的影响-每次能显示的文本长度
-            string tt = txtValue;
+            string remaining = txtValue;
 
             List<string> list = new List<string>();
 
-            while (gImage.MeasureString(tt, font).Width > adjustWdith)
+            while (gImage.MeasureString(remaining, font).Width > adjustWdith)
             {
                 int count = 0;
-                for (int i = 0; i < tt.Length; i++)
+                for (int i = 0; i < remaining.Length; i++)
                 {
-                    if (gImage.MeasureString(tt.Substring(0, i + 1), font).Width > adjustWdith)
+                    if (gImage.MeasureString(remaining.Substring(0, i + 1), font).Width > adjustWdith)
                     {
                         count = i > 0 ? i - 1 : 0;
                         break;
                     }
                 }
-                list.Add(tt.Substring(0, count + 1));
-                tt = tt.Remove(0, count + 1);
+                list.Add(remaining.Substring(0, count + 1));
+                remaining = remaining.Remove(0, count + 1);
             }
             if (list.Count > 0)
             {
                 controlFinalText = "";
-                foreach (string back2 in list)
+                foreach (string line in list)
                 {
-                    controlFinalText += back2 + '\n';
+                    controlFinalText += line + '\n';
                 }
-                controlFinalText += tt;
+                controlFinalText += remaining;
             }
             else
             {
-                controlFinalText = tt;
+                controlFinalText = remaining;
             }
             return controlFinalText;
         }
