@@ -41,7 +41,7 @@ namespace VALDENOR.Documenting.Base
         /// fields.
         /// </summary>
         public TDialGaugeProcessTestSettings(DITDialGaugeProcessTestSettings diSetting)
-            :base((DITProcessTestSettings)diSetting)
+            :base(diSetting)
         {
             this.ReadoutFormat = diSetting.ReadoutFormat;
             this.TapEnable = diSetting.TapEnable;

@@ -67,7 +67,7 @@ namespace VALDENOR.Documenting.Instruments
         }
 
         public PressureTransmitter(PressureTransmitter device, String name, string sn)
-            : base((PressureInstrument)device, name, sn)
+            : base(device, name, sn)
         {
             TransmitterType = device.TransmitterType;
             HartProcessType = device.HartProcessType;
@@ -124,7 +124,7 @@ namespace VALDENOR.Documenting.Instruments
         }
 
         internal PressureTransmitter(DIPressureTransmitter diInstrument)
-            : base((DIPressureInstrument)diInstrument)
+            : base(diInstrument)
         {
             this.TransmitterType = diInstrument.TransmitterType;
             this.HartProcessType = diInstrument.HartProcessType;

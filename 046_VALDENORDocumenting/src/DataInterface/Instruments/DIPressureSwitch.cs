@@ -94,7 +94,7 @@ namespace VALDENOR.Documenting.DataInterface.Instruments
         /// Copies from the working model, and instrument must not be null. The setpoint's value and
         /// its decimals are kept as two separate members.
         /// </summary>
-        public DIPressureSwitch(PressureSwitch instrument) : base((PressureInstrument)instrument)
+        public DIPressureSwitch(PressureSwitch instrument) : base(instrument)
         {
             SetPoint = instrument.SetPoint.Value;
             SetpointDecimals = instrument.SetPoint.Decimals;

@@ -55,7 +55,7 @@ namespace VALDENOR.Documenting.DataInterface.XFerFunction
         /// </summary>
         public static implicit operator DIStandardXferFunction(TStandardXferFunction info)
         {
-            return new DIStandardXferFunction(((TXferFunction)info).FunType, (DITRange)info.InputInfo, (DITRange)info.OutputInfo);
+            return new DIStandardXferFunction(info.FunType, (DITRange)info.InputInfo, (DITRange)info.OutputInfo);
         }
     }
 }
