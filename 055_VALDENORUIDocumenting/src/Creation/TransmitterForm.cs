@@ -195,7 +195,7 @@ namespace VALDENOR.UI.Documenting.Creation
                 _pressureType = PTProfile.PType;
                 // A saved Absolute default falls back to Gauge when the module reports it cannot
                 // change pressure type.
-                if (!(((PressureModule)IPM.Entity).IsSupportPressureTypeChange) && _pressureType == PressureType.Absolute)
+                if (!(IPM.Entity.IsSupportPressureTypeChange) && _pressureType == PressureType.Absolute)
                     _pressureType = PressureType.Gauge;
                 TRange tmp = GetInputRange(PTProfile, PressureUnit.kPa);
                 _inPutRange = new TPressureRange("", tmp.Digits, tmp.LRV, tmp.URV, double.MinValue, double.MaxValue, (PressureUnit)tmp.Unit, _pressureType, "");

@@ -899,16 +899,16 @@ namespace VALDENOR.UI.Documenting.RunInfo
         {
             int digits = 0;
             TValue minValue = new TValue(Unit.Convert(VALDENOR.Core.Helper.PTypeConvert(
-                ((PressureChannel)IPM.Entity).PRange.LRV, ((PressureChannel)IPM.Entity).PUnit, ((PressureChannel)IPM.Entity).PType, pType),
-                ((PressureChannel)IPM.Entity).PUnit, pUnit), ((PressureChannel)IPM.Entity).Decimals);
+                IPM.Entity.PRange.LRV, IPM.Entity.PUnit, IPM.Entity.PType, pType),
+                IPM.Entity.PUnit, pUnit), IPM.Entity.Decimals);
             TValue maxValue = new TValue(Unit.Convert(VALDENOR.Core.Helper.PTypeConvert(
-                ((PressureChannel)IPM.Entity).PRange.URV, ((PressureChannel)IPM.Entity).PUnit, ((PressureChannel)IPM.Entity).PType, pType),
-                ((PressureChannel)IPM.Entity).PUnit, pUnit), ((PressureChannel)IPM.Entity).Decimals);
+                IPM.Entity.PRange.URV, IPM.Entity.PUnit, IPM.Entity.PType, pType),
+                IPM.Entity.PUnit, pUnit), IPM.Entity.Decimals);
 
             // Decimals for the converted limits are the channel's Digits minus the value from
             // Integerbits for the larger magnitude, clamped at zero below.
             int bits = SelreFen.Conversion.TextConverter.Integerbits((long)Math.Max(Math.Abs((float)minValue), Math.Abs((float)maxValue)));
-            digits = ((PressureChannel)IPM.Entity).Digits - bits;
+            digits = IPM.Entity.Digits - bits;
 
             // Conversion can leave the limits reversed; swapping keeps min at or below max for the
             // check.
@@ -925,8 +925,8 @@ namespace VALDENOR.UI.Documenting.RunInfo
 
             if (minValue.Value <= lrv && maxValue.Value >= urv)
             {
-                ((PressureChannel)IPM.Entity).PType = pType;
-                ((PressureChannel)IPM.Entity).PUnit = pUnit;
+                IPM.Entity.PType = pType;
+                IPM.Entity.PUnit = pUnit;
                 return true;
             }
 

@@ -244,7 +244,7 @@ namespace VALDENOR.UI.Documenting.Search
             {
                 if (result)
                 {
-                    var funcCode = (int)(entity as VALDENOR.UI.Components.MenuForm).FuncCode;
+                    var funcCode = (entity as VALDENOR.UI.Components.MenuForm).FuncCode;
                     switch (funcCode)
                     {
                         case (int)MenuFuncCode.Reset:
