@@ -357,14 +357,14 @@ namespace VALDENOR.UI.QuickTest
             int digits = 0;
             // Each reference limit is first converted between pressure types, then between units,
             // and kept with the instrument's decimals.
-            TValue tempLRV = new SelreFen.Application.Core.TValue(Unit.Convert(Helper.PTypeConvert(((VALDENOR.Module.Common.TRange)((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PRange).LRV, ((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PUnit, ((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PType, pType), (SelreFen.Application.Core.Unit)((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PUnit, (SelreFen.Application.Core.Unit)pUnit), decimals);
-            TValue tempURV = new SelreFen.Application.Core.TValue(Unit.Convert(Helper.PTypeConvert(((VALDENOR.Module.Common.TRange)((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PRange).URV, ((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PUnit, ((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PType, pType), (SelreFen.Application.Core.Unit)((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).PUnit, (SelreFen.Application.Core.Unit)pUnit), decimals);
+            TValue tempLRV = new SelreFen.Application.Core.TValue(Unit.Convert(Helper.PTypeConvert(IPM.Entity.PRange.LRV, IPM.Entity.PUnit, IPM.Entity.PType, pType), IPM.Entity.PUnit, pUnit), decimals);
+            TValue tempURV = new SelreFen.Application.Core.TValue(Unit.Convert(Helper.PTypeConvert(IPM.Entity.PRange.URV, IPM.Entity.PUnit, IPM.Entity.PType, pType), IPM.Entity.PUnit, pUnit), decimals);
             // The float-to-long cast drops the fraction of the larger magnitude, so 999.8 and
             // 999.0 give the same Integerbits result.
             int integerBits = TextConverter.Integerbits((long)Math.Max(Math.Abs((float)tempLRV), Math.Abs((float)tempURV)));
             // The decimals shown are the reference's Digits minus the Integerbits result. For
             // example, Digits 6 and a result of 3 leave 3 decimals.
-            digits = ((VALDENOR.Module.Channels.PressureChannel)IPM.Entity).Digits - integerBits;
+            digits = IPM.Entity.Digits - integerBits;
             // Only the order of the converted limits is checked. If they come out inverted, they
             // are swapped so the containment test below compares low with low and high with high.
             if ((float)tempLRV > (float)tempURV)

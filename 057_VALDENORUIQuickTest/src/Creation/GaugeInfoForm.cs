@@ -134,7 +134,7 @@ namespace VALDENOR.UI.QuickTest.Creation
             // This is a direct cast, so IPM.Entity must be a PressureModule or it throws. When
             // type change is unsupported, only the option is disabled; the saved type is still
             // used.
-            if (((PressureModule)IPM.Entity).IsSupportPressureTypeChange == false)
+            if (IPM.Entity.IsSupportPressureTypeChange == false)
                 liPType.ItemStyle = ListOptionsItemStyle.Disabled;
 
             TRange inputRange = GetInputRange(_settings, PressureUnit.kPa);
@@ -241,7 +241,7 @@ namespace VALDENOR.UI.QuickTest.Creation
             instrument = new PressureDigitalGauge(StringsManager.GetString("PressureGauge"), //压力校验仪
                                                       "", "", "", "", "", CreationFlag.New, _range,
                                                       tError, null, Guid.Empty, 0, fkey,
-                                                      (PressureType)_pressureType);
+                                                      _pressureType);
 
             // 处理显示位数：
             int digits = 6;

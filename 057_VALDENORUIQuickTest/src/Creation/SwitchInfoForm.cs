@@ -162,7 +162,7 @@ namespace VALDENOR.UI.QuickTest.Creation
 
             // _pressureType still holds the previous type here. It must not be updated until after
             // the comparison below.
-            var presetPressureType = (PressureType)_pressureType;
+            var presetPressureType = _pressureType;
             var currentPressureType = (PressureType)liPType.SelectedIndex;
 
             if (currentPressureType == PressureType.Absolute)
@@ -322,7 +322,7 @@ namespace VALDENOR.UI.QuickTest.Creation
             _settings.InputUnitId = _range.Unit.Id;
             // Converts between two PressureType enums by underlying value, so their numbering must
             // stay aligned.
-            _settings.PType = (SelreFen.Application.Core.PressureType)_pressureType;
+            _settings.PType = _pressureType;
             _settings.DeadbandMax = _deadbandMax;
             _settings.DeadbandMin = _deadbandMin;
             _settings.SetActionType = _actionType;

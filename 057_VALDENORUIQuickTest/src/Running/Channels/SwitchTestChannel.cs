@@ -22,11 +22,11 @@ namespace VALDENOR.UI.QuickTest.Running.Channels
         public override double Lrv
         {
             // With a null channel this and every forwarding getter below throw.
-            get { return ((ElectricChannel)_channel).LRV; }
+            get { return _channel.LRV; }
         }
         public override double Urv
         {
-            get { return ((ElectricChannel)_channel).URV; }
+            get { return _channel.URV; }
         }
         public SwitchStatus SwitchStatus
         {
@@ -34,52 +34,52 @@ namespace VALDENOR.UI.QuickTest.Running.Channels
         }
         public override Image Image
         {
-            get { return ((ElectricChannel)_channel).Image; }
+            get { return _channel.Image; }
         }
 
         public override Image ActiveImage
         {
-            get { return ((ElectricChannel)_channel).ActiveImage; }
+            get { return _channel.ActiveImage; }
         }
 
         public override string RangeTextWithoutUnit
         {
-            get { return ((ElectricChannel)_channel).Range.Name; }
+            get { return _channel.Range.Name; }
         }       
 
         public override string RangeText
         {
-            get { return ((ElectricChannel)_channel).Range.Name; }
+            get { return _channel.Range.Name; }
         }
 
         public override bool IsOverRange
         {
-            get { return ((ElectricChannel)_channel).IsOverRange; }
+            get { return _channel.IsOverRange; }
         } 
 
         public override bool IsCanMeasure
         {
-            get { return ((ElectricChannel)_channel).IsCanMeasure; }
+            get { return _channel.IsCanMeasure; }
         }
 
         public override bool IsCanSource
         {
-            get { return ((ElectricChannel)_channel).IsCanSource; }
+            get { return _channel.IsCanSource; }
         }
 
         public override bool IsCanAutoSource
         {
-            get { return ((ElectricChannel)_channel).IsCanAutoSource; }
+            get { return _channel.IsCanAutoSource; }
         }
 
         public override bool ZeroEnable
         {
-            get { return ((ElectricChannel)_channel).ZeroEnable; }
+            get { return _channel.ZeroEnable; }
         }
 
         public override bool IsIndication
         {
-            get { return ((ElectricChannel)_channel).IsIndication; }
+            get { return _channel.IsIndication; }
         }
 
         public SwitchTestChannel(EMSwitchChannel channel)
