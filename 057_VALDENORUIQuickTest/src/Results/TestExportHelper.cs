@@ -99,15 +99,15 @@ namespace VALDENOR.UI.QuickTest.Results
 				// the list must hold at least one entry. An empty list throws here.
 				TValue setpointValue = contactPointLists[0].GetSetpointValue();
 				SwitchSetActionType setActionType = (result.Device as PressureSwitch).SetActionType;
-				// num is the largest repeat count across all lists and is never below 1. Every
-				// list prints num rows, so a shorter list leaves empty cells instead of shifting
+				// maxRepeats is the largest repeat count across all lists and is never below 1. Every
+				// list prints maxRepeats rows, so a shorter list leaves empty cells instead of shifting
 				// columns.
-				int num = 1;
-				foreach (TResultContactPointList current in contactPointLists)
+				int maxRepeats = 1;
+				foreach (TResultContactPointList contactPointList in contactPointLists)
 				{
-					if (num < current.Count)
+					if (maxRepeats < contactPointList.Count)
 					{
-						num = current.Count;
+						maxRepeats = contactPointList.Count;
 					}
 				}
 				double value = 0.0;
@@ -119,12 +119,12 @@ namespace VALDENOR.UI.QuickTest.Results
 				// Setpoint deviation uses the second average only. The first average is computed
 				// but does not reach the output.
 				ErrorResult errorResult = TErrorCalculation.CalculateSwitchSetPointDiviationError(result.Device, setpointValue, switchingValueAvg2);
-				ErrorResult errorResult2 = null;
+				ErrorResult errorRepeatability = null;
 				// Repeatability needs at least two repeats. With a single repeat, its cell stays
 				// empty.
-				if (num > 1)
+				if (maxRepeats > 1)
 				{
-					errorResult2 = TErrorCalculation.CalculateSwitchRepeatability(result.Device, setpointValue, value);
+					errorRepeatability = TErrorCalculation.CalculateSwitchRepeatability(result.Device, setpointValue, value);
 				}
 				stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 				{
@@ -138,7 +138,7 @@ namespace VALDENOR.UI.QuickTest.Results
 				{
 					errorResult.ToleranceText,
 					errorResult.RealErrorText,
-					(errorResult2 == null) ? string.Empty : errorResult2.RealErrorText,
+					(errorRepeatability == null) ? string.Empty : errorRepeatability.RealErrorText,
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
@@ -152,20 +152,20 @@ namespace VALDENOR.UI.QuickTest.Results
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
-				foreach (TResultContactPointList current2 in contactPointLists)
+				foreach (TResultContactPointList contactPointList in contactPointLists)
 				{
-					for (int i = 0; i < num; i++)
+					for (int i = 0; i < maxRepeats; i++)
 					{
 						// The action column takes the On state for Rise and Off otherwise. The
 						// reset column takes the opposite state, so the two columns always hold
 						// opposite states of the same repeat.
-						TResultContactPoint tResultContactPoint = current2[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.On : SwitchStatus.Off];
-						TResultContactPoint tResultContactPoint2 = current2[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.Off : SwitchStatus.On];
+						TResultContactPoint actionPoint = contactPointList[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.On : SwitchStatus.Off];
+						TResultContactPoint resetPoint = contactPointList[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.Off : SwitchStatus.On];
 						stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 						{
 							(i + 1).ToString(),
-							(tResultContactPoint != null) ? CsvFormatEx.FormatNumberText(tResultContactPoint.ActionValue.ToString()) : string.Empty,
-							(tResultContactPoint2 != null) ? CsvFormatEx.FormatNumberText(tResultContactPoint2.ActionValue.ToString()) : string.Empty,
+							(actionPoint != null) ? CsvFormatEx.FormatNumberText(actionPoint.ActionValue.ToString()) : string.Empty,
+							(resetPoint != null) ? CsvFormatEx.FormatNumberText(resetPoint.ActionValue.ToString()) : string.Empty,
 							CsvFormatEx.LineBreak.Symbol,
 							CsvFormatEx.ListSeparator.Symbol
 						});
@@ -175,7 +175,7 @@ namespace VALDENOR.UI.QuickTest.Results
 			else
 			{
 				TResultProcessPointList processPointList = result.ResultData.ProcessPointList;
-				ErrorResult errorResult3 = TErrorCalculation.CalculateMaxError(result.Device, processPointList);
+				ErrorResult maxError = TErrorCalculation.CalculateMaxError(result.Device, processPointList);
 				stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 				{
 					StringsManager.GetString("Tolerance"),
@@ -185,8 +185,8 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 				{
-					errorResult3.ToleranceText,
-					errorResult3.RealErrorText,
+					maxError.ToleranceText,
+					maxError.RealErrorText,
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
@@ -209,30 +209,30 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				for (int j = 0; j < processPointList.Count; j++)
 				{
-					foreach (TResultProcessPoint current3 in processPointList[j])
+					foreach (TResultProcessPoint processPoint in processPointList[j])
 					{
 						// A point with several readings and both reading arrays present prints a
 						// full row with its error. Then each further reading gets a row with only
 						// input and output cells. Readings start from index 1, so index 0 is not
 						// repeated as a separate row.
-						if (current3.ReadingCount > 1 && current3.InputProcessValue != null && current3.OutputProcessValue != null)
+						if (processPoint.ReadingCount > 1 && processPoint.InputProcessValue != null && processPoint.OutputProcessValue != null)
 						{
 							stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 							{
-								CsvFormatEx.FormatNumberText(current3.InputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.OutputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
+								CsvFormatEx.FormatNumberText(processPoint.InputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.OutputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
 								CsvFormatEx.LineBreak.Symbol,
 								CsvFormatEx.ListSeparator.Symbol
 							});
 							// Example: ReadingCount 3 gives one full row plus two two-cell rows
 							// for readings 1 and 2.
-							for (int k = 1; k < current3.ReadingCount; k++)
+							for (int k = 1; k < processPoint.ReadingCount; k++)
 							{
 								stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 								{
-									CsvFormatEx.FormatNumberText(current3.InputProcessValue[k].ToString()),
-									CsvFormatEx.FormatNumberText(current3.OutputProcessValue[k].ToString()),
+									CsvFormatEx.FormatNumberText(processPoint.InputProcessValue[k].ToString()),
+									CsvFormatEx.FormatNumberText(processPoint.OutputProcessValue[k].ToString()),
 									CsvFormatEx.LineBreak.Symbol,
 									CsvFormatEx.ListSeparator.Symbol
 								});
@@ -242,9 +242,9 @@ namespace VALDENOR.UI.QuickTest.Results
 						{
 							stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 							{
-								CsvFormatEx.FormatNumberText(current3.InputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.OutputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
+								CsvFormatEx.FormatNumberText(processPoint.InputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.OutputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
 								CsvFormatEx.LineBreak.Symbol,
 								CsvFormatEx.ListSeparator.Symbol
 							});
@@ -266,14 +266,14 @@ namespace VALDENOR.UI.QuickTest.Results
 		/// </summary>
 		private static string GetSettingString(QuickTestResult result)
 		{
-			string result2 = string.Empty;
+			string settingString = string.Empty;
 			switch (result.Device.InstrumentCategory)
 			{
 			case InstrumentCategory.pressure:
 			case InstrumentCategory.pressure_vacuum:
 				// The line break sits between the header labels and the values. The value row ends
 				// with a separator, then a line break, leaving a trailing empty cell.
-				result2 = string.Format("{0}{9}{1}{9}{2}{9}{3}{8}{4}{9}{5}{9}{6}{9}{7}{9}{8}", new object[]
+				settingString = string.Format("{0}{9}{1}{9}{2}{9}{3}{8}{4}{9}{5}{9}{6}{9}{7}{9}{8}", new object[]
 				{
 					StringsManager.GetString("Settings_PressureType"),
 					StringsManager.GetString("Range"),
@@ -288,7 +288,7 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				break;
 			case InstrumentCategory.transmitter:
-				result2 = string.Format("{0}{11}{1}{11}{2}{11}{3}{11}{4}{10}{5}{11}{6}{11}{7}{11}{8}{11}{9}{10}", new object[]
+				settingString = string.Format("{0}{11}{1}{11}{2}{11}{3}{11}{4}{10}{5}{11}{6}{11}{7}{11}{8}{11}{9}{10}", new object[]
 				{
 					StringsManager.GetString("Settings_PressureType"),
 					StringsManager.GetString("Task_Input"),
@@ -305,7 +305,7 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				break;
 			case InstrumentCategory.pressure_switch:
-				result2 = string.Format("{0}{13}{1}{13}{2}{13}{3}{13}{4}{13}{5}{12}{6}{13}{7}{13}{8}{13}{9}{13}{10}{13}{11}{12}", new object[]
+				settingString = string.Format("{0}{13}{1}{13}{2}{13}{3}{13}{4}{13}{5}{12}{6}{13}{7}{13}{8}{13}{9}{13}{10}{13}{11}{12}", new object[]
 				{
 					StringsManager.GetString("Settings_PressureType"),
 					StringsManager.GetString("Range"),
@@ -324,7 +324,7 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				break;
 			}
-			return result2;
+			return settingString;
 		}
 
 		/// <summary>
@@ -385,22 +385,22 @@ namespace VALDENOR.UI.QuickTest.Results
 				List<TResultContactPointList> contactPointLists = result.ResultData.ContactPointLists;
 				TValue setpointValue = contactPointLists[0].GetSetpointValue();
 				SwitchSetActionType setActionType = (result.Device as PressureSwitch).SetActionType;
-				int num = 1;
-				foreach (TResultContactPointList current in contactPointLists)
+				int maxRepeats = 1;
+				foreach (TResultContactPointList contactPointList in contactPointLists)
 				{
-					if (num < current.Count)
+					if (maxRepeats < contactPointList.Count)
 					{
-						num = current.Count;
+						maxRepeats = contactPointList.Count;
 					}
 				}
 				double value = 0.0;
 				TValue switchingValueAvg = contactPointLists[0].GetSwitchingValueAvg((setActionType == SwitchSetActionType.FallingEdge) ? SwitchStatus.On : SwitchStatus.Off, out value);
 				TValue switchingValueAvg2 = contactPointLists[0].GetSwitchingValueAvg((setActionType == SwitchSetActionType.FallingEdge) ? SwitchStatus.Off : SwitchStatus.On, out value);
 				ErrorResult errorResult = TErrorCalculation.CalculateSwitchSetPointDiviationError(result.Device, setpointValue, switchingValueAvg2);
-				ErrorResult errorResult2 = null;
-				if (num > 1)
+				ErrorResult errorRepeatability = null;
+				if (maxRepeats > 1)
 				{
-					errorResult2 = TErrorCalculation.CalculateSwitchRepeatability(result.Device, setpointValue, value);
+					errorRepeatability = TErrorCalculation.CalculateSwitchRepeatability(result.Device, setpointValue, value);
 				}
 				stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 				{
@@ -414,7 +414,7 @@ namespace VALDENOR.UI.QuickTest.Results
 				{
 					errorResult.ToleranceText,
 					errorResult.RealErrorText,
-					(errorResult2 == null) ? string.Empty : errorResult2.RealErrorText,
+					(errorRepeatability == null) ? string.Empty : errorRepeatability.RealErrorText,
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
@@ -428,17 +428,17 @@ namespace VALDENOR.UI.QuickTest.Results
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
-				foreach (TResultContactPointList current2 in contactPointLists)
+				foreach (TResultContactPointList contactPointList in contactPointLists)
 				{
-					for (int i = 0; i < num; i++)
+					for (int i = 0; i < maxRepeats; i++)
 					{
-						TResultContactPoint tResultContactPoint = current2[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.On : SwitchStatus.Off];
-						TResultContactPoint tResultContactPoint2 = current2[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.Off : SwitchStatus.On];
+						TResultContactPoint actionPoint = contactPointList[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.On : SwitchStatus.Off];
+						TResultContactPoint resetPoint = contactPointList[i, (SwitchSetActionType.Rise == setActionType) ? SwitchStatus.Off : SwitchStatus.On];
 						stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 						{
 							(i + 1).ToString(),
-							(tResultContactPoint != null) ? CsvFormatEx.FormatNumberText(tResultContactPoint.ActionValue.ToString()) : string.Empty,
-							(tResultContactPoint2 != null) ? CsvFormatEx.FormatNumberText(tResultContactPoint2.ActionValue.ToString()) : string.Empty,
+							(actionPoint != null) ? CsvFormatEx.FormatNumberText(actionPoint.ActionValue.ToString()) : string.Empty,
+							(resetPoint != null) ? CsvFormatEx.FormatNumberText(resetPoint.ActionValue.ToString()) : string.Empty,
 							CsvFormatEx.LineBreak.Symbol,
 							CsvFormatEx.ListSeparator.Symbol
 						});
@@ -448,7 +448,7 @@ namespace VALDENOR.UI.QuickTest.Results
 			else
 			{
 				TResultProcessPointList processPointList = result.ResultData.ProcessPointList;
-				ErrorResult errorResult3 = TErrorCalculation.CalculateMaxError(result.Device, processPointList);
+				ErrorResult maxError = TErrorCalculation.CalculateMaxError(result.Device, processPointList);
 				stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 				{
 					StringsManager.GetString("Tolerance"),
@@ -458,8 +458,8 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 				{
-					errorResult3.ToleranceText,
-					errorResult3.RealErrorText,
+					maxError.ToleranceText,
+					maxError.RealErrorText,
 					CsvFormatEx.LineBreak.Symbol,
 					CsvFormatEx.ListSeparator.Symbol
 				});
@@ -480,24 +480,24 @@ namespace VALDENOR.UI.QuickTest.Results
 				});
 				for (int j = 0; j < processPointList.Count; j++)
 				{
-					foreach (TResultProcessPoint current3 in processPointList[j])
+					foreach (TResultProcessPoint processPoint in processPointList[j])
 					{
-						if (current3.ReadingCount > 1 && current3.InputProcessValue != null && current3.OutputProcessValue != null)
+						if (processPoint.ReadingCount > 1 && processPoint.InputProcessValue != null && processPoint.OutputProcessValue != null)
 						{
 							stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 							{
-								CsvFormatEx.FormatNumberText(current3.InputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.OutputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
+								CsvFormatEx.FormatNumberText(processPoint.InputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.OutputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
 								CsvFormatEx.LineBreak.Symbol,
 								CsvFormatEx.ListSeparator.Symbol
 							});
-							for (int k = 1; k < current3.ReadingCount; k++)
+							for (int k = 1; k < processPoint.ReadingCount; k++)
 							{
 								stringBuilder.AppendFormat("{0}{3}{1}{2}", new object[]
 								{
-									CsvFormatEx.FormatNumberText(current3.InputProcessValue[k].ToString()),
-									CsvFormatEx.FormatNumberText(current3.OutputProcessValue[k].ToString()),
+									CsvFormatEx.FormatNumberText(processPoint.InputProcessValue[k].ToString()),
+									CsvFormatEx.FormatNumberText(processPoint.OutputProcessValue[k].ToString()),
 									CsvFormatEx.LineBreak.Symbol,
 									CsvFormatEx.ListSeparator.Symbol
 								});
@@ -507,9 +507,9 @@ namespace VALDENOR.UI.QuickTest.Results
 						{
 							stringBuilder.AppendFormat("{0}{4}{1}{4}{2}{3}", new object[]
 							{
-								CsvFormatEx.FormatNumberText(current3.InputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.OutputValue.ToString()),
-								CsvFormatEx.FormatNumberText(current3.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
+								CsvFormatEx.FormatNumberText(processPoint.InputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.OutputValue.ToString()),
+								CsvFormatEx.FormatNumberText(processPoint.GetErrorResult(result.Device).RealErrorTextWithoutUnit),
 								CsvFormatEx.LineBreak.Symbol,
 								CsvFormatEx.ListSeparator.Symbol
 							});
