@@ -328,8 +328,7 @@ namespace VALDENOR.UI.QuickTest.Running
                 {
                     // The cast truncates humidity to a whole percent toward zero, so an entry of
                     // 45.7 is stored as 45.
-                    double num = (int)(entity as NumericBox).Value;
-                    this.humidity = num;
+                    this.humidity = (int)(entity as NumericBox).Value;
                     liHumidity.TailText = string.Format("{0}%RH", TextConverter.Format(humidity, 2));
                 }
             };
@@ -345,8 +344,7 @@ namespace VALDENOR.UI.QuickTest.Running
             {
                 if (result)
                 {
-                    double num = (entity as NumericBox).Value;
-                    this.temperature = num;
+                    this.temperature = (entity as NumericBox).Value;
                     liTemperature.TailText = TextConverter.Format(temperature, 2);
                 }
             };
