@@ -431,13 +431,13 @@ namespace VALDENOR.UI.QuickTest.Running
                 // instrument is stored in the result.
                 instrument.SN = this.sn;
 
-                QuickTestResult data2 = new QuickTestResult(name, executePerson, executeDate,
+                QuickTestResult result = new QuickTestResult(name, executePerson, executeDate,
                     temperature, temUnit, humidity,
                     instrument, true,
                     inputList.ToArray(), outputList.ToArray(),
                     data);
 
-                QuickTestResultTableManager.Add(data2);
+                QuickTestResultTableManager.Add(result);
 
                 // This is set only after Add returns, so if Add throws, the dialog stays open.
                 DialogResult = DialogResult.OK;
