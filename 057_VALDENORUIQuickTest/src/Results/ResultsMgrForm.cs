@@ -216,10 +216,10 @@ namespace VALDENOR.UI.QuickTest.Results
             var textBrush1 = new SolidBrush(Color.White);
             var textBrush2 = new SolidBrush(Color.White);
 
-            Image i1 = GetInstrumentSmallImageByCategory(obj.Category);
+            Image smallImage = GetInstrumentSmallImageByCategory(obj.Category);
 
             // Categories with no small image return null, and then no icon is drawn.
-            if (i1 != null) GraphicsHelper.DrawImageWithDefaultColorKey(g, i1, new Rectangle(itemRect.Left, itemRect.Top + 2, 40, i1.Height), Alignment.MiddleLeft);
+            if (smallImage != null) GraphicsHelper.DrawImageWithDefaultColorKey(g, smallImage, new Rectangle(itemRect.Left, itemRect.Top + 2, 40, smallImage.Height), Alignment.MiddleLeft);
 
             // Win32 DrawText flags that vertically centre the name and trim overflow with an
             // ellipsis.
