@@ -215,18 +215,18 @@ namespace VALDENOR.UI.Documenting.Results
             // execution time, both inset 45 px from the left.
             int h1 = itemRect.Height / 2;
 
-            Font fnt28 = new Font("Arial", 18, FontStyle.Regular);
+            Font font18 = new Font("Arial", 18, FontStyle.Regular);
             Brush brush1 = new SolidBrush(Color.White);
 
             Brush brush2 = new SolidBrush(Color.White);
 
             string typeString = obj.ResultType == ResultType.AsFound ? StringsManager.GetString("AsFound") : StringsManager.GetString("AsLeft");
-            g.DrawString(typeString, fnt28, brush1, new Rectangle(itemRect.Left + 45, itemRect.Top, itemRect.Width - 45, h1), ucGenericPageList<string, string>.MiddleLeftFormat);
+            g.DrawString(typeString, font18, brush1, new Rectangle(itemRect.Left + 45, itemRect.Top, itemRect.Width - 45, h1), ucGenericPageList<string, string>.MiddleLeftFormat);
             g.DrawString(obj.ExecuteDateTime.ToDateTimeString(" "), textFont, brush2, new Rectangle(itemRect.Left + 45, itemRect.Top + h1, 170, h1), ucGenericPageList<string, string>.MiddleLeftFormat);
 
             // The font and brushes are created for every item drawn, so they are disposed here
             // each time.
-            fnt28.Dispose();
+            font18.Dispose();
             brush1.Dispose();
             brush2.Dispose();
         }
