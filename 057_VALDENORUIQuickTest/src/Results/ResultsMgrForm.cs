@@ -61,7 +61,7 @@ namespace VALDENOR.UI.QuickTest.Results
         /// <summary>
         /// Function codes for the popup menus, passed as int and compared back in btnMenu_Tapped.
         /// </summary>
-        private enum Fc
+        private enum MenuFuncCode
         {
             EditPageNumber = 0,
             DeleteMode = 1,
@@ -340,15 +340,15 @@ namespace VALDENOR.UI.QuickTest.Results
             if (DeleteMode)
                 data = new List<PopMenuItem>()
                 {
-                    new PopMenuItem( "Menu_EditPageNumber", Resources.ImagesManager.Control.Menu.EditPageNum, (int) Fc.EditPageNumber ),
-                    new PopMenuItem( "Menu_Delete", Resources.ImagesManager.Control.Menu.OK, (int) Fc.Delete )
+                    new PopMenuItem( "Menu_EditPageNumber", Resources.ImagesManager.Control.Menu.EditPageNum, (int) MenuFuncCode.EditPageNumber ),
+                    new PopMenuItem( "Menu_Delete", Resources.ImagesManager.Control.Menu.OK, (int) MenuFuncCode.Delete )
                 };
             else
                 data = new List<PopMenuItem>()
                 {
-                    new PopMenuItem( "Menu_Export", Resources.ImagesManager.Control.Menu.Export, (int) Fc.Export ),
-                    new PopMenuItem( "Menu_EditPageNumber", Resources.ImagesManager.Control.Menu.EditPageNum, (int) Fc.EditPageNumber ),
-                    new PopMenuItem( "Menu_DeleteMode", Resources.ImagesManager.Control.Menu.DeleteMode, (int) Fc.DeleteMode )
+                    new PopMenuItem( "Menu_Export", Resources.ImagesManager.Control.Menu.Export, (int) MenuFuncCode.Export ),
+                    new PopMenuItem( "Menu_EditPageNumber", Resources.ImagesManager.Control.Menu.EditPageNum, (int) MenuFuncCode.EditPageNumber ),
+                    new PopMenuItem( "Menu_DeleteMode", Resources.ImagesManager.Control.Menu.DeleteMode, (int) MenuFuncCode.DeleteMode )
                 };
 
             MenuForm.Entity.Initial(data);
@@ -356,14 +356,14 @@ namespace VALDENOR.UI.QuickTest.Results
             {
                 if (result)
                 {
-                    // FuncCode carries the int value of Fc given to each PopMenuItem.
+                    // FuncCode carries the int value of MenuFuncCode given to each PopMenuItem.
                     switch ((entity as MenuForm).FuncCode)
                     {
-                        case (int)Fc.EditPageNumber: SetPageNum(); break;
+                        case (int)MenuFuncCode.EditPageNumber: SetPageNum(); break;
                         // Delete mode is entered only when there is at least one result.
-                        case (int)Fc.DeleteMode: if (_totalCount > 0) DeleteMode = true; break;
-                        case (int)Fc.Delete: DeleteSelected(); break;
-                        case (int)Fc.Export: Export(); break;
+                        case (int)MenuFuncCode.DeleteMode: if (_totalCount > 0) DeleteMode = true; break;
+                        case (int)MenuFuncCode.Delete: DeleteSelected(); break;
+                        case (int)MenuFuncCode.Export: Export(); break;
                     }
                 }
             });
