@@ -127,7 +127,7 @@ namespace VALDENOR.UI.Documenting.Results
             // Summary values are computed over every repeat's process points together, not per
             // repeat.
             ErrorResult maxErr = TErrorCalculation.CalculateMaxError(_uut, pps);
-            ErrorResult highr = TErrorCalculation.CalcMaxHysteresis(_uut, pps);
+            ErrorResult maxHysteresis = TErrorCalculation.CalcMaxHysteresis(_uut, pps);
             ErrorResult[] zsErr = TErrorCalculation.CalcZeroSpanError(_uut, pps);
 
             TableRow row = table.AddRow(ROW_HEIGHT_H, new string[] {
@@ -144,7 +144,7 @@ namespace VALDENOR.UI.Documenting.Results
             });
             table.SetCellText(row.Number, 1, maxErr.RealErrorText, maxErr.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             // Hysteresis may be null; the cell is then blank and keeps the default colour.
-            table.SetCellText(row.Number, 3, highr == null ? string.Empty : highr.RealErrorText, highr != null && highr.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
+            table.SetCellText(row.Number, 3, maxHysteresis == null ? string.Empty : maxHysteresis.RealErrorText, maxHysteresis != null && maxHysteresis.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
 
             row = table.AddRow(ROW_HEIGHT_H, new string[] {
@@ -289,7 +289,7 @@ namespace VALDENOR.UI.Documenting.Results
 
             TResultProcessPointList pps = _resultInfo.ResultData.ProcessPointList;
             ErrorResult maxErr = TErrorCalculation.CalculateMaxError(_uut, pps);
-            ErrorResult highr = TErrorCalculation.CalcMaxHysteresis(_uut, pps);
+            ErrorResult maxHysteresis = TErrorCalculation.CalcMaxHysteresis(_uut, pps);
             ErrorResult[] zsErr = TErrorCalculation.CalcZeroSpanError(_uut, pps);
 
             // Null hysteresis, zero or span error produces an empty field, so the row still has
@@ -297,7 +297,7 @@ namespace VALDENOR.UI.Documenting.Results
             sb.AppendFormat("{0}{6}{1}{6}{2}{6}{3}{6}{4}{5}",
                 CsvFormatEx.FormatNumberText(maxErr.ToleranceText),
                 CsvFormatEx.FormatNumberText(maxErr.RealErrorText),
-                highr == null ? string.Empty : CsvFormatEx.FormatNumberText(highr.RealErrorText),
+                maxHysteresis == null ? string.Empty : CsvFormatEx.FormatNumberText(maxHysteresis.RealErrorText),
                 zsErr[0] == null ? string.Empty : CsvFormatEx.FormatNumberText(zsErr[0].RealErrorText),
                 zsErr[1] == null ? string.Empty : CsvFormatEx.FormatNumberText(zsErr[1].RealErrorText),
                 CsvFormatEx.LineBreak.Symbol,
@@ -392,7 +392,7 @@ namespace VALDENOR.UI.Documenting.Results
             // The tapped summary uses the tapped variants of the maximum error, hysteresis and
             // zero/span calculations.
             ErrorResult maxErr = TErrorCalculation.CalculateMaxTappedError(_uut, pps);
-            ErrorResult highr = TErrorCalculation.CalcMaxTappedHysteresis(_uut, pps);
+            ErrorResult maxHysteresis = TErrorCalculation.CalcMaxTappedHysteresis(_uut, pps);
             ErrorResult[] zsErr = TErrorCalculation.CalcTappedZeroSpanError(_uut, pps);
             // The tapping tolerance comes from the instrument alone; the measured displacement is
             // the maximum over all points.
@@ -411,7 +411,7 @@ namespace VALDENOR.UI.Documenting.Results
                 "", StringsManager.GetString("MaxHysteresis"),""
             });
             table.SetCellText(row.Number, 1, maxErr.RealErrorText, maxErr.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
-            table.SetCellText(row.Number, 3, highr == null ? string.Empty : highr.RealErrorText, highr != null && highr.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
+            table.SetCellText(row.Number, 3, maxHysteresis == null ? string.Empty : maxHysteresis.RealErrorText, maxHysteresis != null && maxHysteresis.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
 
             row = table.AddRow(ROW_HEIGHT_H, new string[] {
@@ -566,7 +566,7 @@ namespace VALDENOR.UI.Documenting.Results
 
             TResultProcessPointList pps = _resultInfo.ResultData.ProcessPointList;
             ErrorResult maxErr = TErrorCalculation.CalculateMaxTappedError(_uut, pps);
-            ErrorResult highr = TErrorCalculation.CalcMaxTappedHysteresis(_uut, pps);
+            ErrorResult maxHysteresis = TErrorCalculation.CalcMaxTappedHysteresis(_uut, pps);
             ErrorResult[] zsErr = TErrorCalculation.CalcTappedZeroSpanError(_uut, pps);
             TValue tappingError = TErrorCalculation.GetTappingDisplacementTolerance(_uut);
             TValue tappedError = TErrorCalculation.GetMaxTappingDisplacement(_uut, pps);
@@ -574,7 +574,7 @@ namespace VALDENOR.UI.Documenting.Results
             sb.AppendFormat("{0}{8}{1}{8}{2}{8}{3}{8}{4}{8}{5}{8}{6}{7}",
                 CsvFormatEx.FormatNumberText(maxErr.ToleranceText),
                 CsvFormatEx.FormatNumberText(maxErr.RealErrorText),
-                highr == null ? string.Empty : CsvFormatEx.FormatNumberText(highr.RealErrorText),
+                maxHysteresis == null ? string.Empty : CsvFormatEx.FormatNumberText(maxHysteresis.RealErrorText),
                 zsErr[0] == null ? string.Empty : CsvFormatEx.FormatNumberText(zsErr[0].RealErrorText),
                 zsErr[1] == null ? string.Empty : CsvFormatEx.FormatNumberText(zsErr[1].RealErrorText),
                 tappingError.IsIllegalValue ? "" : string.Format("{0}{1}", CsvFormatEx.FormatNumberText(tappingError.ToString()), _uut.OutputRange.UnitName),
