@@ -106,13 +106,13 @@ namespace VALDENOR.UI.Documenting.Test
             string unitName = UUT.InputRange.UnitName;
 
             // The setpoint value spans columns 1 and 2.
-            TableRow row = _dataTable.AddRow(60, string.Format("{0}\n{1}",StringsManager.GetString("Setpoint"),unitName), string.Format("{0}\n{1}", _setValue.ToString(),unitName), string.Empty);
+            TableRow row = _dataTable.AddRow(ROW_HEIGHT_H, string.Format("{0}\n{1}",StringsManager.GetString("Setpoint"),unitName), string.Format("{0}\n{1}", _setValue.ToString(),unitName), string.Empty);
             _dataTable.MergeCells(row[1], 1, 2);
 
-            _dataTable.AddRow(50, StringsManager.GetString("Task_Repeat"), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ActionPoint"),unitName), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ResetPoint"),unitName));
+            _dataTable.AddRow(ROW_HEIGHT, StringsManager.GetString("Task_Repeat"), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ActionPoint"),unitName), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ResetPoint"),unitName));
             for (int index = 0; index < _repeats; index++)
             {
-                _dataTable.AddRow(50, (index + 1).ToString());
+                _dataTable.AddRow(ROW_HEIGHT, (index + 1).ToString());
             }
         }
 
@@ -264,15 +264,15 @@ namespace VALDENOR.UI.Documenting.Test
             // Pass or fail depends only on setpoint deviation. Repeatability and differential gap
             // only change the cell colour.
             _isPassed = !spe.IsOver;
-            TableRow row = resultTable.AddRow(60, StringsManager.GetString("Tolerance"), "","","");
+            TableRow row = resultTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("Tolerance"), "","","");
             resultTable.MergeCells(row[1], 1, 3);
             resultTable.SetCellText(row.Number, 1, spe.ToleranceText);
 
-            row = resultTable.AddRow(60, StringsManager.GetString("SetPointDeviation"),"",StringsManager.GetString("Repeatability"),"");
+            row = resultTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("SetPointDeviation"),"",StringsManager.GetString("Repeatability"),"");
             resultTable.SetCellText(row.Number, 1, spe.RealErrorText, (spe.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor));
             resultTable.SetCellText(row.Number, 3, repeatability == null ? string.Empty : repeatability.RealErrorText, ((repeatability != null && repeatability.IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor));
 
-            row = resultTable.AddRow(60, StringsManager.GetString("DifferentialGap"), "",StringsManager.GetString("DifferentialGapError"),"");
+            row = resultTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("DifferentialGap"), "",StringsManager.GetString("DifferentialGapError"),"");
             resultTable.SetCellText(row.Number, 1, diffValue.ToString(), (diffError > 0d ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor));
             resultTable.SetCellText(row.Number, 3, SelreFen.Conversion.TextConverter.Format(diffError,diffValue.Decimals,false), (diffError > 0d ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor));
 
@@ -289,15 +289,15 @@ namespace VALDENOR.UI.Documenting.Test
             dataTable.AddColumn(string.Empty, 185);
 
 
-            row = dataTable.AddRow(60, StringsManager.GetString("Setpoint"), string.Format("{0}\n{1}", setpointValue.ToString(),unitName));
+            row = dataTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("Setpoint"), string.Format("{0}\n{1}", setpointValue.ToString(),unitName));
             dataTable.MergeCells(row[1], 1, 2);
 
-            dataTable.AddRow(50, StringsManager.GetString("Task_Repeat"), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ActionPoint"),unitName), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ResetPoint"),unitName));
+            dataTable.AddRow(ROW_HEIGHT, StringsManager.GetString("Task_Repeat"), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ActionPoint"),unitName), string.Format("{0}\n{1}",StringsManager.GetString("Switch_ResetPoint"),unitName));
 
             int beginRow = 0;
             for (int index = 0; index < runningResultPointCount; index++)
             {
-                row = dataTable.AddRow(50, (index + 1).ToString());
+                row = dataTable.AddRow(ROW_HEIGHT, (index + 1).ToString());
                 if (index == 0)
                     beginRow = row.Number;
             }

@@ -100,7 +100,7 @@ namespace VALDENOR.UI.Documenting.Test
             _dataTable.Parent = _runningPanel;
 
             _dataTable.PaddingTop = 0;
-            _dataTable.ColumnHeadHeight = 60;
+            _dataTable.ColumnHeadHeight = ROW_HEIGHT_H;
             _dataTable.ColumnHeadAlwaysVisible = true;
             _dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Setpoint"), UUT.InputRange.UnitName), 130);
             _dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Input"), UUT.InputRange.UnitName), 140);
@@ -123,7 +123,7 @@ namespace VALDENOR.UI.Documenting.Test
                     if (point is TProcessRunningPoint)
                     {
                         TProcessRunningPoint processRunningPoint = point as TProcessRunningPoint;
-                        TableRow tableRow = _dataTable.AddRow(50, new string[] {point.SetValue.ToString()});
+                        TableRow tableRow = _dataTable.AddRow(ROW_HEIGHT, new string[] {point.SetValue.ToString()});
                         // Flag holds the reading index within the point, 0 for the first row and j
                         // for the extra rows. Later code reads it back with Flag & 0xFF.
                         tableRow.Flag = 0;
@@ -137,7 +137,7 @@ namespace VALDENOR.UI.Documenting.Test
                         {
                             for (int j = 1; j < processRunningPoint.ReadingCount; j++)
                             {
-                                TableRow aRow = _dataTable.AddRow(50);
+                                TableRow aRow = _dataTable.AddRow(ROW_HEIGHT);
                                 aRow.Flag = j;
                                 aRow.BindingObject = point;
                             }
@@ -546,24 +546,24 @@ namespace VALDENOR.UI.Documenting.Test
             _isPassed = !maxError.IsOver;
 
             // 总体数据区中第一行
-            TableRow row1 = resultTable.AddRow(60, new string[] { StringsManager.GetString("Tolerance"), "", "", "" });
+            TableRow row1 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("Tolerance"), "", "", "" });
             resultTable.MergeCells(row1.Cells[1], 1, 3);
             resultTable.SetCellText(row1.Number, 1, maxError.ToleranceText);
 
             // 总体数据区中第二行
-            TableRow row2 = resultTable.AddRow(60, new string[] { StringsManager.GetString("MaxError"), "", StringsManager.GetString("MaxHysteresis"), "" });
+            TableRow row2 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("MaxError"), "", StringsManager.GetString("MaxHysteresis"), "" });
             resultTable.SetCellText(row2.Number, 1, maxError.RealErrorText, maxError.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             // Hysteresis and the zero and span results may be null. They are then shown blank and
             // never in the alarm color.
             resultTable.SetCellText(row2.Number, 3, maxHysteresis == null ? string.Empty : maxHysteresis.RealErrorText, (maxHysteresis != null && maxHysteresis.IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
             // 总体数据区中第三行
-            TableRow row3 = resultTable.AddRow(60, new string[] { StringsManager.GetString("ZeroError"), "", StringsManager.GetString("SpanError"), "" });
+            TableRow row3 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("ZeroError"), "", StringsManager.GetString("SpanError"), "" });
             resultTable.SetCellText(row3.Number, 1, zeroAndSpanError[0] == null ? string.Empty : zeroAndSpanError[0].RealErrorText, (zeroAndSpanError[0] != null && zeroAndSpanError[0].IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             resultTable.SetCellText(row3.Number, 3, zeroAndSpanError[1] == null ? string.Empty : zeroAndSpanError[1].RealErrorText, (zeroAndSpanError[1] != null && zeroAndSpanError[1].IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
             // 总体数据区中第四行
-            TableRow row4 = resultTable.AddRow(60, new string[] { StringsManager.GetString("Task_TappingTolerance"), "", StringsManager.GetString("Task_TappedDisplacement"), "" });
+            TableRow row4 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("Task_TappingTolerance"), "", StringsManager.GetString("Task_TappedDisplacement"), "" });
             // Illegal values are shown as blank cells rather than as text.
             resultTable.SetCellText(row4.Number, 1, max.IsIllegalValue ? "" : string.Format("{0}{1}", max.ToString(), UUT.OutputRange.UnitName) );
             // Displacement is shown in alarm color only when it is strictly greater than the
@@ -603,7 +603,7 @@ namespace VALDENOR.UI.Documenting.Test
             dataTable.Parent = pnlResultData;
 
             dataTable.PaddingTop = 0;
-            dataTable.ColumnHeadHeight = 60;
+            dataTable.ColumnHeadHeight = ROW_HEIGHT_H;
             dataTable.ColumnHeadAlwaysVisible = true;
             dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Setpoint"), UUT.InputRange.UnitName), 130);
             dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Input"), UUT.InputRange.UnitName), 140);

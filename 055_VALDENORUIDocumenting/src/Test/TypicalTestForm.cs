@@ -140,7 +140,7 @@ namespace VALDENOR.UI.Documenting.Test
             _dataTable.Parent = _runningPanel;
 
             _dataTable.PaddingTop = 0;
-            _dataTable.ColumnHeadHeight = 60;
+            _dataTable.ColumnHeadHeight = ROW_HEIGHT_H;
             _dataTable.ColumnHeadAlwaysVisible = true;
             _dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Setpoint"), UUT.InputRange.UnitName), 130);
             _dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Input"), UUT.InputRange.UnitName), 140);
@@ -159,14 +159,14 @@ namespace VALDENOR.UI.Documenting.Test
                     if (processPoint == null)
                         continue;
 
-                    TableRow tableRow = _dataTable.AddRow(50, new string[] { point.SetValue.ToString() });
+                    TableRow tableRow = _dataTable.AddRow(ROW_HEIGHT, new string[] { point.SetValue.ToString() });
                     tableRow.Flag = 0;
                     tableRow.BindingObject = point;
                     point.BindingObject = tableRow;
 
                     for (int j = 1; j < processPoint.ReadingCount; j++)
                     {
-                        TableRow aRow = _dataTable.AddRow(50);
+                        TableRow aRow = _dataTable.AddRow(ROW_HEIGHT);
                         aRow.Flag = j;
                         aRow.BindingObject = point;
                     }
@@ -480,15 +480,15 @@ namespace VALDENOR.UI.Documenting.Test
 
             _isPassed = !maxError.IsOver;
 
-            TableRow row1 = resultTable.AddRow(60, new string[] { StringsManager.GetString("Tolerance"), "", "", "" });
+            TableRow row1 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("Tolerance"), "", "", "" });
             resultTable.MergeCells(row1.Cells[1], 1, 3);
             resultTable.SetCellText(row1.Number, 1, maxError.ToleranceText);
 
-            TableRow row2 = resultTable.AddRow(60, new string[] { StringsManager.GetString("MaxError"), "", StringsManager.GetString("MaxHysteresis"), "" });
+            TableRow row2 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("MaxError"), "", StringsManager.GetString("MaxHysteresis"), "" });
             resultTable.SetCellText(row2.Number, 1, maxError.RealErrorText, maxError.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             resultTable.SetCellText(row2.Number, 3, maxHysteresis == null ? string.Empty : maxHysteresis.RealErrorText, (maxHysteresis != null && maxHysteresis.IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
-            TableRow row3 = resultTable.AddRow(60, new string[] { StringsManager.GetString("ZeroError"), "", StringsManager.GetString("SpanError"), "" });
+            TableRow row3 = resultTable.AddRow(ROW_HEIGHT_H, new string[] { StringsManager.GetString("ZeroError"), "", StringsManager.GetString("SpanError"), "" });
             resultTable.SetCellText(row3.Number, 1, zeroAndSpanError[0] == null ? string.Empty : zeroAndSpanError[0].RealErrorText, (zeroAndSpanError[0] != null && zeroAndSpanError[0].IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             resultTable.SetCellText(row3.Number, 3, zeroAndSpanError[1] == null ? string.Empty : zeroAndSpanError[1].RealErrorText, (zeroAndSpanError[1] != null && zeroAndSpanError[1].IsOver) ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
@@ -509,7 +509,7 @@ namespace VALDENOR.UI.Documenting.Test
             dataTable.Size = pnlResultData.Size;
             dataTable.Parent = pnlResultData;
             dataTable.PaddingTop = 0;
-            dataTable.ColumnHeadHeight = 60;
+            dataTable.ColumnHeadHeight = ROW_HEIGHT_H;
             dataTable.ColumnHeadAlwaysVisible = true;
             dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Setpoint"), UUT.InputRange.UnitName), 130);
             dataTable.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Input"), UUT.InputRange.UnitName), 140);
