@@ -151,12 +151,12 @@ namespace VALDENOR.UI.QuickTest.Running
 
             string unitName = UUT.InputRange.UnitName;
 
-            TableRow row = _dataTable.AddRow(60, string.Format("{0}", StringsManager.GetString("Setpoint")), string.Format("{0}", _setValue.ToString()), string.Empty);
+            TableRow row = _dataTable.AddRow(ROW_HEIGHT_H, string.Format("{0}", StringsManager.GetString("Setpoint")), string.Format("{0}", _setValue.ToString()), string.Empty);
             // Merges the setpoint value across the action and reset columns.
             _dataTable.MergeCells(row[1], 1, 2);
 
-            _dataTable.AddRow(50, StringsManager.GetString("Task_Repeat"), string.Format("{0}", StringsManager.GetString("Switch_ActionPoint")), string.Format("{0}", StringsManager.GetString("Switch_ResetPoint")));
-            for (int i = 0; i < _repeats; i++) _dataTable.AddRow(50, (i + 1).ToString());
+            _dataTable.AddRow(ROW_HEIGHT, StringsManager.GetString("Task_Repeat"), string.Format("{0}", StringsManager.GetString("Switch_ActionPoint")), string.Format("{0}", StringsManager.GetString("Switch_ResetPoint")));
+            for (int i = 0; i < _repeats; i++) _dataTable.AddRow(ROW_HEIGHT, (i + 1).ToString());
         }
         /// <summary>
         /// A reading is stored only on a change of state and only while Running. Events that arrive
@@ -302,10 +302,10 @@ namespace VALDENOR.UI.QuickTest.Running
             // tolerance only turns its text to the alarm colour.
             _isPassed = !errorDeviation.IsOver;
 
-            TableRow row = tempTable.AddRow(60, StringsManager.GetString("Tolerance"), "", "", "");
+            TableRow row = tempTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("Tolerance"), "", "", "");
             tempTable.MergeCells(row[1], 1, 3);
             tempTable.SetCellText(row.Number, 1, errorDeviation.ToleranceText);
-            row = tempTable.AddRow(60, StringsManager.GetString("SetPointDeviation"), "", StringsManager.GetString("Repeatability"), "");
+            row = tempTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("SetPointDeviation"), "", StringsManager.GetString("Repeatability"), "");
             tempTable.SetCellText(row.Number, 1, errorDeviation.RealErrorText, errorDeviation.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
             tempTable.SetCellText(row.Number, 3, errorRepeatability == null ? string.Empty : errorRepeatability.RealErrorText, errorRepeatability != null && errorRepeatability.IsOver ? ThemesManager.Theme.AlarmTextClr : TableCell.DefaultForeColor);
 
@@ -320,15 +320,15 @@ namespace VALDENOR.UI.QuickTest.Running
             resultTable.AddColumn(string.Empty, 185);
             resultTable.AddColumn(string.Empty, 185);
 
-            row = resultTable.AddRow(60, StringsManager.GetString("Setpoint"), string.Format("{0}\n{1}", setpoint.ToString(), unitName));
+            row = resultTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("Setpoint"), string.Format("{0}\n{1}", setpoint.ToString(), unitName));
             resultTable.MergeCells(row[1], 1, 2);
 
-            resultTable.AddRow(50, StringsManager.GetString("Task_Repeat"), string.Format("{0}", StringsManager.GetString("Switch_ActionPoint")), string.Format("{0}", StringsManager.GetString("Switch_ResetPoint")));
+            resultTable.AddRow(ROW_HEIGHT, StringsManager.GetString("Task_Repeat"), string.Format("{0}", StringsManager.GetString("Switch_ActionPoint")), string.Format("{0}", StringsManager.GetString("Switch_ResetPoint")));
 
             int start = 0;
             for (int i = 0; i < maxRepeats; i++) 
             {
-                row = resultTable.AddRow(50, (i + 1).ToString());
+                row = resultTable.AddRow(ROW_HEIGHT, (i + 1).ToString());
                 // Records the row number of the first repeat row, so the values below are placed
                 // relative to the header rows.
                 if (i == 0) start = row.Number;

@@ -87,7 +87,7 @@ namespace VALDENOR.UI.QuickTest.Running
             table.Size = size;
             table.Parent = parent;
             table.PaddingTop = 0;
-            table.ColumnHeadHeight = 60;
+            table.ColumnHeadHeight = ROW_HEIGHT_H;
             table.ColumnHeadAlwaysVisible = true;
             table.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Input"), UUT.InputRange.UnitName), 180);
             table.AddColumn(string.Format("{0}\n{1}", StringsManager.GetString("Task_Output"), UUT.OutputRange.UnitName), 185);
@@ -105,7 +105,7 @@ namespace VALDENOR.UI.QuickTest.Running
         private void AddPointRow(ucTable table, TProcessRunningResultPoint result)
         {
             ErrorResult error = result.ProcessResultPoint.GetErrorResult(UUT);
-            TableRow row = table.AddRow(50, result.ProcessResultPoint.InputValue.ToString(), result.ProcessResultPoint.OutputValue.ToString(), string.Empty);
+            TableRow row = table.AddRow(ROW_HEIGHT, result.ProcessResultPoint.InputValue.ToString(), result.ProcessResultPoint.OutputValue.ToString(), string.Empty);
             table.SetCellText(row.Number, 2, error.RealErrorTextWithoutUnit, error.IsOver ? _alarmColor : TableCell.DefaultForeColor);
         }
 
@@ -224,8 +224,8 @@ namespace VALDENOR.UI.QuickTest.Running
             generalTable.ColumnHeadAlwaysVisible = false;
             generalTable.AddColumn(string.Empty, 275);
             generalTable.AddColumn(string.Empty, 275);
-            generalTable.AddRow(60, StringsManager.GetString("Tolerance"), maxError == null ? string.Empty : maxError.ToleranceText);
-            TableRow row = generalTable.AddRow(60, StringsManager.GetString("MaxError"), string.Empty);
+            generalTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("Tolerance"), maxError == null ? string.Empty : maxError.ToleranceText);
+            TableRow row = generalTable.AddRow(ROW_HEIGHT_H, StringsManager.GetString("MaxError"), string.Empty);
             if (maxError != null)
                 generalTable.SetCellText(row.Number, 1, maxError.RealErrorText, _isPassed ? TableCell.DefaultForeColor : _alarmColor);
 
