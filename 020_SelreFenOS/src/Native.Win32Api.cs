@@ -204,7 +204,7 @@ namespace SelreFen.OS
             {
                 return false;
             }
-            ShowWindow(hWnd, (int)Constants.SW_SHOW);
+            ShowWindow(hWnd, Constants.SW_SHOW);
             return true;
         }
 
@@ -221,7 +221,7 @@ namespace SelreFen.OS
             {
                 return false;
             }
-            ShowWindow(hWnd, (int)Constants.SW_HIDE);
+            ShowWindow(hWnd, Constants.SW_HIDE);
             return true;
         }
 
@@ -351,7 +351,7 @@ namespace SelreFen.OS
         {
             // A null state name with POWER_STATE_RESET requests a reset rather than a named power
             // state.
-            SetSystemPowerState((String)null, POWER_STATE_RESET, 0u);
+            SetSystemPowerState(null, POWER_STATE_RESET, 0u);
         }
 
         /// <summary>
@@ -705,7 +705,7 @@ namespace SelreFen.OS
         /// </summary>
         public static uint RGB(byte r, byte g, byte b)
         {
-            return (uint)(((uint)r) | ((uint)g) << 8 | ((uint)b) << 16);
+            return ((uint)r) | ((uint)g) << 8 | ((uint)b) << 16;
         }
 
         public static IntPtr CreatePen(int fnPenStyle, int nWidth, uint crColor)

@@ -666,7 +666,7 @@ namespace SelreFen.OS
         {
             // Only the upper 32 bits of the arguments are examined.
             Int32 gid_scrolv = (int)(pGi.ullArguments >> 32);
-            if (gid_scrolv == (int)(0) && (pGi.dwFlags & 2) == 0)
+            if (gid_scrolv == 0 && (pGi.dwFlags & 2) == 0)
                 return (true);
             else
                 return (false);
@@ -836,11 +836,11 @@ namespace SelreFen.OS
                         // for display. For example, 86400 becomes 1970-01-02 00:00 before
                         // conversion.
                         DateTime dt = new DateTime(1970, 1, 1);
-                        dt = dt.AddSeconds((double)draw.LeaseObtained);
+                        dt = dt.AddSeconds(draw.LeaseObtained);
                         DateTime dtLocal = dt.ToLocalTime();
                         DoLog(String.Format("Lease Obtained: {0}", dtLocal.ToString()));
                         dt = new DateTime(1970, 1, 1);
-                        dt = dt.AddSeconds((double)draw.LeaseExpires);
+                        dt = dt.AddSeconds(draw.LeaseExpires);
                         dtLocal = dt.ToLocalTime();
                         DoLog(String.Format("Lease Expires : {0}\n", dtLocal.ToString()));
                     }
