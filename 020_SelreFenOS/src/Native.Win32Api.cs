@@ -374,7 +374,7 @@ namespace SelreFen.OS
         public static Boolean EnabledKeyboard(Boolean enabled)
         {
             // The call's result is not checked, so this always returns true.
-            EnableHardwareKeyboard(enabled ? 1 : Constants.FALSE);
+            EnableHardwareKeyboard(enabled ? Constants.TRUE : Constants.FALSE);
 
             return true;
         }

@@ -666,7 +666,7 @@ namespace SelreFen.OS
         {
             // Only the upper 32 bits of the arguments are examined.
             Int32 gid_scrolv = (int)(pGi.ullArguments >> 32);
-            if (gid_scrolv == 0 && (pGi.dwFlags & 2) == 0)
+            if (gid_scrolv == 0 && (pGi.dwFlags & GF_INERTIA) == 0)
                 return (true);
             else
                 return (false);
