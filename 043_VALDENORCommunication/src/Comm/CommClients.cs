@@ -119,7 +119,7 @@ namespace VALDENOR.Communication.Comm
             if (buffer != null && buffer.Length > 2 && (char)buffer[1] == ':')
             {
                 // 解析Hex字节包
-                byte address = (byte)buffer[0];
+                byte address = buffer[0];
                 string command = Encoding.ASCII.GetString(buffer, 2, buffer.Length - 2);
 
                 HexThread.Entity.AddCommand(address, command, iUsbClient.Entity);
@@ -173,7 +173,7 @@ namespace VALDENOR.Communication.Comm
             // 解析Hex字节包
             if (buffer != null && buffer.Length > 2 && (char)buffer[1] == ':')
             {
-                byte address = (byte)buffer[0];
+                byte address = buffer[0];
                 string command = Encoding.ASCII.GetString(buffer, 2, buffer.Length - 2);
 
                 HexThread.Entity.AddCommand(address, command, iRS232Client.Entity);
@@ -249,7 +249,7 @@ namespace VALDENOR.Communication.Comm
                     if (dataBytes != null && dataBytes.Length > 2 && (char)dataBytes[1] == ':')
                     {
                         // 解析Hex字节包
-                        byte address = (byte)dataBytes[0];
+                        byte address = dataBytes[0];
                         string command = Encoding.ASCII.GetString(dataBytes, 2, dataBytes.Length - 2);
 
                         HexThread.Entity.AddCommand(address, command, client);
@@ -279,7 +279,7 @@ namespace VALDENOR.Communication.Comm
             if (bytes != null && bytes.Length > 2 && (char)bytes[1] == ':')
             {
                 // 解析Hex字节包
-                byte address = (byte)bytes[0];
+                byte address = bytes[0];
                 string command = Encoding.ASCII.GetString(bytes, 2, bytes.Length - 2);
 
                 HexThread.Entity.AddCommand(address, command, client);
@@ -360,7 +360,7 @@ namespace VALDENOR.Communication.Comm
                     if (dataBytes != null && dataBytes.Length > 2 && (char)dataBytes[1] == ':')
                     {
                         // 解析Hex字节包
-                        byte address = (byte)dataBytes[0];
+                        byte address = dataBytes[0];
                         string command = Encoding.ASCII.GetString(dataBytes, 2, dataBytes.Length - 2);
 
                         HexThread.Entity.AddCommand(address, command, client);
