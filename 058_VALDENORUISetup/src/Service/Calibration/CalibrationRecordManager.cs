@@ -9,7 +9,6 @@ using System.IO;
 using System.Text;
 using SelreFen.Application.Core;
 using SelreFen.Conversion;
-using Unit = SelreFen.Application.Core.Unit;
 
 namespace VALDENOR.UI.Setup.Service.Calibration
 {
@@ -122,7 +121,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration
                 time.Length.ToString("D2"), time, role == CalibrationRole.USER ? "ucal" : "fcal");
             var decimal_ = 4;
             // Barometric records are always shown in kPa, whatever unit the display uses.
-            var unit = ((Unit)PressureUnit.kPa).Name;
+            var unit = PressureUnit.kPa.Name;
             var content = new StringBuilder();
             // MeaValues must be at least as long as RefValues.
             for (var i = 0; i < data.RefValues.Length; i++)

@@ -154,7 +154,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             lblPage.Transparent = false;
             lblPage.BackColor = ThemesManager.Theme.MainScreenBackColor;
 
-            ((PressureModule)IPM.Entity).PMCommand.GetOverPItems(out _allItems);
+            IPM.Entity.PMCommand.GetOverPItems(out _allItems);
             // The items must be loaded first, because the grid takes its TotalItemCount from
             // _allItems.
             InitialPageList();
@@ -274,7 +274,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
                         case 1:
                             if (GlobalPopupManager.ShowMessagePopup(StringsManager.GetString("AskToDelete"), StringsManager.GetString("PModuleOverRangeHistory"), MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
                             {
-                                ((PressureModule)IPM.Entity).PMCommand.ClearOverPItems();
+                                IPM.Entity.PMCommand.ClearOverPItems();
                                 // The clear does not reload _allItems, so the form ends with OK
                                 // instead of redrawing a list that is now out of date.
                                 DialogResult = DialogResult.OK;

@@ -299,7 +299,7 @@ namespace VALDENOR.UI.Setup.Service.Update
                 argsList.Add(string.Format("RootPath={0}", FilePath.Root));
                 argsList.Add(string.Format("ApplicationVersion={0}", Settings.VALDENORHost.AppVersion));
                 argsList.Add(string.Format("CDPModuleResetType={0}", 1));
-                argsList.Add(string.Format("CDPModuleFWVersion={0}", ((PressureModule)IPM.Entity).SWVersion));
+                argsList.Add(string.Format("CDPModuleFWVersion={0}", IPM.Entity.SWVersion));
                 argsList.Add(ShowResult ? "ShowResult=True" : "ShowResult=False");
                 argsList.Add(NeedComfirm ? "NeedComfirm=True" : "NeedComfirm=False");
                 argsList.Add(string.Format("UpdateType={0}", updateType.ToString()));

@@ -461,7 +461,7 @@ namespace VALDENOR.UI.Setup.Service.Calibration.Pressure
                 NumericBox numericBox = new NumericBox();
                 numericBox.Decimals = IPM.Entity.Decimals;
                 // Unlike the set point, the reference value has no entry limits.
-                numericBox.Value = (double)this._stands[this.RunningIndex];
+                numericBox.Value = this._stands[this.RunningIndex];
                 numericBox.Title = StringsManager.GetString("Calibration_Reference");
                 numericBox.ModalessFormResult = delegate (object entity, bool result)
                 {
