@@ -104,7 +104,7 @@ namespace VALDENOR.Wlan.WGM110
             fNull = 0x0800,
             fRtsControl = 0x3000,
             fAbortOnError = 0x4000,
-            fDummy2 = unchecked((int)0x8000),
+            fDummy2 = 0x8000,
         }
 
         /// <summary>

@@ -756,7 +756,7 @@ namespace VALDENOR.Wlan.WGM110
 
         public bool ConnectToServer(string serverIP, int serverPort, out Byte endpoint)
         {
-            endpoint = (byte)0xFF;
+            endpoint = 0xFF;
             //判断serverIP是否ip地址
             string ip = serverIP;
             string pattern_tcpip = "^((2(5[0-5]|[0-4]\\d))|[0-1]?\\d{1,2})(\\.((2(5[0-5]|[0-4]\\d))|[0-1]?\\d{1,2})){3}$";
@@ -960,7 +960,7 @@ namespace VALDENOR.Wlan.WGM110
         private void OnReceiving()
         {
             UInt32 CommEvent = 0;
-            UInt32 nBufferSize = (UInt32)(BGLIB_MSG_MAXLEN - BGLIB_MSG_HEADER_LEN);
+            UInt32 nBufferSize = BGLIB_MSG_MAXLEN - BGLIB_MSG_HEADER_LEN;
             byte[] szBuffer = new byte[nBufferSize];
 
             CustomSerialPort.COMSTAT cs = new CustomSerialPort.COMSTAT();
@@ -1052,7 +1052,7 @@ namespace VALDENOR.Wlan.WGM110
                         BitConverter.ToUInt16(packet.Data, 6),
                         BitConverter.ToUInt16(packet.Data, 8));
                     var str_len = uint8array.TryParse(packet.Data, 10);
-                    var build_string_str = Encoding.UTF8.GetString(str_len.data, 0, (int)str_len.len);
+                    var build_string_str = Encoding.UTF8.GetString(str_len.data, 0, str_len.len);
                     if (!String.IsNullOrEmpty(build_string_str))
                         SWVersion = string.Format("{0}.{1}", softVersion, build_string_str);
                     else
@@ -1094,9 +1094,9 @@ namespace VALDENOR.Wlan.WGM110
                     sbyte rssi = (sbyte)packet.Data[6];//信号强度
                     Int16 channel_mhz = BitConverter.ToInt16(packet.Data, 7);
                     sbyte snr = (sbyte)packet.Data[9];
-                    byte security = (byte)packet.Data[10];
+                    byte security = packet.Data[10];
                     var ssid_len = uint8array.TryParse(packet.Data, 11);
-                    var ssid = Encoding.UTF8.GetString(ssid_len.data, 0, (int)ssid_len.len);
+                    var ssid = Encoding.UTF8.GetString(ssid_len.data, 0, ssid_len.len);
                     wifi_msg_sme_scan_sort_result_evt_t item = new wifi_msg_sme_scan_sort_result_evt_t(bssid,rssi,channel_mhz, snr,security, ssid);
                     _accessPoints.Add(item);
                     break;
@@ -1156,9 +1156,9 @@ namespace VALDENOR.Wlan.WGM110
                 case wifi_evt_tcpip_endpoint_status_id:
                     tcpip_endpoint tcpip_Endpoint = new tcpip_endpoint(packet.Data[0],
                         string.Format("{0}.{1}.{2}.{3}", packet.Data[1], packet.Data[2], packet.Data[3], packet.Data[4]),
-                        (ushort)BitConverter.ToUInt16(packet.Data, 5),
+                        BitConverter.ToUInt16(packet.Data, 5),
                         string.Format("{0}.{1}.{2}.{3}", packet.Data[7], packet.Data[8], packet.Data[9], packet.Data[10]),
-                        (ushort)BitConverter.ToUInt16(packet.Data, 11));
+                        BitConverter.ToUInt16(packet.Data, 11));
 
 
                     if (_endpoints.FindIndex(x => x.Endpoint == tcpip_Endpoint.Endpoint) < 0)
