@@ -69,8 +69,7 @@ namespace VALBERA.BGM111
 
         public static bool ble_startBroadcast(String bleName, UInt16 vid, UInt16 pid, byte[] btAddr, byte handle)
         {
-            bool flag = !string.IsNullOrEmpty(bleName);
-            if (!flag)
+            if (string.IsNullOrEmpty(bleName))
             {
                 // An empty or null name still gets a one-character name element, so the layout
                 // below keeps its fixed shape.
@@ -111,8 +110,7 @@ namespace VALBERA.BGM111
             StatusCode statusCode = Advertiser.SetData(handle, 0, dataLength, advData);
             LogHelper.WriteInfo(typeof(int), "StartBroadcast:SetData: " + statusCode.ToString());
             // Advertising starts only after the data was accepted.
-            flag = !IsOk(statusCode);
-            if (flag)
+            if (!IsOk(statusCode))
             {
                 return false;
             }
