@@ -32,13 +32,13 @@ namespace VALBERA.BGM111
             UInt16 patch = 0;
             UInt16 build = 0;
             UInt32 bootloader = 0;
-            UInt32 hash0 = 0;
+            UInt32 hash = 0;
 
-            StatusCode status = NcpHostCommon.SystemGetVersion(ref major, ref minor, ref patch, ref build, ref bootloader, ref hash0);
+            StatusCode status = NcpHostCommon.SystemGetVersion(ref major, ref minor, ref patch, ref build, ref bootloader, ref hash);
             if (IsOk(status))
             {
                 // The string ends in two spaces and CRLF.
-                version = string.Format("version:{0}.{1}.{2}.{3}, bootloader:{4}, hash:{5}  \r\n", major, minor, patch, build, bootloader, hash0);
+                version = string.Format("version:{0}.{1}.{2}.{3}, bootloader:{4}, hash:{5}  \r\n", major, minor, patch, build, bootloader, hash);
                 return true;
             }
             return false;
@@ -49,11 +49,11 @@ namespace VALBERA.BGM111
             addr = new byte[] { };
             addrType = 0;
             bd_addr address = new bd_addr();
-            BGM111V2.Common.AddressType addrType2 = new BGM111V2.Common.AddressType();
-            if (IsOk(NcpHostCommon.GetIdentityAddress(ref address, ref addrType2)))
+            BGM111V2.Common.AddressType addressType = new BGM111V2.Common.AddressType();
+            if (IsOk(NcpHostCommon.GetIdentityAddress(ref address, ref addressType)))
             {
                 addr = address.GetData();
-                addrType = (int)addrType2;
+                addrType = (int)addressType;
                 return true;
             }
             else
