@@ -68,20 +68,20 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             //窗口上排放图片
             int Left = 0;
             int Top = 220;
-            int flag = 1;
+            int logoNumber = 1;
             foreach (var item in _logoDics)
             {
 
                 // Columns alternate by count: the 1st, 3rd and 5th logos go to x = 400, and the
                 // 2nd and 4th go to x = 80.
-                if (flag % 2 == 0)
+                if (logoNumber % 2 == 0)
                     Left = 80;
                 else
                     Left = 400;
                 VALDENOR.Windows.Controls.ucRadioButton btn = new VALDENOR.Windows.Controls.ucRadioButton();
                 // First-row bottoms align at y = 400, and each later pair moves down one button height.
                 // With 100 px bitmaps, the first row starts at y = 300 and each button is 120 x 160.
-                btn.Location = new System.Drawing.Point(Left, 400 - item.Value.Height + ((flag - 1) / 2) * (item.Value.Height + 60));
+                btn.Location = new System.Drawing.Point(Left, 400 - item.Value.Height + ((logoNumber - 1) / 2) * (item.Value.Height + 60));
                 btn.Size = new System.Drawing.Size(item.Value.Width + 20, item.Value.Height + 60);//高度动态自适应
                 btn.Image = item.Value;
                 btn.IsImageTransparent = false;
@@ -96,7 +96,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
                 if (index != -1)
                     btn.Text = fileName.Substring(0, index);
                 btn.Parent = this;
-                flag++;
+                logoNumber++;
             }
             this.ResumeLayout(false);
         }
