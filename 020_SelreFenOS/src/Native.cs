@@ -881,8 +881,7 @@ namespace SelreFen.OS
             if (ret != 0)
                 throw new Exception("GetInterfaceInfo returned an error.");
 
-            IP_INTERFACE_INFO iii = IP_INTERFACE_INFO.FromByteArray(info);
-            return iii;
+            return IP_INTERFACE_INFO.FromByteArray(info);
         }
 
         public static bool IpReleaseAddress(IP_ADAPTER_INDEX_MAP adapter)
