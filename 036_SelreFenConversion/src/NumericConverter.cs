@@ -42,8 +42,7 @@ namespace SelreFen.Conversion {
                 // The value goes through text so that the double holds the float's short decimal
                 // form, for example 0.1f gives 0.1, instead of its exact binary value. Both the
                 // formatting and the parsing use the current culture.
-                double bresult = double.Parse(fValue.ToString());
-                dbValue = bresult;
+                dbValue = double.Parse(fValue.ToString());
             }
             return dbValue;
         }
