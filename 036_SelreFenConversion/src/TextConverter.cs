@@ -121,8 +121,7 @@ namespace SelreFen.Conversion {
                 // gives "2.68".
                 value = value > 0 ? (value + Math.Pow(10.0, -(2 + decimals))) : (value - Math.Pow(10.0, -(2 + decimals)));
                 value = Math.Round(value, decimals);
-                string data = string.Format("{0:F" + decimals + "}", value);
-                return data;
+                return string.Format("{0:F" + decimals + "}", value);
             } else {
                 return value.ToString();
             }
