@@ -165,8 +165,7 @@ namespace VALDENOR.UI.Setup
 
         public override string GetTitle()
         {
-            string strTitle = StringsManager.GetString("Setup_ProductInfo");
-            return strTitle;
+            return StringsManager.GetString("Setup_ProductInfo");
         }
 
         /// <summary>
@@ -174,8 +173,7 @@ namespace VALDENOR.UI.Setup
         /// </summary>
         public override bool Back()
         {
-            bool bBack = false;
-            return bBack;
+            return false;
         }
 
         /// <summary>

@@ -132,8 +132,7 @@ namespace VALDENOR.UI.Setup.Communication
             // negative count.
             int actualCount = index + count > totalCount ? totalCount - index : count;
             List<DeviceFollowedInfo> tmp = userRelationInfo.GetRange(index, actualCount);
-            List<object> result = tmp.ConvertAll(x => (object)x);
-            return result;
+            return tmp.ConvertAll(x => (object)x);
         }
 
         private void PageList_OnDrawItem(Graphics g, LBItem lbItem)

@@ -104,8 +104,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
 
         private List<object> GetData(int index, int count)
         {
-           List<object> stringList = GetStringList(_filePath, index, count);
-          return stringList;
+           return GetStringList(_filePath, index, count);
            
         }
 

@@ -183,8 +183,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
             int count = _allRepairInfos.Count - start;
             // Takes every record from the first row of the page to the end of the list. For
             // example, pageIndex 2 with 6 rows and 20 records gives start 12 and count 8.
-            List<RepairInfo> data = _allRepairInfos.GetRange(start, count);
-            return data;
+            return _allRepairInfos.GetRange(start, count);
         }
 
         private void pnlList_PageIndexChanged(int currentPage, int count)

@@ -245,8 +245,7 @@ namespace VALDENOR.UI.Setup.Service.Maintenance
 			// rows give 6, 6, then 14 - 12 = 2 on page 2. pageIndex must stay within existing
 			// pages, or the count goes negative and GetRange throws.
 			int pageItems = (totalCount - pageIndex * this._pageList.RowsPerPage) < this._pageList.RowsPerPage ? (totalCount - pageIndex * this._pageList.RowsPerPage) : this._pageList.RowsPerPage;
-			List<string> retlist = _imageNames.GetRange(pageIndex * this._pageList.RowsPerPage, pageItems);
-			return retlist;
+			return _imageNames.GetRange(pageIndex * this._pageList.RowsPerPage, pageItems);
 		}
 
 		/// <summary>
