@@ -983,7 +983,7 @@ namespace VALDENOR.Wlan.WGM110
                     if ((CommEvent & CustomSerialPort.EV_RXCHAR) != 0)
                     {
                         if (CustomSerialPort.ClearCommError((IntPtr)fd, ref ErrorFlags, ref cs) == true && ErrorFlags != 0)
-                            CustomSerialPort.PurgeComm(fd, 5);
+                            CustomSerialPort.PurgeComm(fd, CustomSerialPort.PURGE_TXABORT | CustomSerialPort.PURGE_TXCLEAR);
                         else
                         {
                             BytesRead = cs.cbInQue;
@@ -1006,7 +1006,7 @@ namespace VALDENOR.Wlan.WGM110
 
                                 while (_receiveBuffer.Count >= BGLIB_MSG_HEADER_LEN)
                                 {
-                                    uint temp = BitConverter.ToUInt32(_receiveBuffer.GetRange(0, 4).ToArray(), 0);
+                                    uint temp = BitConverter.ToUInt32(_receiveBuffer.GetRange(0, BGLIB_MSG_HEADER_LEN).ToArray(), 0);
                                     uint payload_length = ((temp & 0x07) << 8) | ((temp & 0xff00) >> 8);
                                     if (_receiveBuffer.Count >= BGLIB_MSG_HEADER_LEN + payload_length)
                                     {
