@@ -1006,8 +1006,8 @@ namespace VALDENOR.Wlan.WGM110
 
                                 while (_receiveBuffer.Count >= BGLIB_MSG_HEADER_LEN)
                                 {
-                                    uint temp = BitConverter.ToUInt32(_receiveBuffer.GetRange(0, BGLIB_MSG_HEADER_LEN).ToArray(), 0);
-                                    uint payload_length = ((temp & 0x07) << 8) | ((temp & 0xff00) >> 8);
+                                    uint header = BitConverter.ToUInt32(_receiveBuffer.GetRange(0, BGLIB_MSG_HEADER_LEN).ToArray(), 0);
+                                    uint payload_length = ((header & 0x07) << 8) | ((header & 0xff00) >> 8);
                                     if (_receiveBuffer.Count >= BGLIB_MSG_HEADER_LEN + payload_length)
                                     {
                                         wifi_cmd_packet packet = new wifi_cmd_packet(_receiveBuffer[0], _receiveBuffer[1], _receiveBuffer[2], _receiveBuffer[3]);
