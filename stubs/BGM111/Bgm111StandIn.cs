@@ -9,7 +9,7 @@ namespace VALDENOR.Stubs.BGM111
     /// <summary>
     /// Stand-in for the BGM111 Bluetooth module on COM4, with one phone in reach. On the module's
     /// serial line (the device end of a socat pseudo-terminal whose other end the program opens as
-    /// COM4) it reads the binary command packets of 014's host driver (NcpHostCommon) and answers
+    /// COM4) it reads the binary command packets of BGM111V2's host driver (NcpHostCommon) and answers
     /// those that BLEService sends, from its own state: firmware version and identity address,
     /// advertising set, advertising data, start and stop advertising, close connection and
     /// notifications. The phone is a second serial line: bytes written to it wait there until the
