@@ -504,7 +504,7 @@ namespace VALDENOR.Windows.Controls
                     // Pan: a begin flag records the start point; plain updates scroll by the Y
                     // difference and move the start only when the scroll took effect; the end flag
                     // without inertia applies the remaining delta.
-                    if ((info.dwFlags & 1) != 0)
+                    if ((info.dwFlags & Native.GF_BEGIN) != 0)
                     {
                         _PanStartPt = info.ptsLocation;
                     }
@@ -516,7 +516,7 @@ namespace VALDENOR.Windows.Controls
                             _PanStartPt = info.ptsLocation;
                         }
                     }
-                    else if ((info.dwFlags & 4) != 0 && (info.dwFlags & 2) == 0)
+                    else if ((info.dwFlags & Native.GF_END) != 0 && (info.dwFlags & Native.GF_INERTIA) == 0)
                     {
                         VScrollBar.Scroll(_PanStartPt.Y - info.ptsLocation.Y);
                     }
