@@ -14,7 +14,7 @@ namespace VALDENOR.Module.Electricity.Hart
         [DllImport("SDCDll.dll", EntryPoint = "PermitLog")]
         private static extern void PermitLog(uint logFlag);
 
-        public void LogSetup() => PermitLog(4096u);
+        public void LogSetup() => PermitLog(SDCModule.SDCMacro.LOGP_SDCDLL);
 
         public void LogExit() => PermitLog(0u);
 
@@ -37,9 +37,9 @@ namespace VALDENOR.Module.Electricity.Hart
         {
             // Bit 256 writes an info entry and bit 512 an error entry; both bits log the message
             // twice, neither drops it.
-            if (logString.Length > 0 && (channel & 256L) != 0L)
+            if (logString.Length > 0 && (channel & SDCModule.SDCMacro.CONST_LOG_INFO) != 0L)
                 LogHelper.WriteInfo(typeof(SDCModule.SDCModule), logString);
-            if (logString.Length <= 0 || (channel & 512L) == 0L)
+            if (logString.Length <= 0 || (channel & SDCModule.SDCMacro.CONST_LOG_ERROR) == 0L)
                 return;
             LogHelper.WriteError(typeof(SDCModule.SDCModule), logString);
         }
