@@ -148,7 +148,8 @@ namespace VALDENOR.Tests
 
             // The highest of the readings, ten a second: at most 4 kPa short of the peak.
             Assert.InRange(recorded, peak - 4.5, peak + 0.01);
-            Assert.Equal(recorded, double.Parse(shown), 2);
+            // The label shows it to its three decimals.
+            Assert.Equal(recorded, double.Parse(shown), 0.001);
         }
     }
 }
