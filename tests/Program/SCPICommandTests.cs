@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
+using SelreFen.Application.Core;
 using SelreFen.Comm.Core;
 using SelreFen.OS.Platform;
 using SelreFen.IO.Log;
 using SelreFen.Protocols.SCPI;
+using VALDENOR.Core.Platform;
+using VALDENOR.Core.Platform.BMP;
 using VALDENOR.SCPI;
 using Xunit;
 
@@ -103,6 +106,18 @@ namespace VALDENOR.Tests {
             File.WriteAllBytes(folder + "\\" + name + ".csv", csv);
             Assert.Equal(csv.Length.ToString(), Ask("DAT:LENG? DATA,DATA," + name));
             Assert.StartsWith(Convert.ToBase64String(csv) + ",", Ask("DAT:DAT? DATA,DATA," + name + ",0," + csv.Length));
+        }
+
+        [Fact]
+        public void BarometerSinglePointClearKeepsTheMultiPointCalibration() {
+            MP24AA16.Initialize();
+            DateTime day = new DateTime(2026, 1, 2);
+            Assert.True(BMP388.WriteMultiPointCalibrationData(CalibrationRole.User, new BMPCalibrationPointData(true, 90f, 90.1f, 110f, 110.2f, day)));
+            Assert.True(BMP388.WriteSinglePointCalibrationData(CalibrationRole.User, new BMPCalibrationPointData(true, 100f, 100.05f, day)));
+            Ask("CAL:BAR:PRES 123456,1;:SYST:ERR?");
+            BMPCalibrationPointData data;
+            Assert.False(BMP388.ReadSinglePointCalibrationData(CalibrationRole.User, out data));
+            Assert.True(BMP388.ReadMultiPointCalibrationData(CalibrationRole.User, out data));
         }
 
         [Fact]

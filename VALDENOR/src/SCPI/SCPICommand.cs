@@ -590,7 +590,7 @@ namespace VALDENOR.SCPI
             }
 
             if (BType == 0) AnError = BMP388.ClearMultiPointCalibrationData(role);
-            else if (BType == 1) AnError = BMP388.ClearMultiPointCalibrationData(role);
+            else if (BType == 1) AnError = BMP388.ClearSinglePointCalibrationData();
             else
             {
                 AddMessageToErrorQueue(CustomError.Execution_Error, commandInfo);
