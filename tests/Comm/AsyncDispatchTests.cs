@@ -4,12 +4,14 @@ using System.Text;
 using System.Threading;
 using SelreFen.Comm.Core;
 using SelreFen.Protocols.Ascii;
+using SelreFen.Protocols.Cppi;
 using Xunit;
 
 namespace VALDENOR.Tests {
     public class AsyncDispatchTests {
         /// <summary>A link whose far end answers each write, in pieces, on another thread.</summary>
         class AnsweringLink : IComm {
+            static readonly Encoding Bytes = Encoding.GetEncoding(28591);
             private readonly List<byte> inbox = new List<byte>();
             private readonly object locker = new object();
             public Func<string, string[]> Device;
@@ -34,13 +36,13 @@ namespace VALDENOR.Tests {
             }
             public void Write(byte[] buffer) { Write(buffer, 0, buffer.Length); }
             public void Write(byte[] buffer, int size) { Write(buffer, 0, size); }
-            public void Write(string str) { Write(Encoding.ASCII.GetBytes(str)); }
+            public void Write(string str) { Write(Bytes.GetBytes(str)); }
             public void Write(byte[] buffer, int offset, int size) {
-                string[] pieces = Device(Encoding.ASCII.GetString(buffer, offset, size));
+                string[] pieces = Device(Bytes.GetString(buffer, offset, size));
                 ThreadPool.QueueUserWorkItem(_ => {
                     foreach (string piece in pieces) {
                         Thread.Sleep(30);
-                        lock (inbox) inbox.AddRange(Encoding.ASCII.GetBytes(piece));
+                        lock (inbox) inbox.AddRange(Bytes.GetBytes(piece));
                         OnDataReceived(this);
                     }
                 });
@@ -62,6 +64,22 @@ namespace VALDENOR.Tests {
             Assert.Equal("12.5", reply.Data);
             Assert.Equal("*P 1.0", dispatcher.ReadLastBurstData());
             Assert.Null(dispatcher.Execute(new AsciiCommand(1, "NONE?"), new AsciiPolicy(100)));
+        }
+
+        [Fact]
+        public void CppiReplyAfterABurstFrameAndAStrayHeaderByteInOneReadIsFound() {
+            Encoding bytes = Encoding.GetEncoding(28591);
+            string burst = bytes.GetString(new iCppiV2Telegram(0x02, 0x40, new byte[] { 7 }).Telegram);
+            string reply = bytes.GetString(new iCppiV2Telegram(0x02, 0x11, new byte[] { 1, 2, 3 }).Telegram);
+            AnsweringLink link = new AnsweringLink();
+            link.Device = sent => new[] { burst + "\u00CC" + reply };
+            AsyncICppiV2Dispatcher dispatcher = new AsyncICppiV2Dispatcher(link, 0x40);
+
+            iCppiV2Telegram got = dispatcher.Execute(new iCppiV2Telegram(0x02, 0x11), new iCppiV2Policy(1000)) as iCppiV2Telegram;
+
+            Assert.Equal(iCppiV2TelegramStatus.OK, got.Status);
+            Assert.Equal(new byte[] { 1, 2, 3 }, got.Block);
+            Assert.Equal(0x40, dispatcher.ReadLastBurstData().Code);
         }
     }
 }

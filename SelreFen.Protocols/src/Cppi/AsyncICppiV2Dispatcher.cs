@@ -140,7 +140,7 @@ namespace SelreFen.Protocols.Cppi
                     {
                         int count2 = i + 1;
                         //检查响应报文头格式   
-                        if ((count2 >= iCppiV2Telegram.HEADER.Length) && !bHeaderMatchOK)
+                        if ((count2 >= iCppiV2Telegram.HEADER.Length + startIndex) && !bHeaderMatchOK)
                         {
                             int j = startIndex;
                             for (; j < count2; j++)
