@@ -264,6 +264,8 @@ namespace SelreFen.Conversion {
                     builder.Append(text[i]);
                 }
             }
+            graphics.Dispose();
+            control.Dispose();
             return builder.ToString();
         }
 
