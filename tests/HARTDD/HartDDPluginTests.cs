@@ -119,5 +119,29 @@ namespace VALDENOR.Tests {
                 Assert.Equal(130, standIn.LastCommand);
             });
         }
+
+        /// <summary>
+        /// A device description class from the built plug-in of a manufacturer, on a HART port that is never opened,
+        /// with the reply data of one command handed to the class's own parser for that reply.
+        /// </summary>
+        static HartTemperatureTransmitterDevice DeviceWithReply(string manufacturer, string className, string parser, byte command, byte[] data) {
+            string dll = Path.Combine(Utility.StartupPath, "..", "..", "out", "Devices", "HART", manufacturer, manufacturer + ".dll");
+            Type type = System.Reflection.Assembly.LoadFrom(dll).GetType("BradaTia.FieldBus.HART.Device.DD." + className);
+            UniqueIdentifier id = new UniqueIdentifier(1, new byte[] { 254, 0, 0, 5, 5, 1, 1, 8, 0, 1, 2, 3 });
+            HartTemperatureTransmitterDevice device = (HartTemperatureTransmitterDevice)Activator.CreateInstance(type,
+                new Hart(new SerialPDUDataLink("unopened")), id);
+            type.GetMethod(parser, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(device, new object[] { new HartFrame(5, new byte[5], command, data) });
+            return device;
+        }
+
+        [Fact]
+        public void OhmInputIsResistanceClassAndMillivoltInputIsVoltageClass() {
+            // Command 214 reply: sensor 1 type, linear mode, sensor 2 wiring, meter option, break detection.
+            Assert.Equal(SensorClass.Ohm, DeviceWithReply("00003F", "VDD_003F_03", "Command214_ParseData", 214,
+                new byte[] { 0, 0, 3, 0, 0 }).SensorClassType01);
+            Assert.Equal(SensorClass.mV_V, DeviceWithReply("00003F", "VDD_003F_03", "Command214_ParseData", 214,
+                new byte[] { 64, 0, 0, 0, 0 }).SensorClassType01);
+        }
     }
 }

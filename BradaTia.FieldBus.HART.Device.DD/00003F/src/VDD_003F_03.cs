@@ -997,12 +997,12 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
             if (sensorType == 0)
             {
-                return VALDENOR.FieldBus.HART.SensorClass.SENSOR_VOLTAGE;
+                return VALDENOR.FieldBus.HART.SensorClass.SENSOR_RESISTANCE;
             }
 
             if (sensorType == 64)
             {
-                return VALDENOR.FieldBus.HART.SensorClass.SENSOR_RESISTANCE;
+                return VALDENOR.FieldBus.HART.SensorClass.SENSOR_VOLTAGE;
             }
 
             if (sensorType >= 65 && sensorType <= 76)
