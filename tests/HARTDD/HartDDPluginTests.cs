@@ -26,6 +26,11 @@ namespace VALDENOR.Tests {
         /// identity that setUp gives it, and hands the connected device description object to test.
         /// </summary>
         static void WithConnectedDevice(Action<HartFieldDeviceStandIn> setUp, Action<HartFieldDeviceStandIn, HartDDDevice> test) {
+            WithConnectedHart(setUp, (standIn, hart) => test(standIn, hart.OnlineHartDDDevice));
+        }
+
+        /// <summary>As WithConnectedDevice, handing test the HART master that is connected to the device.</summary>
+        static void WithConnectedHart(Action<HartFieldDeviceStandIn> setUp, Action<HartFieldDeviceStandIn, Hart> test) {
             string dir = Path.Combine(Path.GetTempPath(), "hartdd-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string modemEnd = Path.Combine(dir, "modem"), deviceEnd = Path.Combine(dir, "device");
@@ -42,7 +47,7 @@ namespace VALDENOR.Tests {
                     Assert.NotNull(device);
 
                     Assert.True(hart.ConnectToDevice(device));
-                    test(standIn, hart.OnlineHartDDDevice);
+                    test(standIn, hart);
                 }
             } finally {
                 socat.Kill();
@@ -117,6 +122,25 @@ namespace VALDENOR.Tests {
                 // which also writes the unit) is not sent.
                 Assert.ThrowsAny<Exception>(() => ((HartTemperatureTransmitterDevice)dd).SensorTrimRestore01 = 1);
                 Assert.Equal(130, standIn.LastCommand);
+            });
+        }
+
+        [Fact]
+        public void TrimPointsOfType1107Revision1SendSelectors116And117() {
+            LayOutPlugin("000011", "1107", "0101.xml");
+            WithConnectedHart(standIn => {
+                standIn.ManufacturerId = 0x11;
+                standIn.DeviceType = 0x07;
+                standIn.DeviceRevision = 1;
+            }, (standIn, hart) => {
+                HartPresureTransmitterDevice pt = (HartPresureTransmitterDevice)hart.ConnectToDeviceDescription(1);
+                Assert.Equal("BradaTia.FieldBus.HART.Device.DD.VDD_0011_1107_0101", pt.GetType().FullName);
+                // The stand-in answers command 145 "not implemented"; the request is what counts.
+                Assert.ThrowsAny<Exception>(() => pt.LowTrimPoint = 0f);
+                Assert.Equal(145, standIn.LastCommand);
+                Assert.Equal(116, standIn.LastData[0]);
+                Assert.ThrowsAny<Exception>(() => pt.HighTrimPoint = 100f);
+                Assert.Equal(117, standIn.LastData[0]);
             });
         }
 

@@ -21,10 +21,10 @@ namespace BradaTia.FieldBus.HART.Device.DD {
                 return base.LowTrimPoint;
             }
             set {
-                byte lowCalPoint = 20;  // SetLowTrimmingPoint
+                byte lowCalPoint = 116;  // SetLowTrimmingPoint
                 byte[] cmdData = new byte[5];
-                // This revision uses selector 20 for the low point, not the 116 used by
-                // VDD_0011_1107; the payload is the selector then four float bytes.
+                // Selector 116 picks the low point, as in VDD_0011_1107; the payload is the
+                // selector then four float bytes.
                 cmdData[0] = lowCalPoint;
                 Array.Copy(Hart.FloatToBytes(value), 0, cmdData, 1, 4);
                 HartError error = this.SendCommand(HartCommand.Cmd145_SensorTrimAdjustment, cmdData);
@@ -38,9 +38,9 @@ namespace BradaTia.FieldBus.HART.Device.DD {
                 return base.HighTrimPoint;
             }
             set {
-                byte highCalpoint = 21;  // SetHighTrimmingPoint
+                byte highCalpoint = 117;  // SetHighTrimmingPoint
                 byte[] cmdData = new byte[5];
-                // Selector 21 picks the high point here, in place of 117.
+                // Selector 117 picks the high point.
                 cmdData[0] = highCalpoint;
                 Array.Copy(Hart.FloatToBytes(value), 0, cmdData, 1, 4);
                 HartError error = this.SendCommand(HartCommand.Cmd145_SensorTrimAdjustment, cmdData);
