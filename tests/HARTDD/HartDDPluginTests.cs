@@ -167,5 +167,19 @@ namespace VALDENOR.Tests {
             Assert.Equal(SensorClass.mV_V, DeviceWithReply("00003F", "VDD_003F_03", "Command214_ParseData", 214,
                 new byte[] { 64, 0, 0, 0, 0 }).SensorClassType01);
         }
+
+        [Fact]
+        public void StaticConfigReplyGivesTheSecondTwoWireOffset() {
+            // Command 170 reply: the two 2-wire offsets at 8 and 12, then the CJC type, value and unit.
+            byte[] reply = new byte[22];
+            Array.Copy(Hart.FloatToBytes(0.25f), 0, reply, 8, 4);
+            Array.Copy(Hart.FloatToBytes(1.5f), 0, reply, 12, 4);
+            reply[21] = 32;
+            foreach (string className in new[] { "VDD_002A_2A1F", "VDD_002A_2A13" }) {
+                HartTemperatureTransmitterDevice tt = DeviceWithReply("00002A", className, "Command170_ParseData", 170, reply);
+                Assert.Equal(0.25f, tt.Sensor2WireOffset01);
+                Assert.Equal(1.5f, tt.Sensor2WireOffset02);
+            }
+        }
     }
 }

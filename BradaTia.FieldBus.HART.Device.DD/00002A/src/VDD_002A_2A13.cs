@@ -100,9 +100,9 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
         /// <summary>
         /// Command 170 returns the whole static configuration. The fields are read at fixed
-        /// offsets: 1 second-sensor mode, 2 wiring, 3 sensor type, 8 offset of sensor 1, 16 CJC
-        /// type, 17 CJC fixed value, 21 CJC unit. The only length check is that the data is not
-        /// empty.
+        /// offsets: 1 second-sensor mode, 2 wiring, 3 sensor type, 8 offset of sensor 1, 12 offset
+        /// of sensor 2, 16 CJC type, 17 CJC fixed value, 21 CJC unit. The only length check is that
+        /// the data is not empty.
         /// </summary>
         private HartError Command170_ParseData(HartFrame rcvFrame)
         {
@@ -116,6 +116,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 _iSensor_Type_01.Status = HValueStatus.Good; 
                 _iSensor_2Wire_Offset_01.Value = Hart.BytesToFloat(rcvFrame.Data, 8);
                 _iSensor_2Wire_Offset_01.Status = HValueStatus.Good;
+                _iSensor_2Wire_Offset_02.Value = Hart.BytesToFloat(rcvFrame.Data, 12);
+                _iSensor_2Wire_Offset_02.Status = HValueStatus.Good;
 
                 _iCJC_Type_01.Value = rcvFrame.Data[16];
                 _iCJC_Type_01.Status = HValueStatus.Good;

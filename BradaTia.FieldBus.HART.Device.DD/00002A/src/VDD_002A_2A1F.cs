@@ -88,9 +88,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
         /// <summary>
         /// Command 170 reply layout, by data index: [1] sensor 2 type, [2] wires, [3] sensor 1
-        /// type, [8..11] 2-wire offset 1, [16] CJC type, [17..20] CJC fixed value, [21] CJC unit.
-        /// Offset 2 does not come from this reply. An empty reply leaves every cached value as it
-        /// was.
+        /// type, [8..11] 2-wire offset 1, [12..15] 2-wire offset 2, [16] CJC type, [17..20] CJC
+        /// fixed value, [21] CJC unit. An empty reply leaves every cached value as it was.
         /// </summary>
         private HartError Command170_ParseData(HartFrame rcvFrame)
         {
@@ -107,6 +106,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
 
                 _iSensor_2Wire_Offset_01.Value = Hart.BytesToFloat(rcvFrame.Data, 8);
                 _iSensor_2Wire_Offset_01.Status = HValueStatus.Good;
+                _iSensor_2Wire_Offset_02.Value = Hart.BytesToFloat(rcvFrame.Data, 12);
+                _iSensor_2Wire_Offset_02.Status = HValueStatus.Good;
 
                 _iCJC_Type_01.Value = rcvFrame.Data[16];
                 _iCJC_Type_01.Status = HValueStatus.Good;
