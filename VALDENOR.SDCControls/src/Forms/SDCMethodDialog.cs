@@ -320,6 +320,7 @@ namespace VALDENOR.SDCControls.Forms
                             default:
                                 break;
                         }
+                        this.ResumeLayout();
                         return;
                     }
                 }
