@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using SelreFen.OS.IPC;
 using VALDENOR.Core.Platform;
 using Tools.ScreenCheck;
+using VALDENOR.Core;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Helper;
 using Xunit;
@@ -89,6 +90,28 @@ namespace VALDENOR.Tests
             {
                 light.ReceiveSCPI("DOWN");
                 Assert.Equal(40, BackLight.GetBackLightPercent());
+            }
+        }
+
+        [Fact]
+        public void UsbMemoryTestThatCannotWriteItsFileReportsAFail()
+        {
+            // The drive is there, but its test file can't be opened for writing (a folder holds
+            // its name).
+            bool madeDrive = !Directory.Exists(FilePath.UDisk);
+            string file = FilePath.UDisk + "\\TUSB.txt";
+            Directory.CreateDirectory(file);
+            try
+            {
+                using (USBMemoryTestForm usb = new USBMemoryTestForm())
+                    typeof(USBMemoryTestForm).GetMethod("MemoryTest", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(usb, null);
+                Assert.Equal("USBMemory(Fail)", MainForm.Entity.Controls["btnUSBMenory"].Text);
+            }
+            finally
+            {
+                Directory.Delete(file);
+                if (madeDrive) Directory.Delete(FilePath.UDisk);
+                MainForm.Entity.Dispose();
             }
         }
 

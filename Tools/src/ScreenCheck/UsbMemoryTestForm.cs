@@ -126,20 +126,20 @@ namespace Tools.ScreenCheck
                 this._testResult = false;
             }
 
-            if (!File.Exists(file))
-            {
-                string dir = Path.GetDirectoryName(file);
-
-                if (dir.Length > 0) Directory.CreateDirectory(dir);
-                fs = new FileStream(file, FileMode.Create);
-            }
-            else
-            {
-                fs = new FileStream(file, fm);
-            }
-
             try
             {
+                if (!File.Exists(file))
+                {
+                    string dir = Path.GetDirectoryName(file);
+
+                    if (dir.Length > 0) Directory.CreateDirectory(dir);
+                    fs = new FileStream(file, FileMode.Create);
+                }
+                else
+                {
+                    fs = new FileStream(file, fm);
+                }
+
                 string mTest = "USBTEST";
                 var btest = System.Text.Encoding.ASCII.GetBytes(mTest);
                 fs.Write(btest, 0, btest.Length);
