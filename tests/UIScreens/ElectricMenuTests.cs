@@ -135,6 +135,22 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void StringUnitPickerPagesForwardWithItsRightArrowAndBackWithItsLeft()
+        {
+            using (ucStringUnitForm form = new ucStringUnitForm("mV"))
+            {
+                // Two pages of units (24 a page).
+                ucStringUnit picker = Field<ucStringUnit>(form, "Unit");
+                for (int i = 0; i < 30; i++) picker.Items.Add("U" + i);
+                picker.CalculateBtnSize();
+                Tap(Field<ucIconButton>(form, "btnPageUp"));    // the right arrow, on the right
+                Assert.Equal(1, picker.CurrentPageIndex);
+                Tap(Field<ucIconButton>(form, "btnPageDown"));  // the left arrow, on the left
+                Assert.Equal(0, picker.CurrentPageIndex);
+            }
+        }
+
+        [Fact]
         public void HartItemsOpenTheHartScreensAndTheServiceScreenReRangesTheDevice()
         {
             device.PollingAddress = 0;

@@ -55,7 +55,7 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
             this.btnPageDown.Size = new System.Drawing.Size(150, 500);
             this.btnPageDown.TabIndex = 4;
             this.btnPageDown.TransParent = false;
-            this.btnPageDown.Tapped += new System.EventHandler(this.btnPageUp_Tapped);
+            this.btnPageDown.Tapped += new System.EventHandler(this.btnPageDown_Tapped);
             // 
             // btnPageUp
             // 
@@ -64,7 +64,7 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
             this.btnPageUp.Size = new System.Drawing.Size(150, 500);
             this.btnPageUp.TabIndex = 5;
             this.btnPageUp.TransParent = false;
-            this.btnPageUp.Tapped += new System.EventHandler(this.btnPageDown_Tapped);
+            this.btnPageUp.Tapped += new System.EventHandler(this.btnPageUp_Tapped);
             // 
             // ucPageIndicator
             // 
@@ -161,8 +161,8 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
         }
 
         /// <summary>
-        /// Wired to the right-arrow button (btnPageUp) in InitializeComponent. It moves the picker
-        /// down a page.
+        /// Wired to the left-arrow button (btnPageDown) in InitializeComponent. It moves the picker
+        /// back a page.
         /// </summary>
         private void btnPageDown_Tapped(object sender, EventArgs e)
         {
@@ -173,8 +173,8 @@ namespace VALDENOR.UI.Base.SettingForms.Electric
         }
 
         /// <summary>
-        /// Wired to the left-arrow button (btnPageDown) in InitializeComponent. It moves the picker
-        /// up a page.
+        /// Wired to the right-arrow button (btnPageUp) in InitializeComponent. It moves the picker
+        /// forward a page.
         /// </summary>
         private void btnPageUp_Tapped(object sender, EventArgs e)
         {
