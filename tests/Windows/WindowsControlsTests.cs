@@ -285,6 +285,34 @@ namespace VALDENOR.Tests
             }
         }
 
+        [Fact]
+        public void TableRowsAddedAfterTheRowsWereClearedDrawTheirText()
+        {
+            // As a running test's table: its rows are cleared and new ones added, all with the
+            // table's one RowFont.
+            ucTable table = new ucTable();
+            table.Size = new Size(300, 60);
+            table.ColumnHeadHeight = 0;
+            table.BackColor = Color.Black;
+            table.AddColumn("A", 300);
+            table.AddRow(60, "1");
+            table.RemoveAllRows();
+            table.AddRow(60, "88.8");
+            table.SetCellText(0, 0, "88.8", Color.FromArgb(255, 0, 0));
+            using (Form form = Host(table))
+            using (Bitmap screen = new Bitmap(300, 60))
+            {
+                using (Graphics g = Graphics.FromImage(screen))
+                    typeof(ucTable).GetMethod("OnPaint", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(table, new object[] { new PaintEventArgs(g, table.ClientRectangle) });
+                int red = 0;
+                for (int y = 0; y < screen.Height; y++)
+                    for (int x = 0; x < screen.Width; x++)
+                        if (screen.GetPixel(x, y).ToArgb() == Color.FromArgb(255, 0, 0).ToArgb()) red++;
+                Assert.True(red > 20, "the new row's text in its colour");
+            }
+        }
+
         static void Press(ucKeypad keypad, int x, int y)
         {
             Mouse(keypad, "OnMouseDown", x, y);

@@ -158,26 +158,20 @@ namespace VALDENOR.Windows.Controls
             if (disposed) return;
             try
             {
-                // The Font is disposed only on the explicit Dispose path. The cell disposes the
-                // Font it was given, and the copy constructor passes the same Font object, so
-                // copies share it.
+                // The Font is given by the table (one for a row or a head, passed on by the copy
+                // constructor and SetText too), so other cells share it.
                 if (disposing)
                 {
-                    // The Image is only released, not disposed, so its owner must dispose it.
+                    // The Image and the Font are only released, not disposed, so their owner must
+                    // dispose them.
                     Image = null;
                     text = string.Empty;
-                    if (font != null)
-                    {
-                        font.Dispose();
-                        font = null;
-                    }
                 }
             }
             catch { }
             finally
             {
-                // The finally block marks the cell disposed and drops the Font even if
-                // font.Dispose throws.
+                // The finally block marks the cell disposed and drops the Font.
                 font = null;
                 disposed = true;
             }
