@@ -313,6 +313,20 @@ namespace VALDENOR.Tests
             }
         }
 
+        [Fact]
+        public void LabelOnArcPutsItsImageAtTheEdgeAskedFor()
+        {
+            using (ucLabelOnArc label = new ucLabelOnArc())
+            {
+                label.Size = new Size(200, 80);
+                label.Image = new Bitmap(20, 20);
+                label.InitImagePosition(5, VALDENOR.Windows.Helper.VerticalAlignment.Bottom);
+                Assert.Equal(new Rectangle(5, 60, 20, 20), label.ImageRect);
+                label.InitImagePosition(5, VALDENOR.Windows.Helper.VerticalAlignment.Top);
+                Assert.Equal(new Rectangle(5, 1, 20, 20), label.ImageRect);
+            }
+        }
+
         static void Press(ucKeypad keypad, int x, int y)
         {
             Mouse(keypad, "OnMouseDown", x, y);

@@ -132,7 +132,7 @@ namespace VALDENOR.Windows.Controls
             // Does nothing when there is no image or the image is taller than the control, so an
             // earlier ImageRect stays in place.
             if (this.Image == null || this.Image.Height > Height) return;
-            if (position == VerticalAlignment.Bottom)
+            if (position == VerticalAlignment.Top)
             {
                 imageRect = new Rectangle(x, 1, this.Image.Width, this.Image.Height);
             }
