@@ -1,8 +1,17 @@
 using VALDENOR.FieldBus.HART;
+using VALDENOR.FieldBus.HART.Device;
 using Xunit;
 
 namespace VALDENOR.Tests {
     public class HartFrameTests {
+        /// <summary>A common device whose replies are handed straight to its command parsers.</summary>
+        class RepliedDevice : HartCommonDevice {
+            public RepliedDevice() : base(null, new UniqueIdentifier(0, new byte[12])) { }
+            public void Reply(byte command, byte[] data) {
+                GetCommandParser(command)(new HartFrame(5, IdentifierInfo.UniqueAddress, command, data));
+            }
+        }
+
         static byte Xor(byte[] b, int from, int to) {
             byte x = 0;
             for (int i = from; i < to; i++) x ^= b[i];
@@ -46,6 +55,15 @@ namespace VALDENOR.Tests {
             byte[] reply = { 0xFF, 0xFF, 0x06, 0x80, 0x00, 0x02, 0x00, 0x00, 0x00 };
             reply[reply.Length - 1] = (byte)(Xor(reply, 2, reply.Length - 1) ^ 0x01);
             Assert.Null(HartFrame.Parse(reply, 0, reply.Length, poll));
+        }
+
+        [Fact]
+        public void Command40ReplySetsTheFixedCurrentFlagOnEntryAndClearsItOnExit() {
+            RepliedDevice device = new RepliedDevice();
+            device.Reply(40, Hart.FloatToBytes(4.0f));
+            Assert.Equal(1, device.iFixed_Current_Flag.Value);
+            device.Reply(40, Hart.FloatToBytes(0.0f));
+            Assert.Equal(0, device.iFixed_Current_Flag.Value);
         }
 
         [Fact]

@@ -90,9 +90,9 @@ namespace VALDENOR.FieldBus.HART.Device
             // Command 40 takes 0 as leaving fixed-current mode, so a zero echo clears the flag and
             // any other value sets it. Example: 4.0 sets the flag to 1, 0.0 sets it to 0.
             if (_iCurrent.Value == 0)
-                _iFixed_Current_Flag.Value = 1;
-            else
                 _iFixed_Current_Flag.Value = 0;
+            else
+                _iFixed_Current_Flag.Value = 1;
      
             _iFixed_Current_Flag.Status = HValueStatus.Good;
             return HartError.NoError;
