@@ -92,5 +92,18 @@ namespace VALDENOR.Tests
 
             Assert.Equal(-12.5, channel.ScaledVar.Value, 6);
         }
+
+        [Fact]
+        public void SwitchAndFormulaTransferFunctionsCompareByValue()
+        {
+            TXferFunction sw = new TSwitchXferFunction();
+            Assert.True(sw == sw);
+            Assert.True(sw == new TSwitchXferFunction());
+            Assert.False(sw != new TSwitchXferFunction());
+
+            TXferFunction formula = new TFormulaXferFunction { InputFormula = "x*2" };
+            Assert.True(formula == new TFormulaXferFunction { InputFormula = "X*2" });
+            Assert.True(formula != new TFormulaXferFunction { InputFormula = "x*3" });
+        }
     }
 }

@@ -72,7 +72,9 @@ namespace VALDENOR.Module.Functions
                 TStandardXferFunction temp2 = xfun2 as TStandardXferFunction;
                 return (temp1 == temp2);
             }
-            return false;
+            if (xfun1 is TFormulaXferFunction)
+                return (TFormulaXferFunction)xfun1 == (TFormulaXferFunction)xfun2;
+            return true;
         }
 
         public static bool operator !=(TXferFunction xfun1, TXferFunction xfun2)
@@ -89,7 +91,9 @@ namespace VALDENOR.Module.Functions
                 TStandardXferFunction temp2 = xfun2 as TStandardXferFunction;
                 return (temp1 != temp2);
             }
-            return true;
+            if (xfun1 is TFormulaXferFunction)
+                return (TFormulaXferFunction)xfun1 != (TFormulaXferFunction)xfun2;
+            return false;
         }
 		/// <summary>
 		/// 根据输入值获得标准输出
