@@ -2,8 +2,16 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Collections.Generic;
+using System.Xml;
 using SelreFen.Application.Core;
+using VALDENOR.FieldBus.HART;
+using VALDENOR.FieldBus.HART.Device;
+using VALDENOR.FieldBus.HARTDD;
+using VALDENOR.FieldBus.HARTDD.Parser.Common;
+using VALDENOR.FieldBus.HARTDD.Parser.Xml;
 using VALDENOR.Module.Common;
+using VALDENOR.Module.Electricity.HartHelper;
 using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Functions;
 using Xunit;
@@ -104,6 +112,36 @@ namespace VALDENOR.Tests
             TXferFunction formula = new TFormulaXferFunction { InputFormula = "x*2" };
             Assert.True(formula == new TFormulaXferFunction { InputFormula = "X*2" });
             Assert.True(formula != new TFormulaXferFunction { InputFormula = "x*3" });
+        }
+
+        [Fact]
+        public void PVUnitChoicesOfAnUnknownDeviceMapEachShownPlaceToItsUnit()
+        {
+            // Device type 0 is of no known category; its table lists a temperature unit before
+            // the pressure units, which are shown first.
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DEVICE><PARAMS><PARAM name='PVUnit' label='PV Unit' type='Unit'><ITEMS>" +
+                "<ITEM value='32' label='degC'/><ITEM value='7' label='bar'/><ITEM value='12' label='kPa'/>" +
+                "</ITEMS></PARAM></PARAMS></DEVICE>");
+            List<Param> parameters;
+            List<HARTCommand> commands;
+            HartMenu menu;
+            List<ResponseCode> codes;
+            Assert.True(XmlDevice.Parse(doc, HARTRev.REV_5, out parameters, out commands, out menu, out codes));
+            EnumParam pvUnit = (EnumParam)Param.Find(parameters, "PVUnit");
+            pvUnit.Value = 32;
+
+            List<string> choices;
+            Dictionary<int, uint> choicesList;
+            int selectedIndex;
+            HartUtils.GetHartPVUnitDisplayTables(new HartDDDevice(null, new UniqueIdentifier(0, new byte[12])), pvUnit,
+                out choices, out choicesList, out selectedIndex);
+
+            Assert.Equal(new[] { "bar", "kPa", "degC" }, choices);
+            Assert.Equal(7u, choicesList[0]);
+            Assert.Equal(12u, choicesList[1]);
+            Assert.Equal(32u, choicesList[2]);
+            Assert.Equal(2, selectedIndex);
         }
     }
 }

@@ -149,8 +149,9 @@ namespace VALDENOR.Module.Electricity.HartHelper
                                 unit = Unit.ParseText(unit_id.ToString());
 
                                 // For an unknown device category, units matching the default
-                                // category come first and the rest are appended after. Positions
-                                // from one shared counter keep the keys in choicesList unique.
+                                // category come first and the rest are appended after. The others
+                                // are keyed by their place among themselves and moved past the
+                                // matching units below.
                                 if (FieldBus.HART.Hart.DEFAULT_DEVICE_CATEGORY == HDeviceCategory.Pressure)
                                 {
                                     if (unit is PressureUnit)
@@ -158,14 +159,13 @@ namespace VALDENOR.Module.Electricity.HartHelper
                                         choiceStrings.Add(GetDDLabel(pvUnitParam.Tables[id]));
                                         choicesList.Add(i, id);
                                         if (id == pvUnitParam.Value) { selectedIndex = i; }
+                                        i++;
                                     }
                                     else
                                     {
                                         others.Add(GetDDLabel(pvUnitParam.Tables[id]));
-                                        othersList.Add(i, id);
-                                        if (id == pvUnitParam.Value) { selectedIndex = i; }
+                                        othersList.Add(others.Count - 1, id);
                                     }
-                                    i++;
                                 }
                                 else
                                 {
@@ -175,26 +175,26 @@ namespace VALDENOR.Module.Electricity.HartHelper
                                         choicesList.Add(i, id);
                                         if (id == pvUnitParam.Value)
                                             selectedIndex = i;
+                                        i++;
                                     }
                                     else
                                     {
                                         others.Add(GetDDLabel(pvUnitParam.Tables[id]));
-                                        othersList.Add(i, id);
-                                        if (id == pvUnitParam.Value)
-                                            selectedIndex = i;
+                                        othersList.Add(others.Count - 1, id);
                                     }
-                                    i++;
                                 }
 
                                 unit = null;
                                 unit_id = -1;
                             }
-                            // Because "others" are appended after the matching units, the list
-                            // positions line up with choicesList keys only when all matching units
-                            // precede the others in table order.
+                            // "others" are appended after the matching units, so their keys
+                            // and the selection among them move up by the matching count i.
                             choiceStrings.AddRange(others.ToArray());
                             foreach (var data in othersList.Keys)
-                                choicesList.Add(data, othersList[data]);
+                            {
+                                choicesList.Add(i + data, othersList[data]);
+                                if (othersList[data] == pvUnitParam.Value) { selectedIndex = i + data; }
+                            }
                             break;
                         }
                 }
