@@ -102,6 +102,21 @@ namespace VALDENOR.Tests {
         }
 
         [Fact]
+        public void TappedReadingIsKeptOnAPointBuiltWithOneOutput() {
+            // Three readings at 500 kPa, the point made from the untapped output alone; the tapped output of reading 1 follows.
+            TResultProcessPoint point = new TResultProcessPoint((TValue)500d, 0, ProcessDirection.UP, 0, 3, new TValue(500, 1), new TValue(500.2, 1));
+            point.RecordTappingProcessValuesForMultiReadings(1, new TValue(500, 1), new TValue(500.6, 1), true);
+            Assert.Equal(500.6, (double)point.OutputSecondProcessValue[1], 6);
+            Assert.Equal(500.6, (double)point.OutputSecondValue, 6);
+            Assert.Equal(0.4, (double)point.GetTappedDisplacement(), 6);
+
+            // A single reading takes the tapped output as is.
+            TResultProcessPoint single = new TResultProcessPoint((TValue)500d, 0, ProcessDirection.UP, 0, 1, new TValue(500, 1), new TValue(500.2, 1));
+            single.RecordTappingProcessValuesForMultiReadings(0, new TValue(500, 1), new TValue(500.5, 1), true);
+            Assert.Equal(500.5, (double)single.OutputSecondProcessValue[0], 6);
+        }
+
+        [Fact]
         public void MovingThroughTheTestPointsReportsNextAndPrevious() {
             TRunningPointList points = new TRunningPointList(new List<TPoint> { new TPoint(0, 1), new TPoint(50, 1) }, Stroke.NUp, 1, 0, 1, 0, 0, 100);
             List<RunningPointActionType> seen = new List<RunningPointActionType>();

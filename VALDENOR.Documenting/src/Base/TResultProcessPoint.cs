@@ -144,16 +144,15 @@ namespace VALDENOR.Documenting.Base
             if (outputValues.Length >= 2)
                 this.OutputSecondValue = outputValues[1];
             // Each reading gets one Undefined slot, and slot 0 then takes the values passed in.
-            // The second-channel list gets slots only when two outputs are given, so later indexed
-            // writes to it need that case.
+            // The second-channel list gets its slots too when only one output is given, so a
+            // later tapped reading has a slot to go to.
             if (ReadingCount >= 1)
             {
                 for (int i = 0; i < ReadingCount; i++)
                 {
                     InputProcessValue.Add(TValue.Undefined);
                     OutputProcessValue.Add(TValue.Undefined);
-                    if (outputValues.Length >= 2)
-                        OutputSecondProcessValue.Add(TValue.Undefined);
+                    OutputSecondProcessValue.Add(TValue.Undefined);
                 }
                 InputProcessValue[0] = InputValue;
                 OutputProcessValue[0] = OutputValue;
