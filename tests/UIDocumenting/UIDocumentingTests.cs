@@ -17,6 +17,8 @@ using VALDENOR.Documenting.Search;
 using VALDENOR.Module.Base;
 using VALDENOR.Module.Channels;
 using VALDENOR.Module.Common;
+using VALDENOR.Module.Electricity;
+using VALDENOR.Module.Electricity.Channels;
 using VALDENOR.Module.Pressure;
 using VALDENOR.Stubs.Module;
 using VALDENOR.UI.Components.PopupForms;
@@ -32,10 +34,12 @@ namespace VALDENOR.Tests
 {
     /// <summary>
     /// The documenting screens (055) under Xvfb: a calibration task run point by point, saved and
-    /// found again, and a creation the form refuses.
+    /// found again, a switch test stopped, and a creation the form refuses. The electric module,
+    /// which the switch test reads, opens the HART modem (COM2) as it starts; the HART loop puts
+    /// the field-device stand-in on its other end.
     /// </summary>
     [Collection("IPM")]
-    public class UIDocumentingTests
+    public class UIDocumentingTests : IClassFixture<HartLoop>
     {
         static T Field<T>(object owner, string name)
         {
@@ -172,6 +176,50 @@ namespace VALDENOR.Tests
                 List<DITTaskHeader> tasks = InstrumentTableManager.Search(Field<SearchCondition>(found, "_condition"), 0, 10);
                 Assert.Equal(task.ID, tasks[0].ID);
                 Assert.Equal(1, tasks[0].ResultCount);
+            }
+        }
+
+        [Fact]
+        public void StoppedSwitchTestShowsActionAndResetPointsAsTheLiveTable()
+        {
+            // A 0..600 kPa switch at 300 kPa whose action type is neither of the two edges.
+            TRange range = new TRange(1, 0, 600, PressureUnit.kPa);
+            TError error = new TError(ErrorDivideType.Percent, ErrorCalType.Output, new List<SegmentError> {
+                new SegmentError(ErrorType.RELATIVETOSPAN, new SegmentInfo((TValue)0d, (TValue)100d, new TextualUnit("%")), new SpanErrorTolerance(new TValue(0.5, 3)))
+            });
+            PressureSwitch sw = new PressureSwitch("Switch", "SW-1", "", "", "", "", CreationFlag.Local, range, error,
+                new TTestInfo(new TProcessTestSettings(1, Stroke.Oneway, 1, 1, 1, null)), Guid.Empty, 0,
+                new TaskFuzzySearchKey("Switch", "SW-1", "", "", ""), PressureType.Gauge, new TValue(300, 1),
+                SwitchSetActionType.Unknown, SwitchCategory.Normal, 0, 60);
+            sw.Settings = new InstrumentSettings();
+            TTask task = new TTask(sw);
+            // As RunInfoForm starts a switch: one contact point at the set point.
+            TRunningPointList list = new TRunningPointList(new TContactRunningPoint(sw.SetPoint, 0, ProcessDirection.UP, 0, false, range.LRV, range.URV, 5));
+            EMSwitchChannel channel = Electricity.MeasurementChannelDic[ChannelFunctionType.SWT] as EMSwitchChannel;
+            Assert.True(Electricity.Entity.LoadChannel(channel, channel.SwitchNormal));
+            TRunningInfo info = new TRunningInfo(null, task, list, IPM.Entity, channel);
+
+            using (SwitchTestForm form = new SwitchTestForm(info))
+            {
+                form.Show();
+                SwitchAction engage = new SwitchAction(SwitchStatus.Engage, 310.2, 1, PressureUnit.kPa);
+                SwitchAction disengage = new SwitchAction(SwitchStatus.Disengage, 290.4, 1, PressureUnit.kPa);
+                channel.TriggerSwitchStatusChanged(ref engage);
+                channel.TriggerSwitchStatusChanged(ref disengage);
+                Application.DoEvents();
+                ucTable live = Field<ucTable>(form, "_dataTable");
+                string liveAction = live.Rows[2][1].Text, liveReset = live.Rows[2][2].Text;
+                Assert.Equal("290.4", liveAction);
+                Assert.Equal("310.2", liveReset);
+
+                // Stop: the results take the place of the live table.
+                Tap(Field<ucIconButton>(form, "btnMenu"));
+                Assert.Equal(RunningState.Finished, info.RunningState);
+                ucTable results = null;
+                foreach (Control c in Field<Control>(form, "pnlResultData").Controls)
+                    if (c is ucTable) results = (ucTable)c;
+                Assert.Equal(liveAction, results.Rows[2][1].Text);
+                Assert.Equal(liveReset, results.Rows[2][2].Text);
             }
         }
 

@@ -307,15 +307,15 @@ namespace VALDENOR.UI.Documenting.Test
             {
                 for (int i = 0; i < runningResultPointCount; i++)
                 {
-                    // Only RiseMakeFallBreak puts disengage points in the action-point column.
-                    // Every other type puts engage points there.
+                    // As in the live table, only FallMakeRiseBreak puts engage points in the
+                    // action-point column. Every other type puts disengage points there.
                     TResultContactPoint point = it[i, SwitchStatus.Disengage];
                     if (point != null)
-                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Closed ? count : count + 1, point.ActionValue.ToString());
+                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Open ? count + 1 : count, point.ActionValue.ToString());
 
                     point = it[i, SwitchStatus.Engage];
                     if (point != null)
-                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Closed ? count + 1 : count, point.ActionValue.ToString());
+                        dataTable.SetCellText(beginRow + i, _switchActionType == SwitchSetActionType.Open ? count : count + 1, point.ActionValue.ToString());
                 }
             }
         }
