@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -19,11 +21,16 @@ using VALDENOR.Module.Channels;
 using VALDENOR.Module.Common;
 using VALDENOR.Module.Electricity;
 using VALDENOR.Module.Electricity.Channels;
+using VALDENOR.Module.Electricity.Hart;
+using VALDENOR.Module.Functions;
 using VALDENOR.Module.Pressure;
+using VALDENOR.Stubs.HART;
 using VALDENOR.Stubs.Module;
 using VALDENOR.UI.Components.PopupForms;
 using VALDENOR.UI.Documenting.Creation;
 using VALDENOR.UI.Documenting.Results;
+using VALDENOR.UI.Documenting.RunInfo;
+using VALDENOR.UI.HART;
 using VALDENOR.UI.Documenting.Search;
 using VALDENOR.UI.Documenting.Test;
 using VALDENOR.Windows.Controls;
@@ -41,6 +48,13 @@ namespace VALDENOR.Tests
     [Collection("IPM")]
     public class UIDocumentingTests : IClassFixture<HartLoop>
     {
+        private readonly HartFieldDeviceStandIn hart;
+
+        public UIDocumentingTests(HartLoop loop)
+        {
+            hart = loop.Device;
+        }
+
         static T Field<T>(object owner, string name)
         {
             for (Type t = owner.GetType(); t != null; t = t.BaseType)
@@ -221,6 +235,81 @@ namespace VALDENOR.Tests
                 Assert.Equal(liveAction, results.Rows[2][1].Text);
                 Assert.Equal(liveReset, results.Rows[2][2].Text);
             }
+        }
+
+        /// <summary>
+        /// As OK on the run screen of a HART transmitter (0..500 kPa, as the stand-in is ranged)
+        /// goes while no device is connected: the HART channel is loaded, the user agrees to search,
+        /// picks the device found and connects it without a description. silent: the device stops
+        /// answering once picked. Returns what the HART setup gave, or null while it still runs
+        /// after waitMs.
+        /// </summary>
+        bool? ConfigHartAfterPicking(bool silent, int waitMs)
+        {
+            VALDENOR.Resources.StringsManager.SetCurrentLanguage("en-US");
+            GlobalPopupManager.Start();
+            Assert.True(GlobalPopupManager.InitializedEvent.WaitOne(5000, false));
+            hart.PollingAddress = 0;
+            hart.Silent = false;
+            TRange range = new TRange(1, 0, 500, PressureUnit.kPa);
+            PressureTransmitter pt = new PressureTransmitter("PT " + silent, "HT-1", "", "", "", "", CreationFlag.Local, range, range,
+                new TStandardXferFunction(XferFunType.Linear, range, range),
+                new TError(ErrorDivideType.Value, ErrorCalType.Output, new List<SegmentError> {
+                    new SegmentError(ErrorType.RELATIVETOSPAN, new SegmentInfo((TValue)0d, (TValue)500d, range.Unit), new SpanErrorTolerance(new TValue(0.5, 3))) }),
+                null, Guid.Empty, 0, new TaskFuzzySearchKey("PT", "HT-1", "", "", ""), PressureType.Gauge, TransmitterType.HART, HARTProcessType.None);
+            pt.Settings = new InstrumentSettings();
+            Assert.True(Electricity.Entity.LoadChannel(Electricity.MeasurementChannelDic[ChannelFunctionType.Voltage]));
+            Assert.True(Electricity.Entity.LoadChannel(Electricity.MeasurementChannelDic[ChannelFunctionType.HartPv]));
+            Assert.False(HartService.Entity.IsHartConnected);
+
+            RunInfoForm form = new RunInfoForm(new TTask(pt));
+            bool? configured = null;
+            Thread run = new Thread(() => configured = (bool)typeof(RunInfoForm).GetMethod("ConfigHART", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null));
+            run.IsBackground = true;
+            run.Start();
+
+            IMessagePopup ask = OpenPopup();
+            Assert.Equal(VALDENOR.Resources.StringsManager.GetString("AskToConnectHART"), Field<string>(ask, "_message"));
+            ask.Invoke((MethodInvoker)delegate { Tap(Field<ucIconButton>(ask, "btnOK")); });
+
+            PollingForm polling = null;
+            for (int i = 0; i < 250 && polling == null; i++)
+            {
+                foreach (Form open in new ArrayList(Application.OpenForms))
+                    if (open is PollingForm && open.Visible) polling = (PollingForm)open;
+                Thread.Sleep(20);
+            }
+            Assert.NotNull(polling);
+            polling.Invoke((MethodInvoker)delegate
+            {
+                polling.GetType().GetMethod("btnHARTType_Tapped", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(polling, new object[] { Field<ucButton>(polling, "btnIPIR"), EventArgs.Empty });
+            });
+            IList found = Field<IList>(polling, "_items");
+            for (int i = 0; i < 250 && found.Count == 0; i++) Thread.Sleep(20);
+            Assert.Equal(1, found.Count);
+            object row = typeof(LBItem).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)[0]
+                .Invoke(new object[] { null, 0, Rectangle.Empty, found[0], null, null, null });
+            polling.BeginInvoke((MethodInvoker)delegate
+            {
+                polling.GetType().GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(polling, new object[] { row });
+            });
+            // No description covers the stand-in: connect with the standard one.
+            IMessagePopup noDD = OpenPopup();
+            Assert.Equal(VALDENOR.Resources.StringsManager.GetString("HART_DDNotFound").Replace("*", "\r\n"), Field<string>(noDD, "_message"));
+            hart.Silent = silent;
+            noDD.Invoke((MethodInvoker)delegate { Tap(Field<ucIconButton>(noDD, "btnOK")); });
+
+            bool ended = run.Join(waitMs);
+            hart.Silent = false;
+            return ended ? configured : null;
+        }
+
+        [Fact]
+        public void HartTransmitterRunGoesOnOnceThePickedDeviceAnswers()
+        {
+            Assert.True(ConfigHartAfterPicking(false, 20000));
+            Assert.True(HartService.Entity.IsHartConnected);
         }
 
         [Fact]

@@ -770,7 +770,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
                     // still signals the event.
                     HartService.Entity.OnHartDeviceConnected += new OnDeviceConnectedEventHandler(Entity_OnHartDeviceConnected);
                     PollingForm pf = new PollingForm();
-                    if (pf.ShowDialog() != DialogResult.Yes)
+                    if (pf.ShowDialog() != DialogResult.OK)
                     {
                         pf.Dispose();
                         return false;
