@@ -313,6 +313,14 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void HartTransmitterRunIsRefusedWhenThePickedDeviceNeverAnswers()
+        {
+            // The screen waits for the device as long as the quick test does (10 s), then gives up.
+            Assert.False(ConfigHartAfterPicking(true, 20000));
+            Assert.False(HartService.Entity.IsHartConnected);
+        }
+
+        [Fact]
         public void CreationWithAnEmptyNameIsRefused()
         {
             GlobalPopupManager.Start();

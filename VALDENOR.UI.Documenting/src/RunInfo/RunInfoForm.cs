@@ -758,7 +758,7 @@ namespace VALDENOR.UI.Documenting.RunInfo
         /// <summary>
         /// Makes sure a HART device is connected, offers to align its unit, range and transfer
         /// function with the instrument, then selects the value to process. Returns false if the
-        /// user declines any step or a write fails.
+        /// user declines any step, no device connects or a write fails.
         /// </summary>
         bool ConfigHART()
         {
@@ -784,14 +784,20 @@ namespace VALDENOR.UI.Documenting.RunInfo
                 HartService.Entity.StartToReadHart(false);
 
                 Guid popupID = GlobalPopupManager.ShowSplashingPopup(StringsManager.GetString(StringKey.HARTConnectting), "HART");
-                // Waits without a time limit until the handler reports a connected device. The
-                // splash popup stays up until then.
-                _hartConnectedEvent.WaitOne();
+                // Waits at most 10 000 ms, as the quick test does, for the handler to report a
+                // connected device. The splash popup stays up until then.
+                bool connected = _hartConnectedEvent.WaitOne(10000, false);
                 GlobalPopupManager.CloseSplashingPopup(popupID);
 
                 // Removing a new delegate works because delegates compare equal by target and
                 // method.
                 HartService.Entity.OnHartDeviceConnected -= new OnDeviceConnectedEventHandler(Entity_OnHartDeviceConnected);
+                // A device that never connects aborts the run, with the HART path's error sound.
+                if (!connected)
+                {
+                    Sound.Error();
+                    return false;
+                }
             }
             System.Threading.Thread.Sleep(200);
             float lrv;
