@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using VALDENOR.Core.Settings;
 using VALDENOR.Core.Settings.Configs;
 using VALDENOR.RemoteUpdater;
 using VALDENOR.Stubs.UpdateServer;
@@ -18,6 +19,12 @@ namespace VALDENOR.Tests
     /// </summary>
     public class RemoteUpdateOverWifiTests
     {
+        /// <summary>Each case starts as a device that keeps no package: its last check found the version it runs.</summary>
+        public RemoteUpdateOverWifiTests()
+        {
+            Updater.Entity.DownloadState = Updater.Entity.CheckVersion(new UpdateInfo { VersionCode = VALDENORHost.AppVersion.ToString() });
+        }
+
         /// <summary>Serves the package from an update server stand-in the profile points at, and joins Lab-AP.</summary>
         internal static void OfferOverWifi(WifiModuleOnCom1 wifi, string fileName, byte[] package)
         {
@@ -51,6 +58,25 @@ namespace VALDENOR.Tests
                 for (int i = 0; i < 300 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
                 Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
                 Assert.Equal(package, File.ReadAllBytes(Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate"));
+            }
+        }
+
+        [Fact]
+        public void ADownloadWhoseHashDoesNotMatchIsFetchedAgainFromTheStart()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                byte[] package = new byte[2500];
+                new Random(9).NextBytes(package);
+                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(Updater.Entity.RequestRemotePackInfo());
+                // The first kilobyte was received damaged before the download was paused.
+                string packPath = Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate";
+                File.WriteAllBytes(packPath, new byte[1024]);
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 300 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
+                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                Assert.Equal(package, File.ReadAllBytes(packPath));
             }
         }
     }
