@@ -79,5 +79,20 @@ namespace VALDENOR.Tests
                 Assert.Equal(package, File.ReadAllBytes(packPath));
             }
         }
+
+        [Fact]
+        public void AutoCheckThatFindsTheRunningVersionStartsNoDownload()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                // An earlier check left a newer version waiting; the server now offers the version the device runs.
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(new UpdateInfo { VersionCode = "99.0.0", HashCode = "", Size = 100 });
+                OfferOverWifi(wifi, "VALDENOR_" + VALDENORHost.AppVersion + ".pgcupdate", new byte[100]);
+                Updater.Entity.StartAutoCheck();
+                for (int i = 0; i < 300 && Updater.Entity.DownloadState == RemoteDownloadState.WaitingToStart; i++) Thread.Sleep(100);
+                Updater.Entity.StopAutoCheck();
+                Assert.Equal(RemoteDownloadState.IsTheLatestVersion, Updater.Entity.DownloadState);
+            }
+        }
     }
 }
