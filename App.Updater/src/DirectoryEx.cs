@@ -17,8 +17,8 @@ namespace App.Updater
                     Copy(fileSystemEntry, destPath + Path.GetFileName(fileSystemEntry));
                 else
                 {
-                    // Any failure on one file is swallowed and the copy goes on with the next
-                    // entry.
+                    // A file that cannot be copied ends the copy with its exception, so the
+                    // caller does not take a partial copy for a completed one.
                     try
                     {
                         FileInfo file = new FileInfo(destPath + Path.GetFileName(fileSystemEntry));
@@ -28,8 +28,11 @@ namespace App.Updater
                         File.Copy(fileSystemEntry, destPath + Path.GetFileName(fileSystemEntry), true);
                          
                     }
-                    catch
-                    { }
+                    catch (System.Exception ex)
+                    {
+                        Log.WriteLine("Program", "Copy File Exception:" + ex.Message);
+                        throw;
+                    }
                 }
             }
         }

@@ -66,11 +66,20 @@ namespace App.Updater
 
                     Log.WriteLine("Program", "Copy Files.");
 
-                    DirectoryEx.Copy(string.Format(@"{0}\{1}", servicePath, FilePathHelper.ServiceApp), targetApplicationStartup);
+                    try
+                    {
+                        DirectoryEx.Copy(string.Format(@"{0}\{1}", servicePath, FilePathHelper.ServiceApp), targetApplicationStartup);
 
-                    updateResult = UpdateResult.Success;
+                        updateResult = UpdateResult.Success;
 
-                    Log.WriteLine("Program", "Uppdate Application Commpleted.");
+                        Log.WriteLine("Program", "Uppdate Application Commpleted.");
+                    }
+                    catch (Exception)
+                    {
+                        // A file of the application could not be copied: the update is reported
+                        // failed and the device boots on from the slot it has.
+                        updateResult = UpdateResult.Fail;
+                    }
 
 
                 }
@@ -312,9 +321,16 @@ namespace App.Updater
 
                     Log.WriteLine("Program", "Copy Files.");
 
-                    DirectoryEx.Copy(string.Format(@"{0}\{1}", servicePath, FilePathHelper.LogoPath), FilePathHelper.FlashDisk);
+                    try
+                    {
+                        DirectoryEx.Copy(string.Format(@"{0}\{1}", servicePath, FilePathHelper.LogoPath), FilePathHelper.FlashDisk);
 
-                    Log.WriteLine("Program", "Uppdate Logo Commpleted.");
+                        Log.WriteLine("Program", "Uppdate Logo Commpleted.");
+                    }
+                    catch (Exception)
+                    {
+                        // The old logo stays; the rest of the update goes on.
+                    }
 
 
                 }

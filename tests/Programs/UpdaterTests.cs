@@ -73,6 +73,37 @@ namespace VALDENOR.Tests
             Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void AnApplicationFileThatCannotBeCopiedFailsTheUpdate()
+        {
+            string root;
+            string dir = LayOutPackage(out root);
+            Directory.CreateDirectory(Path.Combine(root, "boot_b"));
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                // The application in the backup slot is locked while the updater runs, so its copy fails.
+                using (new FileStream(Path.Combine(root, "boot_b", "VALDENOR.exe"), FileMode.Create, FileAccess.ReadWrite, FileShare.None))
+                {
+                    MethodInfo main = typeof(global::App.Updater.UpdateEntity).Assembly.GetType("App.Updater.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+                    Thread updater = new Thread(() => main.Invoke(null, new object[] { new[] { "ServicePath=pkg;RootPath=FlashDisk\\VALDENOR;ShowResult=False;NeedComfirm=False" } }));
+                    updater.IsBackground = true;
+                    updater.Start();
+                    Assert.True(updater.Join(60000));
+                }
+                // Not reported done: the device boots on from the slot it has.
+                JArray slots = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(root, "boot.data")))["slots"];
+                Assert.Equal("True", (string)slots[0]["active"]);
+                Assert.Equal("False", (string)slots[1]["active"]);
+                Directory.Delete(dir, true);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = cwd;
+            }
+        }
+
         static T OpenForm<T>() where T : Form
         {
             for (int i = 0; i < 500; i++)
