@@ -81,6 +81,26 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void ACheckDuringADownloadLetsItFinish()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                byte[] package = new byte[400000];
+                new Random(11).NextBytes(package);
+                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
+                UpdateInfo offer = Updater.Entity.RequestRemotePackInfo();
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(offer);
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 100 && Updater.Entity.DownloadedPercent == 0f; i++) Thread.Sleep(100);
+                // The hourly check of the same offer finds the package still being fetched.
+                Assert.Equal(RemoteDownloadState.WaitingToStart, Updater.Entity.CheckVersion(offer));
+                for (int i = 0; i < 600 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
+                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                Assert.Equal(package, File.ReadAllBytes(Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate"));
+            }
+        }
+
+        [Fact]
         public void AutoCheckThatFindsTheRunningVersionStartsNoDownload()
         {
             using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
