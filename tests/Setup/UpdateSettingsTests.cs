@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,12 +41,15 @@ namespace VALDENOR.Tests
                     Assert.Equal("V 99.2.0", version.HeadText);
 
                     Tap(version.Controls.OfType<ucIconButton>().Single());
-                    for (int i = 0; i < 300 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++)
+                    ucProgressBar progress = version.Controls.OfType<ucProgressBar>().Single();
+                    // The bar turns to the finished download's colour when the row shows the package as downloaded.
+                    for (int i = 0; i < 300 && progress.TextColor != Color.FromArgb(0xB4, 0xE6, 0x1E); i++)
                     {
                         Application.DoEvents();
                         Thread.Sleep(100);
                     }
                     Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                    Assert.Equal(Color.FromArgb(0xB4, 0xE6, 0x1E), progress.TextColor);
                 }
                 // The downloaded package stays for the next start; the other tests' checks start without it.
                 Directory.Delete(Updater.Entity.DownloadFileFolderPath, true);
