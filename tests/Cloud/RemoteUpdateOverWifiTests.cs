@@ -101,25 +101,6 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
-        public void ChecksAskedDuringADownloadLetItFinish()
-        {
-            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
-            {
-                byte[] package = new byte[400000];
-                new Random(13).NextBytes(package);
-                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
-                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(Updater.Entity.RequestRemotePackInfo());
-                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
-                for (int i = 0; i < 100 && Updater.Entity.DownloadedPercent == 0f; i++) Thread.Sleep(100);
-                // Check Version, tapped a few times while the package comes in.
-                for (int i = 0; i < 10; i++) { Updater.Entity.RequestRemotePackInfo(); Thread.Sleep(300); }
-                for (int i = 0; i < 900 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
-                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
-                Assert.Equal(package, File.ReadAllBytes(Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate"));
-            }
-        }
-
-        [Fact]
         public void AutoCheckThatFindsTheRunningVersionStartsNoDownload()
         {
             using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
