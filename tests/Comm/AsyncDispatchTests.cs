@@ -15,6 +15,8 @@ namespace VALDENOR.Tests {
             private readonly List<byte> inbox = new List<byte>();
             private readonly object locker = new object();
             public Func<string, string[]> Device;
+            /// <summary>Most bytes one Read hands out, though Available reports all that wait.</summary>
+            public int ReadLimit = int.MaxValue;
             public event DataReceivedEventHandler OnDataReceived;
             public object Locker { get { return locker; } }
             public bool IsOpen { get { return true; } }
@@ -28,7 +30,7 @@ namespace VALDENOR.Tests {
             public int Read(byte[] buffer, int size) { return Read(buffer, 0, size); }
             public int Read(byte[] buffer, int offset, int size) {
                 lock (inbox) {
-                    int n = Math.Min(size, inbox.Count);
+                    int n = Math.Min(Math.Min(size, ReadLimit), inbox.Count);
                     inbox.CopyTo(0, buffer, offset, n);
                     inbox.RemoveRange(0, n);
                     return n;
@@ -43,7 +45,7 @@ namespace VALDENOR.Tests {
                     foreach (string piece in pieces) {
                         Thread.Sleep(30);
                         lock (inbox) inbox.AddRange(Bytes.GetBytes(piece));
-                        OnDataReceived(this);
+                        while (Available > 0) OnDataReceived(this);
                     }
                 });
             }
@@ -80,6 +82,19 @@ namespace VALDENOR.Tests {
             Assert.Equal(iCppiV2TelegramStatus.OK, got.Status);
             Assert.Equal(new byte[] { 1, 2, 3 }, got.Block);
             Assert.Equal(0x40, dispatcher.ReadLastBurstData().Code);
+        }
+
+        [Fact]
+        public void CppiReplyReadInPiecesSmallerThanWhatWaitsIsFound() {
+            string reply = Encoding.GetEncoding(28591).GetString(new iCppiV2Telegram(0x02, 0x11, new byte[] { 1, 2, 3 }).Telegram);
+            AnsweringLink link = new AnsweringLink { ReadLimit = 4 };
+            link.Device = sent => new[] { reply };
+            AsyncICppiV2Dispatcher dispatcher = new AsyncICppiV2Dispatcher(link, 0x40);
+
+            iCppiV2Telegram got = dispatcher.Execute(new iCppiV2Telegram(0x02, 0x11), new iCppiV2Policy(1000)) as iCppiV2Telegram;
+
+            Assert.Equal(iCppiV2TelegramStatus.OK, got.Status);
+            Assert.Equal(new byte[] { 1, 2, 3 }, got.Block);
         }
     }
 }

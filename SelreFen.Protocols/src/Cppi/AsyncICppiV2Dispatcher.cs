@@ -125,7 +125,7 @@ namespace SelreFen.Protocols.Cppi
                         _RcvList.Clear();
                         currentCount = 0;
                     }
-                    _RcvList.AddRange(rcv);
+                    _RcvList.AddRange(new ArraySegment<byte>(rcv, 0, count));
 
                     int startIndex = 0;
                     int clearIndex = 0;
