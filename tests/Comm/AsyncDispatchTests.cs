@@ -96,5 +96,17 @@ namespace VALDENOR.Tests {
             Assert.Equal(iCppiV2TelegramStatus.OK, got.Status);
             Assert.Equal(new byte[] { 1, 2, 3 }, got.Block);
         }
+
+        [Fact]
+        public void AsciiReplyReadInPiecesSmallerThanWhatWaitsIsFound() {
+            AnsweringLink link = new AnsweringLink { ReadLimit = 4 };
+            link.Device = sent => new[] { "001:F:MEAS?:12.5\0" };
+            AsyncAsciiDispatcher dispatcher = new AsyncAsciiDispatcher(link);
+
+            AsciiResponse reply = dispatcher.Execute(new AsciiCommand(1, "MEAS?"), new AsciiPolicy(2000)) as AsciiResponse;
+
+            Assert.NotNull(reply);
+            Assert.Equal("12.5", reply.Data);
+        }
     }
 }

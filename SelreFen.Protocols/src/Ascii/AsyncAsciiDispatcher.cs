@@ -273,7 +273,7 @@ namespace SelreFen.Protocols.Ascii
                     lastIndex = 0;
                 }
 
-                _RcvList.AddRange(buf);
+                _RcvList.AddRange(new ArraySegment<byte>(buf, 0, rcvCount));
 
                 int start = 0;
                 int rcvDataCount = 0;
