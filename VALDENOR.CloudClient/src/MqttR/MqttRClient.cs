@@ -221,14 +221,16 @@ namespace VALDENOR.CloudClient.MqttR
                         var supportedResultTypes = new Type[] { typeof(string), typeof(T) };
                         try
                         {
-                            var values = Serializer.Deserialize(e.Message, supportedResultTypes);
+                            var values = Serializer.Deserialize(e.Message, new Type[] { typeof(string) });
                             topic = new TopicParser(e.Topic);
                             // Every caller shares RPCReceviedEvent, so replies meant for other
-                            // requests are ignored here.
+                            // requests, whose results may be of other types, are ignored here
+                            // before the result is read.
                             if (values[0].ToString() == requestUID)
                             {
                                 try
                                 {
+                                    values = Serializer.Deserialize(e.Message, supportedResultTypes);
                                     if (topic.Status == StatusCode.OK)
                                     {
                                         ret = (T)values[1];
