@@ -181,5 +181,14 @@ namespace VALDENOR.Tests {
                 Assert.Equal(1.5f, tt.Sensor2WireOffset02);
             }
         }
+
+        [Fact]
+        public void ThreeWiresForAThermocoupleSensor2AreNotWritten() {
+            // Command 190 reply for sensor 2 (channel 1): a type K thermocouple on 2 wires; sensor 1 is not read.
+            HartTemperatureTransmitterDevice tt = DeviceWithReply("00001A", "VDD_001A_0B", "Command190_ParseData", 190,
+                new byte[] { 0x01, 0x89, 0x02 });
+            tt.Wires02 = 3;
+            Assert.Equal(2, tt.Wires02);
+        }
     }
 }

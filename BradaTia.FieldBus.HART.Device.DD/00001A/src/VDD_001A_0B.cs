@@ -1098,10 +1098,10 @@ namespace BradaTia.FieldBus.HART.Device.DD
                 return _iWire_02.Value;
             }
 
-            // This check tests sensor 1's class (SensorClassType01), not sensor 2's.
+            // Same limit as sensor 1, checked against sensor 2's own class.
             set
             {
-                if ((2 < value) && ((SensorClass.Thermocouple == SensorClassType01) || (SensorClass.Voltage == SensorClassType01)))
+                if ((2 < value) && ((SensorClass.Thermocouple == SensorClassType02) || (SensorClass.Voltage == SensorClassType02)))
                     return;
                 HartError result = WriteSensorTypeAndWires(2, _iSensor_Type_02.Value, value);
                 ManagerPropertyHartError("Wires02", result, true);
