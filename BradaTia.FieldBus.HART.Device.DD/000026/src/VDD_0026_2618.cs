@@ -1816,8 +1816,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                     case 5:
                         tempTransferSensor = RTD.Ni120_672;
                         break;
-                    // Code 6 (Cu 10) maps to the 427 curve, and both code 2 and code 16 map to
-                    // Pt100_3916.
+                    // Code 6 (Cu 10) maps to the 427 curve.
                     case 6:
                         tempTransferSensor = RTD.Cu10_427;
                         break;
@@ -1831,7 +1830,7 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         tempTransferSensor = RTD.Cu100_428;
                         break;
                     case 16:
-                        tempTransferSensor = RTD.Pt100_3916;
+                        tempTransferSensor = RTD.Pt200_3916;
                         break;
                     case 0x81:
                         tempTransferSensor = TC.B;

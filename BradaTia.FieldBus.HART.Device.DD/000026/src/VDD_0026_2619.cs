@@ -1680,9 +1680,8 @@ namespace BradaTia.FieldBus.HART.Device.DD
                         break;
                     case 0x0F:
                         break;
-                    // Code 0x10 is listed as PT200 a=3916 but maps to the Pt100 3916 curve.
                     case 0x10:
-                        sensor = RTD.Pt100_3916;
+                        sensor = RTD.Pt200_3916;
                         break;
                     //TC
                     case 0x81:

@@ -12,6 +12,7 @@ namespace SelreFen.Formulae.Temperature.RTDS {
         public static readonly RTD Pt500_385 = new RTD();
         public static readonly RTD Pt1000_385 = new RTD();
         public static readonly RTD Pt100_3916 = new RTD();
+        public static readonly RTD Pt200_3916 = new RTD();
         public static readonly RTD Pt100_3910 = new RTD();
         public static readonly RTD Ni100_617 = new RTD();
         public static readonly RTD Ni100_618 = new RTD();
