@@ -115,6 +115,14 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void StandardTransferFunctionsCompareByTheirEnds()
+        {
+            TXferFunction linear = new TStandardXferFunction(XferFunType.Linear, new TRange(3, 4, 20, ElectricUnit.mA), new TRange(2, 0, 100, PressureUnit.kPa));
+            Assert.True(linear == new TStandardXferFunction(XferFunType.Linear, new TRange(3, 4, 20, ElectricUnit.mA), new TRange(2, 0, 100, PressureUnit.kPa)));
+            Assert.True(linear != new TStandardXferFunction(XferFunType.Linear, new TRange(3, 4, 20, ElectricUnit.mA), new TRange(2, 0, 200, PressureUnit.kPa)));
+        }
+
+        [Fact]
         public void PVUnitChoicesOfAnUnknownDeviceMapEachShownPlaceToItsUnit()
         {
             // Device type 0 is of no known category; its table lists a temperature unit before

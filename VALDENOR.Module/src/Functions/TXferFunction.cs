@@ -64,13 +64,14 @@ namespace VALDENOR.Module.Functions
             if (xfun1.FunType != xfun2.FunType)
                 return false;
 
-            // The casts make the compiler pick TStandardXferFunction's own operator, since
-            // operator overloads are chosen by static type.
+            // TStandardXferFunction has no operator of its own, so its ends and units are
+            // compared here; temp1 == temp2 would call this operator again without end.
             if (xfun1 is TStandardXferFunction && xfun2 is TStandardXferFunction)
             {
                 TStandardXferFunction temp1 = xfun1 as TStandardXferFunction;
                 TStandardXferFunction temp2 = xfun2 as TStandardXferFunction;
-                return (temp1 == temp2);
+                return temp1.InputLrv == temp2.InputLrv && temp1.InputUrv == temp2.InputUrv && object.Equals(temp1.InputUnit, temp2.InputUnit)
+                    && temp1.OutputLrv == temp2.OutputLrv && temp1.OutputUrv == temp2.OutputUrv && object.Equals(temp1.OutputUnit, temp2.OutputUnit);
             }
             if (xfun1 is TFormulaXferFunction)
                 return (TFormulaXferFunction)xfun1 == (TFormulaXferFunction)xfun2;
@@ -89,7 +90,7 @@ namespace VALDENOR.Module.Functions
             {
                 TStandardXferFunction temp1 = xfun1 as TStandardXferFunction;
                 TStandardXferFunction temp2 = xfun2 as TStandardXferFunction;
-                return (temp1 != temp2);
+                return !(temp1 == temp2);
             }
             if (xfun1 is TFormulaXferFunction)
                 return (TFormulaXferFunction)xfun1 != (TFormulaXferFunction)xfun2;
