@@ -303,7 +303,7 @@ namespace SDCModule
             isDisableAutoRefresh = false;
             isDisposed = false;
 
-            // The delegates are kept in fields so they can be pinned and their pointers handed to
+            // The delegates are kept in fields so handles can hold them and their pointers be handed to
             // the native library. A delegate created inline at the call would have nothing keeping
             // it alive.
             NotifyUIDeviceStatusUpdateExtendTabAsyncEvent = NotifyUIDeviceStatusUpdateExtendTabAsync;
@@ -1149,10 +1149,10 @@ namespace SDCModule
                 && CommunicationSupport.SendCommandSyncEvent != null
                 && CommunicationSupport.SendCommandSyncEvent.GetInvocationList().Length == 1)
             {
-                // The pinned handle keeps the delegate from being collected while the native
+                // The handle keeps the delegate from being collected while the native
                 // library holds its function pointer. It goes in the once list because this
                 // delegate is registered again on every start, not only on first registration.
-                delegateOnceGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.SendCommandSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateOnceGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.SendCommandSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 // Only one native function pointer is registered per callback, so a multicast
                 // delegate is rejected by the invocation-count check above. Combining several host
                 // handlers into one delegate makes this registration fail.
@@ -1164,7 +1164,7 @@ namespace SDCModule
             }
             if (SDCModuleOperatingInfo != null && SDCModuleOperatingInfo.GetInvocationList().Length == 1)
             {
-                delegateOnceGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(SDCModuleOperatingInfo, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateOnceGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(SDCModuleOperatingInfo, System.Runtime.InteropServices.GCHandleType.Normal));
                 result &= RegisterSDCModuleOperatingInfoEventHandler(SDCModuleOperatingInfo);
             }
             return result;
@@ -1186,16 +1186,16 @@ namespace SDCModule
             {
                 // The handle is allocated before the native call, so it is also kept, and freed at
                 // close, when the registration returns false.
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(IsAppCommunicationEnabledSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(IsAppCommunicationEnabledSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterIsAppCommunicationEnabledSyncEventHandler(IsAppCommunicationEnabledSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(DisableAppCommunicationRequestSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(DisableAppCommunicationRequestSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterDisableAppCommunicationRequestSyncEventHandler(DisableAppCommunicationRequestSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(EnableAppCommunicationRequestSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(EnableAppCommunicationRequestSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterEnableAppCommunicationRequestSyncEventHandler(EnableAppCommunicationRequestSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(SystemSleepEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(SystemSleepEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterSystemSleepEventHandler(SystemSleepEvent);
             }
             else
@@ -1209,7 +1209,7 @@ namespace SDCModule
                 // absent.
                 if (NotifyUIUpdateAsyncEvent != null && NotifyUIUpdateAsyncEvent.GetInvocationList().Length == 1)
                 {
-                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(NotifyUIUpdateAsyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(NotifyUIUpdateAsyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                     result = result & RegisterNotifyUIUpdateAsyncEventHandler(NotifyUIUpdateAsyncEvent);
                 }
                 else
@@ -1219,17 +1219,17 @@ namespace SDCModule
                 }
                 if (NotifyUIDeviceStatusUpdateExtendTabAsyncEvent != null && NotifyUIDeviceStatusUpdateExtendTabAsyncEvent.GetInvocationList().Length == 1)
                 {
-                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(NotifyUIDeviceStatusUpdateExtendTabAsyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(NotifyUIDeviceStatusUpdateExtendTabAsyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                     result = result & RegisterNotifyUIDeviceStatusUpdateExtendTabAsyncEventHandler(NotifyUIDeviceStatusUpdateExtendTabAsyncEvent);
                 }
                 if (UpdateUICommStatusAsyncEvent != null && UpdateUICommStatusAsyncEvent.GetInvocationList().Length == 1)
                 {
-                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(UpdateUICommStatusAsyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(UpdateUICommStatusAsyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                     result = result & RegisterUpdateUICommStatusAsyncEventHandler(UpdateUICommStatusAsyncEvent);
                 }
                 if (UpdateUIDeviceStatusAsyncEvent != null && UpdateUIDeviceStatusAsyncEvent.GetInvocationList().Length == 1)
                 {
-                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(UpdateUIDeviceStatusAsyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                    delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(UpdateUIDeviceStatusAsyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                     result = result & RegisterUpdateUIDeviceStatusAsyncEventHandler(UpdateUIDeviceStatusAsyncEvent);
                 }
             }
@@ -1255,19 +1255,19 @@ namespace SDCModule
                 // Each handle must stay allocated until the matching Deregister call in
                 // CloseSDCModule has run. Freeing it earlier leaves the native side holding a
                 // pointer to a delegate that may be collected.
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.HandleCommRetrySyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.HandleCommRetrySyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterHandleCommRetrySyncEventHandler(CommunicationSupport.HandleCommRetrySyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterNotifyCommErrorResponseCodeSyncEventHandler(CommunicationSupport.NotifyCommErrorResponseCodeSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyErrorResponseCodeSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterNotifyErrorResponseCodeSyncEventHandler(CommunicationSupport.NotifyErrorResponseCodeSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyHostNoResponseSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyHostNoResponseSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterNotifyHostNoResponseSyncEventHandler(CommunicationSupport.NotifyHostNoResponseSyncEvent);
 
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyUIAbnormalDeviceStatusSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(CommunicationSupport.NotifyUIAbnormalDeviceStatusSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterNotifyUIAbnormalDeviceStatusSyncEventHandler(CommunicationSupport.NotifyUIAbnormalDeviceStatusSyncEvent);
             }
             else
@@ -1285,49 +1285,49 @@ namespace SDCModule
             // affecting the result. The caller checks that MethodSupport is not null.
             if (MethodSupport.CloseMethodDialogSyncEvent != null && MethodSupport.CloseMethodDialogSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.CloseMethodDialogSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.CloseMethodDialogSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterCloseMethodDialogSyncEventHandler(MethodSupport.CloseMethodDialogSyncEvent);
             }
 
             if (MethodSupport.ConstructMethodMenuSyncEvent != null && MethodSupport.ConstructMethodMenuSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ConstructMethodMenuSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ConstructMethodMenuSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterConstructMethodMenuSyncEventHandler(MethodSupport.ConstructMethodMenuSyncEvent);
             }
 
             if (MethodSupport.ConstructMethodDialogSyncEvent != null && MethodSupport.ConstructMethodDialogSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ConstructMethodDialogSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ConstructMethodDialogSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterConstructMethodDialogSyncEventHandler(MethodSupport.ConstructMethodDialogSyncEvent);
             }
 
             if (MethodSupport.GetUIImageSizeSyncEvent != null && MethodSupport.GetUIImageSizeSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.GetUIImageSizeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.GetUIImageSizeSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterGetUIImageSizeSyncEventHandler(MethodSupport.GetUIImageSizeSyncEvent);
             }
 
             if (MethodSupport.GetUIStringSizeSyncEvent != null && MethodSupport.GetUIStringSizeSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.GetUIStringSizeSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.GetUIStringSizeSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterGetUIStringSizeSyncEventHandler(MethodSupport.GetUIStringSizeSyncEvent);
             }
 
             if (MethodSupport.ShowMethodsDataSyncEvent != null && MethodSupport.ShowMethodsDataSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ShowMethodsDataSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.ShowMethodsDataSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterShowMethodsDataSyncEventHandler(MethodSupport.ShowMethodsDataSyncEvent);
             }
 
             if (MethodSupport.VariableChangeWarningSyncEvent != null && MethodSupport.VariableChangeWarningSyncEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.VariableChangeWarningSyncEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.VariableChangeWarningSyncEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterVariableChangeWarningSyncEventHandler(MethodSupport.VariableChangeWarningSyncEvent);
             }
 
             if (MethodSupport.NotifyMethodExecutingEvent != null && MethodSupport.NotifyMethodExecutingEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.NotifyMethodExecutingEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(MethodSupport.NotifyMethodExecutingEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result = result & RegisterNotifyMethodExecutingEventHandler(MethodSupport.NotifyMethodExecutingEvent);
             }
             return result;
@@ -1348,7 +1348,7 @@ namespace SDCModule
             // and a multicast handler fails the registration.
             if (LogSupport != null && LogSupport.GeneralLogEvent.GetInvocationList().Length == 1)
             {
-                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(LogSupport.GeneralLogEvent, System.Runtime.InteropServices.GCHandleType.Pinned));
+                delegateGCHandleList.Add(System.Runtime.InteropServices.GCHandle.Alloc(LogSupport.GeneralLogEvent, System.Runtime.InteropServices.GCHandleType.Normal));
                 result &= RegisterGeneralLogEventHandler(LogSupport.GeneralLogEvent);
             }
             else
