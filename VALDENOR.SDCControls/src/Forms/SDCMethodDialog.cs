@@ -450,6 +450,7 @@ namespace VALDENOR.SDCControls.Forms
             Graphics g = this.CreateGraphics();
             lblInformation.Size = new Size(panel.Width, 55);
             text = GetMultiText(g, text, lblInformation.Font, lblInformation.ClientRectangle.Width);
+            g.Dispose();
             lblInformation.Size = Native.MeasureString(lblInformation.Handle, text, lblInformation.ClientRectangle, lblInformation.Font);
         }
 
