@@ -82,7 +82,7 @@ namespace SelreFen.Conversion {
                 // If the DECIMAL number has a fractional part equal to 0.5, the AWAY_FROM_ZERO value is rounded to the next number away from zero.
                 // 裁剪时Round AWAY_FROM_ZERO New feature: 0.005(10.005) -> 0.01 , -0.005(-10.005) -> -0.01
                 // explaination with value = 0.005: rounding for padding +/-  (+0.005 -> 0.01, -0.005 -> -0.01)     
-                value = value > 0 ? (value + Math.Pow(10.0, -(2 + decimals))) : (value - Math.Pow(10.0, -(2 + decimals)));
+                value = value > 0 ? (value + Math.Abs(value) * 2 * DBL_EPSILON) : (value - Math.Abs(value) * 2 * DBL_EPSILON);
                 value = Math.Round(value, decimals);
                 // Caps decimals at the digits left over after the integer part. For example
                 // databits 4 with 3 integer digits allows at most 1 decimal.
@@ -119,7 +119,7 @@ namespace SelreFen.Conversion {
                     return "------";
                 // This uses the same away-from-zero nudge as FormatEx, so 2.675 with decimals 2
                 // gives "2.68".
-                value = value > 0 ? (value + Math.Pow(10.0, -(2 + decimals))) : (value - Math.Pow(10.0, -(2 + decimals)));
+                value = value > 0 ? (value + Math.Abs(value) * 2 * DBL_EPSILON) : (value - Math.Abs(value) * 2 * DBL_EPSILON);
                 value = Math.Round(value, decimals);
                 return string.Format("{0:F" + decimals + "}", value);
             } else {
@@ -134,7 +134,7 @@ namespace SelreFen.Conversion {
                      text =  "------";
                 else {
 
-                    value = value > 0 ? (value + Math.Pow(10.0, -(2 + decimals))) : (value - Math.Pow(10.0, -(2 + decimals)));
+                    value = value > 0 ? (value + Math.Abs(value) * 2 * DBL_EPSILON) : (value - Math.Abs(value) * 2 * DBL_EPSILON);
                     value = Math.Round(value, decimals);
                     if (isDecimalsTextFixed)
                         text = value.ToString("F" + decimals);

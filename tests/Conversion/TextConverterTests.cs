@@ -13,6 +13,13 @@ namespace VALDENOR.Tests {
         }
 
         [Fact]
+        public void FormatRoundsAFractionJustBelowHalfDown() {
+            Assert.Equal("0", TextConverter.Format(0.495, 0));
+            Assert.Equal("-3.14", TextConverter.Format(-3.14495, 2, false));
+            Assert.Equal(" 03.14", TextConverter.FormatEx(3.14495, 4, 2, '-'));
+        }
+
+        [Fact]
         public void FormatExPadsToWidthAndMarksOverflow() {
             Assert.Equal(" 03.14", TextConverter.FormatEx(3.14159, 4, 2, '-'));
             Assert.Equal("----", TextConverter.FormatEx(12345, 4, 2, '-'));
