@@ -22,6 +22,8 @@ using VALDENOR.Stubs.Module;
 using VALDENOR.UI.QuickTest.Creation;
 using VALDENOR.UI.QuickTest.Results;
 using VALDENOR.UI.QuickTest.Running;
+using VALDENOR.UI.QuickTest.Running.Channels;
+using VALDENOR.UI.QuickTest.Running.Components;
 using VALDENOR.Windows.Controls;
 using VALDENOR.Windows.Helper;
 using Xunit;
@@ -157,6 +159,31 @@ namespace VALDENOR.Tests
                 Assert.Equal(4, reopened.PointTable.Rows.Count);
                 Assert.Equal("20.1", reopened.PointTable[3][1].Text.Substring(0, 4));
                 Assert.Equal(ThemesManager.Theme.AlarmTextClr, reopened.PointTable[3][2].ForeColor);
+            }
+        }
+
+        [Fact]
+        public void OverRangePressureIsShownInTheAlarmColourAfterTheStableStateIsPushed()
+        {
+            PressureModuleStandIn device = new PressureModuleStandIn();
+            PressureModuleCommand own = ConnectIPM(device);
+            try
+            {
+                Apply(device, 2000);
+                Assert.True(IPM.Entity.IsOverRange);
+                PressureTestChannel testCh = new PressureTestChannel(IPM.Entity);
+                using (ucTestChannel channel = new ucTestChannel())
+                {
+                    channel.TestCH = testCh;
+                    Assert.Equal(ThemesManager.Theme.AlarmTextClr, Field<ucLabel>(channel, "lblValue").ForeColor);
+                    channel.UnRegisterEvents();
+                }
+                testCh.RegisterEvents(false);
+                Apply(device, 0);
+            }
+            finally
+            {
+                typeof(PressureModule).GetProperty("PMCommand").SetValue(IPM.Entity, own, null);
             }
         }
 

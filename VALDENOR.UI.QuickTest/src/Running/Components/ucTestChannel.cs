@@ -79,8 +79,8 @@ namespace VALDENOR.UI.QuickTest.Running.Components
                         this._testCH.OnStableChanged += _testCH_OnStableChanged;
                         this._testCH.OnPVOverRanged += _testCH_OnPVOverRanged;
 
-                        // Both calls set lblValue.ForeColor, so the stable call, made last,
-                        // decides the starting colour even when the reading is over range.
+                        // Both calls set lblValue.ForeColor; the stable call, made last, keeps the
+                        // alarm colour while the reading is over range.
                         this._testCH_OnPVOverRanged(_testCH, (_testCH as PressureTestChannel).IsOverRange);
                         this._testCH_OnStableChanged(_testCH,
                             (_testCH as PressureTestChannel).IsStabled);
@@ -161,9 +161,11 @@ namespace VALDENOR.UI.QuickTest.Running.Components
         {
             UIHelper.UIThread(lblValue, delegate
             {
-                // This handler and the over-range handler write the same colour, so whichever
-                // event arrives last decides what is shown.
-                lblValue.ForeColor = stabled
+                // This handler and the over-range handler write the same colour; an over-range
+                // reading keeps the alarm colour whichever event arrives last.
+                lblValue.ForeColor = testCh.IsOverRange
+                    ? ThemesManager.Theme.AlarmTextClr
+                    : stabled
                     ? ThemesManager.Theme.StabledTextClr
                     : ThemesManager.Theme.LabelForeClr;
             });
