@@ -760,7 +760,7 @@ namespace VALDENOR.UI.HART
                 numericBox.Title = HartUtils.GetDDLabel(param.Label.Replace('_', ' '));
                 numericBox.Style = TextStyle.Display;
                 numericBox.Value = Convert.ToDouble(propertyParam.Value);
-                numericBox.LowLimit = -127;
+                numericBox.LowLimit = 0;
                 numericBox.HighLimit = 127;
 
                 string message = string.Empty;
