@@ -179,6 +179,15 @@ namespace VALDENOR.Tests
                     channel.UnRegisterEvents();
                 }
                 testCh.RegisterEvents(false);
+                // The documenting task's channel control shows the same reading the same way.
+                VALDENOR.UI.Documenting.Test.Channels.PressureTestChannel taskCh = new VALDENOR.UI.Documenting.Test.Channels.PressureTestChannel(IPM.Entity);
+                using (VALDENOR.UI.Documenting.Test.Components.ucTestChannel channel = new VALDENOR.UI.Documenting.Test.Components.ucTestChannel())
+                {
+                    channel.TestCH = taskCh;
+                    Assert.Equal(ThemesManager.Theme.AlarmTextClr, Field<ucLabel>(channel, "lblValue").ForeColor);
+                    channel.UnRegisterEvents();
+                }
+                taskCh.RegisterEvents(false);
                 Apply(device, 0);
             }
             finally

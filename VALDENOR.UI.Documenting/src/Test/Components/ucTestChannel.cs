@@ -50,8 +50,8 @@ namespace VALDENOR.UI.Documenting.Test.Components
                         _testCH.OnPVOverRanged += new TestChannel.OnPVOverRangeHandler(_testCH_OnPVOverRanged);
                         //根据量程状态及稳定状态更新显示颜色
                         _testCH_OnPVOverRanged(_testCH, (_testCH as PressureTestChannel).IsOverRange);
-                        // Both calls set lblValue.ForeColor, so this stable colour, applied last,
-                        // replaces the over-range colour at start.
+                        // Both calls set lblValue.ForeColor; the stable call, applied last, keeps the
+                        // over-range colour at start.
                         _testCH_OnStableChanged(_testCH, (_testCH as PressureTestChannel).IsStabled);
                     }
                     else if (_testCH is ElectricTestChannel)
@@ -171,9 +171,9 @@ namespace VALDENOR.UI.Documenting.Test.Components
 
         private void _testCH_OnStableChanged(TestChannel testCh, bool stabled)
         {
-            // Stable and over-range events write the same ForeColor, so whichever fires last
-            // decides the colour.
-            SelreFen.OS.UIHelper.UIThread(lblValue, () => { lblValue.ForeColor = (stabled ? ThemesManager.Theme.StabledTextClr : ThemesManager.Theme.HighlightTextClr); });
+            // Stable and over-range events write the same ForeColor; an over-range reading keeps
+            // the alarm colour whichever fires last.
+            SelreFen.OS.UIHelper.UIThread(lblValue, () => { lblValue.ForeColor = (testCh.IsOverRange ? ThemesManager.Theme.AlarmTextClr : stabled ? ThemesManager.Theme.StabledTextClr : ThemesManager.Theme.HighlightTextClr); });
         }
 
         private void _testCH_OnPVOverRanged(TestChannel testCh, bool isOverRange)
