@@ -101,6 +101,33 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void APauseWhileAPartIsAwaitedLetsTheDownloadResume()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                byte[] package = new byte[400000];
+                new Random(13).NextBytes(package);
+                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(Updater.Entity.RequestRemotePackInfo());
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 100 && Updater.Entity.DownloadedPercent == 0f; i++) Thread.Sleep(100);
+                // The server stops answering for a while, so the user pauses while the next part is awaited.
+                string served = Path.Combine(wifi.Folder, "VALDENOR_99.1.0.pgcupdate");
+                File.Move(served, served + ".away");
+                Thread.Sleep(1000);
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading_Pause;
+                File.Move(served + ".away", served);
+                // The resumed download opens the package for append again, as here.
+                string packPath = Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate";
+                File.Open(packPath, FileMode.Append, FileAccess.Write, FileShare.Read).Close();
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 600 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
+                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                Assert.Equal(package, File.ReadAllBytes(packPath));
+            }
+        }
+
+        [Fact]
         public void AutoCheckThatFindsTheRunningVersionStartsNoDownload()
         {
             using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
