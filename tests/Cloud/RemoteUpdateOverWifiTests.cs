@@ -62,6 +62,23 @@ namespace VALDENOR.Tests
         }
 
         [Fact]
+        public void APackageOneByteShortOfWholePartsIsDownloaded()
+        {
+            using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
+            {
+                // Its last part is 1023 bytes.
+                byte[] package = new byte[2047];
+                new Random(17).NextBytes(package);
+                OfferOverWifi(wifi, "VALDENOR_99.1.0.pgcupdate", package);
+                Updater.Entity.DownloadState = Updater.Entity.CheckVersion(Updater.Entity.RequestRemotePackInfo());
+                Updater.Entity.DownloadState = RemoteDownloadState.Downloading;
+                for (int i = 0; i < 300 && Updater.Entity.DownloadState != RemoteDownloadState.Downloaded; i++) Thread.Sleep(100);
+                Assert.Equal(RemoteDownloadState.Downloaded, Updater.Entity.DownloadState);
+                Assert.Equal(package, File.ReadAllBytes(Updater.Entity.DownloadFileFolderPath + "\\VALDENOR.VALDENORUpdate"));
+            }
+        }
+
+        [Fact]
         public void ADownloadWhoseHashDoesNotMatchIsFetchedAgainFromTheStart()
         {
             using (WifiModuleOnCom1 wifi = new WifiModuleOnCom1(new Wgm110StandIn.Network { Ssid = "Lab-AP" }))
