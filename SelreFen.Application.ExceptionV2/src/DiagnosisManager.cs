@@ -59,7 +59,8 @@ namespace SelreFen.Application.ExceptionV2
 
         static public void Suspend()
         {
-            _LastIntervalMillseconds = _IntervalMillseconds;
+            if (_IntervalMillseconds != -1)
+                _LastIntervalMillseconds = _IntervalMillseconds;
             // -1 makes the wait block with no timeout until Resume or Uninitialize signals the
             // handle.
             _IntervalMillseconds = -1;

@@ -65,9 +65,9 @@ namespace SelreFen.Application.ExceptionV2
         /// </summary>
         static public void Suspend()
         {
-            // Calling Suspend twice in a row stores -1 as the last interval, and Resume then
-            // restores -1.
-            _LastIntervalMillseconds = _IntervalMillseconds;
+            // A second Suspend before Resume keeps the interval saved by the first.
+            if (_IntervalMillseconds != -1)
+                _LastIntervalMillseconds = _IntervalMillseconds;
             _IntervalMillseconds = -1;
             if (_SuspendEvent != null)
                 _SuspendEvent.Reset();

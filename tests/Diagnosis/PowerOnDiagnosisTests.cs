@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Threading;
 using SelreFen.Application.ExceptionV2;
 using VALDENOR.Core;
 using VALDENOR.Core.Platform;
@@ -31,6 +33,27 @@ namespace VALDENOR.Tests {
             Gpio_SetLevel(IntPtr.Zero, pin, 1);
             MainBoardPowerOnDiagnosis.PowerOnDiagnosis();
             Assert.Null(ExceptionManager.Find((ushort)ExceptionCode.MainBoard1P2VAbnormal));
+        }
+
+        [Fact]
+        public void ChecksRunAgainAfterResumeThatFollowsTwoSuspends() {
+            int runs = 0;
+            var checks = new List<IDiagnosisable> { new DiagnosisItem(0, item => Interlocked.Increment(ref runs) > 0) };
+            DiagnosisManager.Register(checks);
+            DiagnosisManager.Initialize(300);
+            try {
+                DiagnosisManager.Suspend();
+                DiagnosisManager.Suspend();
+                Thread.Sleep(500);
+                DiagnosisManager.Resume();
+                Thread.Sleep(200);
+                int resumed = Volatile.Read(ref runs);
+                Thread.Sleep(1500);
+                Assert.True(Volatile.Read(ref runs) >= resumed + 3);
+            } finally {
+                DiagnosisManager.UnRegister(checks);
+                DiagnosisManager.Uninitialize();
+            }
         }
     }
 }

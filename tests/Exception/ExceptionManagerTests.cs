@@ -31,5 +31,25 @@ namespace VALDENOR.Tests {
                 ExceptionManager.Uninitialize();
             }
         }
+
+        [Fact]
+        public void PassesGoOnAfterResumeThatFollowsTwoSuspends() {
+            int passes = 0;
+            ExceptionManager.OnExceptionDiagnosed = list => Interlocked.Increment(ref passes);
+            ExceptionManager.Initialize(300);
+            try {
+                ExceptionManager.Suspend();
+                ExceptionManager.Suspend();
+                Thread.Sleep(500);
+                ExceptionManager.Resume();
+                Thread.Sleep(200);
+                int resumed = Volatile.Read(ref passes);
+                Thread.Sleep(1500);
+                Assert.True(Volatile.Read(ref passes) >= resumed + 3);
+            } finally {
+                ExceptionManager.OnExceptionDiagnosed = null;
+                ExceptionManager.Uninitialize();
+            }
+        }
     }
 }
