@@ -138,12 +138,19 @@ namespace SelreFen.Application.ExceptionV2
                             if (list != null)
                             {
                                 //遍历诊断项
-                                foreach (var diag in list)
+                                foreach (var diag in list.ToArray())
                                 {
                                     //符合条件执行相应诊断项
                                     if (diag.NextExecutingTime <= DateTime.Now)
                                     {
-                                        var result = diag.Execute();
+                                        // A check that throws reports nothing; the checks after it still run.
+                                        IDiagnosisResult result = null;
+                                        try
+                                        {
+                                            result = diag.Execute();
+                                        }
+                                        catch
+                                        { }
                                         if (result is SingleDiagnosisResult)
                                         {
                                             var retValue = result as SingleDiagnosisResult;

@@ -55,5 +55,25 @@ namespace VALDENOR.Tests {
                 DiagnosisManager.Uninitialize();
             }
         }
+
+        [Fact]
+        public void CheckAfterOneThatThrowsStillReportsItsFault() {
+            var fault = new TException(950, RunningDiagnosisManager.DiagnosisOption, true, "fault");
+            var checks = new List<IDiagnosisable> {
+                new DiagnosisItem(1000, item => { throw new InvalidOperationException(); }),
+                new DiagnosisItem(1000, item => { item.DiagResult = new SingleDiagnosisResult(fault); return false; })
+            };
+            DiagnosisManager.Register(checks);
+            DiagnosisManager.Initialize(300);
+            try {
+                for (int i = 0; i < 30 && ExceptionManager.Find(950) == null; i++)
+                    Thread.Sleep(100);
+                Assert.Same(fault, ExceptionManager.Find(950));
+            } finally {
+                DiagnosisManager.UnRegister(checks);
+                DiagnosisManager.Uninitialize();
+                ExceptionManager.Remove(950);
+            }
+        }
     }
 }
