@@ -222,7 +222,8 @@ namespace SelreFen.Application.ExceptionV2
         public static void AddNotifyExceptions(TException exception)
         {
             // Dictionary.Add throws if this error code is already registered.
-            _ExceptionCollection.NotifyExceptionDiscs.Add(exception.ErrorCode, exception);
+            lock (((ICollection)_ExceptionCollection.CurrentExistingDics).SyncRoot)
+                _ExceptionCollection.NotifyExceptionDiscs.Add(exception.ErrorCode, exception);
         }
 
         public static void Remove(ushort errorCode)

@@ -51,5 +51,26 @@ namespace VALDENOR.Tests {
                 ExceptionManager.Uninitialize();
             }
         }
+
+        [Fact]
+        public void NotifyFaultsAddedWhileTheWorkerRunsLeaveItRunning() {
+            int passes = 0;
+            ExceptionManager.OnExceptionDiagnosed = list => Interlocked.Increment(ref passes);
+            ExceptionManager.Initialize(300);
+            try {
+                // Spread over two seconds, so that adds fall inside the worker's passes over the notify faults.
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                for (int code = 0; code < 60000; code++) {
+                    while (clock.ElapsedTicks * 30000 < code * System.Diagnostics.Stopwatch.Frequency) { }
+                    ExceptionManager.AddNotifyExceptions(new TNotifyException((ushort)code, TExceptionOption.Default, "notify", "", ""));
+                }
+                int added = Volatile.Read(ref passes);
+                Thread.Sleep(1000);
+                Assert.True(Volatile.Read(ref passes) >= added + 2);
+            } finally {
+                ExceptionManager.OnExceptionDiagnosed = null;
+                ExceptionManager.Uninitialize();
+            }
+        }
     }
 }
