@@ -235,7 +235,8 @@ namespace SelreFen.Application.ExceptionV2
         {
             // Clears the active faults without filling the removal buffer, so no cleared-fault log
             // is raised for them.
-            _ExceptionCollection.CurrentExistingDics.Clear();
+            lock (((ICollection)_ExceptionCollection.CurrentExistingDics).SyncRoot)
+                _ExceptionCollection.CurrentExistingDics.Clear();
         }
         #endregion
 

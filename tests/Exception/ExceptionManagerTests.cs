@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using SelreFen.Application.ExceptionV2;
@@ -71,6 +72,35 @@ namespace VALDENOR.Tests {
                 ExceptionManager.OnExceptionDiagnosed = null;
                 ExceptionManager.Uninitialize();
             }
+        }
+
+        [Fact]
+        public void ClearWhileTheDiagnosableFaultsAreReadLeavesTheReaderWorking() {
+            Exception failure = null;
+            bool done = false;
+            int read = 0;
+            // Reads the faults as the diagnosis centre does, while another thread clears them.
+            var reader = new Thread(() => {
+                try {
+                    while (!Volatile.Read(ref done))
+                        read += ExceptionManager.DiagnosableExceptions.Count;
+                } catch (Exception e) {
+                    failure = e;
+                }
+            });
+            reader.Start();
+            try {
+                var quiet = new TExceptionOption(false, true, false);
+                for (int round = 0; round < 200; round++) {
+                    for (int code = 0; code < 1000; code++)
+                        ExceptionManager.Add(new TException((ushort)(1000 + code), quiet, true, "fault"));
+                    ExceptionManager.Clear();
+                }
+            } finally {
+                Volatile.Write(ref done, true);
+                reader.Join();
+            }
+            Assert.Null(failure);
         }
     }
 }
